@@ -1,0 +1,17 @@
+namespace Perception.Driver.CommonAPI.Enums
+{
+    /// <summary>
+    /// Lowpass filter characteristics
+    /// </summary>
+    public enum LowpassFilterCharacteristic
+    {
+        Bessel           = 1,
+        Butterworth      = 2,
+        LinearPhase      = 3,
+        ButterworthFir   = 4,
+        /// <summary>
+        /// No (0) means no characteristic set; listed last but it is the default value.
+        /// </summary>
+        No               = 0
+    }
+}

@@ -1,0 +1,6 @@
+namespace TALBEVIO.IntegratedSystem.Control.Settings
+{
+    class AppSettings
+    {
+    }
+}

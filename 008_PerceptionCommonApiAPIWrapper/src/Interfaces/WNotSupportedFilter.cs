@@ -1,0 +1,17 @@
+using Perception.Driver.CommonAPI.Enums;
+
+namespace Perception.CommonApi.APIWrapper.Interfaces
+{
+    internal class WNotSupportedFilter : WFilter, INotSupportedFilter
+    {
+        /// <summary>
+        /// Reports filtInvalid, so callers can tell it apart from NoFilter, which reports filtNone.
+        /// </summary>
+        public WNotSupportedFilter()
+        {
+            apiFilter = new Hbm.Api.Common.Entities.Filters.NotSupportedFilter();
+            m_Type = FilterTypes.filtInvalid;
+            m_Characteristic = LowpassFilterCharacteristic.Defaul;
+        }
+    }
+}

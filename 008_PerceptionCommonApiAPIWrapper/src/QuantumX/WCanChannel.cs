@@ -1,0 +1,64 @@
+using Hbm.Api.Common.Entities.Channels;
+using Hbm.Api.Common.Entities;
+using Hbm.Api.Common.Entities.Signals;
+using Perception.CommonApi.APIWrapper.Interfaces;
+using Hbm.Api.SensorDB.Entities.Sensors;
+using Perception.Win32.Helpers;
+
+namespace Perception.CommonApi.APIWrapper.QuantumX
+{
+    internal class WCanChannel : WChannel, ICanChannel
+    {
+        ICanSensor m_Sensor;
+
+        /// <summary>
+        /// The channel must be a CanInChannel, or the cast gives null and reading Sensor throws
+        /// NullReferenceException.
+        /// </summary>
+        public WCanChannel(ICommonApiFacade facade, Device device, Channel channel) : base(facade, device, channel) 
+        {
+            setCanSensor((channel as CanInChannel).Sensor);
+        }   
+
+        public ICanSensor CanSensor 
+        {
+            get
+            {
+                using (var apiLock = APILockingHelper.Lock)
+                {
+                    return m_Sensor;
+                }
+            }
+            set
+            {
+                using (var apiLock = APILockingHelper.Lock)
+                {
+                    m_Sensor = value;
+                }
+            }
+
+        }
+
+        /// <summary>
+        /// Wraps the API sensor in a new WCanSensor, replacing any earlier wrapper.
+        /// </summary>
+        public void setCanSensor(CanBusSensor sensor)
+        {
+            using (var apiLock = APILockingHelper.Lock)
+            {
+                m_Sensor = new WCanSensor(sensor);
+            }
+        }
+
+        /// <summary>
+        /// For CAN channels, Enabled follows IsActivated.
+        /// </summary>
+        public override bool Enabled
+        {
+            get
+            {
+                return this.IsActivated;
+            }
+        }
+    }
+}

@@ -1,0 +1,92 @@
+namespace Perception.Settings.Display.Controls
+{
+    using System;
+    using System.Windows.Forms;
+
+    using Perception.Components.Dialog.SetupForms.GroupBoxes;
+
+    /// <summary>
+    /// Option page whose single group edits the zoom style in the shared
+    /// SettingsDisplay.Instance.Display.
+    /// </summary>
+    public class ZoomStyleControl : UserControl
+    {
+		private System.ComponentModel.IContainer components;
+        private ZoomGroup zoomGroup1;
+
+		public ZoomStyleControl()
+		{
+            // This call is required by the Windows.Forms Designer.
+            this.InitializeComponent();
+            // AutoScaleMode is None, so scaling is applied here once.
+            this.Scale(this.AutoScaleFactor);
+
+            this.zoomGroup1.InitSettings(SettingsDisplay.Instance.Display, true);
+		}
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+
+            // Reloaded on each show because other pages edit the same shared settings.
+            if (this.Visible == true)
+            {
+                this.zoomGroup1.InitSettings(SettingsDisplay.Instance.Display, false);
+            }
+        }
+
+		public bool Apply()
+		{
+			// Applies the whole shared SettingsDisplay, not only this page's values.
+			SettingsDisplay.Instance.Apply();
+            return true;
+        }
+
+        public void Default()
+        {
+            // Resets all shared display settings, then reloads the group.
+            SettingsDisplay.Instance.Default();
+
+            this.zoomGroup1.InitSettings(SettingsDisplay.Instance.Display, false);
+        }
+
+		/// <summary> 
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing && components != null )
+				components.Dispose();
+			base.Dispose( disposing );
+		}
+
+		#region Component Designer generated code
+		/// <summary> 
+		/// Required method for Designer support - do not modify 
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+            this.zoomGroup1 = new Perception.Components.Dialog.SetupForms.GroupBoxes.ZoomGroup();
+            this.SuspendLayout();
+            // 
+            // zoomGroup1
+            // 
+            this.zoomGroup1.Dock = System.Windows.Forms.DockStyle.Top;
+            this.zoomGroup1.Location = new System.Drawing.Point(0, 0);
+            this.zoomGroup1.Name = "zoomGroup1";
+            this.zoomGroup1.Size = new System.Drawing.Size(354, 92);
+            this.zoomGroup1.TabIndex = 0;
+            // 
+            // ZoomStyleControl
+            // 
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
+            this.Controls.Add(this.zoomGroup1);
+            this.Name = "ZoomStyleControl";
+            this.Size = new System.Drawing.Size(354, 362);
+            this.ResumeLayout(false);
+
+		}
+		#endregion
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Perception.PNRF.Merge
+{
+    /// <summary>
+    /// Values are flags so Aborting can be combined with the current stage.
+    /// </summary>
+    [Flags]
+    public enum ProgressState
+    {
+        Initializing = 1,
+        Processing = 2,
+        Aborting = 16,
+        Finished = 256
+    }
+}

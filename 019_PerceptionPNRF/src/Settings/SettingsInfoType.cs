@@ -1,0 +1,10 @@
+namespace Perception.PNRF.Settings
+{
+    /// <summary>
+    /// Tells which kind of content Settings holds.
+    /// </summary>
+    public enum SettingsInfoType
+    {
+        Engine, MainframeBlob
+    }
+}

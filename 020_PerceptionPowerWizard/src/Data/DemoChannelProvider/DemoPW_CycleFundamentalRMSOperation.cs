@@ -1,0 +1,19 @@
+using System.Diagnostics.CodeAnalysis;
+
+using Perception.PowerWizard.Interfaces;
+
+namespace Perception.PowerWizard.Data.DemoChannelProvider
+{
+	[ExcludeFromCodeCoverage]
+	internal class DemoPW_CycleFundamentalRMSOperation : DemoPW_FormulaOperation
+	{
+		public DemoPW_CycleFundamentalRMSOperation(IPWFormulaInput[] inputs) : base(3, inputs) { }
+
+		protected override string GetSubExpression()
+		{
+			// Builds a three-argument @CycleFundamentalRMS call, with semicolons separating the
+			// arguments in input order.
+			return string.Format("@CycleFundamentalRMS(" + Inputs[0].RealTimeExpression + ";" + Inputs[1].RealTimeExpression + ";" + Inputs[2].RealTimeExpression + ")");
+		}
+	}
+}

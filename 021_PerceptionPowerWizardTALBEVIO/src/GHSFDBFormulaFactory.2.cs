@@ -1,0 +1,146 @@
+using Perception.PowerWizard.Interfaces;
+using System;
+using System.Collections.Generic;
+
+namespace Perception.PowerWizard.TALBEVIO
+{
+  /// <summary>
+  /// Maps wizard operation kinds to FDB item types and builds them by reflection for the formula
+  /// database.
+  /// </summary>
+  class GHSFDBFormulaFactory : IPWFormulaFactory, IDisposable
+  {
+    #region private data
+
+    private TALBEVIOFormulaDatabase _TALBEVIOFormulaDatabase;
+    private bool disposedValue;
+
+    /// <summary>
+    /// Every type listed here must have a public constructor taking (GHSFDBFormulaFactory,
+    /// IPWFormulaInput[]), or creation fails at run time.
+    /// </summary>
+    private Dictionary<PWFormulas, Type> _supportedOperations = new Dictionary<PWFormulas, Type>
+    {
+      { PWFormulas.pi                      , typeof(FDBPi) },
+      { PWFormulas.comment                 , typeof(FDBComment) },
+      { PWFormulas.regionstart             , typeof(FDBRegionStart) },
+      { PWFormulas.regionend               , typeof(FDBRegionEnd) },
+      { PWFormulas.add                     , typeof(FDBAdd) },
+      { PWFormulas.multiply                , typeof(FDBMultiply) },
+      { PWFormulas.subtract                , typeof(FDBSubtract) },
+      { PWFormulas.divide                  , typeof(FDBDivide) },
+      { PWFormulas.sqrt                    , typeof(FDBSqrt) },
+      { PWFormulas.cos                     , typeof(FDBCosine) },
+      { PWFormulas.toDegrees               , typeof(FDBRadiansToDegrees) },
+      { PWFormulas.alias                   , typeof(FDBAlias) },
+      { PWFormulas.cyclerpm                , typeof(FDBCycleRPM) },
+      { PWFormulas.cyclerms                , typeof(FDBCycleRMS) },
+      { PWFormulas.cyclemean               , typeof(FDBCycleMean) },
+      { PWFormulas.cyclefrequency          , typeof(FDBCycleFrequency) },
+      { PWFormulas.cyclefundamentalphase   , typeof(FDBCycleFundamentalPhase) },
+      { PWFormulas.cyclefundamentalrms     , typeof(FDBCycleFundamentalRMS) },
+      { PWFormulas.cycleharmonicsiec61000  , typeof(FDBCycleHarmonicsIEC61000) },
+      { PWFormulas.power1phase             , typeof(FDBPower1Phase) },
+      { PWFormulas.cycleevent              , typeof(FDBCycleEvent) },
+      { PWFormulas.cycledetector           , typeof(FDBCycleDetector) },
+      { PWFormulas.cycleinterval           , typeof(FDBCycleInterval) },
+      { PWFormulas.hw_filter               , typeof(FDBHWFilter) },
+      { PWFormulas.space_vector_transform  , typeof(FDBSpaceVectorTransformation) },
+      { PWFormulas.unaryminus              , typeof(FDBUnaryMinus) },
+      { PWFormulas.timedmean               , typeof(FDBTimedMean) },
+      { PWFormulas.timedstddev             , typeof(FDBTimedStdDev) },
+      { PWFormulas.numsamplesmean          , typeof(FDBNumSamplesMean) },
+      { PWFormulas.numsamplesstddev        , typeof(FDBNumSamplesStdDev) },
+      { PWFormulas.efficiencymode          , typeof(FDBEfficiencyMode) },
+      { PWFormulas.efficiencyvalue         , typeof(FDBEfficiencyValue) },
+      { PWFormulas.powerloss               , typeof(FDBPowerLoss) },
+    };
+
+    #endregion private data
+
+    public GHSFDBFormulaFactory(TALBEVIOFormulaDatabase parent)
+    {
+      _TALBEVIOFormulaDatabase = parent;
+    }
+
+    IPWFormulaOperation IPWFormulaFactory.CreateOperation(PWFormulas type, params IPWFormulaInput[] inputs)
+    {
+      // Unknown kinds are logged as a warning and yield null rather than throwing, so callers must
+      // check the result.
+      if (!_supportedOperations.TryGetValue(type, out var operationType))
+      {
+        Core.Diagnostics.DiagnosticsLogger.AssertWarning(false, string.Format("Operation {0} not supported by TALBEVIO RTFDB", type));
+        return null;
+      }
+
+      IPWFormulaOperation toCreate = null;
+
+      try
+      {
+        // The inputs array is passed as one constructor argument, matching the (factory, inputs)
+        // signature.
+        toCreate = Activator.CreateInstance(operationType, new object[] { this, inputs }) as IPWFormulaOperation;
+      }
+      catch (Exception ex)
+      {
+        // A failing constructor is reported and null is returned; the exception does not
+        // propagate.
+        Core.Diagnostics.DiagnosticsLogger.ReportException(ex);
+      }
+
+      return toCreate;
+    }
+
+    bool IPWFormulaFactory.OperationSupported(PWFormulas type)
+    {
+      return _supportedOperations.ContainsKey(type);
+    }
+
+    internal IPWChannel GetChannelFromExpression(string expression)
+    {
+      return _TALBEVIOFormulaDatabase.GetChannelFromExpression(expression);
+    }
+
+    internal IPWFormulaInput FindInputFromExpression(string postProcessingExpression)
+    {
+      return _TALBEVIOFormulaDatabase.GetFormulaInputFromExpression(postProcessingExpression);
+    }
+
+    internal string GetReferenceChannelForFDB()
+    {
+      // Delegates to the database, which returns the first alias expression deployed in this pass,
+      // or empty.
+      return _TALBEVIOFormulaDatabase.GetRandomReferenceChannel();
+    }
+
+    bool IPWFormulaFactory.IsRTFDB
+    {
+      get
+      {
+        // This factory targets the post-processing formula list, not the real-time database.
+        return false;
+      }
+    }
+
+    #region IDispose implementation code
+
+    /// <summary>
+    /// Only sets the flag; there are no resources to release.
+    /// </summary>
+    protected virtual void Dispose(bool disposing)
+    {
+      if (!disposedValue)
+      {
+        disposedValue = true;
+      }
+    }
+
+    void IDisposable.Dispose()
+    {
+      Dispose(true);
+    }
+
+    #endregion IDispose implementation code
+
+  }
+}

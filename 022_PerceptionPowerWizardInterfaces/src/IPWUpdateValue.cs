@@ -1,0 +1,10 @@
+namespace Perception.PowerWizard.Interfaces
+{
+   /// <summary>
+   /// Receives single value updates.
+   /// </summary>
+   public interface IPWUpdateValue
+   {
+      void Update(double value);
+   }
+}

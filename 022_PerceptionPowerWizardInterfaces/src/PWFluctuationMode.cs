@@ -1,0 +1,12 @@
+namespace Perception.PowerWizard.Interfaces
+{
+   public enum PWFluctuationMode
+   {
+      /// <summary>
+      /// Mode used by IPWFluctuationSettings.
+      /// </summary>
+      None,
+      Interval,
+      Samples,
+   }
+}

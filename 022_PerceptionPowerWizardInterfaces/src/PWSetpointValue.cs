@@ -1,0 +1,12 @@
+namespace Perception.PowerWizard.Interfaces
+{
+   public enum PWSetpointValue
+   {
+      /// <summary>
+      /// Axes used to index setpoints.
+      /// </summary>
+      X,
+      Y,
+      Z,
+   }
+}

@@ -1,0 +1,198 @@
+using Perception.FormulaDatabase;
+using Perception.FormulaDatabase.Support;
+using Perception.RTFormulaDatabase;
+using Perception.RTFormulaDatabase.Functions;
+using RTFDB = Perception.RTFormulaDatabase;
+
+namespace Perception.RTFormulaDatabase.StandardFunctions
+{
+    /// <sum>
+    /// Function information for the Xor function.
+    /// </sum>
+    public sealed class RTXorFunctionInfo : IRTFunctionInfo
+    {
+        /// <doc:FS name="RTXorFunctionInfo.Name">
+        /// The name of this function.
+        /// </doc:FS>
+        public static string Name
+        {
+            // This is the name that formulas call. It is static so the name can be read without an
+            // instance. Renaming it changes the name existing formulas must use.
+            get { return "Xor"; }
+        }
+
+        string IRTFunctionInfo.Name
+        {
+            // Forwards the interface member to the static name so both always give the same text.
+            get { return Name; }
+        }
+
+        /// <sum>
+        /// Returns the description.
+        /// </sum>
+        public string Description
+        {
+            // Uses two placeholders, one for each input name.
+            get { return string.Format(RTFDB.Properties.Resources.IDSDescriptionXor, ParameterNames[0], ParameterNames[1]); }
+        }
+
+        /// <sum>
+        /// Returns which input parameters are available.
+        /// </sum>
+        public RTFDB.Functions.RTFunctionInputParameterType[] ParameterTypes
+        {
+            get
+            {
+                // Both operands accept the same three kinds, so scalars and synchronous or
+                // asynchronous booleans may be mixed. Entry order must match ParameterNames.
+                return new RTFDB.Functions.RTFunctionInputParameterType[] {
+                    RTFDB.Functions.RTFunctionInputParameterType.Scalar |
+                    RTFDB.Functions.RTFunctionInputParameterType.SyncBool |
+                    RTFDB.Functions.RTFunctionInputParameterType.AsyncBool,
+                    RTFDB.Functions.RTFunctionInputParameterType.Scalar |
+                    RTFDB.Functions.RTFunctionInputParameterType.SyncBool |
+                    RTFDB.Functions.RTFunctionInputParameterType.AsyncBool
+                };
+            }
+        }
+
+        /// <sum>
+        /// Returns which output parameter is available.
+        /// </sum>
+        public RTFDB.Functions.RTFunctionOutputParameterType ResultValueType
+        {
+            get
+            {
+                // The output type is a set of flags, so the result may be any of these kinds
+                // rather than one fixed kind.
+                return
+                    RTFDB.Functions.RTFunctionOutputParameterType.Scalar |
+                    RTFDB.Functions.RTFunctionOutputParameterType.SyncBool |
+                    RTFDB.Functions.RTFunctionOutputParameterType.AsyncBool;
+            }
+        }
+
+        /// <sum>
+        /// The names of the parameters used in the function.
+        /// </sum>
+        public string[] ParameterNames
+        {
+            // A new array is built on each call. Its length of two caps the operand count.
+            get { return new string[] { RTFDB.Properties.Resources.IDSParamNameInput1, RTFDB.Properties.Resources.IDSParamNameInput2 }; }
+        }
+
+        /// <sum>
+        /// The description of each of the parameters used in this function.
+        /// </sum>
+        public string[] ParameterDescriptions
+        {
+            // Both inputs share one description because they are interchangeable.
+            get { return new string[] { RTFDB.Properties.Resources.IDSParamInput, RTFDB.Properties.Resources.IDSParamInput }; }
+        }
+
+        /// <sum>
+        /// Minimal number of parameters.
+        /// </sum>
+        public int MinimumParameterCount
+        {
+            // Both operands are required, because this equals ParameterNames.Length.
+            get { return 2; }
+        }
+
+        /// <sum>
+        /// Creates an object of type IRTFormulaDBChannel, which is the representation of a formula channel in RTFormulaDB.
+        /// </sum>
+        public RTFDB.Functions.RTFDBChannelBase CreateRTFunction(ILO.Engine.IRTFormulaDBWrapper mf,
+            RTFDB.Functions.RTFormulaChannel channel, int lineNr, string name,
+            RTFDB.ParseStackItems.RTParseStackItem[] operands, out ErrorInfo errorInfo)
+        {
+            // Stays null on any validation error, so callers must check errorInfo rather than
+            // expect a channel.
+            RTFDB.Functions.RTFDBChannelBase function = null;
+            errorInfo = null;
+
+            if (operands == null)
+            {
+                string errorMessage = string.Format(
+                    RTFDB.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name,
+                    2, 0);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.SyntaxError, errorMessage);
+            }
+            else if (operands.Length < MinimumParameterCount)
+            {
+                string errorMessage = string.Format(
+                    RTFDB.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name,
+                    MinimumParameterCount, operands.Length);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.SyntaxError, errorMessage);
+            }
+            else if (operands.Length > ParameterNames.Length)
+            {
+                string errorMessage = string.Format(
+                    RTFDB.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name,
+                    ParameterNames.Length, operands.Length);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.SyntaxError, errorMessage);
+            }
+            else
+            {
+                for (int i = 0; i < operands.Length; i++)
+                {
+                    // Required positions are checked even when null, so a missing required operand
+                    // is reported. Optional positions are checked only when supplied.
+                    if (i + 1 <= MinimumParameterCount || operands[i] != null)
+                    {
+                        errorInfo = InputParameterHelper.CheckParameter(operands[i], ParameterTypes[i], ParameterNames[i], Name);
+
+                        if (errorInfo != null)
+                        {
+                            // Only the first failing operand is reported.
+                            break;
+                        }
+                    }
+                }
+            }
+
+            if (errorInfo == null)
+            {
+                // Reached only when every check passed.
+                function = new RTXorFunction(mf, channel, operands, this);
+            }
+
+            return function;
+        }
+        /// <sum>
+        /// Category of the function.
+        /// </sum>
+        public string Category
+        {
+            get { return RTFDB.Properties.Resources.IDSCategoryBoolean; }
+        }
+
+        /// <sum>
+        /// Returns an example.
+        /// </sum>
+        public string Example
+        {
+            get { return string.Format(RTFDB.Properties.Resources.IDSExampleXor, Name); }
+        }
+    }
+
+    /// <sum>
+    /// Represents a single RTXorFunction.
+    /// </sum>
+    public class RTXorFunction : RTFunctionBase
+    {
+        /// <inheritdoc />
+        internal RTXorFunction(ILO.Engine.IRTFormulaDBWrapper mf, RTFormulaChannel channel,
+            ParseStackItems.RTParseStackItem[] operands, IRTFunctionInfo functionInfo)
+            : base(mf, channel, operands, functionInfo)
+        {
+        }
+
+        /// <inheritdoc />
+        protected override ILO.Engine.CtrlRTFormulaDBOperation Operation
+        {
+            // The engine operation for boolean exclusive-or.
+            get { return ILO.Engine.CtrlRTFormulaDBOperation.CRTFDB_OPERATION_BOOLEAN_XOR; }
+        }
+    }
+}

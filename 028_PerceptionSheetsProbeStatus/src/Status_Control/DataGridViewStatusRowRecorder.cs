@@ -1,0 +1,42 @@
+using Perception.ILO.Engine;
+using System;
+
+namespace Perception.Sheets.ProbeStatus.Status_Control
+{
+    /// <summary>
+    /// Row for one recorder, indented two spaces under its mainframe.
+    /// </summary>
+    class DataGridViewStatusRowRecorder : DataGridViewStatusRow
+    {
+        public DataGridViewStatusRowRecorder()
+            : this(null)
+        {
+        }
+
+        public DataGridViewStatusRowRecorder(RemoteProbeStatusControl parent)
+            : this(parent, null)
+
+        {
+        }
+
+        public DataGridViewStatusRowRecorder(RemoteProbeStatusControl parent, CtrlRecorder recorder)
+            : base(parent)
+        {
+            String mainFrameName = "Unknown";
+            String recorderName = "Unknown";
+
+            // Only the recorder is null-checked; a recorder with a null MainFrame throws here.
+            if (recorder != null)
+            {
+                recorderName = recorder.PhysicalName;
+                mainFrameName = recorder.MainFrame.PhysicalName;
+            }
+
+            this.m_Type = RowType.Recorder;
+            HeaderCell.Value = "  " + recorderName;
+            // Example: "MF1 - Rec A".
+            HeaderCell.ToolTipText = mainFrameName + " - " + recorderName;
+        }
+
+    }
+}
