@@ -1,0 +1,7 @@
+// Stand-in for the Hbm.Api device library (simulated QuantumX system): a ButterworthFir low-pass filter.
+namespace Hbm.Api.Common.Entities.Filters
+{
+    public class ButterworthFirFilter : Filter
+    {
+    }
+}
