@@ -149,7 +149,7 @@ namespace Perception.Scripting
         private bool CheckSpecialKey(IWin32Window owner, IRecording itfActiveRecording, out string cError, out bool bResult)
         {
             bResult = true;
-            if (Convert.ToBoolean(User32.GetKeyState(VK.SHIFT) & 0x1000))
+            if (Convert.ToBoolean(User32.GetKeyState(VK.SHIFT) & 0x8000))
             {
                 // SHIFT
                 var buildedItem = FolderNameBuilder.Build(m_folderNameBuilder, itfActiveRecording);
@@ -168,7 +168,7 @@ namespace Perception.Scripting
             }
 
 
-            if (Convert.ToBoolean(User32.GetKeyState(VK.MENU) & 0x1000))
+            if (Convert.ToBoolean(User32.GetKeyState(VK.MENU) & 0x8000))
             {
                 // ALT
                 var buildedItem = CopyFileNameBuilder.Build(m_copyFileNameBuilder, itfActiveRecording);

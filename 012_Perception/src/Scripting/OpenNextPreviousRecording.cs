@@ -96,7 +96,7 @@ namespace Perception.Scripting
 
       // In the first/last branch bFirst is !Next, so the next action jumps to the last file and
       // the previous action to the first.
-      if (Convert.ToBoolean(User32.GetKeyState(VK.SHIFT) & 0x1000)) // check if shift was pressed
+      if (Convert.ToBoolean(User32.GetKeyState(VK.SHIFT) & 0x8000)) // check if shift was pressed
       {
         // User pressed shift with script. Open the first or last recording depending on Next value.
         ofilename = GetFirstOrLastRecordingFile(!this.Next, this.m_FileSorting);

@@ -168,7 +168,7 @@ namespace Perception.UserKeys.Scripting
 			}
 			// When the tested bit of the Control key state is set, the key press re-captures the
 			// active display's layout instead of restoring it.
-			if (Convert.ToBoolean((uint)User32.GetKeyState(VK.VK_CONTROL) & 0x1000u))
+			if (Convert.ToBoolean((uint)User32.GetKeyState(VK.CONTROL) & 0x8000u))
 			{
 				string displayAsXMLString = GetDisplayAsXMLString(activeDisplay);
 				// An empty capture keeps the previous layout but still counts as executed.

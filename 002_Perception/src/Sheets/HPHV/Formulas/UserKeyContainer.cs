@@ -167,7 +167,7 @@ namespace Perception.Sheets.HPHV.Formulas
 
             // The save-to-file and load-from-file items are shown only when this bit of the Shift
             // key state is set as the menu opens. Otherwise they are hidden, not just disabled.
-            if (Convert.ToBoolean(User32.GetKeyState(VK.SHIFT) & 0x1000))
+            if (Convert.ToBoolean(User32.GetKeyState(VK.SHIFT) & 0x8000))
             {
                 ToolStripMenuItemSavekeysTo.Available = true;
                 ToolStripMenuItemLoadFrom.Available = true;
