@@ -2,6 +2,7 @@
 // (when the source offers them through IConnectionPointContainer) to its own _IPoolEntryEvents sinks.
 using System;
 using System.Runtime.InteropServices.ComTypes;
+using PerceptionCommon;
 using RecordingInterface;
 
 namespace DataSrcManager

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 using System.Text.RegularExpressions;
+using PerceptionCommon;
 using RecordingInterface;
 
 namespace DataSrcManager

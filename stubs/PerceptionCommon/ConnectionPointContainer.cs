@@ -1,11 +1,11 @@
-// Part of the RecordingInterface stand-in: a plain managed IConnectionPointContainer, so that objects
+// Part of the PerceptionCommon stand-in: a plain managed IConnectionPointContainer, so that objects
 // of the stand-ins (pool entries, data sources, engine objects) raise their COM event interfaces to
 // sinks that advise through FindConnectionPoint, as the callers do.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices.ComTypes;
 
-namespace RecordingInterface
+namespace PerceptionCommon
 {
     public class ConnectionPointContainer : IConnectionPointContainer
     {
