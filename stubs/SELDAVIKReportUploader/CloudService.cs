@@ -41,10 +41,10 @@ namespace SELDAVIKReportUploader
             {
                 throw new UnauthorizedAccessException("The upload access was not given by this service.");
             }
+            long length = content.CanSeek ? content.Length - content.Position : 0;
             using (FileStream target = File.Create(Path.Combine(access, Path.GetFileName(name))))
             {
                 var buffer = new byte[81920];
-                long length = content.CanSeek ? content.Length - content.Position : 0;
                 int read;
                 while ((read = content.Read(buffer, 0, buffer.Length)) > 0)
                 {
