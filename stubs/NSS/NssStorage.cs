@@ -1,0 +1,138 @@
+// Part of the NSS stand-in: one storage over an OpenMcdf storage. The root storage owns the file:
+// Dispose (or the finalizer) closes it. Each storage keeps its streams' property blocks in a hidden
+// stream, which the element listing leaves out.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using OpenMcdf;
+
+namespace Perception.NSS
+{
+    internal class NssStorage : INSSStorage, IDisposable
+    {
+        private const string PropertiesStream = "\u0001NssProperties";
+
+        private readonly Storage m_Storage;
+        private readonly RootStorage m_Root;
+
+        internal NssStorage(Storage storage)
+        {
+            m_Storage = storage;
+            m_Root = storage as RootStorage;
+        }
+
+        ~NssStorage()
+        {
+            Dispose();
+        }
+
+        public void Dispose()
+        {
+            if (m_Root == null)
+                return;
+            try { m_Root.Dispose(); }
+            catch (ObjectDisposedException) { }
+            GC.SuppressFinalize(this);
+        }
+
+        public void OpenStorage(string Name, nssFlags Flags, out INSSStorage Storage)
+        {
+            Storage s;
+            Storage = m_Storage.TryOpenStorage(Name, out s) ? new NssStorage(s) : null;
+        }
+
+        public void CreateStorage(string Name, nssFlags Flags, out INSSStorage Storage)
+        {
+            Storage s;
+            if (!m_Storage.TryOpenStorage(Name, out s))
+                s = m_Storage.CreateStorage(Name);
+            Storage = new NssStorage(s);
+        }
+
+        public void OpenStream(string Name, nssFlags Flags, out INSSStream Stream)
+        {
+            CfbStream s;
+            Stream = m_Storage.TryOpenStream(Name, out s) ? new NssStream(this, Name, s) : null;
+        }
+
+        public void CreateStream(string Name, nssFlags Flags, out INSSStream Stream)
+        {
+            if (m_Storage.ContainsEntry(Name))
+                DestroyElement(Name);
+            Stream = new NssStream(this, Name, m_Storage.CreateStream(Name));
+        }
+
+        public void DestroyElement(string Name)
+        {
+            m_Storage.Delete(Name);
+            Dictionary<string, byte[]> props = ReadProperties();
+            if (props.Remove(Name))
+                WriteProperties(props);
+        }
+
+        private List<EntryInfo> Elements()
+        {
+            return m_Storage.EnumerateEntries().Where(e => !e.Name.StartsWith("\u0001")).ToList();
+        }
+
+        public void GetElementCount(ref int Count)
+        {
+            Count = Elements().Count;
+        }
+
+        public void GetElementInfo(int Index, ref string Name, ref nssFlags Flags, ref long Size, ref long ModificationTime)
+        {
+            EntryInfo e = Elements()[Index - 1];
+            Name = e.Name;
+            Flags = 0;
+            Size = e.Length;
+            ModificationTime = e.ModifiedTime.ToFileTimeUtc();
+        }
+
+        public void Flush()
+        {
+            if (m_Root != null)
+                m_Root.Flush();
+        }
+
+        internal byte[] GetProperties(string name)
+        {
+            byte[] p;
+            return ReadProperties().TryGetValue(name, out p) ? p : new byte[0];
+        }
+
+        internal void SetProperties(string name, byte[] properties)
+        {
+            Dictionary<string, byte[]> props = ReadProperties();
+            props[name] = properties;
+            WriteProperties(props);
+        }
+
+        private Dictionary<string, byte[]> ReadProperties()
+        {
+            Dictionary<string, byte[]> props = new Dictionary<string, byte[]>();
+            CfbStream s;
+            if (!m_Storage.TryOpenStream(PropertiesStream, out s))
+                return props;
+            using (BinaryReader r = new BinaryReader(s, Encoding.Unicode))
+                while (s.Position < s.Length)
+                    props[r.ReadString()] = r.ReadBytes(r.ReadInt32());
+            return props;
+        }
+
+        private void WriteProperties(Dictionary<string, byte[]> props)
+        {
+            if (m_Storage.ContainsEntry(PropertiesStream))
+                m_Storage.Delete(PropertiesStream);
+            using (BinaryWriter w = new BinaryWriter(m_Storage.CreateStream(PropertiesStream), Encoding.Unicode))
+                foreach (KeyValuePair<string, byte[]> p in props)
+                {
+                    w.Write(p.Key);
+                    w.Write(p.Value.Length);
+                    w.Write(p.Value);
+                }
+        }
+    }
+}
