@@ -1,8 +1,9 @@
 // Stand-in for the board library KTAPI: the board's hardware watchdog, simulated in memory. The timer counts
 // down from the count set by SetWatchDogTimer in the unit set by SetWDTimerInterval; each SetWatchDogTimer
 // reloads it (the kick). While enabled, a count that runs out is an expiry: the board would reset the
-// computer. Here the expiry is kept (Expired), reported through Trace and appended to SystemActions.log in the
-// folder that PERCEPTION_WIN32_RECORDS names (else <local application data>/Perception.Win32); nothing resets.
+// computer. Here the expiry is kept (Expired), reported through Trace and on the standard error, and appended
+// to SystemActions.log in the folder that PERCEPTION_WIN32_RECORDS names (else <local application
+// data>/Perception.Win32); nothing resets.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -112,6 +113,7 @@ namespace TALBEVIO.IntegratedSystem.KTApi
             string line = string.Format("{0:yyyy-MM-dd HH:mm:ss.fff} pid {1}: KTAPI watchdog expired after {2} s: the board resets the computer (recorded, not done on this machine)",
                 DateTime.Now, Process.GetCurrentProcess().Id, TimerCount);
             Trace.TraceWarning(line);
+            Console.Error.WriteLine(line);
             string folder = Environment.GetEnvironmentVariable("PERCEPTION_WIN32_RECORDS");
             if (string.IsNullOrEmpty(folder))
                 folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Perception.Win32");

@@ -1,7 +1,8 @@
 // Part of the Windows API stand-in: the record of the system actions that must not happen on this machine
 // (reboot, moves scheduled for the next reboot, firewall rules). Each request is appended as one line to
 // SystemActions.log in the folder that the environment variable PERCEPTION_WIN32_RECORDS names, else in
-// <local application data>/Perception.Win32, and reported through Trace; the action itself is never done.
+// <local application data>/Perception.Win32, and reported through Trace and on the standard error; the action
+// itself is never done.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -34,6 +35,7 @@ namespace Perception.Win32
                 File.AppendAllText(file, line + Environment.NewLine);
             }
             Trace.TraceWarning(line);
+            Console.Error.WriteLine(line);
         }
     }
 }

@@ -39,9 +39,21 @@ namespace Perception.Win32
             SystemActions.Record("User32.Reboot: restart of the computer");
         }
 
+        /// <summary>The active form; without a window manager (Xvfb) the open form that holds the focus.</summary>
         public static IntPtr GetActiveWindow()
         {
             Form form = Form.ActiveForm;
+            if (form == null)
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    if (open.ContainsFocus)
+                    {
+                        form = open;
+                        break;
+                    }
+                }
+            }
             return form != null ? form.Handle : IntPtr.Zero;
         }
 

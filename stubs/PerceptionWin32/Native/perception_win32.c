@@ -2,7 +2,9 @@
  * that import user32 and kernel32 directly (Mono dllmap entries in the calling assembly's .config point
  * their imports here).
  * - keybd_event: a key press or release on the X display ($DISPLAY) through the XTest extension (libX11
- *   and libXtst are loaded when first needed); returns 0 where there is no display or no XTest.
+ *   and libXtst are loaded when first needed); returns 0 where there is no display or no XTest. X repeats
+ *   a key that stays down, Windows does not repeat an injected key-down: so a key-down of Tab is sent as a
+ *   press and a release (one key stroke), while Shift, Control and Alt stay down until their key-up.
  * - LoadLibrary: loads a shared library, first from this library's folder (the program folder, as Windows
  *   looks first in the program's folder), then through the system's search path; returns 0 if none loads. */
 #define _GNU_SOURCE
@@ -63,7 +65,11 @@ int keybd_event(unsigned char bVk, unsigned char bScan, unsigned int dwFlags, lo
     unsigned char keycode = s_keysymToKeycode(s_display, keysym);
     if (!keycode)
         return 0;
-    s_fakeKeyEvent(s_display, keycode, (dwFlags & KEYEVENTF_KEYUP) ? 0 : 1, 0);
+    int modifier = bVk >= 0x10 && bVk <= 0x12;
+    if (!(dwFlags & KEYEVENTF_KEYUP))
+        s_fakeKeyEvent(s_display, keycode, 1, 0);
+    if ((dwFlags & KEYEVENTF_KEYUP) || !modifier)
+        s_fakeKeyEvent(s_display, keycode, 0, 0);
     s_flush(s_display);
     return 1;
 }
