@@ -369,7 +369,7 @@ namespace Perception.CommonApi.APIWrapper
                             message += string.Format(": {0}", problems[0].Message);
                             Logger.LogProblems(problems);
                         }
-                        percLib32.PERC_LOG(message, percLib32.PercLogCategory.ePercLogCategory_Error);
+                        percLib32.PERC_LOG(message, percLib32.PercLogCategory.Error);
                         throw new COMException(message, -2130299381);
                     }
                     else

@@ -98,7 +98,7 @@ namespace Perception.Driver.CommonAPI
         {
             // Fails when the connection parameters are null or empty, but still returns whatever
             // value is held.
-            percLib32.PERC_ASSERT((m_ConnectParameters != null && m_ConnectParameters.Length > 0), "Unable to return a valid communication address!", percLib32.PercSeverity.fail);
+            percLib32.PERC_ASSERT((m_ConnectParameters != null && m_ConnectParameters.Length > 0), "Unable to return a valid communication address!", percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             bstrAddress = m_ConnectParameters;
         }
 
@@ -368,8 +368,8 @@ namespace Perception.Driver.CommonAPI
                 {
                     return;
                 }
-                percLib32.PERC_ASSERT(this.IsPtpTransportValid(ptpTimeSource.TransportMode), string.Format("IPv4 was not set for PTP!, UUID: {0}", UUID), percLib32.PercSeverity.fail);
-                percLib32.PERC_ASSERT(this.IsPtpDelayValid(ptpTimeSource.DelayMechanism), string.Format("E2E delay mechanism was not set for PTP!, UUID: {0}", UUID), percLib32.PercSeverity.fail);
+                percLib32.PERC_ASSERT(this.IsPtpTransportValid(ptpTimeSource.TransportMode), string.Format("IPv4 was not set for PTP!, UUID: {0}", UUID), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
+                percLib32.PERC_ASSERT(this.IsPtpDelayValid(ptpTimeSource.DelayMechanism), string.Format("E2E delay mechanism was not set for PTP!, UUID: {0}", UUID), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
             else if (SyncSource == PlazaMasterTmbSyncSource.PlazaMasterTmbAuto)
             {
@@ -1018,8 +1018,8 @@ namespace Perception.Driver.CommonAPI
                 return false;
             }
 
-            percLib32.PERC_ASSERT(xmlUUID == UUID, String.Format("Unexpected UUID in XML: {0}, expected: {1}", Parameters, UUID), percLib32.PercSeverity.fail);
-            percLib32.PERC_ASSERT(xmlIPAddress == IPAddress, String.Format("Unexpected IP address in XML: {0}, expected: {1}", Parameters, IPAddress), percLib32.PercSeverity.fail);
+            percLib32.PERC_ASSERT(xmlUUID == UUID, String.Format("Unexpected UUID in XML: {0}, expected: {1}", Parameters, UUID), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
+            percLib32.PERC_ASSERT(xmlIPAddress == IPAddress, String.Format("Unexpected IP address in XML: {0}, expected: {1}", Parameters, IPAddress), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             try
             {
@@ -1198,7 +1198,7 @@ namespace Perception.Driver.CommonAPI
                 {
                     logConnection("Starting connection attempt " + loopCnt.ToString());
                     percLib32.PERC_ASSERT(m_DrvCommonScannedMF.IsConnectable, String.Format("QX: Mainframe {0} (UUID:{1}) at IP {2} reports itself as NOT connectable.",
-                    m_DrvCommonScannedMF.Name, m_DrvCommonScannedMF.UUID, m_DrvCommonScannedMF.IPAddress), percLib32.PercSeverity.fail);
+                    m_DrvCommonScannedMF.Name, m_DrvCommonScannedMF.UUID, m_DrvCommonScannedMF.IPAddress), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
                     connected = m_DrvCommonScannedMF.Connect();
 
@@ -1281,8 +1281,8 @@ namespace Perception.Driver.CommonAPI
                 return false;
             }
 
-            percLib32.PERC_ASSERT(xmlUUID == UUID, String.Format("Unexpected UUID in XML: {0}", m_strConnectionParameters), percLib32.PercSeverity.fail);
-            percLib32.PERC_ASSERT(xmlIPAddress == IPAddress, String.Format("Unexpected IP address in XML: {0}", m_strConnectionParameters), percLib32.PercSeverity.fail);
+            percLib32.PERC_ASSERT(xmlUUID == UUID, String.Format("Unexpected UUID in XML: {0}", m_strConnectionParameters), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
+            percLib32.PERC_ASSERT(xmlIPAddress == IPAddress, String.Format("Unexpected IP address in XML: {0}", m_strConnectionParameters), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             // Recorders are cleaned up and cleared under the poll lock, matching the snapshot
             // taken in PollInternal.
@@ -1313,7 +1313,7 @@ namespace Perception.Driver.CommonAPI
                 else
                 {
                     DrvCommonConfigurationMonitor monitor = m_ConfigMonitor as DrvCommonConfigurationMonitor;
-                    percLib32.PERC_ASSERT(monitor != null, "Missing reference to DrvCommonConfigurationMonitor", percLib32.PercSeverity.fail);
+                    percLib32.PERC_ASSERT(monitor != null, "Missing reference to DrvCommonConfigurationMonitor", percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
                     if (monitor != null)
                     {
@@ -1806,7 +1806,7 @@ namespace Perception.Driver.CommonAPI
                 PlazaEntryEnabled.PlazaEntryEnabled,
                 PlazaEntryEnabled.PlazaEntryDisabled };
 
-            percLib32.PERC_ASSERT(iValueList.Length == iValueUsageList.Length, "Every item in the capabilitylist should contain an element in the usage list.", percLib32.PercSeverity.fail);
+            percLib32.PERC_ASSERT(iValueList.Length == iValueUsageList.Length, "Every item in the capabilitylist should contain an element in the usage list.", percLib32.PercSeverity.PERC_SEVERITY_ERROR);
         }
 
         private PlazaEntryEnabled GetDeviceGPS_SyncSource_Capability()
@@ -1910,8 +1910,8 @@ namespace Perception.Driver.CommonAPI
                 return progress; //early exit
             }
 
-            percLib32.PERC_ASSERT(xmlUUID == UUID, String.Format("Unexpected UUID in XML: {0}", m_ConnectParameters), percLib32.PercSeverity.fail);
-            percLib32.PERC_ASSERT(IPAddress == m_DrvCommonScannedMF.IPAddress, String.Format("Unexpected IP address in XML: {0}", m_ConnectParameters), percLib32.PercSeverity.fail);
+            percLib32.PERC_ASSERT(xmlUUID == UUID, String.Format("Unexpected UUID in XML: {0}", m_ConnectParameters), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
+            percLib32.PERC_ASSERT(IPAddress == m_DrvCommonScannedMF.IPAddress, String.Format("Unexpected IP address in XML: {0}", m_ConnectParameters), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             string Name = XMLHelper.GetMainframeNameFromXML(m_ConnectParameters);
 

@@ -426,7 +426,7 @@ namespace Perception.Driver.CommonAPI
                             }
                             catch (Exception ex)
                             {
-                                percLib32.PERC_LOG(String.Format("*** Communication with device lost! UUID: {0}, ex: {1} ***", UUID, ex.Message), percLib32.PercLogCategory.PercLogCategory_Error);
+                                percLib32.PERC_LOG(String.Format("*** Communication with device lost! UUID: {0}, ex: {1} ***", UUID, ex.Message), percLib32.PercLogCategory.Error);
                             }
 
                             if (supports)

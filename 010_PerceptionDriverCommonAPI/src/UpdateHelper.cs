@@ -135,7 +135,7 @@ namespace Perception.Driver.CommonAPI
                 return;
             }
 
-            percLib32.PERC_LOG("StopReceivePackageVersionInformation()", percLib32.PercLogCategory.Common);
+            percLib32.PERC_LOG("StopReceivePackageVersionInformation()", percLib32.PercLogCategory.Information);
 
             // Do state transition.
 
@@ -190,7 +190,7 @@ namespace Perception.Driver.CommonAPI
                         percLib32.PERC_LOG(string.Format("ReceiveUpdateStatusInformation {0:X12} {1} {2}% {3}%{4}{5}{6} '{7}'",
                             devId, status.TaskName, status.TaskProgress, status.OverallProgress,
                             status.Success ? " success" : string.Empty, status.Rebooting ? " rebooting" : string.Empty,
-                            status.Finished ? " finished" : string.Empty, status.ErrorMessage), percLib32.PercLogCategory.Common);
+                            status.Finished ? " finished" : string.Empty, status.ErrorMessage), percLib32.PercLogCategory.Information);
                     }
                 }
 
@@ -252,7 +252,7 @@ namespace Perception.Driver.CommonAPI
                 return;
             }
 
-            percLib32.PERC_LOG("StopReceiveUpdateStatusInformation()", percLib32.PercLogCategory.Common);
+            percLib32.PERC_LOG("StopReceiveUpdateStatusInformation()", percLib32.PercLogCategory.Information);
 
             // Do state transition.
 
@@ -313,7 +313,7 @@ namespace Perception.Driver.CommonAPI
 
                 int devId = GetDevIdFromUuid(prescanResult.Uuid);
                 percLib32.PERC_LOG(string.Format("IHBMUpdateDll.ConnectDevice {0:X12} {1} ({2} services)",
-                    prescanResult.Uuid, prescanResult.IpAddress, prescanResult.IsNoServiceAvailable ? 0 : prescanResult.Services.Length), percLib32.PercLogCategory.Common);
+                    prescanResult.Uuid, prescanResult.IpAddress, prescanResult.IsNoServiceAvailable ? 0 : prescanResult.Services.Length), percLib32.PercLogCategory.Information);
                 var services = prescanResult.Services;
                 if (prescanResult.IsNoServiceAvailable)
                 {
@@ -388,7 +388,7 @@ namespace Perception.Driver.CommonAPI
                 {
                     // Disconnect the device.
 
-                    percLib32.PERC_LOG(string.Format("IHBMUpdateDll.DisconnectDevice {0:X12}", prescanResult.Uuid), percLib32.PercLogCategory.Common);
+                    percLib32.PERC_LOG(string.Format("IHBMUpdateDll.DisconnectDevice {0:X12}", prescanResult.Uuid), percLib32.PercLogCategory.Information);
                     result = IHBMUpdateDll.DisconnectDevice(GetDevIdFromUuid(prescanResult.Uuid));
                     if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
                     {
@@ -435,7 +435,7 @@ namespace Perception.Driver.CommonAPI
 
             // Load the package file
 
-            percLib32.PERC_LOG(string.Format("IHBMUpdateDll.LoadCollection() '{0}'", fileName), percLib32.PercLogCategory.Common);
+            percLib32.PERC_LOG(string.Format("IHBMUpdateDll.LoadCollection() '{0}'", fileName), percLib32.PercLogCategory.Information);
             EQXUpdateResult result = IHBMUpdateDll.LoadCollection(fileName);
             if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
             {
@@ -451,7 +451,7 @@ namespace Perception.Driver.CommonAPI
             {
                 ConnectAll();
 
-                percLib32.PERC_LOG(string.Format("IHBMUpdateDll.RequestCollectionImageVersion()", new object[] { }), percLib32.PercLogCategory.Common);
+                percLib32.PERC_LOG(string.Format("IHBMUpdateDll.RequestCollectionImageVersion()", new object[] { }), percLib32.PercLogCategory.Information);
                 // Any failure after loading routes through the stop method, which disconnects and
                 // finishes instead of throwing.
                 result = IHBMUpdateDll.RequestCollectionImageVersion(m_CollectImageVersionCallbackSink.Callback, 10);
@@ -483,7 +483,7 @@ namespace Perception.Driver.CommonAPI
             {
                 ConnectAll(isForceUpdateOnSame, isForceUpdateOnDifferent);
 
-                percLib32.PERC_LOG(string.Format("IHBMUpdateDll.Initiate()", new object[] { }), percLib32.PercLogCategory.Common);
+                percLib32.PERC_LOG(string.Format("IHBMUpdateDll.Initiate()", new object[] { }), percLib32.PercLogCategory.Information);
                 var result = IHBMUpdateDll.Initiate(m_StatusCallbackSink.Callback, 10);
                 if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
                 {

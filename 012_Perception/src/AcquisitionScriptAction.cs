@@ -286,7 +286,7 @@ namespace Perception
             if (context != null)
                 actionResult = context.NotifyUser(this, message, actionResult);
             else
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.Error);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             return actionResult;
         }

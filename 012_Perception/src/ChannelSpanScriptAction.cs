@@ -118,7 +118,7 @@ namespace Perception
             {
                 // Without a context there is only the assert, and the given result is returned
                 // unchanged.
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.SEVERITY_ERROR);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
 
             return actionResult;

@@ -41,7 +41,7 @@ namespace Perception
             }
             else
             {
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.SEVERITY_ERROR);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
 
             return actionResult;

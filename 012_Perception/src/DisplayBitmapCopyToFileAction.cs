@@ -85,7 +85,7 @@ namespace Perception
             }
             else
             {
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.Failure);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
             return actionResult;
         }

@@ -166,7 +166,7 @@ namespace Perception
             string strMsg = sb.ToString();
             if (!string.IsNullOrEmpty(strMsg))
             {
-                Perception.Win32.percLib32.PERC_LOG(strMsg, percLib32.PercLogCategory.CAT_ERROR);
+                Perception.Win32.percLib32.PERC_LOG(strMsg, percLib32.PercLogCategory.Error);
             }
         }
 

@@ -53,7 +53,7 @@ namespace Perception
             }
             else
             {
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.Failure);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
             return actionResult;
         }

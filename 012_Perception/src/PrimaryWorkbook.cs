@@ -286,7 +286,7 @@ namespace Perception
 					return false;
 
 				default:
-					percLib32.PERC_ASSERT(false, string.Format("Unhandled action {0} in switch statement", UpdatePerformanceManager.CurrentAction), percLib32.PercSeverity.Error);
+					percLib32.PERC_ASSERT(false, string.Format("Unhandled action {0} in switch statement", UpdatePerformanceManager.CurrentAction), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 					return false;
 			}
 		}

@@ -81,7 +81,7 @@ namespace Perception
 		    // lines.
 		    Task.Run( ( ) =>
 		    {
-		        percLib32.PERC_LOG( "Starting Perception...", percLib32.PercLogCategory.Info );
+		        percLib32.PERC_LOG( "Starting Perception...", percLib32.PercLogCategory.Information );
 		        return;
 		    } );
 
@@ -937,7 +937,7 @@ namespace Perception
 
 				if ( ProgramProvider.SilentMode )
 				{
-					percLib32.PERC_LOG( "Perception set to silent mode", percLib32.PercLogCategory.Info );
+					percLib32.PERC_LOG( "Perception set to silent mode", percLib32.PercLogCategory.Information );
 				}
 
 				// Set hardware platform

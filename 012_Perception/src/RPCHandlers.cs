@@ -525,7 +525,7 @@ namespace Perception
                 {
                     Value = 0; // Value of 0 if the workbench is successfully created.
                 }
-                else if (loadResult == Enumerations.EntryType.Failure)
+                else if (loadResult == Enumerations.EntryType.Error)
                 {
                     Value = -1001; // Value of -1001 if the workbook fails to be loaded.
                 }
@@ -583,7 +583,7 @@ namespace Perception
                 {
                     Value = 0; // Value of 0 if the workbench is successfully created.
                 }
-                else if (loadResult == Enumerations.EntryType.Failure)
+                else if (loadResult == Enumerations.EntryType.Error)
                 {
                     Value = -1001; // Value of -1001 if the workbook fails to be loaded.
                 }
@@ -650,13 +650,13 @@ namespace Perception
         {
             switch (e.EntryType)
             {
-                case Enumerations.EntryType.Failure:
+                case Enumerations.EntryType.Error:
                     // Only the first problem counts: after a Failure or Warning is recorded, later
                     // entries leave it unchanged.
                     if (((Enumerations.EntryType)m_objCommandResult == Enumerations.EntryType.Success))
                     {
                         // Set result code to error if we haven't set any errors yet.
-                        m_objCommandResult = Enumerations.EntryType.Failure;
+                        m_objCommandResult = Enumerations.EntryType.Error;
                     }
 
                     break;

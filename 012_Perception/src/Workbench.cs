@@ -349,7 +349,7 @@ namespace Perception
 			if (m_dlgProgress != null) m_dlgProgress.SkippableProgress(e.SkipPossible);
 
 			if (m_lstTempProgress == null) m_lstTempProgress = new List<ProgressEventArgs>(5);
-			ProgressEventArgs pea = new ProgressEventArgs(e.Progress, e.Action, e.ActionLocal, "Engine", EntryType.Info, e.Progress);
+			ProgressEventArgs pea = new ProgressEventArgs(e.Progress, e.Action, e.ActionLocal, "Engine", EntryType.Information, e.Progress);
 			m_lstTempProgress.Add(pea);
 
 			if (m_dlgProgress == null || m_dlgProgress.IsDisposed) return;

@@ -3383,7 +3383,7 @@ namespace Perception
 			// The loading of this PerceptionWorkbook begins to proceed.
 			ProgressNotifier.Notify("LoadVwb", new Perception.Common.EventArgs.ProgressNotifierEventArgs(0, 
 				string.Format(Tools.GetInvariantResourceString(VwbProgress.Resources.ResourceManager, "IDS_LOAD_WORKBOOK"), m_strUserName), 
-				string.Format(VwbProgress.Resources.IDS_LOAD_WORKBOOK, m_strUserName), "Workbook", EntryType.INFO));
+				string.Format(VwbProgress.Resources.IDS_LOAD_WORKBOOK, m_strUserName), "Workbook", EntryType.Information));
 
 			// If WindowState is maximized, use the RestoreBounds as Location & Size when minimized or normal, and fix to set the
 			// restored bounds correctly after the form is loaded.
@@ -3479,7 +3479,7 @@ namespace Perception
 			// This workbook is done with loading.
 			ProgressNotifier.Notify("LoadVwb", new Perception.Common.EventArgs.ProgressNotifierEventArgs(0, 
 				string.Format(Tools.GetInvariantResourceString(VwbProgress.Resources.ResourceManager, "IDS_LOAD_WORKBOOK_END"), m_strUserName), 
-				string.Format(VwbProgress.Resources.IDS_LOAD_WORKBOOK_END, m_strUserName), "Workbook", EntryType.INFO));
+				string.Format(VwbProgress.Resources.IDS_LOAD_WORKBOOK_END, m_strUserName), "Workbook", EntryType.Information));
 		}
 
 		private bool CSI_Allowed()

@@ -267,7 +267,7 @@ namespace Perception.RTFormulaDatabase
             {
                 // Every EndFormulaUpdate must follow a StartFormulaUpdate. A surplus call is
                 // asserted and then ignored, so the counter never goes below zero.
-                percLib32.PERC_ASSERT(m_NrOfFormulaUpdatesBusy > 0, string.Format("Unexpected EndDeploymentToMainframe method call"), percLib32.PercSeverity.FATAL_ERROR);
+                percLib32.PERC_ASSERT(m_NrOfFormulaUpdatesBusy > 0, string.Format("Unexpected EndDeploymentToMainframe method call"), percLib32.PercSeverity.PERC_SEVERITY_CRITICAL);
                 if (m_NrOfFormulaUpdatesBusy > 0)
                 {
                     m_NrOfFormulaUpdatesBusy--;

@@ -403,15 +403,15 @@ namespace Perception.UserKeys
       poolEntryType = PoolEntryType.Invalid;
       if (String.IsNullOrEmpty(DataSourceName)) return false;
       IDataManager DataMan = new DataManagerClass();
-      percLib32.PERC_ASSERT(DataMan != null, "GetDataSourceValue: Datamanager instance is NULL", percLib32.PercSeverity.severe_error);
+      percLib32.PERC_ASSERT(DataMan != null, "GetDataSourceValue: Datamanager instance is NULL", percLib32.PercSeverity.PERC_SEVERITY_CRITICAL);
       if (DataMan == null) return false;
       // False for an unknown name, a null entry or a null data source; true only when a value was
       // read, though that value itself may be null.
       if (!DataMan.PoolEntries.EntryExists(DataSourceName)) return false;
       DataSrcManager.PoolEntry WAMoPoolEntry = (DataSrcManager.PoolEntry)DataMan.PoolEntries[DataSourceName];
-      percLib32.PERC_ASSERT(WAMoPoolEntry != null, "GetDataSourceValue: Poolentry is NULL", percLib32.PercSeverity.severe_error);
+      percLib32.PERC_ASSERT(WAMoPoolEntry != null, "GetDataSourceValue: Poolentry is NULL", percLib32.PercSeverity.PERC_SEVERITY_CRITICAL);
       if (WAMoPoolEntry == null) return false;
-      percLib32.PERC_ASSERT(WAMoPoolEntry.DataSource != null, "GetDataSourceValue: Datasource is NULL", percLib32.PercSeverity.severe_error);
+      percLib32.PERC_ASSERT(WAMoPoolEntry.DataSource != null, "GetDataSourceValue: Datasource is NULL", percLib32.PercSeverity.PERC_SEVERITY_CRITICAL);
       if (WAMoPoolEntry.DataSource == null) return false; 
       poolEntryType = WAMoPoolEntry.EntryType;
       oValue = WAMoPoolEntry.DataSource.Value;
@@ -498,7 +498,7 @@ namespace Perception.UserKeys
           strRightE = RemoveQuotes(strRightE);
           return strLeftE.EndsWith(strRightE);
         default:
-          percLib32.PERC_ASSERT(true, "Unknown comparator in GetEvaluationResult(): " + comparator.ToString(), percLib32.PercSeverity.not_important);
+          percLib32.PERC_ASSERT(true, "Unknown comparator in GetEvaluationResult(): " + comparator.ToString(), percLib32.PercSeverity.percInformational);
           break;
       }
       // Reached only for an operator value without a case; an unknown comparator evaluates as

@@ -28,7 +28,7 @@ namespace Perception.Helpers
 
         void IDiagnosticsCallback.LogWarning(string message)
         {
-            percLib32.PERC_LOG(message, percLib32.PercLogCategory.Warning);
+            percLib32.PERC_LOG(message, percLib32.PercLogCategory.PERC_CATEGORY_WARNING);
         }
 
         void IDiagnosticsCallback.ReportException(Exception ex)

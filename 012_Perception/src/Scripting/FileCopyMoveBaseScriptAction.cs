@@ -363,7 +363,7 @@ namespace Perception.Scripting
             {
                 if (m_fileAsyncCopyMove.ThreadBusy)
                 {
-                    percLib32.PERC_ASSERT(false, "fileAsyncCopy is still busy", percLib32.PercSeverity.Error);
+                    percLib32.PERC_ASSERT(false, "fileAsyncCopy is still busy", percLib32.PercSeverity.PERC_SEVERITY_ERROR);
                 }
                 m_fileAsyncCopyMove.Dispose();
                 m_fileAsyncCopyMove = null;

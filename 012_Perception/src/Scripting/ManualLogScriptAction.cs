@@ -44,7 +44,7 @@ namespace Perception.Scripting
 			}
 			else
 			{
-				percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.ERROR);
+				percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 			}
 
 			return actionResult;

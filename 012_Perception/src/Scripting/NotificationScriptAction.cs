@@ -93,7 +93,7 @@ namespace Perception.Scripting
             }
             else
             {
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.error);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
             return actionResult;
         }

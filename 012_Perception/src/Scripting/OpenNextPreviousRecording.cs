@@ -483,7 +483,7 @@ namespace Perception.Scripting
       else
       {
         // if no context exists let the assert failure handle it
-        percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.perc_SEVERITY_ERROR);
+        percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
       }
 
       return actionResult;

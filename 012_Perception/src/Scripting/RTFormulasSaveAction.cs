@@ -112,7 +112,7 @@ namespace Perception.Scripting
             }
             else
             {
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_ERROR_ASSERT);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
 
             return actionResult;

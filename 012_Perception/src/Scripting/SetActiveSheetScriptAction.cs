@@ -66,7 +66,7 @@ namespace Perception.Scripting {
 				actionResult = context.NotifyUser(this, message, actionResult);
 			}
 			else {
-				percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity._WARNING);
+				percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.Warning);
 			}
 			return actionResult;
 		}

@@ -179,7 +179,7 @@ namespace Perception.Scripting {
 			if (context != null) {
 				actionResult = context.NotifyUser(this, message, actionResult);
 			} else {
-				Win32.percLib32.PERC_ASSERT(false, message, Win32.percLib32.PercSeverity._WARNING);
+				Win32.percLib32.PERC_ASSERT(false, message, Win32.percLib32.PercSeverity.Warning);
 			}
 			return actionResult;
 		}

@@ -144,7 +144,7 @@ namespace Perception.Scripting
             }
             else
             {
-                Perception.Win32.percLib32.PERC_ASSERT( false, message, Win32.percLib32.PercSeverity.Error );
+                Perception.Win32.percLib32.PERC_ASSERT( false, message, Win32.percLib32.PercSeverity.PERC_SEVERITY_ERROR );
             }
             return actionResult;
         }

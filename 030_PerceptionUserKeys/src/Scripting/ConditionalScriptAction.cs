@@ -344,7 +344,7 @@ namespace Perception.UserKeys.Scripting
       }
       else
       {
-        percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.percExclamation);
+        percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.Warning);
       }
 
       return actionResult;

@@ -186,7 +186,7 @@ namespace Perception.UserKeys.Scripting
             }
             else
             {
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.Info);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.percInformational);
             }
 
             return actionResult;

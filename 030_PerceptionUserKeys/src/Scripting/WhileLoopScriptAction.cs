@@ -101,7 +101,7 @@ namespace Perception.UserKeys.Scripting
             }
             // otherwise the message needs to be logged here.
             else
-                PercLib32.PERC_ASSERT(false, message, PercLib32.PercSeverity.Error);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             return actionResult;
         }

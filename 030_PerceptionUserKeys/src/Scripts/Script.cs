@@ -243,7 +243,7 @@ namespace Perception.UserKeys.Scripts
                 return context.NotifyUser(this, message, actionResult);
             }
 
-            percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.Error);
+            percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             return actionResult;
         }
 

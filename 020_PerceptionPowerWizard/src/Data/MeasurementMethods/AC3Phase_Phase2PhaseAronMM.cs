@@ -122,7 +122,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 return "u_12";
             else if (index == 1)
                 return "u_32";
-            percLib32.PERC_ASSERT(true, "Unknown index in GetVoltageChannelName(): " + index.ToString(), percLib32.PercSeverity.SEVERITY_ERROR);
+            percLib32.PERC_ASSERT(true, "Unknown index in GetVoltageChannelName(): " + index.ToString(), percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             return base.GetVoltageChannelName(index);
         }

@@ -131,7 +131,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             if (index == 0) return "u_12";
             if (index == 1) return "u_23";
             if (index == 2) return "u_31";
-            percLib32.PERC_ASSERT(true, "Unknown index in GetVoltageChannelName(): " + index, percLib32.PercSeverity.ERROR_SEVERITY);
+            percLib32.PERC_ASSERT(true, "Unknown index in GetVoltageChannelName(): " + index, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             return base.GetVoltageChannelName(index);
         }
 

@@ -314,7 +314,7 @@ namespace Perception.Sheets.HPHV.Formulas
             string strCategory = string.Format(
                 Properties.Resources.IDS_NOTIFICATION_CATEGORY,
                 Properties.Resources.IDS_USERNAME);
-            XmlTools.Enumerations.EntryType eType = XmlTools.Enumerations.EntryType.BreakerArr;
+            XmlTools.Enumerations.EntryType eType = XmlTools.Enumerations.EntryType.Sheet;
 
             Perception.Common.ProgressNotifier.Notify(
                 "LoadVwb",
