@@ -398,7 +398,19 @@ namespace Perception.Serialization
             {
                 return null;
             }
-            return Type.GetType(name, LoadAssembly, null, false);
+            try
+            {
+                return Type.GetType(name, LoadAssembly, FindType, false);
+            }
+            catch (Exception ex) when (ex is ArgumentException || ex is TypeLoadException || ex is IOException || ex is NullReferenceException)
+            {
+                return null;
+            }
+        }
+
+        private static Type FindType(Assembly assembly, string name, bool ignoreCase)
+        {
+            return assembly != null ? assembly.GetType(name, false, ignoreCase) : Type.GetType(name, false, ignoreCase);
         }
 
         private static Assembly LoadAssembly(AssemblyName name)

@@ -128,7 +128,7 @@ namespace Perception.Core.Conversion
 
                 // Rounding may reach the next prefix: 999.96 with 4 digits is 1.000 k.
                 int decimalsBefore = Decimals(scaled, digits, fixedDecimals);
-                if (System.Math.Abs(System.Math.Round(scaled, decimalsBefore)) >= 1000 && prefix < s_prefixes.Length - 1 && (exponent >= 0 ? (allowed & 2) != 0 : true))
+                if (System.Math.Abs(System.Math.Round(scaled, decimalsBefore, MidpointRounding.AwayFromZero)) >= 1000 && prefix < s_prefixes.Length - 1 && (exponent >= 0 ? (allowed & 2) != 0 : true))
                 {
                     prefix++;
                     scaled /= 1000;
@@ -136,7 +136,10 @@ namespace Perception.Core.Conversion
             }
 
             int decimals = Decimals(scaled, digits, fixedDecimals);
-            string text = System.Math.Round(scaled, decimals).ToString("F" + decimals, CultureInfo.CurrentCulture);
+            double rounded = System.Math.Round(scaled, decimals, MidpointRounding.AwayFromZero);
+            // Rounding may add a digit in front (9.9996 is 10.00): the decimals follow it.
+            decimals = System.Math.Min(decimals, Decimals(rounded, digits, fixedDecimals));
+            string text = System.Math.Round(rounded, decimals, MidpointRounding.AwayFromZero).ToString("F" + decimals, CultureInfo.CurrentCulture);
             if (trimmed && decimals > 0)
             {
                 string separator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
