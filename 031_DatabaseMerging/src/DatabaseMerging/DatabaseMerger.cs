@@ -109,7 +109,7 @@ namespace DatabaseMerging
                 {
                     // Equals compares boxed values, so this only matches when ParentIndex and
                     // GroupIndex have the same column type; an Int32 never equals an Int64 here.
-                    if (gr2["ParentIndex"].Equals(gr["GroupIndex"]))
+                    if (gr2["ParentIndex", DataRowVersion.Original].Equals(gr["GroupIndex"]))
                     {
                         gr2["ParentIndex"] = groupindex;
                     }
@@ -129,9 +129,11 @@ namespace DatabaseMerging
                     }
                 }
             }
-            // Only the temporary copy is deleted. When the merge database already was in the temp
-            // folder, tempDatabase is the input file itself, so that file is removed.
-            this.DeleteDb(tempDatabase);
+            // Only the temporary copy is deleted, never a merge database that lay in the temp folder.
+            if (!tempDatabase.Equals(MergeDatabase))
+            {
+                this.DeleteDb(tempDatabase);
+            }
             if (this.MergeFinished != null)
             {
                 this.MergeFinished(this, " Merging has finished ");
@@ -277,13 +279,13 @@ namespace DatabaseMerging
             return destinationSet;
         }
         /// <summary>
-        /// get a new sqlce database connection from database filename and current directory
+        /// get a new sqlce database connection from the database's full path
         /// </summary>
         /// <param name="database"></param>
         /// <returns></returns>
         private SqlCeConnection getSQLConnection(string database)
         {
-            string conn = "Data Source=|DataDirectory|" + database;
+            string conn = "Data Source=" + database;
             SqlCeConnection sqlce_conn = new SqlCeConnection(conn);
             return sqlce_conn;
         }
@@ -420,7 +422,7 @@ namespace DatabaseMerging
                     newColumns.Add("Table '" + tableName + "': Added column '" + dataColumn.ColumnName + "'.");
 
                     // Create a column
-                    var sql = "ALTER TABLE " + tableName + " ADD COLUMN " + dataColumn.ColumnName + " ";
+                    var sql = "ALTER TABLE " + tableName + " ADD " + dataColumn.ColumnName + " ";
 
                     // If the column is an integer, is primary key, and auto-increased
                     if (dataColumn.AutoIncrement)
@@ -442,7 +444,7 @@ namespace DatabaseMerging
                                 }
                                 else
                                 {
-                                    sql += dataColumn.DefaultValue.ToString();
+                                    sql += Convert.ToBoolean(dataColumn.DefaultValue) ? "1 " : "0 ";
                                 }
                                 break;
                             case "System.Byte":
@@ -475,7 +477,7 @@ namespace DatabaseMerging
                                 break;
                             case "System.Double":
                             case "System.Single":
-                                sql += "INT ";
+                                sql += "FLOAT ";
                                 if (!string.IsNullOrWhiteSpace(dataColumn.DefaultValue.ToString()))
                                 {
                                     sql += "DEFAULT " + dataColumn.DefaultValue.ToString();
@@ -493,7 +495,7 @@ namespace DatabaseMerging
                                 sql += "IMAGE";
                                 break;
                             case "System.Decimal":
-                                sql += "INT ";
+                                sql += "NUMERIC (18, 4) ";
                                 if (!string.IsNullOrWhiteSpace(dataColumn.DefaultValue.ToString()))
                                 {
                                     sql += "DEFAULT " + dataColumn.DefaultValue.ToString();

@@ -236,16 +236,16 @@ namespace DbConverter
             Object new_value = value;
             if (new_value.Equals(null) || new_value.ToString().Equals(String.Empty))
             {
-                // The default is applied first, but the AllowDBNull test below then overrides it:
-                // 0 when null is not allowed, null when it is.
-                if (column_metadata.HasDefault)
-                {
-                    new_value = column_metadata.DefaultValue;
-                    base.Changed = true;
-                }
                 if (!column_metadata.AllowDBNull)
                 {
-                    new_value = 0;
+                    if (column_metadata.HasDefault)
+                    {
+                        new_value = column_metadata.DefaultValue;
+                    }
+                    else
+                    {
+                        new_value = 0;
+                    }
                     base.Changed = true;
                 }
                 else
