@@ -35,16 +35,9 @@ namespace PerceptionMATLABNative
           // directory, which is passed to MWMCR below.
           string ctfFilePath= assembly.Location;
 
-          // Only the Windows separator is searched for, so the directory cut depends on a
-          // backslash-separated Location.
-          int lastDelimiter= ctfFilePath.LastIndexOf(@"\");
-
           // This trims the file name from the assembly path and keeps the directory without a
-          // trailing separator. For example, with "C:\Tools\bin\PerceptionMATLAB.dll" the last
-          // backslash is at index 12. Remove(12, 34 - 12) leaves "C:\Tools\bin". If the path holds
-          // no backslash, lastDelimiter is -1 and Remove throws ArgumentOutOfRangeException. The
-          // catch below then records that as the initialization failure.
-          ctfFilePath= ctfFilePath.Remove(lastDelimiter, (ctfFilePath.Length - lastDelimiter));
+          // trailing separator, whichever separator the platform uses.
+          ctfFilePath= Path.GetDirectoryName(ctfFilePath);
 
           string ctfFileName = "PerceptionMATLAB.ctf";
 

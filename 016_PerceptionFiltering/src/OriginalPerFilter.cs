@@ -187,7 +187,7 @@ namespace Perception.Filtering
                 double dSumZeros = 0;
                 for (int j = 0; j < m_NumberOfZeros; j++)
                 {
-                    dSumZeros += (m_aZeros[j] * aIOArrayZeros[j]);
+                    dSumZeros += (m_aZeros[m_NumberOfZeros - 1 - j] * aIOArrayZeros[j]);
                 }
                 dSumZeros *= dMult;
 
@@ -247,7 +247,7 @@ namespace Perception.Filtering
                     double dSumZeros = 0;
                     for (int j = 0; j < m_NumberOfZeros; j++)
                     {
-                        dSumZeros += (m_aZeros[j] * aIOArrayZeros[j]);
+                        dSumZeros += (m_aZeros[m_NumberOfZeros - 1 - j] * aIOArrayZeros[j]);
                     }
                     dSumZeros *= dMult;
 
@@ -536,7 +536,7 @@ namespace Perception.Filtering
         /// <returns>the number of samples</returns>
         public static int GetNumberofExtraPoints(int nrSamplesToFilter)
         {
-            int nExtraPoints = Math.Max(nrSamplesToFilter / 2, 400000);
+            int nExtraPoints = Math.Min(nrSamplesToFilter / 2, 400000);
             nExtraPoints = Math.Min(nExtraPoints, 400000);
             return nExtraPoints;
         }     

@@ -161,7 +161,7 @@ namespace Perception.Filtering {
                 //and get output value
                 double dOutval1 = 0.0;
                 for (int m = 0; m < m_NumberOfZeros; m++) {
-                    dOutval1 = dOutval1 + m_aZeros[m] * kernelState[m];
+                    dOutval1 = dOutval1 + m_aZeros[m_NumberOfZeros - 1 - m] * kernelState[m];
                 }
                 dOutval1 = dOutval1 * dInvGain;
 
@@ -393,7 +393,7 @@ namespace Perception.Filtering {
         //* Get the number of points to use past our actual sample set, to pad the data for filtering.
         //* The result is capped at 400000 extra samples.
         public static int GetNumberofExtraPoints(int nrSamplesToFilter) {
-            int maximumNumberOfZeroPadding = Math.Max(nrSamplesToFilter / 2, 400000);
+            int maximumNumberOfZeroPadding = Math.Min(nrSamplesToFilter / 2, 400000);
             maximumNumberOfZeroPadding = Math.Min(maximumNumberOfZeroPadding, 400000);
             return maximumNumberOfZeroPadding;
         }

@@ -369,7 +369,7 @@ namespace Perception.PhasorData.ViewModel
                     // Scales every arc so that the overrange arc sits at 1. With an overrange of
                     // 1.25, full scale 1.0 is drawn at 0.8. Only an exact 1.0 is marked as full
                     // scale.
-                    result.Add(new Magnitude(magnitude / overRange, magnitude == 1.0 ? MagnitudeGridType.FullScale : MagnitudeGridType.Grid));
+                    result.Add(new Magnitude(magnitude / overRange, magnitude == 1.0 ? MagnitudeGridType.Hundred : MagnitudeGridType.Standard));
                 }
 
                 // Overrange magnitude arc
