@@ -20,11 +20,11 @@ using Perception.Sheets;
 using Perception.EngineCommon;
 using Perception.Win32;
 
-using Engine = Perception.ILO.Engine;
 
 
 namespace Perception
 {
+	using Engine = Perception.ILO.Engine;
 	internal abstract class Misc
 	{
 		#region Mainframe extensions

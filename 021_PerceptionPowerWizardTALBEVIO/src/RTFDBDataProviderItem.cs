@@ -314,16 +314,16 @@ namespace Perception.PowerWizard.TALBEVIO
         {
             switch (resultType) 
             {
-                case CtrlRTFormulaDBResultType.Boolean:
-                case CtrlRTFormulaDBResultType.TriggerBoolean:
-                case CtrlRTFormulaDBResultType.XBoolean:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_InstantaneousBooleanValue:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_BooleanTimeOut:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_IntegrableBooleanValue: case CtrlRTFormulaDBResultType.RTFormulaDBResultType_ConstantLogicScalar:
                     return PWDataType.Boolean;
 
-                case CtrlRTFormulaDBResultType.Double:
-                case CtrlRTFormulaDBResultType.DoubleArray:
-                case CtrlRTFormulaDBResultType.XValueDouble:
-                case CtrlRTFormulaDBResultType.XDataDouble:
-                case CtrlRTFormulaDBResultType.XLValueDouble:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_InstantaneousFloatingPointValue: case CtrlRTFormulaDBResultType.RTFormulaDBResultType_ConstantFloatingPointScalar:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_AccumulatedFloatingPointValue:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_IntegrableFloatingPointValue:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_DifferentiableFloatingPointValue:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_MaximumFloatingPointValue: case CtrlRTFormulaDBResultType.RTFormulaDBResultType_MinimumFloatingPointValue:
                     return PWDataType.Double;
 
                 case CtrlRTFormulaDBResultType.String:
@@ -332,7 +332,7 @@ namespace Perception.PowerWizard.TALBEVIO
                 case CtrlRTFormulaDBResultType.XValueString:
                     return PWDataType.Xstring;
 
-                case CtrlRTFormulaDBResultType.Undefined:
+                case CtrlRTFormulaDBResultType.RTFormulaDBResultType_Unknown:
                 default:
                     return PWDataType.Unknown;
             }

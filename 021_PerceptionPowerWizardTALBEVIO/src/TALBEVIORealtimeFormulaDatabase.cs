@@ -59,7 +59,7 @@ namespace Perception.PowerWizard.TALBEVIO
             /// </summary>
             public StoredFormulaSettings(RTFormula formula)
             {
-                if (formula.ResultType == CtrlRTFormulaDBResultType.Scalar)
+                if (formula.ResultType == CtrlRTFormulaDBResultType.RTFormulaDBResultType_ConstantFloatingPointScalar)
                 {
                     _storageEnabled = formula.StorageEnabled;
                 }

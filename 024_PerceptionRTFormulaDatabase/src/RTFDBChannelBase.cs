@@ -158,7 +158,7 @@ namespace Perception.RTFormulaDatabase
             List<RTFDBFunctionParameter> functionParameters;
             // A failed query is treated like "nothing adjusted": an empty ErrorInfos is returned
             // and no error is reported.
-            if (MainFrame.RTFDBGetFunctionNodeParameters(nodeId, out functionParameters) != CtrlRTFormulaDBResult.SUCCESS)
+            if (MainFrame.RTFDBGetFunctionNodeParameters(nodeId, out functionParameters) != CtrlRTFormulaDBResult.ok)
             {
                 return errorInfos;
             }
@@ -298,14 +298,14 @@ namespace Perception.RTFormulaDatabase
         {
             // The base class reports itself as a formula source, with no bit and no constant.
             // Derived classes override this for other source kinds.
-            sourceTypeIn = CtrlRTFormulaDBSourceType.SOURCE_TYPE_FORMULA;
+            sourceTypeIn = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_ANALOG;
             recorderIdIn = RecorderIndex;
             int iNodeId = NodeId;
             channelIdIn = iNodeId;
             bitIdIn = -1;
             constVal = double.NaN;
 
-            return CtrlRTFormulaDBResult.SUCCESS;
+            return CtrlRTFormulaDBResult.ok;
         }
 
         /// <summary>
@@ -314,15 +314,15 @@ namespace Perception.RTFormulaDatabase
         protected CtrlRTFormulaDBSourceType ConvertSourceTypeTypeToSourceType(RTFSourceType sourceType)
         {
             // Anything other than Serial or Scalar asserts and yields SOURCE_TYPE_INVALID.
-            CtrlRTFormulaDBSourceType retVal = CtrlRTFormulaDBSourceType.SOURCE_TYPE_INVALID;
+            CtrlRTFormulaDBSourceType retVal = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_INVALID;
 
             switch (sourceType)
             {
-                case RTFSourceType.Serial:
-                    retVal = CtrlRTFormulaDBSourceType.SOURCE_TYPE_RECORDER;
+                case RTFSourceType.InstrumentChannel:
+                    retVal = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_PHYSICAL;
                     break;
-                case RTFSourceType.Scalar:
-                    retVal = CtrlRTFormulaDBSourceType.SOURCE_TYPE_FORMULA;
+                case RTFSourceType.Formula:
+                    retVal = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_ANALOG;
                     break;
                 default:
                     percLib32.PERC_ASSERT_FAILURE_MSG(string.Format("Error: Unexpected RTF source type: {0}", sourceType));   // this is a coding error

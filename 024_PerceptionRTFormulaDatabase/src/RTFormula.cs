@@ -628,7 +628,7 @@ namespace Perception.RTFormulaDatabase
             if (mainFrame == null)
                 return;
             CtrlRTFormulaDBResult status = mainFrame.RTFDBSetScalarNodeValue(ChannelID, scalarValue);
-            if (status != CtrlRTFormulaDBResult.RTFormulaDBResult_NoError)
+            if (status != CtrlRTFormulaDBResult.ok)
                 return;
             m_strExpression = scalarValue.ToString();
             StoreTextLineInMF();
@@ -872,7 +872,7 @@ namespace Perception.RTFormulaDatabase
             {
                 if ((Owner != null) && (Owner.MainFrame != null) && (m_bIsDeployed))
                 {
-                    if (Owner.MainFrame.DeleteNodes(FormulaID) != CtrlRTFormulaDBResult.RTFormulaDBResult_NoError)
+                    if (Owner.MainFrame.DeleteNodes(FormulaID) != CtrlRTFormulaDBResult.ok)
                     {
                         if (Owner != null)
                             Owner.OutOfSync = true;
@@ -1294,7 +1294,7 @@ namespace Perception.RTFormulaDatabase
                 if (channel.CanDeployToMainframe())
                 {
                     status = channel.DeployToMainframe();
-                    if (status != CtrlRTFormulaDBResult.RTFormulaDBResult_NoError)
+                    if (status != CtrlRTFormulaDBResult.ok)
                     {
                         // On failure the status is recorded against the channel's node with zero
                         // loads and an Unknown result type, and the owner is flagged as out of
@@ -1307,7 +1307,7 @@ namespace Perception.RTFormulaDatabase
                     m_bIsDeployed = true;
                 }
             }
-            return (status == CtrlRTFormulaDBResult.RTFormulaDBResult_NoError);
+            return (status == CtrlRTFormulaDBResult.ok);
         }
 
         #endregion Channel methods

@@ -179,7 +179,7 @@ namespace Perception.RTFormulaDatabase {
 		}
 
 		internal virtual CtrlRTFormulaDBResult DeployToMainframe() {
-			var result = CtrlRTFormulaDBResult.OK;
+			var result = CtrlRTFormulaDBResult.ok;
 
 			if (m_TopOfStack == null) {
 				return result;
@@ -195,7 +195,7 @@ namespace Perception.RTFormulaDatabase {
 
 			// Nodes are added only after the mainframe has accepted the update for this formula
 			// ID.
-			if (result == CtrlRTFormulaDBResult.OK) {
+			if (result == CtrlRTFormulaDBResult.ok) {
 				result = m_TopOfStack.AddNodesToMainframe(true);
 			}
 			return result;
@@ -227,7 +227,7 @@ namespace Perception.RTFormulaDatabase {
 		}
 
 		private void AddDeploymentStatus(ErrorInfos errorInfos, KeyValuePair<int,NodeStatus> item) {
-			if (item.Value.Status == CtrlRTFormulaDBResult.OK) {
+			if (item.Value.Status == CtrlRTFormulaDBResult.ok) {
 				return;
 			}
 
@@ -339,7 +339,7 @@ namespace Perception.RTFormulaDatabase {
 					return m_dicNodesDeploymentStatus[nodeId].ResultType;
 				}
 			}
-			return CtrlRTFormulaDBResultType.Unknown;
+			return CtrlRTFormulaDBResultType.RTFormulaDBResultType_Unknown;
 		}
 
 		internal CtrlRTFormulaDBResult GetDeploymentStatus(int nodeId) {
@@ -350,7 +350,7 @@ namespace Perception.RTFormulaDatabase {
 			}
 
 			// A node with no stored status counts as OK.
-			return CtrlRTFormulaDBResult.OK;
+			return CtrlRTFormulaDBResult.ok;
 		}
 
 		internal string TotalResourceUsage {

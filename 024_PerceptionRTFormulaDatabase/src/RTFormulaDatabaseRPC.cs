@@ -83,7 +83,7 @@ namespace Perception.RTFormulaDatabase
 			if (!SupportedItems.Contains(item))
 			{
 				percLib32.PERC_ASSERT_FAILURE_MSG(string.Format("RTFormulaDatabase: GetItem called for unsupported item {0}", item.ToString()));
-				return RPC_CallbackResult.ERROR;
+				return RPC_CallbackResult.Failed;
 			}
 			
 			switch (item)
@@ -93,14 +93,14 @@ namespace Perception.RTFormulaDatabase
 				case RPC_CallBackItem.CB_ITEM_RTFDB_SYNC_VALUE_SNAPSHOT:
 					return GetValues(ref value);
 				default:
-					return RPC_CallbackResult.ERROR;
+					return RPC_CallbackResult.Failed;
 			}
 
 		}
 
 		public RPC_CallbackResult SetItem(RPC_CallBackItem item, object value)
 		{
-			return RPC_CallbackResult.ERROR;
+			return RPC_CallbackResult.Failed;
 		}
 
 		public RPC_CallbackResult PerformCommand(RPC_CallBackCommand item, ref object value)
@@ -108,7 +108,7 @@ namespace Perception.RTFormulaDatabase
 			if (!SupportedCommands.Contains(item))
 			{
 				percLib32.PERC_ASSERT_FAILURE_MSG(string.Format("RTFormulaDatabase: PerformCommand called for unsupported item {0}", item.ToString()));
-				return RPC_CallbackResult.ERROR;
+				return RPC_CallbackResult.Failed;
 			}
 
 			RPC_CallbackResult result;
@@ -121,7 +121,7 @@ namespace Perception.RTFormulaDatabase
 					result = StopSyncRTFDB();
 					break;
 				default:
-					result = RPC_CallbackResult.ERROR;
+					result = RPC_CallbackResult.Failed;
 					break;
 			}
 			// Commands never return data, so value is always cleared.
@@ -133,7 +133,7 @@ namespace Perception.RTFormulaDatabase
 		{
 			if (null == m_Variables)
 			{
-				return RPC_CallbackResult.SUCCESS;
+				return RPC_CallbackResult.Ok;
 			}
 			double time = double.NaN;
 			List<double> values = null;
@@ -143,21 +143,21 @@ namespace Perception.RTFormulaDatabase
 			// with values 2 and 3 gives {1.5, 2, 3}.
 			values?.Insert(0, time);
 			value = values.ToArray();
-			return RPC_CallbackResult.SUCCESS;
+			return RPC_CallbackResult.Ok;
 		}
 
 		private RPC_CallbackResult GetNames(ref object value)
 		{
 			if (null == m_SynchronizationBlock)
 			{
-				return RPC_CallbackResult.SUCCESS;
+				return RPC_CallbackResult.Ok;
 			}
 			double time = double.NaN;
 			List<double> values = null;
 			List<string> names = null;
 			m_SynchronizationBlock.GetSynchronizedOutput(out time, out values, out names);
 			value = names.ToArray();
-			return RPC_CallbackResult.SUCCESS;
+			return RPC_CallbackResult.Ok;
 		}
 
 		/// <summary>
@@ -204,10 +204,10 @@ namespace Perception.RTFormulaDatabase
 					}
 					switch (rtFormula.ResultType)
 					{
-						case ILO.Engine.CtrlRTFormulaDBResultType.RT_FDB_RESULTTYPE_ANALOG:
+						case ILO.Engine.CtrlRTFormulaDBResultType.RTFormulaDBResultType_InstantaneousFloatingPointValue:
 						// Only analog and int results become inputs. Every other result type is
 						// skipped.
-						case ILO.Engine.CtrlRTFormulaDBResultType.RT_FDB_RESULTTYPE_INT:
+						case ILO.Engine.CtrlRTFormulaDBResultType.RTFormulaDBResultType_AccumulatedIntegerValue:
 							{
 								string fullRtFormulaPath = GetFullFormulaPath(rtFormula.Name, parentRecorderFormulaRecorderName);
 								userInputs.Add(new Variable(fullRtFormulaPath, "None", false, false, false));
@@ -233,7 +233,7 @@ namespace Perception.RTFormulaDatabase
 
 			m_SubscriptionManager.Start();
 
-			return RPC_CallbackResult.SUCCESS;
+			return RPC_CallbackResult.Ok;
 		}
 		/// <summary>
 		/// On a timeout, collects buffered data for the block's group, or for all groups when the
@@ -310,7 +310,7 @@ namespace Perception.RTFormulaDatabase
 				m_Variables = null;
 			}
 
-			return RPC_CallbackResult.SUCCESS;
+			return RPC_CallbackResult.Ok;
 		}
 	}
 }

@@ -287,7 +287,7 @@ namespace Perception.Scripting
                 {
                     foreach (RTFormula formula in RTFormulas)
                     {
-                        if (formula.ResultType == CtrlRTFormulaDBResultType.RT_FDB_RESULT_TYPE_SCALAR &&
+                        if (formula.ResultType == CtrlRTFormulaDBResultType.RTFormulaDBResultType_ConstantFloatingPointScalar &&
                             !String.IsNullOrEmpty(formula.Name))
                         {
                             formulas.Add(formula.Name);

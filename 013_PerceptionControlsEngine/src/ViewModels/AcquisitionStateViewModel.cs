@@ -38,7 +38,7 @@ namespace Perception.Controls.Engine.ViewModels
       // With no system the idle default is kept. Otherwise the flag starts from the current state
       // rather than waiting for the first change event.
       if (_acquisitionSystem != null)
-        _acquisitionIdle = _acquisitionSystem.AcquisitionState == CtrlAcquisitionState.csIdle;
+        _acquisitionIdle = _acquisitionSystem.AcquisitionState == CtrlAcquisitionState.Idle;
       
       // This handler is removed in DisposeInternal, so disposing is what detaches the view model
       // from the system's events.
@@ -66,7 +66,7 @@ namespace Perception.Controls.Engine.ViewModels
       // Only AcquisitionState changes affect the flag. Other property notifications from the
       // system are ignored.
       if (e.PropertyName == "AcquisitionState")
-        IsAcquisitionIdle = _acquisitionSystem.AcquisitionState == CtrlAcquisitionState.csIdle;
+        IsAcquisitionIdle = _acquisitionSystem.AcquisitionState == CtrlAcquisitionState.Idle;
     }
 
     protected virtual void AcquisitionIdleChanged()
@@ -107,11 +107,11 @@ namespace Perception.Controls.Engine.ViewModels
           return true;
         case CtrlSettingUsage.aquReadOnly:
           return false;
-        case CtrlSettingUsage.aquHiddenAll:
+        case CtrlSettingUsage.CtrlSettingUsage_NotVisible:
           return false;
         // A setting that is writable during acquisition is editable only while acquisition is
         // idle.
-        case CtrlSettingUsage.aquWriteDuringAq:
+        case CtrlSettingUsage.CtrlSettingUsage_Idle:
           return IsAcquisitionIdle;
       }
       // Any usage not listed above is treated as not editable.

@@ -218,7 +218,7 @@ namespace Perception.Controls.Engine.ViewModels
                DataStorageMode = CtrlDataStorageMode.MultipleSweeps;
                if (_setup != null)
                {
-                  if (_setup.PostTriggerMode != CtrlPostTriggerMode.Never)
+                  if (_setup.PostTriggerMode != CtrlPostTriggerMode.Off)
                      _setup.PostTriggerMode = CtrlPostTriggerMode.SingleSweep;
                }
             }

@@ -1,10 +1,10 @@
 using System.ComponentModel;
 using System.Windows;
 using Core = Perception.Core;
-using ILO = Perception.ILO.Engine;
-using Interfaces = Perception.ILO.Engine.Interfaces;
 
 namespace Perception.Controls.Engine.ViewModels {
+    using ILO = Perception.ILO.Engine;
+    using Interfaces = Perception.ILO.Engine.Interfaces;
     /// <summary>
     /// View model for choosing how recording stops: at once (PostTriggerMode Off), or after a
     /// post-trigger in one of the non-Off modes. Most options are editable only while the
@@ -63,7 +63,7 @@ namespace Perception.Controls.Engine.ViewModels {
                 case nameof(Interfaces.IAcquisitionSetup.DataStorageMode):
                     // This storage mode has no "stop at once" choice, so an Off mode is replaced
                     // by the remembered non-Off mode.
-                    if (_setup.DataStorageMode == ILO.CtrlDataStorageMode.SwitchableOnTrigger) {
+                    if (_setup.DataStorageMode == ILO.CtrlDataStorageMode.Dual) {
                         _setup.PostTriggerMode = _nonOffMode;
                     }
                     // IsStopAcquisition and its enabled state depend on DataStorageMode as well as
@@ -125,7 +125,7 @@ namespace Perception.Controls.Engine.ViewModels {
         /// Disk storage always reads as "stop at once", whatever PostTriggerMode holds.
         /// </summary>
         public bool IsStopAcquisition {
-            get { return _setup.PostTriggerMode == ILO.CtrlPostTriggerMode.Off || _setup.DataStorageMode == ILO.CtrlDataStorageMode.Disk; }
+            get { return _setup.PostTriggerMode == ILO.CtrlPostTriggerMode.Off || _setup.DataStorageMode == ILO.CtrlDataStorageMode.Continuous; }
             set {
                 // Radio-button style: only the checked (true) write changes the mode; unchecking
                 // is ignored.
@@ -207,7 +207,7 @@ namespace Perception.Controls.Engine.ViewModels {
         }
 
         public bool IsEnabledEndOfPosttrigger {
-            get { return _setup.DataStorageMode != ILO.CtrlDataStorageMode.Disk && IsAcquisitionIdle; }
+            get { return _setup.DataStorageMode != ILO.CtrlDataStorageMode.Continuous && IsAcquisitionIdle; }
         }
 
         public bool IsEnabledImmediate {
@@ -217,7 +217,7 @@ namespace Perception.Controls.Engine.ViewModels {
         }
 
         public bool IsEnabledStopAcquisition {
-            get { return _setup.DataStorageMode == ILO.CtrlDataStorageMode.Disk && IsAcquisitionIdle; }
+            get { return _setup.DataStorageMode == ILO.CtrlDataStorageMode.Continuous && IsAcquisitionIdle; }
         }
 
         /// <summary>
@@ -227,11 +227,11 @@ namespace Perception.Controls.Engine.ViewModels {
         public bool IsEnabledStopTrigger {
             get {
                 switch (_setup.DataStorageMode) {
-                    case ILO.CtrlDataStorageMode.FiniteMemory:
-                    case ILO.CtrlDataStorageMode.Disk:
+                    case ILO.CtrlDataStorageMode.FastSweep:
+                    case ILO.CtrlDataStorageMode.Continuous:
                         return false;
                     case ILO.CtrlDataStorageMode.SwitchableASAP:
-                    case ILO.CtrlDataStorageMode.SwitchableOnTrigger:
+                    case ILO.CtrlDataStorageMode.Dual:
                         return IsAcquisitionIdle;
                     default:
                         return false;
@@ -242,11 +242,11 @@ namespace Perception.Controls.Engine.ViewModels {
         public bool IsEnabledEachTrigger {
             get {
                 switch (_setup.DataStorageMode) {
-                    case ILO.CtrlDataStorageMode.FiniteMemory:
-                    case ILO.CtrlDataStorageMode.Disk:
+                    case ILO.CtrlDataStorageMode.FastSweep:
+                    case ILO.CtrlDataStorageMode.Continuous:
                         return false;
                     case ILO.CtrlDataStorageMode.SwitchableASAP:
-                    case ILO.CtrlDataStorageMode.SwitchableOnTrigger:
+                    case ILO.CtrlDataStorageMode.Dual:
                         return IsAcquisitionIdle;
                     default:
                         return false;

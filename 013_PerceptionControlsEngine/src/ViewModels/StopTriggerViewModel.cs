@@ -2,12 +2,12 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using CProperty = Perception.Core.Property;
-using ILO = Perception.ILO.Engine;
-using Interfaces = Perception.ILO.Engine.Interfaces;
 using CBinding = Perception.Core.Binding;
 using Perception.Core.Extensions;
 
 namespace Perception.Controls.Engine.ViewModels {
+    using ILO = Perception.ILO.Engine;
+    using Interfaces = Perception.ILO.Engine.Interfaces;
     /// <summary>
     /// View model for the stop-trigger panel: the external trigger used as a stop trigger, the
     /// RTFDB option, and the trigger diagram layout.
@@ -131,7 +131,7 @@ namespace Perception.Controls.Engine.ViewModels {
             get {
                 // Shown only in StopTrigger mode, and never with Disk storage, which matches
                 // IsStopAcquisition forcing "stop at once" there.
-                if (_setup.PostTriggerMode == ILO.CtrlPostTriggerMode.StopTrigger && _setup.DataStorageMode != ILO.CtrlDataStorageMode.Disk) {
+                if (_setup.PostTriggerMode == ILO.CtrlPostTriggerMode.StopTrigger && _setup.DataStorageMode != ILO.CtrlDataStorageMode.Continuous) {
                     return Visibility.Visible;
                 }
                 return Visibility.Collapsed;

@@ -1,7 +1,5 @@
 using Core = Perception.Core;
 using CProperty = Perception.Core.Property;
-using Interfaces = Perception.ILO.Engine.Interfaces;
-using ILO = Perception.ILO.Engine;
 using System.Windows;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,6 +9,8 @@ using Perception.Core.Extensions;
 using System.Collections.Specialized;
 
 namespace Perception.Controls.Engine.ViewModels {
+    using ILO = Perception.ILO.Engine;
+    using Interfaces = Perception.ILO.Engine.Interfaces;
    /// <summary>
    /// View model for one group of channels that share a timebase: its sample rate, its reduced
    /// rate, and which of the two rates are stored.
@@ -212,7 +212,7 @@ namespace Perception.Controls.Engine.ViewModels {
       public Visibility VisibilitySecondRate {
          get {
             // The reduced rate is shown only in SwitchableOnTrigger storage mode.
-            if (_acquisitionSystem.AcquisitionSetup.DataStorageMode == ILO.CtrlDataStorageMode.SwitchableOnTrigger) {
+            if (_acquisitionSystem.AcquisitionSetup.DataStorageMode == ILO.CtrlDataStorageMode.Dual) {
                return Visibility.Visible;
             }
             return Visibility.Collapsed;

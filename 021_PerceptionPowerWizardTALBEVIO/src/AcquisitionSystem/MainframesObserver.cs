@@ -259,7 +259,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             {
                 foreach(CtrlRecorder recorder in mainFrame.Recorders)
                 {
-                    if (recorder.AcquisitionState != CtrlAcquisitionState.ctrlAcquisitionStateOff)
+                    if (recorder.AcquisitionState != CtrlAcquisitionState.Idle)
                         return false;
                 }
             }

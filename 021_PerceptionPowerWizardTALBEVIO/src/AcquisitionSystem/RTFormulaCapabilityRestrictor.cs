@@ -195,7 +195,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                 case RTFormulaCapabilities.RT_FA_CAPABILITIES_RESULTTYPE://5
                     // Result type stays editable only while it is event; any other result type is
                     // blocked like the rest.
-                    if (fm.ResultType == CtrlRTFormulaDBResultType.CTRL_RT_FA_RESULTTYPE_EVENT)
+                    if (fm.ResultType == CtrlRTFormulaDBResultType.RTFormulaDBResultType_InstantaneousBooleanValue)
                     {
                         return;
                     }

@@ -116,7 +116,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             acquisition.ExternalStart = new ExternalInput(CtrlDirection.icDigitalIn, acquisition.ExternalStart.DebounceTime, CtrlExternalInputBehavior.icPositiveEdge);
 
             // enable hw trigger-in
-            trigger.TriggerSourceMask |= CtrlTriggerSourceMask.icTriggerOnHW;
+            trigger.TriggerSourceMask |= CtrlTriggerSourceMask.External;
             acquisition.ExternalTriggerIn = new ExternalInput(CtrlDirection.icDigitalOut, acquisition.ExternalTriggerIn.DebounceTime, acquisition.ExternalTriggerIn.Behavior);
 
             return true;

@@ -124,7 +124,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                     newState = PWAcquisitionState.Starting;
                     break;
 
-                case CtrlAcquisitionState.Running:
+                case CtrlAcquisitionState.Acquiring:
                     // A running acquisition counts as recording only while storage is active;
                     // otherwise it is a preview.
                     if (storageActive)

@@ -47,7 +47,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                         // share bounds.
                         CtrlEntryEnabled entryEnabled = (CtrlEntryEnabled)caps.ValueListItemsEnabled.GetValue(i);
                         if (!String.IsNullOrEmpty(entryString) &&
-                            entryEnabled != CtrlEntryEnabled.CtrlEntryDisabled)
+                            entryEnabled != CtrlEntryEnabled.CTRL_ENTRY_DISABLED)
                         {
                             string strGroupName = string.Empty;
                             //use user sensor db 'UserSensorDBSensorsOnly' setting
@@ -133,19 +133,19 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                     for (int i = min; i <= max; i++)
                     {
                         double capValue = double.NaN;
-                        if (caps.SettingsType == CtrlSettingType.CtrlSettingTypeInteger)
+                        if (caps.SettingsType == CtrlSettingType.CtrlSettingType_Int)
                         {
                             // The unboxing cast throws if an item is not a boxed int, for example
                             // a boxed long.
                             int value = (int)caps.ValueListItems.GetValue(i);
                             capValue = (double)value;
                         }
-                        if (caps.SettingsType == CtrlSettingType.CtrlSettingTypeFloat64)
+                        if (caps.SettingsType == CtrlSettingType.CtrlSettingType_Float)
                         {
                             capValue = (double)caps.ValueListItems.GetValue(i);
                         }
                         CtrlEntryEnabled entryEnabled = (CtrlEntryEnabled)caps.ValueListItemsEnabled.GetValue(i);
-                        if (entryEnabled != CtrlEntryEnabled.CtrlEntryDisabled && !availableValues.Contains(capValue))
+                        if (entryEnabled != CtrlEntryEnabled.CTRL_ENTRY_DISABLED && !availableValues.Contains(capValue))
                             availableValues.Add(capValue);
                     }
                 }

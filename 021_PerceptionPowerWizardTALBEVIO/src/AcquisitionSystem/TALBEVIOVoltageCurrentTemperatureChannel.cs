@@ -48,7 +48,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             if ((mask & CtrlChannelSettingItem.ctrlChannelSettingItemSignalConditionerMode) != 0)
                 NotifyPropertyChanged(nameof(SignalType));
 
-            if ((mask & CtrlChannelSettingItem.ctrlChannelSettingItemEnabled) != 0)
+            if ((mask & CtrlChannelSettingItem.SamplingEnabled) != 0)
                 NotifyPropertyChanged(nameof(SignalType));
         }
 

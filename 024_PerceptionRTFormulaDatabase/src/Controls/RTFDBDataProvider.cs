@@ -45,9 +45,9 @@ namespace Perception.RTFormulaDatabase.Controls
                 // The trailing "*" turns the typed text into a prefix pattern, so "Ch" matches
                 // every output channel, scalar or virtual channel whose name starts with "Ch".
                 m_Sources.GetNames(strQuery + "*",
-                                   RTFSourceType.OutputChannels |
-                                   RTFSourceType.Scalars |
-                                   RTFSourceType.VirtualChannels,
+                                   RTFSourceType.InstrumentChannel |
+                                   RTFSourceType.Formula |
+                                   RTFSourceType.Formula,
                                    out var sources);
 
                 // The out list may be null when nothing matches; the caller always gets a list,

@@ -90,7 +90,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         {
             // A missing function reports Ok here. Callers rely on CanDeployToMainframe to catch
             // that case.
-            CtrlRTFormulaDBResult result = CtrlRTFormulaDBResult.Ok;
+            CtrlRTFormulaDBResult result = CtrlRTFormulaDBResult.ok;
             if (m_Function != null)
                 result = m_Function.AddNodesToMainframe(topOfStack);
             return result;

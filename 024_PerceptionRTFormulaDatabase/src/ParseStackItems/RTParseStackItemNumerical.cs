@@ -21,12 +21,12 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         {
             // Constants have no recorder, channel or bit, so those are -1 and only constVal
             // carries meaning.
-            sourceTypeIn = CtrlRTFormulaDBSourceType.constVal;
+            sourceTypeIn = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_CONSTANT;
             recorderIdIn = -1;
             channelIdIn = -1;
             bitIdIn = -1;
             constVal = Value;
-            return CtrlRTFormulaDBResult.Ok;
+            return CtrlRTFormulaDBResult.ok;
         }
         public override bool CanDeployToMainframe()
         {

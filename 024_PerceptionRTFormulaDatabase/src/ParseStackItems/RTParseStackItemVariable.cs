@@ -547,7 +547,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                 // Zero or negative channel ids are treated as failure, matching
                 // CanDeployToMainframe for non-formula sources.
                 if (channelIdIn > 0)
-                    nResult = CtrlRTFormulaDBResult.RTFORMULADB_OK;
+                    nResult = CtrlRTFormulaDBResult.ok;
             }
 
             return nResult;

@@ -200,6 +200,6 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
         /// <summary>
         /// Returns the value of the .NET expression operator "+".
         /// </summary>
-        protected override CtrlRTFormulaDBOperation Operation => CtrlRTFormulaDBOperation.Add;
+        protected override CtrlRTFormulaDBOperation Operation => CtrlRTFormulaDBOperation.addition;
     }
 }

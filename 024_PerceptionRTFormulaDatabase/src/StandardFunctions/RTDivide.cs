@@ -285,7 +285,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
       {
         // This value selects the engine operation; the rest of the channel behaviour comes from
         // RTFunctionBase.
-        return CtrlRTFormulaDBOperation.CtrlRTFormulaDBOpDivide;
+        return CtrlRTFormulaDBOperation.division;
       }
     }
 

@@ -216,7 +216,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 // Maps this channel to the engine's subtraction operation; the arithmetic itself
                 // is done by the engine, not here.
-                return CtrlRTFormulaDBOperation.SUBTRACT;
+                return CtrlRTFormulaDBOperation.subtraction;
             }
         }
         #endregion Properties

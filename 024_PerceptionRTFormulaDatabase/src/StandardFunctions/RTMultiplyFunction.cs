@@ -214,7 +214,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 // Maps this channel to the engine's MULTIPLY operation; the arithmetic itself is
                 // done by the engine.
-                return CtrlRTFormulaDBOperation.MULTIPLY;
+                return CtrlRTFormulaDBOperation.multiplication;
             }
         }
         #endregion Properties

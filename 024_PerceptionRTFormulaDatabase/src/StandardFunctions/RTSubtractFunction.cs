@@ -176,7 +176,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
         protected override CtrlRTFormulaDBOperation Operation
         {
             // The engine computes the difference for eSubtract, in operand order.
-            get { return CtrlRTFormulaDBOperation.eSubtract; }
+            get { return CtrlRTFormulaDBOperation.subtraction; }
         }
 
         #endregion Overrides

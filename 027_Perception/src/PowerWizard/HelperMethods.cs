@@ -106,7 +106,7 @@ namespace Perception.PowerWizard
             for (int i = lowBound; i <= topBound; i++)
             {
                 object o = capabilities.ValueListItems.GetValue(i);
-                if (o != null && ((o is double) && ((CtrlEntryEnabled)capabilities.ValueListItemsEnabled.GetValue(i) != CtrlEntryEnabled.FEnabled__Disabled)))
+                if (o != null && ((o is double) && ((CtrlEntryEnabled)capabilities.ValueListItemsEnabled.GetValue(i) != CtrlEntryEnabled.CTRL_ENTRY_DISABLED)))
                 {
                     sampleFrequencies.Add(o);
                 }

@@ -1546,10 +1546,10 @@ namespace Perception.PowerWizard
             // Check if an Gen7 or Gen3 exists
             switch (AcqSys.IntegratedSystemType)
             {
-                case CtrlIntegratedSystemType.Gen3i:
+                case CtrlIntegratedSystemType.DaqIntegratedSystemTypeGenesis3i:
                     SystemName = @"GEN3i";
                     break;
-                case CtrlIntegratedSystemType.Gen7i:
+                case CtrlIntegratedSystemType.DaqIntegratedSystemTypeGenesis7i:
                     SystemName = @"GEN7i";
                     break;
             }

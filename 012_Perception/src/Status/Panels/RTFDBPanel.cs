@@ -190,7 +190,7 @@ namespace Perception.Status.Panels
 
                     // Any deployment result other than success counts as an error, not only
                     // explicit failure codes.
-                    deploymentError = deploymentError || RTFDB.DeploymentStatus != CtrlRTFormulaDBResult.perfCtrlRTFormulaDBSuccess;
+                    deploymentError = deploymentError || RTFDB.DeploymentStatus != CtrlRTFormulaDBResult.ok;
                     parseError      = parseError || RTFDB.ParseError;
                     parseWarning    = parseWarning || RTFDB.ParseWarning;
                 }               

@@ -630,7 +630,7 @@ namespace Perception.PowerWizard.Classic
 				case AcquisitionMode_Type.Continuous_Specified_Time:
 					aquisitionSetup.DataStorageMode = CtrlDataStorageMode.Spread;
 					// The OR keeps any stop flags already set and adds time and abort stopping.
-					aquisitionSetup.StopFlags |= CtrlRecordingStopMode.Time | CtrlRecordingStopMode.Abortable;
+					aquisitionSetup.StopFlags |= CtrlRecordingStopMode.OnRecordingTimeReached | CtrlRecordingStopMode.Abortable;
 					// The cast drops the fraction, so a legacy length of 12.9 becomes 12 seconds.
 					aquisitionSetup.DurationInSeconds = (long)eDriveSetup.AcquisitionLenght;
 					break;

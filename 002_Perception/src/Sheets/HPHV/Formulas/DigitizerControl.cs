@@ -1063,16 +1063,16 @@ namespace Perception.Sheets.HPHV.Formulas
 
         // Editing is allowed when the setting can change online, or when it needs an idle device
         // and this channel's recorder is idle. In every other case the box is shown but disabled.
-        if (cap.SettingUsage == CtrlSettingUsage.CTRL_SETTING_USAGE_ONLINE ||
-            (cap.SettingUsage == CtrlSettingUsage.CTRL_SETTING_USAGE_DURING_DEVICE_IDLE &&
-            aChannel.Recorder.AcquisitionState == CtrlAcquisitionState.CTRL_ACQSTATE_IDLE))
+        if (cap.SettingUsage == CtrlSettingUsage.CtrlSettingUsage_RealTime ||
+            (cap.SettingUsage == CtrlSettingUsage.CtrlSettingUsage_Idle &&
+            aChannel.Recorder.AcquisitionState == CtrlAcquisitionState.Idle))
         {
           cbxChannelSpan.Enabled = true;
           if (txtUnits != null)
           {
             txtUnits.Enabled = true;
           }
-          if ((cap.EntryType == CtrlEntryType.CTRL_ENTRY_TYPE_LIST)
+          if ((cap.EntryType == CtrlEntryType.CtrlEntryTypeList)
             || (cap.EntryType == CtrlEntryType.CTRL_ENTRY_TYPE_MIN2_MAX_LIST)
             || (cap.EntryType == CtrlEntryType.CTRL_ENTRY_TYPE_LIST_MAXFIXED))
           {

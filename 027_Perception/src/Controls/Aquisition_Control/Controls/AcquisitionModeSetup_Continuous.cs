@@ -32,12 +32,12 @@ namespace Perception.Controls.Aquisition_Control.Controls
 		/// </summary>
 		protected override void Apply()
 		{
-			AcquisitionSetup.DataStorageMode = CtrlDataStorageMode.ContinuousRecording;
-			AcquisitionSetup.StopFlags |= CtrlRecordingStopMode.UserStop;
+			AcquisitionSetup.DataStorageMode = CtrlDataStorageMode.Continuous;
+			AcquisitionSetup.StopFlags |= CtrlRecordingStopMode.OnManualStop;
 			AcquisitionSetup.StopFlags &= ~CtrlRecordingStopMode.SetupTransitionalTime;
 		}
 
-		protected override bool MatchesCurrentSetup(IAcquisitionSetup acquisitionSetup) => (acquisitionSetup.DataStorageMode == CtrlDataStorageMode.ContinuousRecording);
+		protected override bool MatchesCurrentSetup(IAcquisitionSetup acquisitionSetup) => (acquisitionSetup.DataStorageMode == CtrlDataStorageMode.Continuous);
 		/// <summary>
 		/// No setup property affects this mode, so every change is ignored.
 		/// </summary>

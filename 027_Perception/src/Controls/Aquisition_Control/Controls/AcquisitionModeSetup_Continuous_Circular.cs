@@ -31,7 +31,7 @@ namespace Perception.Controls.Aquisition_Control.Controls
 
 		protected override bool LengthVisible => false;
 		protected override bool PreTriggerVisible => true;
-		protected override bool PostTriggerVisible => (AcquisitionSetup.PostTriggerMode != PostTriggerMode.Unlimited);
+		protected override bool PostTriggerVisible => (AcquisitionSetup.PostTriggerMode != CtrlPostTriggerMode.Unlimited);
 
 		protected override bool CycleSettingsVisible => false;
 		protected override bool CycleSettingsAllowed => false;

@@ -28,7 +28,7 @@ namespace Perception.Controls.Aquisition_Control.Controls
 		/// <summary>
 		/// The post trigger is hidden while the setup's PostTriggerMode is Unlimited.
 		/// </summary>
-		protected override bool PostTriggerVisible => (AcquisitionSetup.PostTriggerMode != PostTriggerMode.Unlimited);
+		protected override bool PostTriggerVisible => (AcquisitionSetup.PostTriggerMode != CtrlPostTriggerMode.Unlimited);
 
 		protected override bool CycleSettingsVisible => false;
 		protected override bool CycleSettingsAllowed => false;
@@ -40,13 +40,13 @@ namespace Perception.Controls.Aquisition_Control.Controls
 		/// </summary>
 		protected override void Apply()
 		{
-			AcquisitionSetup.DataStorageMode = CtrlDataStorageMode.DualRateIndividualFiles_1_FTT;
+			AcquisitionSetup.DataStorageMode = CtrlDataStorageMode.Dual;
 			if (PreTriggerVisible)
 				AcquisitionSetup.PreTriggerInSeconds = PreTrigger;
 			if (PostTriggerVisible)
 				AcquisitionSetup.PostTriggerInSeconds = PostTrigger;
 		}
-		protected override bool MatchesCurrentSetup(IAcquisitionSetup acquisitionSetup) => (acquisitionSetup.DataStorageMode == CtrlDataStorageMode.DualRateIndividualFiles_1_FTT);
+		protected override bool MatchesCurrentSetup(IAcquisitionSetup acquisitionSetup) => (acquisitionSetup.DataStorageMode == CtrlDataStorageMode.Dual);
 		/// <summary>
 		/// Trigger times are mirrored through the interface setters so listeners are notified, and
 		/// only on a real change. A PostTriggerMode change only re-announces PostTriggerVisible,

@@ -31,7 +31,7 @@ namespace Perception.Controls.Aquisition_Control.Controls
 
 		protected override bool LengthVisible => false;
 		protected override bool PreTriggerVisible => true;
-		protected override bool PostTriggerVisible => (AcquisitionSetup.PostTriggerMode != PostTriggerMode.Unlimited);
+		protected override bool PostTriggerVisible => (AcquisitionSetup.PostTriggerMode != CtrlPostTriggerMode.Unlimited);
 
 		protected override bool CycleSettingsVisible => false;
 		protected override bool CycleSettingsAllowed => false;
@@ -43,14 +43,14 @@ namespace Perception.Controls.Aquisition_Control.Controls
 		/// </summary>
 		protected override void Apply()
 		{
-			AcquisitionSetup.DataStorageMode = CtrlDataStorageMode.InfiniteEventTriggers;
+			AcquisitionSetup.DataStorageMode = CtrlDataStorageMode.MultipleSweeps;
 			if (PreTriggerVisible)
 				AcquisitionSetup.PreTriggerInSeconds = PreTrigger;
 			if (PostTriggerVisible)
 				AcquisitionSetup.PostTriggerInSeconds = PostTrigger;
 		}
 
-		protected override bool MatchesCurrentSetup(IAcquisitionSetup acquisitionSetup) => (acquisitionSetup.DataStorageMode == CtrlDataStorageMode.InfiniteEventTriggers);
+		protected override bool MatchesCurrentSetup(IAcquisitionSetup acquisitionSetup) => (acquisitionSetup.DataStorageMode == CtrlDataStorageMode.MultipleSweeps);
 		/// <summary>
 		/// Trigger times are mirrored through the interface setters so listeners are notified, and
 		/// only on a real change. A PostTriggerMode change re-announces PostTriggerVisible, which

@@ -1,0 +1,14 @@
+// Stand-in for the acquisition engine (Perception.ILO): enum of the capability items of a recorder.
+
+namespace Perception.ILO.Engine
+{
+    public enum CtrlRecorderCapabilities
+    {
+        CTRL_RECORDER_CAPABILITIES_SAMPLINGRATE_CHANNEL_1 = 401,
+        CTRL_RECORDER_CAPABILITIES_SAMPLINGRATE_CHANNEL_3 = 403,
+        CTRL_RECORDER_CAPABILITIES_LASTERRORDESCRIPTION = 604,
+        CTRL_RECORDER_CAPABILITIES_LASTERRORRESULT = 605,
+        CTRL_RECORDER_CAPABILITIES_LASTERROROCCURRED = 751,
+        CTRL_RECORDER_CAPABILITIES_RECORDERSTATUS = 802
+    }
+}

@@ -1,0 +1,162 @@
+// Stand-in for the acquisition engine (Perception.ILO): the data source of a recorded channel: one sweep of
+// equidistant samples from the start of the recording, its display range and properties. While the recording is
+// written it raises DataAdded to the sinks advised through IConnectionPointContainer.
+using System;
+using System.Collections;
+using System.Runtime.InteropServices.ComTypes;
+using PerceptionCommon;
+using RecordingInterface;
+
+namespace Perception.ILO.Engine.Recording
+{
+    internal class RecordingDataSource : IDataSrc, IConnectionPointContainer
+    {
+        readonly RecordedChannel m_Channel;
+        readonly ConnectionPointContainer m_Events = new ConnectionPointContainer(typeof(_IDataSrcEvents));
+        readonly PropertyBag m_Properties = new PropertyBag();
+        double m_Reported;
+
+        internal RecordingDataSource(RecordedChannel channel)
+        {
+            m_Channel = channel;
+            m_Properties.Set("PrimaryColor", (int)channel.Color);
+            m_Properties.Set("NumberFormatting", string.Empty);
+            m_Properties.Set("RecordingFile", channel.Recording.FullPath);
+            m_Properties.Changed += () => m_Events.Fire<_IDataSrcEvents>(s => s.PropertiesChanged());
+        }
+
+        internal RecordedChannel Channel => m_Channel;
+
+        double Interval => 1.0 / m_Channel.SampleRate;
+
+        /// <summary>Seconds from the start of the recording to the end of the last sample.</summary>
+        internal double EndTime => m_Channel.Samples * Interval;
+
+        public string Name => m_Channel.Recorder + "." + m_Channel.Name;
+        public DataSourceDataType DataType => DataSourceDataType.Number;
+        public IProperties Properties => m_Properties;
+        public DataSourceStatus Status => DataSourceStatus.Valid;
+        public IDataSweeps Sweeps => new RecordingSweeps(this);
+        public DataSourceTimeInfo TimeInfo => DataSourceTimeInfo.EQUIDISTANT;
+        public string XUnit => "s";
+        public string YUnit => m_Channel.Units;
+
+        /// <summary>The newest sample, NaN when there is none.</summary>
+        public object Value
+        {
+            get
+            {
+                var last = m_Channel.Recording.ReadSamples(m_Channel, m_Channel.Samples - 1, 1);
+                return last.Length > 0 ? last[0] : double.NaN;
+            }
+        }
+
+        public void GetUTCTime(out int Year, out int YearDay, out double Time, out bool Valid)
+        {
+            m_Channel.Recording.GetUTCTime(out Year, out YearDay, out Time);
+            Valid = true;
+        }
+
+        /// <summary>The sample at or just before the time (seconds from the start), NaN outside the data.</summary>
+        public object GetValueAtTime(double Time)
+        {
+            long index = (long)Math.Floor(Time / Interval + 1e-9);
+            var samples = m_Channel.Recording.ReadSamples(m_Channel, index, 1);
+            return index >= 0 && samples.Length > 0 ? samples[0] : double.NaN;
+        }
+
+        /// <summary>The samples from StartTime to EndTime (seconds from the start) as one segment.</summary>
+        public void Data(double StartTime, double EndTime, out object Data)
+        {
+            long count = m_Channel.Samples;
+            long first = double.IsNaN(StartTime) ? 0 : Math.Max(0, (long)Math.Ceiling(StartTime / Interval - 1e-9));
+            long last = double.IsNaN(EndTime) || EndTime >= this.EndTime ? count - 1 : Math.Min(count - 1, (long)Math.Floor(EndTime / Interval + 1e-9));
+            var segments = new ArrayList();
+            if (last >= first)
+                segments.Add(new RecordingDataSegment(this, first, last - first + 1));
+            Data = new RecordingSegments(segments);
+        }
+
+        internal double[] Read(long first, long count) => m_Channel.Recording.ReadSamples(m_Channel, first, count);
+
+        internal void DisplayRange(out double from, out double to)
+        {
+            from = m_Channel.Lower;
+            to = m_Channel.Upper;
+        }
+
+        /// <summary>Tells the listeners about the samples added since the last report.</summary>
+        internal void FireDataAdded()
+        {
+            double start = m_Reported, end = EndTime;
+            m_Reported = end;
+            if (end > start)
+                m_Events.Fire<_IDataSrcEvents>(s => s.DataAdded(start, end));
+        }
+
+        internal void FireDataChanged() => m_Events.Fire<_IDataSrcEvents>(s => s.DataChanged());
+
+        void IConnectionPointContainer.EnumConnectionPoints(out IEnumConnectionPoints ppEnum) =>
+            ((IConnectionPointContainer)m_Events).EnumConnectionPoints(out ppEnum);
+
+        void IConnectionPointContainer.FindConnectionPoint(ref Guid riid, out IConnectionPoint ppCP) =>
+            ((IConnectionPointContainer)m_Events).FindConnectionPoint(ref riid, out ppCP);
+    }
+
+    internal class RecordingSegments : IDataSegments
+    {
+        readonly ArrayList m_Items;
+
+        internal RecordingSegments(ArrayList items)
+        {
+            m_Items = items;
+        }
+
+        public int Count => m_Items.Count;
+        public IDataSegment this[int Index] => Index >= 1 && Index <= m_Items.Count ? (IDataSegment)m_Items[Index - 1] : null;
+        public IEnumerator GetEnumerator() => m_Items.GetEnumerator();
+    }
+
+    /// <summary>The sweep of a recording: all its data, triggered at the first manual trigger when there was one.</summary>
+    internal class RecordingSweeps : IDataSweeps, IDataSweep
+    {
+        readonly RecordingDataSource m_Source;
+
+        internal RecordingSweeps(RecordingDataSource source)
+        {
+            m_Source = source;
+        }
+
+        public int Count => 1;
+        public IDataSweep this[long Index] => Index == 1 ? this : null;
+        public double StartTime => 0;
+        public double EndTime => m_Source.EndTime;
+
+        public IDataSweep FindLastStartingBefore(double Time) => Time >= 0 ? this : null;
+
+        public void GetStartAndEndTime(out double StartTime, out double EndTime)
+        {
+            StartTime = this.StartTime;
+            EndTime = this.EndTime;
+        }
+
+        public double TriggerTime
+        {
+            get
+            {
+                var triggers = m_Source.Channel.Recording.Triggers;
+                return triggers.Count > 0 ? triggers[0] : 0;
+            }
+        }
+
+        public bool Finished => !m_Source.Channel.Recording.Writing;
+
+        public TriggerSourceInfo TriggerSource =>
+            m_Source.Channel.Recording.Triggers.Count > 0 ? TriggerSourceInfo.Manual : TriggerSourceInfo.C_TRIGGER_SOURCE_NONE;
+
+        public IEnumerator GetEnumerator()
+        {
+            yield return this;
+        }
+    }
+}
