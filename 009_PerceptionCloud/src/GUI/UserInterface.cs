@@ -404,7 +404,10 @@ namespace Perception.Cloud.GUI
 						File.Delete("CloudDataset.xml");
 					}
 					if (serializer != null)
+					{
 						targetReport = new SELDAVIKReport(serializer);
+						targetReport.AddFileEntry(dataPath);
+					}
 					else
 					{
 						Guid sessionToken = Guid.NewGuid();
@@ -459,8 +462,8 @@ namespace Perception.Cloud.GUI
 				}
 				else
 				{
-					// Total bytes to write offline; only the top level of each queued directory is
-					// counted, not subfolders.
+					// Total bytes to write offline; each queued directory is counted with its
+					// subfolders, as it is queued recursively.
 					long mess = 0;
 					foreach (var file in newReport.QueuedFiles)
 					{
@@ -468,7 +471,7 @@ namespace Perception.Cloud.GUI
 						if (attr.HasFlag(FileAttributes.Directory))
 						{
 							DirectoryInfo info = new DirectoryInfo(file);
-							mess += info.GetFiles().Sum(x => x.Length);
+							mess += info.GetFiles("*", SearchOption.AllDirectories).Sum(x => x.Length);
 						}
 						else
 						{
@@ -525,7 +528,7 @@ namespace Perception.Cloud.GUI
 			{
 				// Resolves to CommonApplicationData\<company>\Perception\Diagnostics.
 				return Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-					Application.CompanyName), @"Perception\Diagnostics");
+					Application.CompanyName), "Perception", "Diagnostics");
 			}
 		}
 
