@@ -97,6 +97,7 @@ namespace PerceptionDriver
     public enum PlazaSensorStatus { Normal, Disconnected, OverflowDetected, PlazaSensorStatusInstalled }
     public enum PlazaSensorType { None, Driver, PlazaSensorTypeAC, stStrainGauge }
     public enum PlazaSettingType { Double, pltypRestrictedInt }
+    public enum PlazaSignalCoupling { Differential, sgcAmplified }
 
     /// <summary>Access to a setting (read and write bits), its use by the hardware, and flags.</summary>
     [Flags]

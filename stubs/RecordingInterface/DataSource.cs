@@ -48,6 +48,7 @@ namespace RecordingInterface
     {
         double StartTime { get; }
         double EndTime { get; }
+        double TriggerTime { get; }
         bool Finished { get; }
         TriggerSourceInfo TriggerSource { get; }
     }
@@ -82,6 +83,12 @@ namespace RecordingInterface
     {
         int BlobCount { get; }
         object GetBlob(int Index);
+    }
+
+    /// <summary>The data of a time-marks source: times (double) and kinds (TimeMarkType), pairwise.</summary>
+    public interface ITimeMarks
+    {
+        void TimesAndTypes(out Array Times, out Array Types);
     }
 
     public interface IProperties : IEnumerable

@@ -10,6 +10,7 @@ namespace RecordingInterface
         Number = 1,
         String = 2,
         LastValid = 3,
+        kTSDT_Integer = 4,
     }
 
     public enum DataSourceResultType
@@ -70,4 +71,22 @@ namespace RecordingInterface
         mdmMinMax = 0,
         mdmOneOutOfN = 1,
     }
+
+    [Flags]
+    public enum TimeMarkType
+    {
+        kTimeMarkTrigger = 0x1,
+        kTimeMarkMajor = 0x2,
+        kTimeMarkMinor = 0x4,
+        kTimeMarkVoice = 0x8,
+    }
+
+    public enum SaveDataType { Native = 0 }
+
+    [Flags]
+    public enum SaveRecordingFlags { None = 0, Sections = 1 }
+
+    public enum SaveStatus { Idle, Saving, Finished, Aborted, Failed }
+
+    public enum SaveSegmentType { Area, Sweep }
 }

@@ -55,4 +55,20 @@ namespace RecordingInterface
         string Extension { get; }
         IRecording LoadRecording(string Name);
     }
+
+    /// <summary>A save of a recording into a file, running in the background.</summary>
+    public interface ISaveRecording
+    {
+        /// <summary>Total and Done are in the same unit (samples); the hours and minutes are the estimated rest.</summary>
+        void GetProgress(out SaveStatus Status, out double Total, out double Done, out int RemainingHours, out int RemainingMinutes);
+        void Abort();
+    }
+
+    /// <summary>A part of a recording to save: a time area or one sweep (1-based).</summary>
+    public interface ISaveSegment
+    {
+        double AreaStartTime { get; set; }
+        double AreaEndTime { get; set; }
+        int SweepNumber { get; set; }
+    }
 }
