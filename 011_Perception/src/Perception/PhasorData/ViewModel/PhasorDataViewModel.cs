@@ -267,9 +267,9 @@ namespace Perception.PhasorData.ViewModel
             {
                 using (Stream stream = new MemoryStream())
                 {
-                    // Writes the text as UTF-16, the same encoding SerializePhasorDisplayData uses
-                    // to read it, so both directions agree.
-                    StreamWriter writer = new StreamWriter(stream, Encoding.Unicode);
+                    // Writes the text as UTF-8, the encoding XmlFormatter writes and
+                    // SerializePhasorDisplayData uses to read it, so both directions agree.
+                    StreamWriter writer = new StreamWriter(stream, Encoding.UTF8);
                     writer.Write(text);
                     writer.Flush();
                     // Rewinds so the formatter reads from the first byte just written.
@@ -297,7 +297,7 @@ namespace Perception.PhasorData.ViewModel
                     xmlFormatter.Serialize(memoryStream, phasorDisplayData);
                     // Rewinds so the reader starts at the beginning of the serialized data.
                     memoryStream.Seek(0, SeekOrigin.Begin);
-                    return new StreamReader(memoryStream, Encoding.Unicode).ReadToEnd();
+                    return new StreamReader(memoryStream, Encoding.UTF8).ReadToEnd();
                 }
             }
             catch (Exception ex)
