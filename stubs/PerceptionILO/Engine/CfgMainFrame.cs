@@ -7,7 +7,7 @@ namespace Perception.ILO.Engine
 {
     public class CfgMainFrame
     {
-        readonly CtrlAcquisitionSystem m_System;
+        protected readonly CtrlAcquisitionSystem m_System;
 
         internal CfgMainFrame(CtrlAcquisitionSystem system, MainframeSpec spec)
         {

@@ -3,7 +3,11 @@
 // the acquisition state. The simulated hardware has no sequencer and never reports over-temperature or
 // voltage errors; its mainframes run free (no timebase synchronisation).
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
+using Perception.ILO.Engine.Drivers;
+using PerceptionDriver;
 using System.Windows.Forms;
 using Perception.ILO.Engine.Interfaces;
 using Perception.ILO.Engine.Setup;
@@ -39,6 +43,7 @@ namespace Perception.ILO.Engine
         public event UnderVoltage_ErrorDelegate UnderVoltage_Error;
 
         readonly SystemState m_State;
+        readonly List<DriverHost> m_Drivers = new List<DriverHost>();
 
         internal CtrlAcquisitionSystem()
         {
@@ -86,6 +91,38 @@ namespace Perception.ILO.Engine
         internal static void RequestMessageBox(MessageBoxAction action, object[] captionParams, object[] messageParams, MessageBoxDelegateResultCallback callback)
         {
             MessageBoxNeeded?.Invoke(action, captionParams, messageParams, callback);
+        }
+
+        /// <summary>
+        /// Hosts an acquisition driver: its configuration monitor is polled for mainframes, which appear in the
+        /// configuration and connect like the simulated ones. The engine disposes the monitor when it goes away.
+        /// </summary>
+        public void RegisterDriver(IDrvConfigurationMonitor Monitor)
+        {
+            if (Monitor == null)
+                return;
+            lock (m_Drivers)
+            {
+                if (m_Drivers.Any(d => ReferenceEquals(d.Monitor, Monitor)))
+                    return;
+                m_Drivers.Add(new DriverHost(this, Monitor));
+            }
+        }
+
+        internal List<DriverHost> Drivers
+        {
+            get { lock (m_Drivers) return new List<DriverHost>(m_Drivers); }
+        }
+
+        /// <summary>Tells each driver whether its mainframes record, preview or are off.</summary>
+        internal void UpdateDriverStates()
+        {
+            foreach (var host in Drivers)
+            {
+                var recorders = MainFrames.Where(m => m.DriverHost == host).SelectMany(m => m.Recorders).ToList();
+                host.SetRecordingState(recorders.Any(r => r.Storing) ? DrvRecordingState.Recording
+                    : recorders.Any(r => r.RunState != RecorderRunState.Idle) ? DrvRecordingState.Preview : DrvRecordingState.Off);
+            }
         }
 
         /// <summary>True when there is hardware whose configuration is worth saving.</summary>
@@ -150,6 +187,10 @@ namespace Perception.ILO.Engine
             foreach (CtrlMainFrame mainFrame in MainFrames)
                 mainFrame.Disconnect();
             Configuration.Dispose();
+            foreach (var host in Drivers)
+                host.Dispose();
+            lock (m_Drivers)
+                m_Drivers.Clear();
             IsDisposed = true;
         }
 

@@ -98,8 +98,13 @@ namespace Perception.ILO.Engine
                     recorder.SetRunState(state, now);
                 if (state == RecorderRunState.Running)
                     recordings.BeginRecording(this, recorders);
+                else if (state == RecorderRunState.Paused && recordings.Writing == null)
+                    recordings.BeginPreview(this, recorders);
+                else if (state == RecorderRunState.Idle)
+                    recordings.EndRecording();
             }
             acquisition.Update();
+            m_System.UpdateDriverStates();
             m_System.Groups.FireStateChanged();
             return new CtrlAsyncCommand(CtrlRTFormulaDBResult.ok);
         }

@@ -21,6 +21,7 @@ namespace Perception.ILO.Engine
         public event FieldBusSettingsChangedDelegate FieldBusSettingsChanged;
 
         readonly CfgMainFrame m_Configuration;
+        readonly MainframeSpec m_Spec;
         CtrlFieldBusConfigurationMode m_FieldBusMode = CtrlFieldBusConfigurationMode.noEtherCAT;
         double m_MinimumLatency, m_UserLatency, m_UserNaN = double.NaN;
         bool m_OverrideLatency, m_OverrideNaN;
@@ -29,6 +30,7 @@ namespace Perception.ILO.Engine
         {
             AcquisitionSystem = system;
             m_Configuration = configuration;
+            m_Spec = spec;
             Name = spec?.Name ?? configuration.Name;
             Type = spec?.Type ?? configuration.Type;
             Serial = spec?.Serial ?? string.Empty;
@@ -50,6 +52,9 @@ namespace Perception.ILO.Engine
         public string Type { get; }
         internal string Serial { get; }
         internal string Address { get; }
+
+        /// <summary>The host of the driver that provides this mainframe, null for a simulated one.</summary>
+        internal Drivers.DriverHost DriverHost => m_Spec?.Host;
 
         public CtrlAcquisitionSystem AcquisitionSystem { get; }
         public CtrlRecorders Recorders { get; }
@@ -167,6 +172,7 @@ namespace Perception.ILO.Engine
             foreach (CtrlRecorder recorder in Recorders)
                 groups.RemoveRecorder(recorder);
             AcquisitionSystem.MainFrames.Disconnect(this);
+            m_Spec?.Driver?.Disconnect();
             m_Configuration.Disconnected();
             Dispose();
         }

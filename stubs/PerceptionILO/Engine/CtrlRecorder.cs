@@ -89,7 +89,7 @@ namespace Perception.ILO.Engine
         double m_StartTime;
         long m_SamplesDone;
 
-        /// <summary>The recording the recorder stores into while it runs.</summary>
+        /// <summary>The recording the recorder stores into while it runs, or the preview it feeds while it previews.</summary>
         internal Recording.EngineRecording Recording { get; set; }
 
         /// <summary>Samples taken since the recorder started acquiring.</summary>
@@ -104,7 +104,7 @@ namespace Perception.ILO.Engine
                 m_SamplesDone = 0;
                 Armed = false;
             }
-            if (state != RecorderRunState.Running)
+            if (state == RecorderRunState.Idle)
                 Recording = null;
             RunState = state;
         }
@@ -112,6 +112,11 @@ namespace Perception.ILO.Engine
         /// <summary>Takes the samples due up to the clock time now and hands them to the recording while storing.</summary>
         internal void Acquire(double now)
         {
+            if (m_Spec.Driver != null)
+            {
+                AcquireFromDriver();
+                return;
+            }
             long due = (long)Math.Floor((now - m_StartTime) * m_SampleRate);
             long count = due - m_SamplesDone;
             if (count <= 0)
@@ -126,8 +131,7 @@ namespace Perception.ILO.Engine
                 blocks[c] = block;
                 channels[c].LastValue = block[count - 1];
             }
-            if (Storing)
-                Recording?.Append(this, m_SamplesDone, channels, blocks);
+            Recording?.Append(this, m_SamplesDone, channels, blocks);
             m_SamplesDone = due;
         }
 
@@ -154,6 +158,22 @@ namespace Perception.ILO.Engine
             SampleRate = CtrlMainFrame.ParseDouble(element.Attribute("SampleRate"), SampleRate);
             foreach (var channelElement in element.Elements("Channel"))
                 Channels.FirstOrDefault(c => c.Name == (string)channelElement.Attribute("Name"))?.ApplySettings(channelElement);
+        }
+
+        /// <summary>Takes the data blocks the driver's recorder delivered since the last call.</summary>
+        void AcquireFromDriver()
+        {
+            m_Spec.Driver.GetDataBlocks(out PerceptionDriver.IDrvDataBlock[] blocks);
+            if (blocks == null)
+                return;
+            foreach (var block in blocks)
+            {
+                var channel = Channels[block.ChannelIndex + 1];
+                if (channel == null || !channel.Enabled || block.Data == null || block.Data.Length == 0)
+                    continue;
+                channel.LastValue = block.Data[block.Data.Length - 1];
+                Recording?.Append(this, m_SamplesDone, new[] { channel }, new[] { block.Data });
+            }
         }
 
         public void Dispose()

@@ -44,6 +44,12 @@ namespace Perception.ILO.Engine.Recording
         internal IReadOnlyList<RecordedChannel> RecordedChannels => m_Channels;
         internal IReadOnlyList<double> Triggers => m_Triggers;
 
+        /// <summary>The name of a preview, which has no file.</summary>
+        internal const string PreviewName = "Preview";
+
+        /// <summary>True for a preview: the newest samples in memory, no file.</summary>
+        internal bool IsPreview { get; private set; }
+
         /// <summary>True while the acquisition still stores into the recording.</summary>
         internal bool Writing { get; private set; }
 
@@ -110,6 +116,24 @@ namespace Perception.ILO.Engine.Recording
             return recording;
         }
 
+        /// <summary>Starts a preview of the enabled channels of the recorders: no file, the newest samples in memory.</summary>
+        internal static EngineRecording CreatePreview(CtrlGroup group, IEnumerable<CtrlRecorder> recorders)
+        {
+            var preview = new EngineRecording(PreviewName) { Writing = true, IsPreview = true, Group = group, StartUtc = DateTime.UtcNow };
+            foreach (var recorder in recorders)
+            {
+                foreach (CtrlChannel channel in recorder.Channels)
+                {
+                    if (channel.Enabled)
+                        preview.m_Channels.Add(new RecordedChannel(preview, preview.m_Channels.Count, recorder.MainFrame.Name, recorder.Name,
+                            channel.Name, channel.ScalingUnits, recorder.SampleRate, channel.UpperValue, channel.LowerValue, channel.Color)
+                            { Source = channel, InMemory = true });
+                }
+                recorder.Recording = preview;
+            }
+            return preview;
+        }
+
         /// <summary>Stores a block of samples of a recorder's channels and tells the data sources' listeners.</summary>
         internal void Append(CtrlRecorder recorder, long firstIndex, IList<CtrlChannel> channels, double[][] blocks)
         {
@@ -146,6 +170,8 @@ namespace Perception.ILO.Engine.Recording
                 if (!Writing)
                     return;
                 Writing = false;
+                if (IsPreview)
+                    return;
                 WriteStream(m_System, InfoStream, Encoding.UTF8.GetBytes(CreateInfo().ToString()));
                 m_Root.CreateStorage(DataStorageName, WriteFlags, out INSSStorage data);
                 foreach (var channel in m_Channels)
@@ -233,12 +259,11 @@ namespace Perception.ILO.Engine.Recording
         {
             lock (m_Lock)
             {
-                if (first < 0)
-                    first = 0;
+                first = Math.Max(first, channel.FirstSample);
                 count = Math.Max(0, Math.Min(count, channel.Samples - first));
                 if (count == 0)
                     return new double[0];
-                if (Writing)
+                if (Writing || IsPreview)
                     return channel.ReadTemporary(first, count);
                 m_Root.OpenStorage(DataStorageName, ReadFlags, out INSSStorage data);
                 data.OpenStream(channel.Index.ToString(CultureInfo.InvariantCulture), ReadFlags, out INSSStream stream);

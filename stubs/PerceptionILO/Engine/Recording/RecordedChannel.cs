@@ -1,6 +1,7 @@
 // Stand-in for the acquisition engine (Perception.ILO): one channel of an engine recording: where it comes from,
 // its units, rate and display range, its samples (a temporary file while they are written) and its data source.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Xml.Linq;
@@ -10,8 +11,12 @@ namespace Perception.ILO.Engine.Recording
 {
     internal class RecordedChannel : IDataChannel
     {
+        /// <summary>Seconds of samples a preview keeps.</summary>
+        const double MemorySeconds = 60;
+
         string m_TempPath;
         FileStream m_Temp;
+        readonly List<double> m_Memory = new List<double>();
 
         internal RecordedChannel(EngineRecording recording, int index, string mainframe, string recorder, string name, string units,
             double sampleRate, double upper, double lower, uint color)
@@ -39,7 +44,14 @@ namespace Perception.ILO.Engine.Recording
         internal double Upper { get; }
         internal double Lower { get; }
         internal uint Color { get; }
+        /// <summary>All samples the channel took; a preview keeps only the newest of them.</summary>
         internal long Samples { get; private set; }
+
+        /// <summary>The first sample still readable (0 but for a preview that dropped old samples).</summary>
+        internal long FirstSample { get; private set; }
+
+        /// <summary>True for a preview channel: its samples stay in memory, the newest MemorySeconds of them.</summary>
+        internal bool InMemory { get; set; }
         internal RecordingDataSource DataSource { get; }
 
         /// <summary>The engine channel the samples come from while the recording is written.</summary>
@@ -52,6 +64,18 @@ namespace Perception.ILO.Engine.Recording
 
         internal void Write(double[] samples)
         {
+            if (InMemory)
+            {
+                m_Memory.AddRange(samples);
+                Samples += samples.Length;
+                int excess = m_Memory.Count - (int)Math.Max(1000, SampleRate * MemorySeconds);
+                if (excess > 0)
+                {
+                    m_Memory.RemoveRange(0, excess);
+                    FirstSample += excess;
+                }
+                return;
+            }
             if (m_Temp == null)
             {
                 m_TempPath = Path.GetTempFileName();
@@ -66,6 +90,8 @@ namespace Perception.ILO.Engine.Recording
 
         internal double[] ReadTemporary(long first, long count)
         {
+            if (InMemory)
+                return m_Memory.GetRange((int)(first - FirstSample), (int)count).ToArray();
             if (m_Temp == null)
                 return new double[0];
             var bytes = new byte[count * sizeof(double)];

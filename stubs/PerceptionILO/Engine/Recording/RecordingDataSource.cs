@@ -29,6 +29,9 @@ namespace Perception.ILO.Engine.Recording
 
         double Interval => 1.0 / m_Channel.SampleRate;
 
+        /// <summary>Seconds from the start of the recording to the first readable sample.</summary>
+        internal double StartTime => m_Channel.FirstSample * Interval;
+
         /// <summary>Seconds from the start of the recording to the end of the last sample.</summary>
         internal double EndTime => m_Channel.Samples * Interval;
 
@@ -69,7 +72,7 @@ namespace Perception.ILO.Engine.Recording
         public void Data(double StartTime, double EndTime, out object Data)
         {
             long count = m_Channel.Samples;
-            long first = double.IsNaN(StartTime) ? 0 : Math.Max(0, (long)Math.Ceiling(StartTime / Interval - 1e-9));
+            long first = double.IsNaN(StartTime) ? m_Channel.FirstSample : Math.Max(m_Channel.FirstSample, (long)Math.Ceiling(StartTime / Interval - 1e-9));
             long last = double.IsNaN(EndTime) || EndTime >= this.EndTime ? count - 1 : Math.Min(count - 1, (long)Math.Floor(EndTime / Interval + 1e-9));
             var segments = new ArrayList();
             if (last >= first)
@@ -129,10 +132,10 @@ namespace Perception.ILO.Engine.Recording
 
         public int Count => 1;
         public IDataSweep this[long Index] => Index == 1 ? this : null;
-        public double StartTime => 0;
+        public double StartTime => m_Source.StartTime;
         public double EndTime => m_Source.EndTime;
 
-        public IDataSweep FindLastStartingBefore(double Time) => Time >= 0 ? this : null;
+        public IDataSweep FindLastStartingBefore(double Time) => Time >= StartTime ? this : null;
 
         public void GetStartAndEndTime(out double StartTime, out double EndTime)
         {

@@ -127,7 +127,22 @@ namespace Perception.ILO.Engine
             FireNameChanged();
         }
 
-        /// <summary>Ends the recording being written: its file is completed; it stays open for reading.</summary>
+        /// <summary>
+        /// Starts a preview of the recorders' enabled channels: the newest samples stay in memory and the preview is
+        /// the active open recording; nothing is stored.
+        /// </summary>
+        internal void BeginPreview(CtrlGroup group, IEnumerable<CtrlRecorder> recorders)
+        {
+            EndRecording();
+            var preview = EngineRecording.CreatePreview(group, recorders);
+            Writing = preview;
+            OpenRecordings.OpenActive(preview);
+        }
+
+        /// <summary>
+        /// Ends the recording being written (its file is completed and stays open for reading) or the preview
+        /// (its newest samples stay readable).
+        /// </summary>
         internal void EndRecording()
         {
             var recording = Writing;
@@ -135,7 +150,8 @@ namespace Perception.ILO.Engine
                 return;
             Writing = null;
             recording.Finish();
-            RecordingClosed?.Invoke(this, recording.FullPath, ActiveReference);
+            if (!recording.IsPreview)
+                RecordingClosed?.Invoke(this, recording.FullPath, ActiveReference);
         }
 
         void FireNameChanged() => CurrentRecordingNameChanged?.Invoke(this, CurrentRecordingName, CurrentRecordingPath);

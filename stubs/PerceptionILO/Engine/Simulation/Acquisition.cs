@@ -52,7 +52,10 @@ namespace Perception.ILO.Engine.Simulation
             lock (m_Lock)
             {
                 double now = Now;
-                foreach (var recorder in Recorders().Where(r => r.RunState != RecorderRunState.Idle))
+                var acquiring = Recorders().Where(r => r.RunState != RecorderRunState.Idle).ToList();
+                foreach (var host in acquiring.Select(r => r.MainFrame.DriverHost).Where(h => h != null).Distinct())
+                    host.Monitor.PrepareData();
+                foreach (var recorder in acquiring)
                     recorder.Acquire(now);
                 var recording = RecordingManagerFactory.Create().Writing;
                 if (recording != null && recording.StopAfterSeconds > 0 && recording.Duration >= recording.StopAfterSeconds)

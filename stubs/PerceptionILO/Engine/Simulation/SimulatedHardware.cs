@@ -150,6 +150,10 @@ namespace Perception.ILO.Engine.Simulation
     {
         internal string Name, Type, Address, Serial;
         internal readonly List<RecorderSpec> Recorders = new List<RecorderSpec>();
+
+        /// <summary>The driver's mainframe and its host, for a mainframe a hosted driver provides (else null).</summary>
+        internal PerceptionDriver.IDrvCtrlMainFrame Driver;
+        internal Drivers.DriverHost Host;
     }
 
     internal class RecorderSpec
@@ -160,6 +164,9 @@ namespace Perception.ILO.Engine.Simulation
         internal double[] SampleRates = { 100, 1000, 10000, 100000 };
         internal int EventBits, TimerCounters;
         internal readonly List<ChannelSpec> Channels = new List<ChannelSpec>();
+
+        /// <summary>The driver's recorder whose data blocks the recorder delivers (null for a simulated recorder).</summary>
+        internal PerceptionDriver.IDrvCtrlRecorder Driver;
     }
 
     internal class ChannelSpec
