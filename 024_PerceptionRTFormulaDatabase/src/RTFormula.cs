@@ -12,7 +12,6 @@ using Perception.FormulaDatabase.Support;
 using Perception.FormulaDatabase.Tokenizer;
 using Perception.Interfaces;
 using Perception.Interfaces.RTFormulas;
-using Perception.ILO.Operation;
 using Perception.DataSrc.Core;
 using Perception.DataSrc.Core.Interfaces;
 using Perception.DataSrc.Core.Extensions;

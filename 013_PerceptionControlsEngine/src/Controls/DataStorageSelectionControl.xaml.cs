@@ -1,6 +1,5 @@
 using Microsoft.WindowsAPICodePack.Dialogs;
 using Perception.ILO;
-using Perception.ILO.Input;
 using System.Windows.Controls;
 
 namespace Perception.Controls.Engine.Controls

@@ -9,7 +9,6 @@ using Perception.Common;
 using Perception.Core;
 using Perception.Core.Property;
 using Perception.ILO.Engine.Interfaces;
-using Perception.ILO.ILOEngine;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Interfaces.Stages;

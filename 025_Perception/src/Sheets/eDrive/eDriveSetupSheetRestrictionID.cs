@@ -1,4 +1,3 @@
-using Perception.ILO.RPC;
 using Perception.Interfaces;
 using RestrictionManagerLib=Perception.PowerWizard.Interfaces.RestrictionManager;
 

@@ -1,7 +1,6 @@
 using Perception.Common.Formulas;
 using Perception.Common.Helpers;
 using Perception.Common.ResourceManagement;
-using Perception.ILO.Utils;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
