@@ -1,0 +1,21 @@
+// Stand-in for the outside DevExpress WinForms library (DevExpress.Utils.Win.Hook), written from the Perception callers.
+using System;
+
+namespace DevExpress.Utils.Win.Hook
+{
+	/// <summary>
+	/// One thread's entry in the <see cref="HookManager"/> table.
+	/// </summary>
+	public class HookInfo
+	{
+		public HookInfo(int threadId)
+		{
+			ThreadId = threadId;
+		}
+
+		public int ThreadId { get; private set; }
+
+		/// <summary>Handle of the window hook for this thread; zero when none is installed.</summary>
+		public IntPtr wndHookHandle;
+	}
+}

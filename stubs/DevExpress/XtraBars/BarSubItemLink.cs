@@ -1,0 +1,17 @@
+// Stand-in for the outside DevExpress WinForms library (DevExpress.XtraBars), written from the Perception callers on plain WinForms.
+namespace DevExpress.XtraBars
+{
+	/// <summary>
+	/// The link of a sub-menu item; its visible links are those of the sub-menu.
+	/// </summary>
+	public class BarSubItemLink : BarItemLink
+	{
+		internal BarSubItemLink(BarSubItem item, IBarLinkOwner owner) : base(item, owner)
+		{
+		}
+
+		public new BarSubItem Item { get { return (BarSubItem)base.Item; } }
+
+		public BarItemLinkReadOnlyCollection VisibleLinks { get { return Item.VisibleLinks; } }
+	}
+}

@@ -1,0 +1,22 @@
+// Stand-in for the outside DevExpress WinForms library (DevExpress.XtraEditors), written from the Perception callers on plain WinForms.
+namespace DevExpress.XtraEditors.Controls
+{
+	/// <summary>
+	/// The predefined look of a header button: the glyph it shows.
+	/// </summary>
+	public enum ButtonPredefines
+	{
+		Glyph,
+		Close,
+		Right,
+		Left,
+		Up,
+		Down,
+		OK,
+		Plus,
+		Minus,
+		DropDown,
+		Ellipsis,
+		Delete
+	}
+}
