@@ -124,7 +124,7 @@ namespace Perception.Cloud
 					Directory.Delete(m_WorkFolder, true);
 				}
 			};
-			if (m_Task == null)
+			if (m_Task == null || m_Task.IsCompleted)
 			{
 				delete();
 			}
