@@ -1,4 +1,6 @@
-// Part of the NSS stand-in: one storage over an OpenMcdf storage. The root storage owns the file:
+// Part of the NSS stand-in: one storage of a compound file (OpenMcdf). The package's storage and
+// stream objects keep a copy of their directory entry, which goes stale when a sibling is added
+// elsewhere, so every call walks from the root to fresh ones. The root storage owns the file:
 // Dispose (or the finalizer) closes it. Each storage keeps its streams' property blocks in a hidden
 // stream, which the element listing leaves out.
 using System;
@@ -14,13 +16,13 @@ namespace Perception.NSS
     {
         private const string PropertiesStream = "\u0001NssProperties";
 
-        private readonly Storage m_Storage;
         private readonly RootStorage m_Root;
+        private readonly string[] m_Path;
 
-        internal NssStorage(Storage storage)
+        internal NssStorage(RootStorage root, params string[] path)
         {
-            m_Storage = storage;
-            m_Root = storage as RootStorage;
+            m_Root = root;
+            m_Path = path;
         }
 
         ~NssStorage()
@@ -30,43 +32,61 @@ namespace Perception.NSS
 
         public void Dispose()
         {
-            if (m_Root == null)
+            if (m_Path.Length > 0)
                 return;
             try { m_Root.Dispose(); }
             catch (ObjectDisposedException) { }
             GC.SuppressFinalize(this);
         }
 
+        /// <summary>A fresh OpenMcdf storage for this path.</summary>
+        internal Storage Current
+        {
+            get
+            {
+                Storage s = m_Root;
+                foreach (string name in m_Path)
+                    s = s.OpenStorage(name);
+                return s;
+            }
+        }
+
+        private NssStorage Child(string name)
+        {
+            return new NssStorage(m_Root, m_Path.Concat(new[] { name }).ToArray());
+        }
+
         public void OpenStorage(string Name, nssFlags Flags, out INSSStorage Storage)
         {
-            Storage s;
-            Storage = m_Storage.TryOpenStorage(Name, out s) ? new NssStorage(s) : null;
+            EntryInfo e;
+            Storage = Current.TryGetEntryInfo(Name, out e) && e.Type == EntryType.Storage ? Child(Name) : null;
         }
 
         public void CreateStorage(string Name, nssFlags Flags, out INSSStorage Storage)
         {
             Storage s;
-            if (!m_Storage.TryOpenStorage(Name, out s))
-                s = m_Storage.CreateStorage(Name);
-            Storage = new NssStorage(s);
+            if (!Current.TryOpenStorage(Name, out s))
+                Current.CreateStorage(Name);
+            Storage = Child(Name);
         }
 
         public void OpenStream(string Name, nssFlags Flags, out INSSStream Stream)
         {
-            CfbStream s;
-            Stream = m_Storage.TryOpenStream(Name, out s) ? new NssStream(this, Name, s) : null;
+            EntryInfo e;
+            Stream = Current.TryGetEntryInfo(Name, out e) && e.Type == EntryType.Stream ? new NssStream(this, Name) : null;
         }
 
         public void CreateStream(string Name, nssFlags Flags, out INSSStream Stream)
         {
-            if (m_Storage.ContainsEntry(Name))
+            if (Current.ContainsEntry(Name))
                 DestroyElement(Name);
-            Stream = new NssStream(this, Name, m_Storage.CreateStream(Name));
+            Current.CreateStream(Name).Dispose();
+            Stream = new NssStream(this, Name);
         }
 
         public void DestroyElement(string Name)
         {
-            m_Storage.Delete(Name);
+            Current.Delete(Name);
             Dictionary<string, byte[]> props = ReadProperties();
             if (props.Remove(Name))
                 WriteProperties(props);
@@ -74,7 +94,7 @@ namespace Perception.NSS
 
         private List<EntryInfo> Elements()
         {
-            return m_Storage.EnumerateEntries().Where(e => !e.Name.StartsWith("\u0001")).ToList();
+            return Current.EnumerateEntries().Where(e => !e.Name.StartsWith("\u0001")).ToList();
         }
 
         public void GetElementCount(ref int Count)
@@ -93,8 +113,7 @@ namespace Perception.NSS
 
         public void Flush()
         {
-            if (m_Root != null)
-                m_Root.Flush();
+            m_Root.Flush();
         }
 
         internal byte[] GetProperties(string name)
@@ -114,7 +133,7 @@ namespace Perception.NSS
         {
             Dictionary<string, byte[]> props = new Dictionary<string, byte[]>();
             CfbStream s;
-            if (!m_Storage.TryOpenStream(PropertiesStream, out s))
+            if (!Current.TryOpenStream(PropertiesStream, out s))
                 return props;
             using (BinaryReader r = new BinaryReader(s, Encoding.Unicode))
                 while (s.Position < s.Length)
@@ -124,9 +143,9 @@ namespace Perception.NSS
 
         private void WriteProperties(Dictionary<string, byte[]> props)
         {
-            if (m_Storage.ContainsEntry(PropertiesStream))
-                m_Storage.Delete(PropertiesStream);
-            using (BinaryWriter w = new BinaryWriter(m_Storage.CreateStream(PropertiesStream), Encoding.Unicode))
+            if (Current.ContainsEntry(PropertiesStream))
+                Current.Delete(PropertiesStream);
+            using (BinaryWriter w = new BinaryWriter(Current.CreateStream(PropertiesStream), Encoding.Unicode))
                 foreach (KeyValuePair<string, byte[]> p in props)
                 {
                     w.Write(p.Key);

@@ -1,5 +1,6 @@
-// Part of the NSS stand-in: one stream over an OpenMcdf stream, also offered as a COM IStream,
-// through which the program copies whole streams.
+// Part of the NSS stand-in: one stream of a compound file, also offered as a COM IStream, through
+// which the program copies whole streams. Each call opens the OpenMcdf stream afresh (see
+// NssStorage) at the stream's own position.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -12,21 +13,35 @@ namespace Perception.NSS
     {
         private readonly NssStorage m_Parent;
         private readonly string m_Name;
-        private readonly CfbStream m_Stream;
+        private long m_Position;
 
-        internal NssStream(NssStorage parent, string name, CfbStream stream)
+        internal NssStream(NssStorage parent, string name)
         {
             m_Parent = parent;
             m_Name = name;
-            m_Stream = stream;
+        }
+
+        /// <summary>Runs an operation on the stream at this stream's position, and keeps the new position.</summary>
+        private T Use<T>(Func<CfbStream, T> op)
+        {
+            using (CfbStream s = m_Parent.Current.OpenStream(m_Name))
+            {
+                s.Position = Math.Min(m_Position, s.Length);
+                T r = op(s);
+                m_Position = s.Position;
+                return r;
+            }
         }
 
         public void Read(byte[] Buffer, int Count, out int BytesRead)
         {
-            int total = 0, n;
-            while (total < Count && (n = m_Stream.Read(Buffer, total, Count - total)) > 0)
-                total += n;
-            BytesRead = total;
+            BytesRead = Use(s =>
+            {
+                int total = 0, n;
+                while (total < Count && (n = s.Read(Buffer, total, Count - total)) > 0)
+                    total += n;
+                return total;
+            });
         }
 
         public void Read(ref int Value)
@@ -55,24 +70,27 @@ namespace Perception.NSS
             Put(b, b.Length);
         }
 
-        /// <summary>Written bytes reach the file at once, as the native library's do.</summary>
         private void Put(byte[] buffer, int count)
         {
-            m_Stream.Write(buffer, 0, count);
-            m_Stream.Flush();
+            Use(s => { s.Write(buffer, 0, count); return 0; });
         }
 
         public void Seek(long Offset, nssSeekFlags Origin, out long Position)
         {
-            Position = m_Stream.Seek(Offset, Origin == nssSeekFlags.nssFromCurrent ? SeekOrigin.Current : SeekOrigin.Begin);
+            m_Position = Math.Max(0, (Origin == nssSeekFlags.nssFromCurrent ? m_Position : 0) + Offset);
+            Position = m_Position;
+        }
+
+        private long Length
+        {
+            get { return Use(s => s.Length); }
         }
 
         public void GetInfo(ref string Name, ref nssFlags Flags, ref long Size, ref long CompressedSize)
         {
             Name = m_Name;
             Flags = 0;
-            Size = m_Stream.Length;
-            CompressedSize = m_Stream.Length;
+            Size = CompressedSize = Length;
         }
 
         public void GetProperties(out int Count, byte[] Properties)
@@ -107,15 +125,14 @@ namespace Perception.NSS
 
         void IStream.Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition)
         {
-            long pos = m_Stream.Seek(dlibMove, (SeekOrigin)dwOrigin);
+            m_Position = Math.Max(0, (dwOrigin == 1 ? m_Position : dwOrigin == 2 ? Length : 0) + dlibMove);
             if (plibNewPosition != IntPtr.Zero)
-                Marshal.WriteInt64(plibNewPosition, pos);
+                Marshal.WriteInt64(plibNewPosition, m_Position);
         }
 
         void IStream.SetSize(long libNewSize)
         {
-            m_Stream.SetLength(libNewSize);
-            m_Stream.Flush();
+            Use(s => { s.SetLength(libNewSize); return 0; });
         }
 
         void IStream.CopyTo(IStream pstm, long cb, IntPtr pcbRead, IntPtr pcbWritten)
@@ -123,7 +140,7 @@ namespace Perception.NSS
             byte[] buffer = new byte[64 * 1024];
             long done = 0;
             int n;
-            while (done < cb && (n = m_Stream.Read(buffer, 0, (int)Math.Min(buffer.Length, cb - done))) > 0)
+            while (done < cb && (n = Use(s => s.Read(buffer, 0, (int)Math.Min(buffer.Length, cb - done)))) > 0)
             {
                 pstm.Write(buffer, n, IntPtr.Zero);
                 done += n;
@@ -136,12 +153,11 @@ namespace Perception.NSS
 
         void IStream.Stat(out System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, int grfStatFlag)
         {
-            pstatstg = new System.Runtime.InteropServices.ComTypes.STATSTG { pwcsName = m_Name, type = 2, cbSize = m_Stream.Length };
+            pstatstg = new System.Runtime.InteropServices.ComTypes.STATSTG { pwcsName = m_Name, type = 2, cbSize = Length };
         }
 
         void IStream.Commit(int grfCommitFlags)
         {
-            m_Stream.Flush();
         }
 
         void IStream.Revert()
@@ -158,7 +174,7 @@ namespace Perception.NSS
 
         void IStream.Clone(out IStream ppstm)
         {
-            ppstm = new NssStream(m_Parent, m_Name, m_Stream);
+            ppstm = new NssStream(m_Parent, m_Name) { m_Position = m_Position };
         }
     }
 }

@@ -86,7 +86,7 @@ namespace RecordingInterface
     [Flags]
     public enum SaveRecordingFlags { None = 0, Sections = 1 }
 
-    public enum SaveStatus { Idle, Saving, Finished, Aborted, Failed }
+    public enum SaveStatus { Idle, Saving, Finished, Aborted }
 
     public enum SaveSegmentType { Area, Sweep }
 }

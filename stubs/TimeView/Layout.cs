@@ -379,8 +379,11 @@ namespace TimeView
             IDataSrc src = DataSrc;
             if ((!double.IsNaN(Min) && !double.IsNaN(Max)) || src == null)
                 return;
+            double start = double.MinValue, end = double.MaxValue;
+            if (src.Sweeps != null && src.Sweeps.Count > 0)
+                src.Sweeps.GetStartAndEndTime(out start, out end);
             object data;
-            src.Data(double.MinValue, double.MaxValue, out data);
+            src.Data(start, end, out data);
             IDataSegments segments = data as IDataSegments;
             if (segments == null || segments.Count == 0)
                 return;
