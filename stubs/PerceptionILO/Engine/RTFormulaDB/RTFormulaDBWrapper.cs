@@ -322,6 +322,55 @@ namespace Perception.ILO.Engine
 
         #endregion
 
+        /// <summary>
+        /// The named formulas whose nodes all deployed without error, with a function that computes the formula at
+        /// a time from the mainframe's channels.
+        /// </summary>
+        internal List<FormulaChannel> DeployedFormulas()
+        {
+            lock (m_Lock)
+            {
+                var list = new List<FormulaChannel>();
+                foreach (var formula in m_Formulas.Values.Where(f => !string.IsNullOrEmpty(f.Name)))
+                {
+                    var nodes = m_Nodes.Values.Where(n => n.FormulaId == formula.Id).ToList();
+                    if (nodes.Count == 0 || nodes.Any(n => !m_Statuses.TryGetValue(n.Id, out var s) || s.Status != CtrlRTFormulaDBResult.ok))
+                        continue;
+                    var used = new HashSet<int>(nodes.SelectMany(n => n.Inputs));
+                    var top = nodes.Where(n => !used.Contains(n.Id)).OrderBy(n => n.Id).Last();
+                    var snapshot = m_Nodes.ToDictionary(p => p.Key, p => p.Value);
+                    formula.Properties.TryGetValue("Units", out string units);
+                    double upper = 10, lower = -10;
+                    if (formula.Properties.TryGetValue("InputRange", out string range))
+                    {
+                        var parts = range.Split(';');
+                        double.TryParse(parts[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out lower);
+                        double.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out upper);
+                    }
+                    list.Add(new FormulaChannel(formula.Name, units ?? string.Empty, upper, lower, t => Evaluate(snapshot, top, t, 0)));
+                }
+                return list;
+            }
+        }
+
+        double Evaluate(Dictionary<int, Node> nodes, Node node, double t, int depth)
+        {
+            if (depth > 64)
+                return double.NaN;
+            switch (node.Kind)
+            {
+                case NodeKind.Scalar:
+                    return node.Value;
+                case NodeKind.Physical:
+                    return m_MainFrame.Recorders[node.Recorder + 1]?.Channels[node.Channel + 1]?.SampleAt(t) ?? double.NaN;
+                case NodeKind.Alias:
+                    return nodes.TryGetValue(node.Inputs[0], out var source) ? Evaluate(nodes, source, t, depth + 1) : double.NaN;
+                default:
+                    var inputs = node.Inputs.Select(i => nodes.TryGetValue(i, out var input) ? Evaluate(nodes, input, t, depth + 1) : double.NaN).ToList();
+                    return RTFormulaEvaluator.Apply(node.Operation, inputs);
+            }
+        }
+
         #region Formula properties
 
         public void SetFormulaCommonProperties(int FormulaId, string Name, string Expression, bool StorageEnabled, uint PrimaryColor)

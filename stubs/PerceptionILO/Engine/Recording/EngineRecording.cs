@@ -26,6 +26,9 @@ namespace Perception.ILO.Engine.Recording
         internal const string SystemStorageName = "System";
         internal const string InfoStream = "RecordingInfo.xml";
         internal const string DataStorageName = "Data";
+
+        /// <summary>What formula channels give as their mainframe, so that their pool names are reference.RTFormulas.recorder.formula.</summary>
+        internal const string FormulaMainframe = "RTFormulas";
         const nssFlags ReadFlags = nssFlags.nssACCESS_READ_ONLY | nssFlags.nssOPEN_EXISTING | nssFlags.nssSIZE_64;
         const nssFlags WriteFlags = nssFlags.nssACCESS_READ_WRITE | nssFlags.nssCREATE_NEW | nssFlags.nssSIZE_64;
 
@@ -103,34 +106,41 @@ namespace Perception.ILO.Engine.Recording
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             new NSSFiles().CreateStorage(path, WriteFlags, out recording.m_Root);
             recording.m_Root.CreateStorage(SystemStorageName, WriteFlags, out recording.m_System);
-            foreach (var recorder in recorders)
+            recording.AddChannels(recorders);
+            return recording;
+        }
+
+        /// <summary>
+        /// Takes the enabled channels of the recorders and the deployed formulas of their (simulated) mainframes,
+        /// which are computed at the rate of the mainframe's first recorder.
+        /// </summary>
+        void AddChannels(IEnumerable<CtrlRecorder> recorders)
+        {
+            var list = recorders.ToList();
+            foreach (var recorder in list)
             {
                 foreach (CtrlChannel channel in recorder.Channels)
                 {
                     if (channel.Enabled)
-                        recording.m_Channels.Add(new RecordedChannel(recording, recording.m_Channels.Count, recorder.MainFrame.Name, recorder.Name,
-                            channel.Name, channel.ScalingUnits, recorder.SampleRate, channel.UpperValue, channel.LowerValue, channel.Color) { Source = channel });
+                        m_Channels.Add(new RecordedChannel(this, m_Channels.Count, recorder.MainFrame.Name, recorder.Name, channel.Name,
+                            channel.ScalingUnits, recorder.SampleRate, channel.UpperValue, channel.LowerValue, channel.Color) { Source = channel, InMemory = IsPreview });
                 }
-                recorder.Recording = recording;
+                recorder.Recording = this;
             }
-            return recording;
+            foreach (var mainFrame in list.GroupBy(r => r.MainFrame).Where(g => g.Key.DriverHost == null))
+            {
+                var clock = mainFrame.First();
+                foreach (var formula in mainFrame.Key.RTFormulaDBWrapper.DeployedFormulas())
+                    m_Channels.Add(new RecordedChannel(this, m_Channels.Count, FormulaMainframe, mainFrame.Key.FormulaRecorderName, formula.Name,
+                        formula.Units, clock.SampleRate, formula.Upper, formula.Lower, 0) { Formula = formula, Clock = clock, InMemory = IsPreview });
+            }
         }
 
         /// <summary>Starts a preview of the enabled channels of the recorders: no file, the newest samples in memory.</summary>
         internal static EngineRecording CreatePreview(CtrlGroup group, IEnumerable<CtrlRecorder> recorders)
         {
             var preview = new EngineRecording(PreviewName) { Writing = true, IsPreview = true, Group = group, StartUtc = DateTime.UtcNow };
-            foreach (var recorder in recorders)
-            {
-                foreach (CtrlChannel channel in recorder.Channels)
-                {
-                    if (channel.Enabled)
-                        preview.m_Channels.Add(new RecordedChannel(preview, preview.m_Channels.Count, recorder.MainFrame.Name, recorder.Name,
-                            channel.Name, channel.ScalingUnits, recorder.SampleRate, channel.UpperValue, channel.LowerValue, channel.Color)
-                            { Source = channel, InMemory = true });
-                }
-                recorder.Recording = preview;
-            }
+            preview.AddChannels(recorders);
             return preview;
         }
 
@@ -149,6 +159,15 @@ namespace Perception.ILO.Engine.Recording
                         continue;
                     recorded.Write(blocks[i]);
                     changed.Add(recorded);
+                }
+                int count = blocks.Length > 0 ? blocks[0].Length : 0;
+                foreach (var formula in m_Channels.Where(c => c.Clock == recorder && c.Formula != null))
+                {
+                    var values = new double[count];
+                    for (int i = 0; i < count; i++)
+                        values[i] = formula.Formula.ValueAt((firstIndex + i) / formula.SampleRate);
+                    formula.Write(values);
+                    changed.Add(formula);
                 }
             }
             foreach (var channel in changed)
@@ -178,6 +197,7 @@ namespace Perception.ILO.Engine.Recording
                 {
                     WriteStream(data, channel.Index.ToString(CultureInfo.InvariantCulture), channel.TakeTemporary());
                     channel.Source = null;
+                    channel.Clock = null;
                 }
                 m_Root.Flush();
             }

@@ -54,6 +54,10 @@ namespace Perception.ILO.Engine.Recording
         internal bool InMemory { get; set; }
         internal RecordingDataSource DataSource { get; }
 
+        /// <summary>For a formula channel: the formula and the recorder whose samples clock it.</summary>
+        internal FormulaChannel Formula { get; set; }
+        internal CtrlRecorder Clock { get; set; }
+
         /// <summary>The engine channel the samples come from while the recording is written.</summary>
         internal CtrlChannel Source { get; set; }
 
