@@ -32,11 +32,6 @@ namespace DevExpress.Utils
 			m_ToolTip.SetToolTip(control, text);
 		}
 
-		public string GetToolTip(Control control)
-		{
-			return m_ToolTip.GetToolTip(control);
-		}
-
 		public void SetTitle(Control control, string title)
 		{
 			m_Titles[control] = title;
@@ -52,7 +47,7 @@ namespace DevExpress.Utils
 			Control control = e.AssociatedControl;
 			string title;
 			m_Titles.TryGetValue(control, out title);
-			ToolTipControllerShowEventArgs args = new ToolTipControllerShowEventArgs(control, title, m_ToolTip.GetToolTip(control));
+			ToolTipControllerShowEventArgs args = new ToolTipControllerShowEventArgs(control, title);
 			BeforeShow?.Invoke(this, args);
 			m_ToolTip.ToolTipTitle = args.Title ?? string.Empty;
 			ToolTipIconType icon;
@@ -63,13 +58,8 @@ namespace DevExpress.Utils
 		{
 			switch (icon)
 			{
-				case ToolTipIconType.Information:
 				case ToolTipIconType.Hand:
 					return ToolTipIcon.Info;
-				case ToolTipIconType.Warning:
-					return ToolTipIcon.Warning;
-				case ToolTipIconType.Error:
-					return ToolTipIcon.Error;
 				default:
 					return ToolTipIcon.None;
 			}

@@ -9,15 +9,13 @@ namespace DevExpress.Utils
 	/// </summary>
 	public class ToolTipControllerShowEventArgs : EventArgs
 	{
-		public ToolTipControllerShowEventArgs(Control selectedControl, string title, string toolTip)
+		public ToolTipControllerShowEventArgs(Control selectedControl, string title)
 		{
 			SelectedControl = selectedControl;
 			Title = title;
-			ToolTip = toolTip;
 		}
 
 		public Control SelectedControl { get; private set; }
 		public string Title { get; set; }
-		public string ToolTip { get; set; }
 	}
 }

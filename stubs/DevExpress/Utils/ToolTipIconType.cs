@@ -7,9 +7,6 @@ namespace DevExpress.Utils
 	public enum ToolTipIconType
 	{
 		None,
-		Information,
-		Warning,
-		Error,
 		Hand
 	}
 }

@@ -11,8 +11,6 @@ namespace DevExpress.Utils
 	{
 		private readonly List<ToolTipItem> m_Items = new List<ToolTipItem>();
 
-		public int Count { get { return m_Items.Count; } }
-
 		public ToolTipItem this[int index] { get { return m_Items[index]; } }
 
 		public ToolTipItem Add(string text)

@@ -8,16 +8,10 @@ namespace DevExpress.XtraBars
 	/// </summary>
 	public class BarAndDockingController : Component, ISupportInitialize
 	{
-		private int m_UpdateCount;
-
-		public BarAndDockingController()
+		public BarAndDockingController(IContainer container)
 		{
 			PropertiesBar = new BarProperties();
 			LookAndFeel = new LookAndFeelSettings();
-		}
-
-		public BarAndDockingController(IContainer container) : this()
-		{
 			container?.Add(this);
 		}
 
@@ -25,27 +19,21 @@ namespace DevExpress.XtraBars
 		public BarProperties PropertiesBar { get; private set; }
 		public LookAndFeelSettings LookAndFeel { get; private set; }
 
-		public bool IsUpdateLocked { get { return m_UpdateCount > 0; } }
-
+		// The managers read these settings when they draw, so there is nothing to hold back between these calls.
 		public void BeginUpdate()
 		{
-			m_UpdateCount++;
 		}
 
 		public void EndUpdate()
 		{
-			if (m_UpdateCount > 0)
-				m_UpdateCount--;
 		}
 
 		public void BeginInit()
 		{
-			BeginUpdate();
 		}
 
 		public void EndInit()
 		{
-			EndUpdate();
 		}
 	}
 }

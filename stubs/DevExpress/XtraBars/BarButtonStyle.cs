@@ -7,7 +7,6 @@ namespace DevExpress.XtraBars
 	public enum BarButtonStyle
 	{
 		Default,
-		Check,
 		DropDown
 	}
 }

@@ -9,13 +9,11 @@ namespace DevExpress.XtraBars
 	[Flags]
 	public enum BarCanDockStyle
 	{
-		None = 0,
 		Floating = 1,
 		Left = 2,
 		Top = 4,
 		Right = 8,
 		Bottom = 16,
-		Standalone = 32,
-		All = Floating | Left | Top | Right | Bottom | Standalone
+		All = Floating | Left | Top | Right | Bottom
 	}
 }

@@ -1,5 +1,4 @@
 // Stand-in for the outside DevExpress WinForms library (DevExpress.XtraBars), written from the Perception callers on plain WinForms.
-using System;
 using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
@@ -11,10 +10,6 @@ namespace DevExpress.XtraBars
 	{
 		private bool m_Checked;
 
-		public BarCheckItem()
-		{
-		}
-
 		public BarCheckItem(BarManager manager)
 		{
 			Manager = manager;
@@ -23,17 +18,8 @@ namespace DevExpress.XtraBars
 		public bool Checked
 		{
 			get { return m_Checked; }
-			set
-			{
-				bool changed = m_Checked != value;
-				m_Checked = value;
-				RefreshViews();
-				if (changed)
-					CheckedChanged?.Invoke(this, EventArgs.Empty);
-			}
+			set { m_Checked = value; RefreshViews(); }
 		}
-
-		public event EventHandler CheckedChanged;
 
 		internal override void OnClickCore()
 		{

@@ -20,10 +20,6 @@ namespace DevExpress.XtraBars
 			m_Manager = manager;
 		}
 
-		public int Count { get { return m_Controls.Count; } }
-
-		public BarDockControl this[int index] { get { return m_Controls[index]; } }
-
 		public void Add(BarDockControl control)
 		{
 			if (m_Controls.Contains(control))

@@ -10,7 +10,6 @@ namespace DevExpress.XtraBars
 		Left,
 		Top,
 		Right,
-		Bottom,
-		Standalone
+		Bottom
 	}
 }

@@ -28,7 +28,7 @@ namespace DevExpress.XtraBars
 		/// <summary>The sub-menu item these links belong to; null in a bar or popup menu.</summary>
 		public BarItem OwnerItem { get { return Owner.OwnerItem; } }
 
-		public bool BeginGroup { get; set; }
+		public bool BeginGroup { get; internal set; }
 
 		public bool Visible
 		{

@@ -24,11 +24,6 @@ namespace DevExpress.XtraBars
 
 		public BarItemLink this[int index] { get { return m_Links[index]; } }
 
-		public int IndexOf(BarItemLink link)
-		{
-			return m_Links.IndexOf(link);
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return m_Links.GetEnumerator();

@@ -7,8 +7,6 @@ namespace DevExpress.XtraBars
 	public enum BarItemVisibility
 	{
 		Always,
-		Never,
-		OnlyInCustomizing,
-		OnlyInRuntime
+		Never
 	}
 }

@@ -6,10 +6,6 @@ namespace DevExpress.XtraBars
 	/// </summary>
 	public class BarLargeButtonItem : BarButtonItem
 	{
-		public BarLargeButtonItem()
-		{
-		}
-
 		public BarLargeButtonItem(BarManager manager, string caption) : base(manager, caption)
 		{
 		}

@@ -18,10 +18,6 @@ namespace DevExpress.XtraBars
 			m_Manager = manager;
 		}
 
-		public int Count { get { return m_Items.Count; } }
-
-		public BarItem this[int index] { get { return m_Items[index]; } }
-
 		public void Add(BarItem item)
 		{
 			if (m_Items.Contains(item))
@@ -39,11 +35,6 @@ namespace DevExpress.XtraBars
 				return;
 			item.RemoveAllLinks();
 			item.SetManager(null);
-		}
-
-		public bool Contains(BarItem item)
-		{
-			return m_Items.Contains(item);
 		}
 
 		/// <summary>The first item with the id, or null.</summary>

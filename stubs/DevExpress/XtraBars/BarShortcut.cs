@@ -15,11 +15,9 @@ namespace DevExpress.XtraBars
 
 		public Keys Key { get; private set; }
 
-		public bool IsExist { get { return Key != Keys.None; } }
-
 		public override string ToString()
 		{
-			return IsExist ? new KeysConverter().ConvertToString(Key) : string.Empty;
+			return Key != Keys.None ? new KeysConverter().ConvertToString(Key) : string.Empty;
 		}
 	}
 }

@@ -12,7 +12,7 @@ namespace DevExpress.XtraBars
 	{
 		private bool m_DataRequested;
 
-		public BarSubItem()
+		private BarSubItem()
 		{
 			ItemLinks = new BarItemLinkCollection(this);
 			LinksPersistInfo = new LinksInfo(ItemLinks);
@@ -55,11 +55,6 @@ namespace DevExpress.XtraBars
 		public event EventHandler GetItemData;
 		public event EventHandler Popup;
 		public event EventHandler CloseUp;
-
-		public BarItemLink AddItem(BarItem item)
-		{
-			return ItemLinks.Add(item);
-		}
 
 		public virtual void RemoveLink(BarItemLink itemLink)
 		{

@@ -59,11 +59,6 @@ namespace DevExpress.XtraBars
 			return m_Bars.IndexOf(bar);
 		}
 
-		public bool Contains(Bar bar)
-		{
-			return m_Bars.Contains(bar);
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return m_Bars.GetEnumerator();

@@ -2,13 +2,11 @@
 namespace DevExpress.XtraTab
 {
 	/// <summary>
-	/// When a tab header shows its Prev/Next buttons: always, or only when there is more than one page.
+	/// When a tab header shows its Prev/Next buttons: always (Default), or only when there is more than one page.
 	/// </summary>
 	public enum TabButtonShowMode
 	{
 		Default,
-		Always,
-		WhenNeeded,
-		Never
+		WhenNeeded
 	}
 }

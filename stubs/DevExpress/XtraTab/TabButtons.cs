@@ -11,8 +11,6 @@ namespace DevExpress.XtraTab
 	{
 		None = 0,
 		Prev = 1,
-		Next = 2,
-		Close = 4,
-		Default = 8
+		Next = 2
 	}
 }

@@ -8,7 +8,6 @@ namespace DevExpress.XtraTabbedMdi
 	/// </summary>
 	public class PageAppearance
 	{
-		public AppearanceObject Header { get; } = new AppearanceObject();
 		public AppearanceObject HeaderActive { get; } = new AppearanceObject();
 	}
 }

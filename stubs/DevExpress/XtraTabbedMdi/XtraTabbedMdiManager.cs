@@ -28,7 +28,7 @@ namespace DevExpress.XtraTabbedMdi
 		private XtraMdiTabPage m_SelectedPage;
 		private int m_UpdateCount;
 
-		public XtraTabbedMdiManager()
+		public XtraTabbedMdiManager(IContainer container)
 		{
 			Pages = new XtraMdiTabPageCollection(this);
 			CustomHeaderButtons = new CustomHeaderButtonCollection();
@@ -37,17 +37,13 @@ namespace DevExpress.XtraTabbedMdi
 			Appearance.Changed += (sender, e) => RefreshHeader();
 			AppearancePage = new PageAppearance();
 			AppearancePage.HeaderActive.Changed += (sender, e) => RefreshHeader();
-			m_HeaderButtons = TabButtons.Default;
 			m_Header = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, CanOverflow = true };
 			m_Header.MouseDown += (sender, e) => MouseDown?.Invoke(this, e);
 			m_Header.MouseUp += (sender, e) => MouseUp?.Invoke(this, e);
 			m_Header.Resize += (sender, e) => m_Header.PerformLayout();
-		}
-
-		public XtraTabbedMdiManager(IContainer container) : this()
-		{
 			container?.Add(this);
 		}
+
 
 		public XtraMdiTabPageCollection Pages { get; private set; }
 		public CustomHeaderButtonCollection CustomHeaderButtons { get; private set; }
@@ -290,8 +286,7 @@ namespace DevExpress.XtraTabbedMdi
 				m_Header.Items.Add(tab);
 			}
 
-			bool showNavigation = m_HeaderButtonsShowMode != TabButtonShowMode.Never
-				&& (m_HeaderButtonsShowMode != TabButtonShowMode.WhenNeeded || visiblePages > 1);
+			bool showNavigation = m_HeaderButtonsShowMode != TabButtonShowMode.WhenNeeded || visiblePages > 1;
 			List<ToolStripItem> buttons = new List<ToolStripItem>();
 			if (showNavigation && (m_HeaderButtons & TabButtons.Prev) != 0)
 				buttons.Add(HeaderButton(ButtonPredefines.Left, true, () => Step(-1)));
@@ -353,7 +348,6 @@ namespace DevExpress.XtraTabbedMdi
 						g.DrawLine(pen, 1, 6, 11, 6);
 						break;
 					case ButtonPredefines.DropDown:
-					case ButtonPredefines.Down:
 						g.FillPolygon(Brushes.Black, new[] { new Point(1, 3), new Point(11, 3), new Point(6, 9) });
 						break;
 					case ButtonPredefines.Left:

@@ -20,7 +20,6 @@ namespace DevExpress.XtraBars.Docking
 	{
 		private readonly DockPanelCollection m_Panels = new DockPanelCollection();
 		private DockPanel m_ActivePanel;
-		private int m_UpdateCount;
 
 		public DockManager()
 		{
@@ -47,15 +46,12 @@ namespace DevExpress.XtraBars.Docking
 
 		public DockPanel this[int index] { get { return m_Panels[index]; } }
 
-		public DockPanel ActivePanel { get { return m_ActivePanel; } }
-
-		public bool IsUpdateLocked { get { return m_UpdateCount > 0; } }
-
 		public event ActivePanelChangedEventHandler ActivePanelChanged;
 		public event DockPanelEventHandler ClosedPanel;
 		public event VisibilityChangedEventHandler VisibilityChanged;
 		public event SizingEventHandler Sizing;
 
+		// Panels are placed as each one changes, so there is nothing to hold back between these calls.
 		public void BeginInit()
 		{
 		}
@@ -66,13 +62,10 @@ namespace DevExpress.XtraBars.Docking
 
 		public void BeginUpdate()
 		{
-			m_UpdateCount++;
 		}
 
 		public void EndUpdate()
 		{
-			if (m_UpdateCount > 0)
-				m_UpdateCount--;
 		}
 
 		/// <summary>Makes a new panel and docks it to an edge of the form.</summary>

@@ -97,13 +97,11 @@ namespace DevExpress.XtraBars.Docking
 		/// <summary>Number of panels in this tab container.</summary>
 		public int Count { get { return m_Children.Count; } }
 
-		public DockPanel this[int index] { get { return m_Children[index]; } }
-
 		/// <summary>The child a tab container shows.</summary>
 		public DockPanel ActiveChild
 		{
 			get { return m_ActiveChild; }
-			set
+			internal set
 			{
 				if (value != null && !m_Children.Contains(value))
 					return;

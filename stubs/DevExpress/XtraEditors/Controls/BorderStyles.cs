@@ -8,11 +8,6 @@ namespace DevExpress.XtraEditors.Controls
 	{
 		Default,
 		NoBorder,
-		Simple,
-		Flat,
-		HotFlat,
-		UltraFlat,
-		Style3D,
-		Office2003
+		Style3D
 	}
 }

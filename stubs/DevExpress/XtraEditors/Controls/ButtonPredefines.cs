@@ -6,17 +6,10 @@ namespace DevExpress.XtraEditors.Controls
 	/// </summary>
 	public enum ButtonPredefines
 	{
-		Glyph,
 		Close,
-		Right,
 		Left,
-		Up,
-		Down,
-		OK,
+		Right,
 		Plus,
-		Minus,
-		DropDown,
-		Ellipsis,
-		Delete
+		DropDown
 	}
 }

@@ -11,19 +11,9 @@ namespace DevExpress.XtraEditors.Controls
 	{
 		private readonly List<object> m_Items = new List<object>();
 
-		public int Count { get { return m_Items.Count; } }
-
-		public object this[int index] { get { return m_Items[index]; } }
-
-		public int Add(object item)
+		public void Add(object item)
 		{
 			m_Items.Add(item);
-			return m_Items.Count - 1;
-		}
-
-		public void Clear()
-		{
-			m_Items.Clear();
 		}
 
 		public IEnumerator GetEnumerator()

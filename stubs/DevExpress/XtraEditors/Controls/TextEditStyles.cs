@@ -7,7 +7,6 @@ namespace DevExpress.XtraEditors.Controls
 	public enum TextEditStyles
 	{
 		Standard,
-		DisableTextEditor,
-		HideTextEditor
+		DisableTextEditor
 	}
 }

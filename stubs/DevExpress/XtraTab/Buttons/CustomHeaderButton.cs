@@ -26,7 +26,7 @@ namespace DevExpress.XtraTab.Buttons
 
 		public event EventHandler Click;
 
-		public void PerformClick()
+		internal void PerformClick()
 		{
 			if (m_Enabled)
 				Click?.Invoke(this, EventArgs.Empty);

@@ -12,10 +12,6 @@ namespace DevExpress.XtraTab.Buttons
 	{
 		private readonly List<CustomHeaderButton> m_Buttons = new List<CustomHeaderButton>();
 
-		public int Count { get { return m_Buttons.Count; } }
-
-		public CustomHeaderButton this[int index] { get { return m_Buttons[index]; } }
-
 		public void Add(CustomHeaderButton button)
 		{
 			m_Buttons.Add(button);

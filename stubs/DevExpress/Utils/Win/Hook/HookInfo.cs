@@ -8,12 +8,7 @@ namespace DevExpress.Utils.Win.Hook
 	/// </summary>
 	public class HookInfo
 	{
-		public HookInfo(int threadId)
-		{
-			ThreadId = threadId;
-		}
-
-		public int ThreadId { get; private set; }
+		public int ThreadId { get; set; }
 
 		/// <summary>Handle of the window hook for this thread; zero when none is installed.</summary>
 		public IntPtr wndHookHandle;
