@@ -180,6 +180,7 @@ namespace Perception.PNRF.Merge
                 // Only the stack trace of the inner exception is recorded. If there is no inner
                 // exception, the message is just "Error ".
                 progress.Error = "Error " + e.InnerException?.StackTrace;
+                progress.State |= ProgressState.Error;
                 DiagnosticsLogger.ReportException(e);
             }
 

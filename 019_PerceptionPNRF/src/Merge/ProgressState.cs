@@ -11,6 +11,8 @@ namespace Perception.PNRF.Merge
         Initializing = 1,
         Processing = 2,
         Aborting = 16,
-        Finished = 256
+        Finished = 256,
+        /// <summary>Set together with Finished when the merge failed; Error tells why.</summary>
+        Error = 512
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using Perception.NSS;
 using Perception.NSS.Helper;
-using Perception.PNRF.Merge.PNRFMerge;
+using static Perception.PNRF.Merge.PNRFMerge;
 
 namespace Perception.PNRF.Settings
 {
