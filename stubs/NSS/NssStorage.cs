@@ -18,10 +18,20 @@ namespace Perception.NSS
 
         private readonly RootStorage m_Root;
         private readonly string[] m_Path;
+        /// <summary>The root storage object: a storage keeps it (and so the open file) alive.</summary>
+        private readonly NssStorage m_Owner;
 
-        internal NssStorage(RootStorage root, params string[] path)
+        internal NssStorage(RootStorage root)
         {
             m_Root = root;
+            m_Path = new string[0];
+            m_Owner = this;
+        }
+
+        private NssStorage(NssStorage owner, string[] path)
+        {
+            m_Root = owner.m_Root;
+            m_Owner = owner;
             m_Path = path;
         }
 
@@ -53,7 +63,7 @@ namespace Perception.NSS
 
         private NssStorage Child(string name)
         {
-            return new NssStorage(m_Root, m_Path.Concat(new[] { name }).ToArray());
+            return new NssStorage(m_Owner, m_Path.Concat(new[] { name }).ToArray());
         }
 
         public void OpenStorage(string Name, nssFlags Flags, out INSSStorage Storage)
