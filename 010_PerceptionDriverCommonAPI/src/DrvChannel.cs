@@ -164,7 +164,7 @@ namespace Perception.Driver.CommonAPI
         protected override void ReadPulseDetectorSettings(ref PerceptionDriver.PlazaPulseDetectorMode DetectorMode, ref int DetectorModeConflict,
             ref double PulseDetectorWindow, ref int PulseDetectorWindowConflict)
         {
-            DetectorMode = PerceptionDriver.PlazaPulseDetectorMode.pzModeOff;
+            DetectorMode = PerceptionDriver.PlazaPulseDetectorMode.Off;
             DetectorModeConflict = 0;
             PulseDetectorWindow = 0.0;
             PulseDetectorWindowConflict = 0;
@@ -291,7 +291,7 @@ namespace Perception.Driver.CommonAPI
 
             // NOTE: settingsBlock.SignalConditionerType.Value comes first as much of the other settings access functions
             // use ApplyInputModule_ExpandCapabilities & m_Channel.SignalConditionerType
-            settingsBlock.SignalConditionerType.Value = (int) PerceptionDriver.PlazaSigConditionerType.scTypeStrainEtc;
+            settingsBlock.SignalConditionerType.Value = (int) PerceptionDriver.PlazaScSignalConditionerType.scTypeStrainEtc;
             settingsBlock.SignalConditionerType.Conflict = 0;
         }
 
@@ -386,9 +386,9 @@ namespace Perception.Driver.CommonAPI
         protected override void ReadThermoCoupleSettings(ref PerceptionDriver.PlazaThermoCoupleType Type, ref int TypeConflict,
             ref PerceptionDriver.PlazaThermoCoupleScale Scale, ref int ScaleConflict)
         {
-            Type = PerceptionDriver.PlazaThermoCoupleType.tpTypeK; // default is meant to stand in for signal unit celcius when converted. our default unit selection is degrees C
+            Type = PerceptionDriver.PlazaThermoCoupleType.ePlazaThermoCoupleType_K; // default is meant to stand in for signal unit celcius when converted. our default unit selection is degrees C
             TypeConflict = 0;
-            Scale = PerceptionDriver.PlazaThermoCoupleScale.scaleCelcius;
+            Scale = PerceptionDriver.PlazaThermoCoupleScale.Celsius;
             ScaleConflict = 0;
         }
         protected override void ReadResistanceSettings(ref PerceptionDriver.PlazaResistanceType Type, ref int TypeConflict)
@@ -452,12 +452,12 @@ namespace Perception.Driver.CommonAPI
             AutoDetectTEDSConflict = 0;
             EnableTEDS = true;
             EnableTEDSConflict = 0;
-            LinearizationType = PerceptionDriver.PlazaLinearizationType.ltNoLinearization;
+            LinearizationType = PerceptionDriver.PlazaLinearizationType.None;
             LinearizationTypeConflict = 0;
             LinearizationData = new double[0];
             // I'm guessing there is no real way to support this in Common API and just returning an array in this manner matches the driver v1 logging code
             LinearizationDataConflict = 0;
-            sensorStatus = PerceptionDriver.PlazaSensorStatus.sstSensorDisconnected;
+            sensorStatus = PerceptionDriver.PlazaSensorStatus.Disconnected;
             sensorStatusConflict = 0;
         }
         #endregion // Settings Access

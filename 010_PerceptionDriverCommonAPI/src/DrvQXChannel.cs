@@ -424,49 +424,49 @@ namespace Perception.Driver.CommonAPI
             base.WriteSensorSettings(Mask, ref Name, ref NameConflict, ref SensorType, ref SensorTypeConflict, ref SensorDataSource, ref SensorDataSourceConflict, ref AutoDetectTEDS, ref AutoDetectTEDSConlfict, ref EnableTEDS, ref EnableTEDSConlfict, ref LinearizationType, ref LinearizationTypeConflict, ref LinearizationData, ref LinearizationDataConflict, ref sensorStatus, ref sensorStatusConflict);
 
 
-            if ( ((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.Name) != 0)
+            if ( ((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingName) != 0)
             {
                 this.m_SensorName.Value = Name;
                 this.m_SensorName.Conflict = NameConflict;
             }
 
-            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.SensorType) != 0)
+            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingType) != 0)
             {
                 this.m_SensorType.Value = SensorType;
                 this.m_SensorType.Conflict = SensorTypeConflict;
             }
 
-            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.DataSource) != 0)
+            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingDataSource) != 0)
             {
                 this.m_SensorDataSource.Value = SensorDataSource;
                 this.m_SensorDataSource.Conflict = SensorDataSourceConflict;
             }
 
-            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.AutoDetectTEDS) != 0)
+            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingAutoDetectTeds) != 0)
             {
                 this.m_AutoDetectTEDS.Value = AutoDetectTEDS;
                 this.m_AutoDetectTEDS.Conflict = AutoDetectTEDSConlfict;
             }
-            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.EnableTEDS) != 0)
+            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingEnableTeds) != 0)
             {
                 this.m_EnableTEDS.Value = EnableTEDS;
                 this.m_EnableTEDS.Conflict = EnableTEDSConlfict;
             }
 
-            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.LinearizationType) != 0)
+            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingLinearizationType) != 0)
             {
                 this.m_SensorLinearizationType.Value = LinearizationType;
                 this.m_SensorLinearizationType.Conflict = LinearizationTypeConflict;
             }
 
-            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.LinearizationData) != 0)
+            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingLinearizationData) != 0)
             {
                 // The cast throws if the caller passes anything but a double[]; the exception is
                 // not caught here.
                 this.m_SensorLinearizationData.Value = (double[])LinearizationData;
                 this.m_SensorLinearizationData.Conflict = LinearizationDataConflict;
             }
-            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.SensorStatus) != 0)
+            if (((int)Mask & (int)PerceptionDriver.PlazaSensorSettingItem.PlazaSensorSettingSensorStatus) != 0)
             {
                 this.m_SensorStatus.Value = sensorStatus;
                 this.m_SensorStatus.Conflict = sensorStatusConflict;
@@ -717,9 +717,9 @@ namespace Perception.Driver.CommonAPI
 
         protected override void ReadThermoCoupleSettings(ref PerceptionDriver.PlazaThermoCoupleType Type, ref int TypeConflict, ref PerceptionDriver.PlazaThermoCoupleScale Scale, ref int ScaleConflict)
         {
-            Type = PerceptionDriver.PlazaThermoCoupleType.Type_K;
+            Type = PerceptionDriver.PlazaThermoCoupleType.ePlazaThermoCoupleType_K;
             TypeConflict = 0;
-            Scale = PerceptionDriver.PlazaThermoCoupleScale.degC;
+            Scale = PerceptionDriver.PlazaThermoCoupleScale.Celsius;
             ScaleConflict = 0;
         }
 
@@ -823,10 +823,10 @@ namespace Perception.Driver.CommonAPI
         protected void FireEventAfterThermoCoupleChange()
         {
             PerceptionDriver.PlazaScMode mode = PerceptionDriver.PlazaScMode.ThermoCouple;
-            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.ActualLowerValue);
-            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.ActualUpperValue);
-            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.Offset);
-            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.Span);
+            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.PlazaScInputRangeActualLowerValue);
+            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.PlazaScInputRangeActualUpperValue);
+            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.PlazaScInputRangeOffsetInVolt);
+            UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.PlazaScInputRangeSpanInVolt);
             UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.TestSignalAmplitude);
             UpdateAndFireScInputRangeCapabilitiesChanged(mode, PerceptionDriver.PlazaScInputRangeItem.TestSignalOffset);
             UpdateAndFireScInputRangeSettingsChanged(mode, PerceptionDriver.PlazaScInputRangeItem.AllItems);
@@ -846,7 +846,7 @@ namespace Perception.Driver.CommonAPI
         {
             switch (Scale)
             {
-                case PerceptionDriver.PlazaThermoCoupleScale.degF:
+                case PerceptionDriver.PlazaThermoCoupleScale.Fahrenheit:
                     return "°F";
                 case PerceptionDriver.PlazaThermoCoupleScale.Kelvin:
                     return "K";
@@ -860,12 +860,12 @@ namespace Perception.Driver.CommonAPI
             switch (unitID)
             {
                 case "°F":
-                    return PerceptionDriver.PlazaThermoCoupleScale.degF;
+                    return PerceptionDriver.PlazaThermoCoupleScale.Fahrenheit;
                 case "K":
                     return PerceptionDriver.PlazaThermoCoupleScale.Kelvin;
                 case "°C":
                 default:
-                    return PerceptionDriver.PlazaThermoCoupleScale.degC;
+                    return PerceptionDriver.PlazaThermoCoupleScale.Celsius;
             }
         }
 
@@ -879,10 +879,10 @@ namespace Perception.Driver.CommonAPI
 
             switch (from)
             {
-                case PerceptionDriver.PlazaThermoCoupleScale.degC:
+                case PerceptionDriver.PlazaThermoCoupleScale.Celsius:
                     switch (to)
                     {
-                        case PerceptionDriver.PlazaThermoCoupleScale.degF:
+                        case PerceptionDriver.PlazaThermoCoupleScale.Fahrenheit:
                             RetVal = OriginalValue * 1.8 + 32.0;
                             break;
                         case PerceptionDriver.PlazaThermoCoupleScale.Kelvin:
@@ -890,10 +890,10 @@ namespace Perception.Driver.CommonAPI
                             break;
                     }
                     break;
-                case PerceptionDriver.PlazaThermoCoupleScale.degF:
+                case PerceptionDriver.PlazaThermoCoupleScale.Fahrenheit:
                     switch (to)
                     {
-                        case PerceptionDriver.PlazaThermoCoupleScale.degC:
+                        case PerceptionDriver.PlazaThermoCoupleScale.Celsius:
                             RetVal = (OriginalValue - 32.0) / 1.8;
                             break;
                         case PerceptionDriver.PlazaThermoCoupleScale.Kelvin:
@@ -906,10 +906,10 @@ namespace Perception.Driver.CommonAPI
                 default:
                     switch (to)
                     {
-                        case PerceptionDriver.PlazaThermoCoupleScale.degC:
+                        case PerceptionDriver.PlazaThermoCoupleScale.Celsius:
                             RetVal = OriginalValue - 273.15;
                             break;
-                        case PerceptionDriver.PlazaThermoCoupleScale.degF:
+                        case PerceptionDriver.PlazaThermoCoupleScale.Fahrenheit:
                             RetVal = OriginalValue * 1.8 - 459.67;
                             break;
                     }
@@ -922,7 +922,7 @@ namespace Perception.Driver.CommonAPI
         protected override Perception.Driver.Base.MonitorDataBase SubscribeMonitorDataInternal(int MMPairsPerBuffer, double TimePerBuffer, PerceptionDriver.PlazaMoniTgMode TgMode, double TimeShift, PerceptionDriver.PlazaMoniDataMode MonitorMode, int ReductionFactor)
         {
             // Only the standard monitor mode is served; any other mode returns null.
-            if (MonitorMode == PerceptionDriver.PlazaMoniDataMode.Standard)
+            if (MonitorMode == PerceptionDriver.PlazaMoniDataMode.mdDataLive)
             {
                 return new MonitorData(this, MMPairsPerBuffer, TimePerBuffer, TgMode, TimeShift, MonitorMode, ReductionFactor);
             }
@@ -1022,7 +1022,7 @@ namespace Perception.Driver.CommonAPI
         #region Implemantation of the IModelBase
         protected override void GetBooleanCapabilities(Perception.Driver.Base.AnalogChannel_BooleanCaps boolCaps, out PerceptionDriver.PlazaSettingUsage Usage, out bool[] bValueList, out PerceptionDriver.PlazaEntryEnabled[] bValueUsageList)
         {
-            Usage = PerceptionDriver.PlazaSettingUsage.Read_Only;
+            Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageReadonly;
             bValueList = null;
             bValueUsageList = null;
 
@@ -1030,10 +1030,10 @@ namespace Perception.Driver.CommonAPI
             {
                 // QuantumX resets the filter on rate changes on its own, so this option is hidden.
                 case Perception.Driver.Base.AnalogChannel_BooleanCaps.SampleRateChangeAutoFilterReset: // Usually used in the DAQmx cards, the QuantumX manages it behind the scene.
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     break;
                 case Perception.Driver.Base.AnalogChannel_BooleanCaps.ScFilterFrequencyCapabilities:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Read_Write;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageRW;
                     break;
                 case Perception.Driver.Base.AnalogChannel_BooleanCaps.AutoBalancingSupported:
                 case Perception.Driver.Base.AnalogChannel_BooleanCaps.ExConnectionModeSupported:
@@ -1055,7 +1055,7 @@ namespace Perception.Driver.CommonAPI
 
         protected override void GetDoubleArrayCapabilities(Perception.Driver.Base.AnalogChannel_DblArrCaps dblArrCaps, out PerceptionDriver.PlazaSettingUsage Usage, out int iLower, out int iUpper, out int iStepSize, out int[] iValueList, out PerceptionDriver.PlazaEntryEnabled[] iValueUsageList)
         {
-            Usage = PerceptionDriver.PlazaSettingUsage.Read_Only;
+            Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageReadonly;
             iLower = 0;
             iUpper = 0;
             iStepSize = 1;
@@ -1080,10 +1080,10 @@ namespace Perception.Driver.CommonAPI
             switch (intCaps)
             {
                 case Perception.Driver.Base.AnalogChannel_IntCaps.BalancingSBThreshold:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     break;
                 case Perception.Driver.Base.AnalogChannel_IntCaps.BalancingIteration:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     break;
                 case Perception.Driver.Base.AnalogChannel_IntCaps.SensorStatus:
                     GetSensorStatusCapabilities(out Usage, out iLower, out iUpper, out iStepSize, out iValueList, out iValueUsageList);
@@ -1132,46 +1132,46 @@ namespace Perception.Driver.CommonAPI
         {
             iLower = 0;
             iUpper = 0;
-            Usage = PerceptionDriver.PlazaSettingUsage.Read_Only;
+            Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageReadonly;
             strValueList = null;
             strValueUsageList = null;
             switch (strCaps)
             {
                 case Perception.Driver.Base.AnalogChannel_StringCaps.ScMeasuringGroupList:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.ScUserScalingList:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.ScSensorTypeList:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.ScLinearizationList:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.ChannelName:
                     // Channel names must be 1 to 256 characters long.
                     iLower = 1;
                     iUpper = 256;
-                    Usage = PerceptionDriver.PlazaSettingUsage.Read_Write;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageRW;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.TedsOrInterfaceFilePath:
                 case Perception.Driver.Base.AnalogChannel_StringCaps.ConfigOptions:
                 case Perception.Driver.Base.AnalogChannel_StringCaps.Comments:
                 case Perception.Driver.Base.AnalogChannel_StringCaps.PortIdentifier:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Write_Only;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageWriteonly;
                     iLower = 0;
                     iUpper = 1000;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.SensorSerialNumber:
-                    Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
                     iLower = 1;
                     iUpper = 20;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.AmplifierIdentifier:
                     iLower = 1;
                     iUpper = 100;
-                    Usage = PerceptionDriver.PlazaSettingUsage.Write_Only;
+                    Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageWriteonly;
                     break;
                 case Perception.Driver.Base.AnalogChannel_StringCaps.Name:
                 case Perception.Driver.Base.AnalogChannel_StringCaps.PhysicalName:
@@ -1221,14 +1221,14 @@ namespace Perception.Driver.CommonAPI
 
         protected virtual void GetSensorStatusCapabilities(out PerceptionDriver.PlazaSettingUsage Usage, out int iLower, out int iUpper, out int iStepSize, out int[] iValueList, out PerceptionDriver.PlazaEntryEnabled[] iValueUsageList)
         {
-            Usage = PerceptionDriver.PlazaSettingUsage.Unused;
+            Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageNone;
             iLower = 0;
             // iUpper is 4 while the value list stops at 3. All four entries are always disabled,
             // so the status is display-only.
             iUpper = 4;
             iStepSize = 1;
             iValueList = new int[] { 0, 1, 2, 3 };
-            iValueUsageList = new PerceptionDriver.PlazaEntryEnabled[] { PerceptionDriver.PlazaEntryEnabled.AlwaysDisabled, PerceptionDriver.PlazaEntryEnabled.AlwaysDisabled, PerceptionDriver.PlazaEntryEnabled.AlwaysDisabled, PerceptionDriver.PlazaEntryEnabled.AlwaysDisabled };
+            iValueUsageList = new PerceptionDriver.PlazaEntryEnabled[] { PerceptionDriver.PlazaEntryEnabled.PlazaEntryDisabled, PerceptionDriver.PlazaEntryEnabled.PlazaEntryDisabled, PerceptionDriver.PlazaEntryEnabled.PlazaEntryDisabled, PerceptionDriver.PlazaEntryEnabled.PlazaEntryDisabled };
         }
 
         protected override int GetADCConverterBitWidth()
@@ -1251,7 +1251,7 @@ namespace Perception.Driver.CommonAPI
         {
             // Read_Write is reported even when the list lookup fails below; in that case bounds
             // are 0 and the value list is null.
-            Usage = PerceptionDriver.PlazaSettingUsage.Read_Write;
+            Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageRW;
             DrvQuantumXFilterList currentList = m_FilterFrequencies.GetListForSampleRate(
                 ConvertPlazaToQuantumXFilterCharacteristics(this.m_FilterType.Value),
                 Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Static, SampleRate);

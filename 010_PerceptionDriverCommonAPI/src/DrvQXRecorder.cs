@@ -81,7 +81,7 @@ namespace Perception.Driver.CommonAPI
 
             // GroupName is handled in base class
             // Enabled is handled by the base class
-            SampleWidth = PlazaSampleWidth.SAMPWDTH_32;
+            SampleWidth = PlazaSampleWidth.plspw32bitFloat;
         }
         /// <summary>
         /// The base defaults are loaded first and then overwritten by the device values. Fields
@@ -129,7 +129,7 @@ namespace Perception.Driver.CommonAPI
             HighSamplingFrequencyConflict = 0;
             LowSamplingFrequency = double.NaN;
             LowSamplingFrequencyConflict = 0;
-            ClkSource = PlazaClockSource.CLOCK_INTERNAL;
+            ClkSource = PlazaClockSource.plcsInternal;
             ClkSourceConflict = 0;
             ExternalClockDivider = 1;
             ExternalClockDividerConflict = 0; 
@@ -370,7 +370,7 @@ namespace Perception.Driver.CommonAPI
             }
 
             // IM_UNKNOWN is returned when there is no suitable first channel.
-            return PlazaIdentificationMethod.IM_UNKNOWN;
+            return PlazaIdentificationMethod.PlazaIdentMethodUnsupported;
         }
 
         public int GetUniqueSignalID()
@@ -400,7 +400,7 @@ namespace Perception.Driver.CommonAPI
                         iLower = 0;
                         iStepSize = 1;
                         iValueList = new int[] { 0, 1, 2, 3 };
-                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED };
+                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled };
                     }
                     break;
                 case Recorder_IntCaps.DevDifferentialInputWithCurrent:
@@ -412,7 +412,7 @@ namespace Perception.Driver.CommonAPI
                         iValueList = new int[] { 0, 1, 2, 3 };
                         // The same 0..3 range as the variant without current, but value 3 is
                         // reported as disabled.
-                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_DISABLED};
+                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryDisabled};
                     }
                     break;
 
@@ -424,7 +424,7 @@ namespace Perception.Driver.CommonAPI
                         // The values are listed in descending order. Each usage entry pairs with
                         // the value at the same position.
                         iValueList = new int[] { 2, 1, 0 };
-                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED };
+                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled };
                     }
                     break;
                 case Recorder_IntCaps.DevOpticalPropertiesSerialNumberIndicator:
@@ -466,7 +466,7 @@ namespace Perception.Driver.CommonAPI
                         iUpper = 2;
                         iLower = 0;
                         iValueList = new int[] { 0, 1, 2 };
-                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED };
+                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled };
                     }
                     break;
                 case Recorder_IntCaps.DevDifferentialInputVoltage:
@@ -475,7 +475,7 @@ namespace Perception.Driver.CommonAPI
                         iUpper = 3;
                         iLower = 0;
                         iValueList = new int[] { 0, 1, 2, 3 };
-                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED, PlazaEntryEnabled.PLAZAENTRY_ENABLED };
+                        iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled };
                     }
                     break;
                 default:

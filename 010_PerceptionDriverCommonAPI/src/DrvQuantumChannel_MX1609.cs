@@ -206,12 +206,12 @@ namespace Perception.Driver.CommonAPI
         private static void GetFilterModeCapabilities( out PlazaSettingUsage Usage, out int iLower, out int iUpper,
                         out int[] iValueList, out PlazaEntryEnabled[] iValueUsageList)
         {
-            Usage = PlazaSettingUsage.SettingIsReadOnly;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly;
             iUpper = 1;
             iLower = 1;
 
             iValueList = new int[] { (int)LowpassFilterMode.Trailing };
-            iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.EntryEnabled };
+            iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled };
         }
 
         private void GetFilterTypeCapabilities(out PlazaSettingUsage Usage,
@@ -220,8 +220,8 @@ namespace Perception.Driver.CommonAPI
         {
             // The flags are OR-ed together, so the filter type is reported as both read-only and
             // read-write.
-            Usage = PlazaSettingUsage.SettingIsReadOnly
-                | PlazaSettingUsage.SettingIsReadWrite;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly
+                | PlazaSettingUsage.PlazaUsageRW;
             iLower = (int)LowpassFilterCharacteristic.AntiAliasing;
             iUpper = (int)LowpassFilterCharacteristic.Bessel;
             // The usage list matches this value list entry by entry, not the order of the enum.
@@ -229,10 +229,10 @@ namespace Perception.Driver.CommonAPI
             iValueList = new int[] { (int)LowpassFilterCharacteristic.Bessel, (int)LowpassFilterCharacteristic.AntiAliasing,
                                     (int)LowpassFilterCharacteristic.Butterworth, (int)LowpassFilterCharacteristic.NoFilter};
             iValueUsageList = new PlazaEntryEnabled[] {
-               PlazaEntryEnabled.EntryDisabled, // Bessel
-               PlazaEntryEnabled.EntryEnabled, // Antialiasing
-               PlazaEntryEnabled.EntryEnabled, // Butterworth
-               PlazaEntryEnabled.EntryDisabled, // NoFilter
+               PlazaEntryEnabled.PlazaEntryDisabled, // Bessel
+               PlazaEntryEnabled.PlazaEntryEnabled, // Antialiasing
+               PlazaEntryEnabled.PlazaEntryEnabled, // Butterworth
+               PlazaEntryEnabled.PlazaEntryDisabled, // NoFilter
             };
         }
 
@@ -247,9 +247,9 @@ namespace Perception.Driver.CommonAPI
             iUpper = (int)PlazaThermoCoupleScale.Celsius;
             iValueList = new int[] { (int)PlazaThermoCoupleScale.Celsius, (int)PlazaThermoCoupleScale.Kelvin, (int)PlazaThermoCoupleScale.Fahrenheit };
             iValueUsageList = new PlazaEntryEnabled[] {
-                PlazaEntryEnabled.EntryEnabled,
-                PlazaEntryEnabled.EntryEnabled,
-                PlazaEntryEnabled.EntryEnabled
+                PlazaEntryEnabled.PlazaEntryEnabled,
+                PlazaEntryEnabled.PlazaEntryEnabled,
+                PlazaEntryEnabled.PlazaEntryEnabled
                 };
         }
 
@@ -258,12 +258,12 @@ namespace Perception.Driver.CommonAPI
            out int iLower, out int iUpper,
            out int[] iValueList, out PlazaEntryEnabled[] iValueUsageList)
         {
-            Usage = PlazaSettingUsage.SettingIsReadOnly;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly;
             iUpper = 1;
             iLower = 1;
 
-            iValueList = new int[] { (int)PlazaScMode.NormalMode };
-            iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.EntryEnabled };
+            iValueList = new int[] { (int)PlazaScMode.Normal };
+            iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled };
         }
 
 
@@ -272,20 +272,20 @@ namespace Perception.Driver.CommonAPI
         {
             // There is exactly one allowed value, the type the subclass returns, so the type
             // cannot be changed from here.
-            Usage = PlazaSettingUsage.SettingIsReadOnly;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly;
             PlazaThermoCoupleType Type = GetThermoCoupleType();
             iUpper = (int)Type;
             iLower = (int)Type;
             iValueList = new int[] { (int)Type };
-            iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.EntryEnabled };
+            iValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled };
         }
 
 
         private void GetInputRangeOffsetCapabilities(out PlazaSettingUsage Usage, out double dLower, out double dUpper,
         out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
-            Usage = PlazaSettingUsage.SettingIsReadWrite
-                | PlazaSettingUsage.SettingIsReadOnly;
+            Usage = PlazaSettingUsage.PlazaUsageRW
+                | PlazaSettingUsage.PlazaUsageReadonly;
 
             //get limits for offset
             //note: offset not exactly equal to the range as we re-adjust the offset rather than the limits to get a 'nice' range
@@ -311,8 +311,8 @@ namespace Perception.Driver.CommonAPI
         private void GetInputRangeSpanCapabilities(out PlazaSettingUsage Usage, out double dLower, out double dUpper,
            out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
-            Usage = PlazaSettingUsage.SettingIsReadWrite
-                | PlazaSettingUsage.SettingIsReadOnly;
+            Usage = PlazaSettingUsage.PlazaUsageRW
+                | PlazaSettingUsage.PlazaUsageReadonly;
             dLower = 1;
             // The span is a temperature difference, but it is converted like an absolute value.
             // With the default limits, 1400 degrees C is passed in as though it were a point on
@@ -327,7 +327,7 @@ namespace Perception.Driver.CommonAPI
           out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
             // Lower and upper are equal, which pins the actual lower limit to the sensor minimum.
-            Usage = PlazaSettingUsage.SettingIsReadOnly;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly;
             dLower = ConvertUnits(m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value);
             dUpper = dLower;
             dStepSize = 1; // 1 degC for Type k thermocoupling
@@ -339,7 +339,7 @@ namespace Perception.Driver.CommonAPI
          out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
             // Lower and upper are equal, which pins the actual upper limit to the sensor maximum.
-            Usage = PlazaSettingUsage.SettingIsReadOnly;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly;
             dLower = ConvertUnits(m_dmaxDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value);
             dUpper = dLower;
             dStepSize = 1; // 1 degC for Type k thermocoupling
@@ -350,8 +350,8 @@ namespace Perception.Driver.CommonAPI
         private void GetInputRangeLowerCapabilities(out PlazaSettingUsage Usage, out double dLower, out double dUpper,
           out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
-            Usage = PlazaSettingUsage.SettingIsReadOnly
-                | PlazaSettingUsage.SettingIsReadWrite;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly
+                | PlazaSettingUsage.PlazaUsageRW;
             // Both range ends can be set anywhere between the sensor minimum and maximum, shown in
             // the current scale.
             dLower = ConvertUnits(m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value);
@@ -364,7 +364,7 @@ namespace Perception.Driver.CommonAPI
         private void GetInputRangeUpperCapabilities(out PlazaSettingUsage Usage, out double dLower, out double dUpper,
         out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
-            Usage = PlazaSettingUsage.SettingIsReadOnly | PlazaSettingUsage.SettingIsReadWrite;
+            Usage = PlazaSettingUsage.PlazaUsageReadonly | PlazaSettingUsage.PlazaUsageRW;
             dLower = ConvertUnits(m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value);
             dUpper = ConvertUnits(m_dmaxDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value);
             dStepSize = 1; // 1 degC for Type k thermocoupling
@@ -381,7 +381,7 @@ namespace Perception.Driver.CommonAPI
 
             // Unit conversion runs only when the scale bit is set in the mask. The scale returned
             // may differ from the one requested if the conversion fails.
-            if (MaskBitSet((int)Mask, (int)PlazaScThermoCoupleItem.tc_Scale))
+            if (MaskBitSet((int)Mask, (int)PlazaScThermoCoupleItem.ePlazaScThermoCoupleItem_Scale))
             {
                 Scale = UpdateThermoCoupleScale(Scale);
             }
@@ -433,7 +433,7 @@ namespace Perception.Driver.CommonAPI
                     int Gain = 63; //factory default for thermocouple measurements is no gain
                     // The gain value passed here is 63, while the gain argument at the end keeps
                     // the existing gain setting.
-                    SetScInputRangeSettings(PlazaScMode.NormalMode,
+                    SetScInputRangeSettings(PlazaScMode.Normal,
                         Gain,
                         dUpper, dLower, dAUpper, dALower,
                         dSpan, dOffset, m_InputGain.Value, m_InputVariableGain.Value);
@@ -577,20 +577,20 @@ namespace Perception.Driver.CommonAPI
 
             // A range or high-limit edit takes precedence. The span and offset are then derived
             // from the clipped limits.
-            if (MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.MaskRange)
-            || MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.MaskHigh))
+            if (MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeLowerValue)
+            || MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeUpperValue))
             {
                 ClipRanges(ref LowerValue, ref UpperValue);
                 var flag = UpdateInputRangeHighLow(ref LowerValue, ref UpperValue, out Span, out Offset);
-                UpdateAndFireScInputRangeSettingsChanged(PlazaScMode.NormalMode, flag);
+                UpdateAndFireScInputRangeSettingsChanged(PlazaScMode.Normal, flag);
             }
-            else if (MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.MaskSpan)
-              || MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.MaskOffset))
+            else if (MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeSpanInVolt)
+              || MaskBitSet((int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeOffsetInVolt))
             {
                 // For a span or offset edit, the limits are derived from those values and are not
                 // clipped.
                 var flag = UpdateInputRangeSpanOffset(ref Span, ref Offset, out LowerValue, out UpperValue);
-                UpdateAndFireScInputRangeSettingsChanged(PlazaScMode.NormalMode, flag);
+                UpdateAndFireScInputRangeSettingsChanged(PlazaScMode.Normal, flag);
             }
         }
 
@@ -622,7 +622,7 @@ namespace Perception.Driver.CommonAPI
             Span = dSpan;
             Offset = dOffset;
 
-            return PlazaScInputRangeItem.MaskSpan | PlazaScInputRangeItem.MaskOffset;
+            return PlazaScInputRangeItem.PlazaScInputRangeSpanInVolt | PlazaScInputRangeItem.PlazaScInputRangeOffsetInVolt;
         }
 
         private PlazaScInputRangeItem UpdateInputRangeSpanOffset(ref double Span, ref double Offset,
@@ -634,7 +634,7 @@ namespace Perception.Driver.CommonAPI
             // 1400 gives a range of -100 to 1300.
             LowerValue = dtmpOffset - 0.5 * Span;
             UpperValue = dtmpOffset + 0.5 * Span;
-            return PlazaScInputRangeItem.MaskHigh | PlazaScInputRangeItem.MaskRange;
+            return PlazaScInputRangeItem.PlazaScInputRangeUpperValue | PlazaScInputRangeItem.PlazaScInputRangeLowerValue;
 
         }
 
@@ -676,7 +676,7 @@ namespace Perception.Driver.CommonAPI
 
             // Get the current input scaling, because it contains the
             // user unit that shall be displayed here.
-            GetScThermoCoupleSettings(PlazaScMode.NormalMode, (int)PlazaScThermoCoupleItem.tc_Scale,
+            GetScThermoCoupleSettings(PlazaScMode.Normal, (int)PlazaScThermoCoupleItem.ePlazaScThermoCoupleItem_Scale,
                 out PlazaThermoCoupleType pTempThermoCoupleType, out int pTempThermoCoupleTypeConflict,
                 out PlazaThermoCoupleScale ThermoCoupleScale, out int pTempThermoCoupleScaleConflict);
 
@@ -732,7 +732,7 @@ namespace Perception.Driver.CommonAPI
                 ref DeltaTimeTriggerWindow, ref DeltaTimeTriggerWindowConflict,
                 ref ChannelSelect, ref ChannelSelectConflict);
 
-            TriggerMode = PlazaTriggerMode.TriggerInactive;
+            TriggerMode = PlazaTriggerMode.ePlazaTriggerMode_Disabled;
             // The value 40 is a Celsius figure and is not converted to the current scale. The
             // trigger starts inactive.
             SecondaryLevel = PrimaryLevel = 40.0 ; //in deg C;
@@ -743,7 +743,7 @@ namespace Perception.Driver.CommonAPI
 
         protected override PlazaScMode GetCommonChannelMode()
         {
-            return PlazaScMode.NormalMode;
+            return PlazaScMode.Normal;
         }
 
 
@@ -780,8 +780,8 @@ namespace Perception.Driver.CommonAPI
             {
                 // In MX411 and MX471, this is a synchronous channel. MX1601, MX1615 is an asynchronous channel.
                 if (m_AnalogInChannel.IsSynchronous) 
-                    return PNRFRecordingWriter.RWChannelType.LabChart; 
-                return PNRFRecordingWriter.RWChannelType.AsynchronousProtocol; 
+                    return PNRFRecordingWriter.RWChannelType.rtAnalog; 
+                return PNRFRecordingWriter.RWChannelType.rtPeakValley; 
             } 
         }
 

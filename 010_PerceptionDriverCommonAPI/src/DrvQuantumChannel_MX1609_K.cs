@@ -38,7 +38,7 @@ namespace Perception.Driver.CommonAPI
         internal override PlazaThermoCoupleType GetThermoCoupleType()
         {
             // Both the reported type and its one-entry capability list come from this value.
-            return PlazaThermoCoupleType.ThermoCoupleK;
+            return PlazaThermoCoupleType.ePlazaThermoCoupleType_K;
         }
 
 

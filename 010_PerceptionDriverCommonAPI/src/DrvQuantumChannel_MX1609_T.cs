@@ -28,7 +28,7 @@ namespace Perception.Driver.CommonAPI
         internal override PlazaThermoCoupleType GetThermoCoupleType()
         {
             // The base class reads this to select the type-T linearization.
-            return PlazaThermoCoupleType.ThermocoupleType_T;
+            return PlazaThermoCoupleType.ePlazaThermoCoupleType_T;
         }
 
     }

@@ -201,7 +201,7 @@ namespace Perception.Driver.CommonAPI
         protected override PlazaScMode GetCommonChannelMode()
         {
 
-            return PlazaScMode.PlazaScModeNormal;
+            return PlazaScMode.Normal;
         }
         #region --- phyiscal name helpers ----
 
@@ -446,7 +446,7 @@ namespace Perception.Driver.CommonAPI
             {
                 PlazaScModeFilterItem mask = PlazaScModeFilterItem.PlazaScModeFilterInputRange;
 
-                base.UpdateAndFireScInputRangeSettingsChanged(PlazaScMode.PlazaScModeNormal, mask);
+                base.UpdateAndFireScInputRangeSettingsChanged(PlazaScMode.Normal, mask);
             }
         }
         protected override void ReadUserScalingSettings(ref double Multiplier, ref int MultiplierConflict, ref double Offset, ref int OffsetConflict, ref string UserUnits, ref int UserUnitsConflict)
@@ -553,7 +553,7 @@ namespace Perception.Driver.CommonAPI
 
         protected override void WriteCommonSettings(PlazaScSettingItem Mask, CommonChannelSettingsBlock settingsBlock)
         {
-            if (((int)Mask & (int)PlazaScSettingItem.PlazaScSettingEnabled) == (int)PlazaScSettingItem.PlazaScSettingEnabled)
+            if (((int)Mask & (int)PlazaScSettingItem.Enabled) == (int)PlazaScSettingItem.Enabled)
             {
                 // The recorder's state gates activation here as well, and activation goes through
                 // the device for the whole channel list rather than through the channel property.
@@ -619,7 +619,7 @@ namespace Perception.Driver.CommonAPI
 
         private void GetInputRangeLowerCapabilities(out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
-            Usage = PlazaSettingUsage.PlazaSettingUsageRW;
+            Usage = PlazaSettingUsage.PlazaUsageRW;
             // A step size of 0 combined with no value list means any value between dLower and
             // dUpper is accepted.
             dStepSize = m_dStepSize;
@@ -634,7 +634,7 @@ namespace Perception.Driver.CommonAPI
 
         private void GetInputRangeUpperCapabilities(out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList)
         {
-            Usage = PlazaSettingUsage.PlazaSettingUsageRW;
+            Usage = PlazaSettingUsage.PlazaUsageRW;
             dStepSize = m_dStepSize;
             dValueList = null;
             dValueUsageList = null;
@@ -649,13 +649,13 @@ namespace Perception.Driver.CommonAPI
         /// </summary>
         private void GetCommonChannelModeCapabilities(ref PlazaSettingUsage Usage, ref int iLower, ref int iUpper, ref int[] iValueList, ref PlazaEntryEnabled[] iValueUsageList)
         {
-            Usage = PlazaSettingUsage.PlazaSettingUsageRW;
+            Usage = PlazaSettingUsage.PlazaUsageRW;
             iUpper = 1;
             iLower = 1;
             iValueList = new int[1];
             iValueUsageList = new PlazaEntryEnabled[1];
-            iValueList[0] = (int)PlazaScMode.PlazaScModeNormal;
-            iValueUsageList[0] = PlazaEntryEnabled.PlazaEntryEnabledValid;
+            iValueList[0] = (int)PlazaScMode.Normal;
+            iValueUsageList[0] = PlazaEntryEnabled.PlazaEntryEnabled;
         }
 
         /// <summary>
@@ -700,7 +700,7 @@ namespace Perception.Driver.CommonAPI
             // Every input-range item is re-announced in normal mode, the only mode this channel
             // offers. Clients then re-query the limits computed above, including the items this
             // channel fixes, such as gain and offset.
-            PlazaScMode mode = PlazaScMode.PlazaScModeNormal;
+            PlazaScMode mode = PlazaScMode.Normal;
             UpdateAndFireScInputRangeCapabilitiesChanged(mode, PlazaScInputRangeItem.PlazaScInputRangeLowerValue);
             UpdateAndFireScInputRangeCapabilitiesChanged(mode, PlazaScInputRangeItem.PlazaScInputRangeUpperValue);
             UpdateAndFireScInputRangeCapabilitiesChanged(mode, PlazaScInputRangeItem.PlazaScInputRangeSpanInVolt);

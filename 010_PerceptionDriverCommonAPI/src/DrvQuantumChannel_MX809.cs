@@ -153,7 +153,7 @@ namespace Perception.Driver.CommonAPI {
 			
 			// Only the comparison below uses this value; a failed read of the scaling unit goes
 			// straight to the catch block.
-			PlazaThermoCoupleScale outValue = PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius;
+			PlazaThermoCoupleScale outValue = PlazaThermoCoupleScale.Celsius;
 			try {
 				string ScalingUnit = m_AnalogInChannel.AnalogInSensor.ScalingUnit;
 				outValue = ScalingUnitStringToPlazaThermoCoupleScaling( ScalingUnit );
@@ -194,7 +194,7 @@ namespace Perception.Driver.CommonAPI {
 					bool VariableGain = m_InputVariableGain.Value;
 					// (preset) range value, remaining from DT1 legacy.
 					const int DT1_RANGE = 63;
-					SetScInputRangeSettings( PlazaScMode.ePlazaScMode_ThermoCouple, DT1_RANGE, dUpper, dLower, dActualUpper, dActualLower, span, offset, gain, VariableGain );
+					SetScInputRangeSettings( PlazaScMode.ThermoCouple, DT1_RANGE, dUpper, dLower, dActualUpper, dActualLower, span, offset, gain, VariableGain );
 
 					// This fires once here, and WriteThermoCoupleSettings fires again after
 					// calling this method, so one scale change raises two events.
@@ -272,7 +272,7 @@ namespace Perception.Driver.CommonAPI {
 		private static void GetFilterModeCapabilities(
 			ref PlazaSettingUsage Usage, ref int iLower, ref int iUpper, ref int[] iValueList,
 			ref PlazaEntryEnabled[] iValueUsageList ) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadOnly;
+			Usage = PlazaSettingUsage.PlazaUsageReadonly;
 			// Hardware filtering is the only mode offered, so the setting is read-only.
 			iUpper = (int)PlazaScInputDataFilter.ePlazaScInputDataFilter_Hardware; 
 			iLower = (int)PlazaScInputDataFilter.ePlazaScInputDataFilter_Hardware;
@@ -280,14 +280,14 @@ namespace Perception.Driver.CommonAPI {
 										(int)PlazaScInputDataFilter.ePlazaScInputDataFilter_Hardware
 									};
 			iValueUsageList = new PlazaEntryEnabled[] {
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
+										PlazaEntryEnabled.PlazaEntryEnabled,
 									};
 		}
 
 		private void GetFilterTypeCapabilities(
 			ref PlazaSettingUsage Usage, ref int iLower, ref int iUpper, ref int[] iValueList,
 			ref PlazaEntryEnabled[] iValueUsageList ) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadWrite;
+			Usage = PlazaSettingUsage.PlazaUsageRW;
 			iUpper = (int)PlazaScInputDataFilterType.ePlazaScInputDataFilterType_None;
 			iLower = (int)PlazaScInputDataFilterType.ePlazaScInputDataFilterType_Bessel;
 			iValueList = new int[] {
@@ -297,10 +297,10 @@ namespace Perception.Driver.CommonAPI {
 										(int)PlazaScInputDataFilterType.ePlazaScInputDataFilterType_4thOrder
 									};
 			iValueUsageList = new PlazaEntryEnabled[] {
-										PlazaEntryEnabled.ePlazaEntryEnabled_No,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_No
+										PlazaEntryEnabled.PlazaEntryDisabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryDisabled
 									};
 		}
 
@@ -309,18 +309,18 @@ namespace Perception.Driver.CommonAPI {
 			ref PlazaEntryEnabled[] iValueUsageList ) {
 			// The scale is reported as unsupported here, although the value list below marks all
 			// three scales as enabled.
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_Unsupported; 
-			iUpper = (int)PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius;
-			iLower = (int)PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Kelvin;
+			Usage = PlazaSettingUsage.PlazaUsageNone; 
+			iUpper = (int)PlazaThermoCoupleScale.Celsius;
+			iLower = (int)PlazaThermoCoupleScale.Kelvin;
 			iValueList = new int[] {
-										(int)PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius,
-										(int)PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Kelvin,
-										(int)PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Fahrenheit,
+										(int)PlazaThermoCoupleScale.Celsius,
+										(int)PlazaThermoCoupleScale.Kelvin,
+										(int)PlazaThermoCoupleScale.Fahrenheit,
 									};
 			iValueUsageList = new PlazaEntryEnabled[] {
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
 									};
 		}
 
@@ -329,15 +329,15 @@ namespace Perception.Driver.CommonAPI {
 			ref int iLower, ref int iUpper, 
 			ref int[] iValueList,
 			ref PlazaEntryEnabled[] iValueUsageList ) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadOnly;
+			Usage = PlazaSettingUsage.PlazaUsageReadonly;
 			// The bounds are the literal 1, not the enum value, so they match the list entry only
 			// when ThermoCouple equals 1.
 			iUpper = 1; 
 			iLower = 1;
-			iValueList = new int[] { (int)PlazaScMode.ePlazaScMode_ThermoCouple };
+			iValueList = new int[] { (int)PlazaScMode.ThermoCouple };
 
 			iValueUsageList = new PlazaEntryEnabled[] {
-				PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
+				PlazaEntryEnabled.PlazaEntryEnabled,
 			};
 
 		}
@@ -345,7 +345,7 @@ namespace Perception.Driver.CommonAPI {
 		private void GetThermoCoupleTypeCapabilities(
 			ref PlazaSettingUsage Usage, ref int iLower, ref int iUpper, ref int[] iValueList,
 			ref PlazaEntryEnabled[] iValueUsageList ) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadWrite;
+			Usage = PlazaSettingUsage.PlazaUsageRW;
 			iUpper = (int)PlazaThermoCoupleType.ePlazaThermoCoupleType_J; 
 			iLower = (int)PlazaThermoCoupleType.ePlazaThermoCoupleType_A;
 			iValueList = new int[] {
@@ -365,34 +365,34 @@ namespace Perception.Driver.CommonAPI {
 										(int)PlazaThermoCoupleType.ePlazaThermoCoupleType_A,
 									};
 			iValueUsageList = new PlazaEntryEnabled[] {
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_Yes,
-										PlazaEntryEnabled.ePlazaEntryEnabled_No,
-										PlazaEntryEnabled.ePlazaEntryEnabled_No,
-										PlazaEntryEnabled.ePlazaEntryEnabled_No,
-										PlazaEntryEnabled.ePlazaEntryEnabled_No,
-										PlazaEntryEnabled.ePlazaEntryEnabled_No
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryEnabled,
+										PlazaEntryEnabled.PlazaEntryDisabled,
+										PlazaEntryEnabled.PlazaEntryDisabled,
+										PlazaEntryEnabled.PlazaEntryDisabled,
+										PlazaEntryEnabled.PlazaEntryDisabled,
+										PlazaEntryEnabled.PlazaEntryDisabled
 								};
 		}
 
 		private void GetInputRangeOffsetCapabilities(
 			out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize,
 			out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadWrite;
+			Usage = PlazaSettingUsage.PlazaUsageRW;
 
 			GetUpperAndLowerOffset(out double dLowerOffsetC, out double dUpperOffsetC );
 
 			// The offset bounds come from the current span, so they shrink as the span grows.
-			dLower = ConvertUnits( dLowerOffsetC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			dLower = ConvertUnits( dLowerOffsetC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 
-			dUpper = ConvertUnits( dUpperOffsetC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			dUpper = ConvertUnits( dUpperOffsetC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 
 			// claiming one degree C step size
 			dStepSize = 1;
@@ -403,13 +403,13 @@ namespace Perception.Driver.CommonAPI {
 		private void GetInputRangeSpanCapabilities(
 			out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize,
 			out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadWrite;
+			Usage = PlazaSettingUsage.PlazaUsageRW;
 			// The span is at least 1 and at most the full width of the type, converted to the
 			// current scale.
 			dLower = 1;
 			// A width is converted here with the full scale conversion, so in Kelvin or Fahrenheit
 			// the zero-point shift is added to it.
-			dUpper = ConvertUnits( m_dmaxDegreesC - m_dminDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			dUpper = ConvertUnits( m_dmaxDegreesC - m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			dStepSize = 1;
 			dValueList = null;
 			dValueUsageList = null;
@@ -420,8 +420,8 @@ namespace Perception.Driver.CommonAPI {
 			out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList) {
 			// The actual limits equal the sensor limits, so lower and upper match and the item is
 			// read-only.
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadOnly;
-			dLower = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			Usage = PlazaSettingUsage.PlazaUsageReadonly;
+			dLower = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			dUpper = dLower;
 			dStepSize = 1;
 			dValueList = null;
@@ -431,8 +431,8 @@ namespace Perception.Driver.CommonAPI {
 		private void GetInputRangeActualUpperCapabilities(
 			out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize,
 			out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadOnly;
-			dLower = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			Usage = PlazaSettingUsage.PlazaUsageReadonly;
+			dLower = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			dUpper = dLower;
 			dStepSize = 1;
 			dValueList = null;
@@ -442,9 +442,9 @@ namespace Perception.Driver.CommonAPI {
 		private void GetInputRangeLowerCapabilities(
 			out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize,
 			out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList ) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadWrite;
-			dLower = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
-			dUpper = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			Usage = PlazaSettingUsage.PlazaUsageRW;
+			dLower = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
+			dUpper = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			dStepSize = 1;
 			dValueList = null;
 			dValueUsageList = null;
@@ -453,9 +453,9 @@ namespace Perception.Driver.CommonAPI {
 		private void GetInputRangeUpperCapabilities(
 			out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize,
 			out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList ) {
-			Usage = PlazaSettingUsage.ePlazaSettingUsage_ReadWrite;
-			dLower = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
-			dUpper = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			Usage = PlazaSettingUsage.PlazaUsageRW;
+			dLower = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
+			dUpper = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 
 			dStepSize = 1;
 			dValueList = null;
@@ -537,11 +537,11 @@ namespace Perception.Driver.CommonAPI {
 				if( ranges_Changed ) {
 					// The variable is named upper, but the mask holds both the upper and the lower
 					// items.
-					PlazaScInputRangeItem upper = PlazaScInputRangeItem.ePlazaScInputRangeItem_UpperValue |
-									PlazaScInputRangeItem.ePlazaScInputRangeItem_LowerValue;
+					PlazaScInputRangeItem upper = PlazaScInputRangeItem.PlazaScInputRangeUpperValue |
+									PlazaScInputRangeItem.PlazaScInputRangeLowerValue;
 					// Only the upper and lower values are meant by the mask; the other arguments
 					// are NaN.
-					SetScInputRangeSettings( PlazaScMode.ePlazaScMode_Analog, (int)upper,
+					SetScInputRangeSettings( PlazaScMode.Normal, (int)upper,
 						m_dmaxDegreesC, m_dminDegreesC, Double.NaN, Double.NaN,
 						Double.NaN, Double.NaN, Double.NaN, false );
 				}
@@ -623,11 +623,11 @@ namespace Perception.Driver.CommonAPI {
 			ref int VariableGainConflict ) {
 
 			// these are *always* in Celcius, convert to the current units
-			UpperValue = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			UpperValue = ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			// Actual values always match the configured values, and every conflict is reported as
 			// 0.
 			UpperValueConflict = 0;
-			LowerValue = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			LowerValue = ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			LowerValueConflict = 0;
 			ActualUpperValue = UpperValue;
 			ActualUpperValueConflict = 0;
@@ -643,7 +643,7 @@ namespace Perception.Driver.CommonAPI {
 			double xOffsetC = ((dMax - dMin) / 2) - dMax;
 			// The offset goes through the full scale conversion rather than a difference
 			// conversion, so in Kelvin or Fahrenheit the zero-point shift is added to it as well.
-			Offset = ConvertUnits( xOffsetC, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			Offset = ConvertUnits( xOffsetC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			OffsetConflict = 0;
 			Gain = 1;
 			GainConflict = 0;
@@ -669,8 +669,8 @@ namespace Perception.Driver.CommonAPI {
 				ref VariableGain, ref VariableGainConflict );
 
 			// we've only got 4 controls in the UI, so only 4 cases here...
-			if( MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.ePlazaScInputRangeItem_UpperValue  ) ||
-				MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.ePlazaScInputRangeItem_LowerValue ) ) {
+			if( MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeUpperValue  ) ||
+				MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeLowerValue ) ) {
 
 				// make sure that we are within limits of the 809 - clip at the
 				// Hardware max/min values
@@ -682,26 +682,26 @@ namespace Perception.Driver.CommonAPI {
 					out Span, out Offset);
 				// Upper and lower were written by the caller, and span and offset are derived from
 				// them. The returned mask names the derived pair.
-				UpdateAndFireScInputRangeSettingsChanged( PlazaScMode.ePlazaScMode_ThermoCouple,  outMask );
+				UpdateAndFireScInputRangeSettingsChanged( PlazaScMode.ThermoCouple,  outMask );
 
-			} else if( MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.ePlazaScInputRangeItem_Span ) ||
-							MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.ePlazaScInputRangeItem_Offset ) ) {
+			} else if( MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeSpanInVolt ) ||
+							MaskBitSet( (int)Mask, (int)PlazaScInputRangeItem.PlazaScInputRangeOffsetInVolt ) ) {
 
 				// there's no direct mapping from Span & Offset to Upper/Lower, so we 
 				// can write 2 settings at once!
 				PlazaScInputRangeItem outMask = UpdateInputRangeSpanOffset( ref Span, ref Offset,
 					out LowerValue, out UpperValue );
-				UpdateAndFireScInputRangeSettingsChanged( PlazaScMode.ePlazaScMode_ThermoCouple, outMask );
+				UpdateAndFireScInputRangeSettingsChanged( PlazaScMode.ThermoCouple, outMask );
 			}
 		}
 
 		protected override void ClipRanges( ref double Lower, ref double Upper ) {
 			// clip to the min/max of the current thermocouple type, in degrees C
-			double lowerClip = Math.Max( ConvertUnits( Lower, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius ), m_dminDegreesC );
-			double upperClip = Math.Min( ConvertUnits( Upper, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius ), m_dmaxDegreesC );
+			double lowerClip = Math.Max( ConvertUnits( Lower, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.Celsius ), m_dminDegreesC );
+			double upperClip = Math.Min( ConvertUnits( Upper, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.Celsius ), m_dmaxDegreesC );
 
-			Lower = ConvertUnits( lowerClip, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
-			Upper = ConvertUnits( upperClip, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius, m_ThermoCoupleScale.Value );
+			Lower = ConvertUnits( lowerClip, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
+			Upper = ConvertUnits( upperClip, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 		}
 
 		private PlazaScInputRangeItem UpdateInputRangeHighLow( ref double LowerValue, ref double UpperValue,
@@ -714,8 +714,8 @@ namespace Perception.Driver.CommonAPI {
 			Offset = o;
 			// The mask names the derived items, Span and Offset, so the caller reports those as
 			// changed.
-			return PlazaScInputRangeItem.ePlazaScInputRangeItem_Span |
-				PlazaScInputRangeItem.ePlazaScInputRangeItem_Offset;
+			return PlazaScInputRangeItem.PlazaScInputRangeSpanInVolt |
+				PlazaScInputRangeItem.PlazaScInputRangeOffsetInVolt;
 		}
 
 		private PlazaScInputRangeItem UpdateInputRangeSpanOffset( ref double Span, ref double Offset,
@@ -725,8 +725,8 @@ namespace Perception.Driver.CommonAPI {
 				double c = -(Offset);
 				LowerValue = c - (0.5 * Span);
 				UpperValue = c + (0.5 * Span);
-				return PlazaScInputRangeItem.ePlazaScInputRangeItem_UpperValue |
-					PlazaScInputRangeItem.ePlazaScInputRangeItem_LowerValue;
+				return PlazaScInputRangeItem.PlazaScInputRangeUpperValue |
+					PlazaScInputRangeItem.PlazaScInputRangeLowerValue;
 		}
 
 		/// <summary>
@@ -737,8 +737,8 @@ namespace Perception.Driver.CommonAPI {
 		/// <param name="dUpperOffsetC">upper limit, in deg C</param>
 		private void GetUpperAndLowerOffset( out double dLowerOffsetC, out double dUpperOffsetC) {
 			// convert the input range values to degrees C.
-			double dLowerInputC = ConvertUnits( m_InputLowerValue.Value, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius );
-			double dUpperInputC = ConvertUnits( m_InputUpperValue.Value, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Celcius );
+			double dLowerInputC = ConvertUnits( m_InputLowerValue.Value, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.Celsius );
+			double dUpperInputC = ConvertUnits( m_InputUpperValue.Value, m_ThermoCoupleScale.Value, PlazaThermoCoupleScale.Celsius );
 			double span = dUpperInputC - dLowerInputC;
 			double xMax = m_dmaxDegreesC;
 			double xMin = m_dminDegreesC;
@@ -769,12 +769,12 @@ namespace Perception.Driver.CommonAPI {
 			// A single conflict variable serves both outputs, since only the scale is read.
 			int conflict = default;
 
-			GetScThermoCoupleSettings( PlazaScMode.ePlazaScMode_ThermoCouple, (int)PlazaScThermoCoupleItem.ePlazaScThermoCoupleItem_Scale, ref type, ref conflict, ref scale, ref conflict );
+			GetScThermoCoupleSettings( PlazaScMode.ThermoCouple, (int)PlazaScThermoCoupleItem.ePlazaScThermoCoupleItem_Scale, ref type, ref conflict, ref scale, ref conflict );
 
 			// Any scale other than F or K reads as degrees C.
-			if( scale == PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Fahrenheit )
+			if( scale == PlazaThermoCoupleScale.Fahrenheit )
 				UserUnits = "°F";
-			else if( scale == PlazaThermoCoupleScale.ePlazaThermoCoupleScale_Kelvin )
+			else if( scale == PlazaThermoCoupleScale.Kelvin )
 				UserUnits = "K";
 			else
 				UserUnits = "°C"; // Default.
@@ -818,7 +818,7 @@ namespace Perception.Driver.CommonAPI {
 		/// </summary>
 		/// <returns></returns>
 		protected override PlazaScMode GetCommonChannelMode() {
-			return PlazaScMode.ePlazaScMode_ThermoCouple;
+			return PlazaScMode.ThermoCouple;
 		}
 
 		protected override void ReadThermoCoupleSettings( ref PlazaThermoCoupleType Type,
@@ -967,9 +967,9 @@ namespace Perception.Driver.CommonAPI {
 				if( m_AnalogInChannel.IsSynchronous ) {
 					// optionally, choose one of the available full-function synch types - RWChannelType.eRecordAnalogSynch
 					// median in this case is a cheap way of saying "high quality".
-					return RWChannelType.eRecordAnalogSynchMedian;
+					return RWChannelType.rtAnalog;
 				} else {
-					return RWChannelType.eRecordAnalogPrecision;
+					return RWChannelType.rtPeakValley;
 				}
 			}
 		}

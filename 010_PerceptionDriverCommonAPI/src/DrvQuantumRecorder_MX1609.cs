@@ -63,15 +63,15 @@ namespace Perception.Driver.CommonAPI
     protected override void GetHighSamplingRateCapabilities(ref PlazaSettingUsage Usage, ref double dLower,
       ref double dUpper, ref double[] dValueList, ref PlazaEntryEnabled[] dValueUsageList)
     {
-      Usage = PlazaSettingUsage.plsuReadWrite;
+      Usage = PlazaSettingUsage.PlazaUsageRW;
       dLower = c_SupportedSampleRates[0];
       dUpper = c_SupportedSampleRates[c_SupportedSampleRates.Length - 1];
       dValueList = c_SupportedSampleRates;
       // This enabled list has six entries but c_SupportedSampleRates has three, so the two arrays
       // differ in length.
-      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk ,PlazaEntryEnabled.plentryOk ,
-        PlazaEntryEnabled.plentryOk ,PlazaEntryEnabled.plentryOk ,PlazaEntryEnabled.plentryOk ,
-        PlazaEntryEnabled.plentryOk };
+      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled ,PlazaEntryEnabled.PlazaEntryEnabled ,
+        PlazaEntryEnabled.PlazaEntryEnabled ,PlazaEntryEnabled.PlazaEntryEnabled ,PlazaEntryEnabled.PlazaEntryEnabled ,
+        PlazaEntryEnabled.PlazaEntryEnabled };
     }
 
     /// <summary>
@@ -80,13 +80,13 @@ namespace Perception.Driver.CommonAPI
     protected override void GetLowSamplingRateCapabilities(ref PlazaSettingUsage Usage, ref double dLower,
       ref double dUpper, ref double[] dValueList, ref PlazaEntryEnabled[] dValueUsageList)
     {
-      Usage = PlazaSettingUsage.plsuReadWrite;
+      Usage = PlazaSettingUsage.PlazaUsageRW;
       dLower = c_SupportedSampleRates[0];
       dUpper = c_SupportedSampleRates[c_SupportedSampleRates.Length - 1];
       dValueList = c_SupportedSampleRates;
-      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk ,PlazaEntryEnabled.plentryOk ,
-        PlazaEntryEnabled.plentryOk ,PlazaEntryEnabled.plentryOk ,PlazaEntryEnabled.plentryOk ,
-        PlazaEntryEnabled.plentryOk };
+      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled ,PlazaEntryEnabled.PlazaEntryEnabled ,
+        PlazaEntryEnabled.PlazaEntryEnabled ,PlazaEntryEnabled.PlazaEntryEnabled ,PlazaEntryEnabled.PlazaEntryEnabled ,
+        PlazaEntryEnabled.PlazaEntryEnabled };
     }
     #endregion Recorder Capabilities
 

@@ -75,11 +75,11 @@ namespace Perception.Driver.CommonAPI
     protected override void GetHighSamplingRateCapabilities(ref PlazaSettingUsage Usage, ref double dLower,
       ref double dUpper, ref double[] dValueList, ref PlazaEntryEnabled[] dValueUsageList)
     {
-      Usage = PlazaSettingUsage.plsuReadOnly;
+      Usage = PlazaSettingUsage.PlazaUsageReadonly;
       dLower = 2500;
       dUpper = 2500;
       dValueList = new double[] { 2500 };
-      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk };
+      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled };
     }
 
     /// <summary>
@@ -88,11 +88,11 @@ namespace Perception.Driver.CommonAPI
     protected override void GetLowSamplingRateCapabilities(ref PlazaSettingUsage Usage, ref double dLower,
       ref double dUpper, ref double[] dValueList, ref PlazaEntryEnabled[] dValueUsageList)
     {
-      Usage = PlazaSettingUsage.plsuReadOnly;
+      Usage = PlazaSettingUsage.PlazaUsageReadonly;
       dLower = 2500;
       dUpper = 2500;
       dValueList = new double[] { 2500 };
-      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk };
+      dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled };
     }
 
     public override long SamplesWrittenPerSecond

@@ -410,30 +410,30 @@ namespace Perception.Driver.CommonAPI
       {
         case Recorder_DoubleCaps.HighSamplingFrequency:
         case Recorder_DoubleCaps.LowSamplingFrequency:
-          Usage = PlazaSettingUsage.plsuReadOnly;
+          Usage = PlazaSettingUsage.PlazaUsageReadonly;
           dLower = 0;
           dUpper = 1000000;
           dStepSize = 1;
           dValueList = new double[] { 1000 };
-          dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk };
+          dValueUsageList = new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled };
           break;
 
         case Recorder_DoubleCaps.RecordingTimeHistory:
-          Usage = PlazaSettingUsage.plsuReadWrite;
+          Usage = PlazaSettingUsage.PlazaUsageRW;
           dLower = 1.0;     //1 sec
           // 5184000 seconds is 60 days.
           dUpper = 5184000; //60 days = 60*24*3600
           dStepSize = 1;
           break;
         case Recorder_DoubleCaps.RecordingTimeHistoryLowRate:
-          Usage = PlazaSettingUsage.plsuReadWrite;
+          Usage = PlazaSettingUsage.PlazaUsageRW;
           // Unlike the high-rate history, the low-rate history may be zero.
           dLower = 0; //0 sec
           dUpper = 5184000; //60 days = 60*24*3600
           dStepSize = 1;
           break;
         case Recorder_DoubleCaps.PostTriggerRecordingTime:
-          Usage = PlazaSettingUsage.plsuReadWrite;
+          Usage = PlazaSettingUsage.PlazaUsageRW;
           dLower = 0;
           dUpper = 10;
           dStepSize = 1;
@@ -462,7 +462,7 @@ namespace Perception.Driver.CommonAPI
       switch (boolCaps)
       {
         case Recorder_BooleanCaps.ExternalTriggerIn:
-          Usage = PlazaSettingUsage.plsuReadWrite;
+          Usage = PlazaSettingUsage.PlazaUsageRW;
           break;
         default:
           break;
@@ -740,32 +740,32 @@ namespace Perception.Driver.CommonAPI
     private static Capabilities _sRecordingModeCapabilities = new Capabilities(
       2,
       PlazaSettingType.pltypRestrictedInt,
-      PlazaSettingUsage.plsuReadWrite,
+      PlazaSettingUsage.PlazaUsageRW,
       0, 3, 1,
       PlazaEntryType.pleAtomIntArray,
       new int[] { (int)PlazaRecordingMode.plrmContinuous, (int)PlazaRecordingMode.plrmTriggeredPostTriggerThenSaveHistory, (int)PlazaRecordingMode.plrmTriggered, (int)PlazaRecordingMode.plrmTriggeredPreviousData },
-      new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk, PlazaEntryEnabled.plentryOk, PlazaEntryEnabled.plentryOk, PlazaEntryEnabled.plentryNotAvailable });
+      new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryDisabled });
 
     private static Capabilities _sStorageModeCapabilities = new Capabilities(
        1,
        PlazaSettingType.pltypRestrictedInt,
-       PlazaSettingUsage.plsuReadWrite,
+       PlazaSettingUsage.PlazaUsageRW,
        0, 3, 1,
        PlazaEntryType.pleAtomIntArray,
        new int[] { (int)PlazaStorageMode.plstNone , (int)PlazaStorageMode.plstUnstructured, (int)PlazaStorageMode.plstStructured, (int)PlazaStorageMode.plstMemory},
-       new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk , PlazaEntryEnabled.plentryOk, PlazaEntryEnabled.plentryOk, PlazaEntryEnabled.plentryOk});
+       new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled , PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled});
 
     private static Capabilities _sSweepCountCapabilities = new Capabilities(
       32,
       PlazaSettingType.pltypRestrictedInt,
-      PlazaSettingUsage.plsuReadWrite,
+      PlazaSettingUsage.PlazaUsageRW,
       0, 10000, 1,
       PlazaEntryType.pleAtomIntArray, null, null);
 
     private static Capabilities _sSweepLengthCapabilities = new Capabilities(
         1,
         PlazaSettingType.pltypRestrictedInt,
-        PlazaSettingUsage.plsuReadWrite,
+        PlazaSettingUsage.PlazaUsageRW,
         0, 10000000, 1,
         PlazaEntryType.pleAtomIntArray,
         null, null);
@@ -773,7 +773,7 @@ namespace Perception.Driver.CommonAPI
     private static Capabilities _sTriggerPositionCapabilities = new Capabilities(
         2,
         PlazaSettingType.pltypRestrictedInt,
-        PlazaSettingUsage.plsuReadWrite,
+        PlazaSettingUsage.PlazaUsageRW,
         0, 100, 1,
         PlazaEntryType.pleAtomIntArray,
         null, null);
@@ -781,10 +781,10 @@ namespace Perception.Driver.CommonAPI
     private static Capabilities _sSweepModeCapabilities = new Capabilities(
       8,
       PlazaSettingType.pltypRestrictedInt,
-      PlazaSettingUsage.plsuReadWrite,
+      PlazaSettingUsage.PlazaUsageRW,
       0, 100, 1,
       PlazaEntryType.pleAtomIntArray,
       new PlazaSweepMode[] { PlazaSweepMode.plswmIndeterminate , PlazaSweepMode.plswmFast, PlazaSweepMode.plswmSlow },
-      new PlazaEntryEnabled[] { PlazaEntryEnabled.plentryOk , PlazaEntryEnabled.plentryOk, PlazaEntryEnabled.plentryOk });
+      new PlazaEntryEnabled[] { PlazaEntryEnabled.PlazaEntryEnabled , PlazaEntryEnabled.PlazaEntryEnabled, PlazaEntryEnabled.PlazaEntryEnabled });
   }
 }

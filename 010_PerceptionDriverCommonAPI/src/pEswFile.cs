@@ -16,14 +16,14 @@ namespace Perception.Driver.CommonAPI
 		{
 			NSS.INSSStorage storage;
 			NSS.NSSFiles interfaceFiles = new NSS.NSSFiles();
-			interfaceFiles.OpenStorage(m_strFileName, NSS.nssFlags.nssFlagOpenExisting, out storage);
+			interfaceFiles.OpenStorage(m_strFileName, NSS.nssFlags.nssOPEN_EXISTING, out storage);
 			if (storage == null)
 			{
 				return false;
 			}
 
 			NSS.INSSStream interfaceStream;
-			storage.OpenStream(element, NSS.nssFlags.nssFlagOpenExisting, out interfaceStream);
+			storage.OpenStream(element, NSS.nssFlags.nssOPEN_EXISTING, out interfaceStream);
 			if (interfaceStream == null)
 			{
 				return false;

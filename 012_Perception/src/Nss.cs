@@ -94,7 +94,7 @@ namespace Perception
 				Result.m_NssFile = new NSSFiles();
                 // Opened with simultaneous writers and write revoke, so a recording that is still
                 // being written can be read while the writer keeps the file.
-                Result.m_NssFile.OpenStorage(FileName, nssFlags.OPEN | nssFlags.USE_MEMORY_MAPS | nssFlags.ALLOW_SIMULT_WRITERS | nssFlags.REQUEST_WRITE_REVOKE, ref Result.m_StoreRoot);
+                Result.m_NssFile.OpenStorage(FileName, nssFlags.nssOPEN_EXISTING | nssFlags.USE_MEMORY_MAPS | nssFlags.ALLOW_SIMULT_WRITERS | nssFlags.REQUEST_WRITE_REVOKE, out Result.m_StoreRoot);
 
 				//on a NSS error, release the object and return NULL
 				if (Result.m_StoreRoot == null)
@@ -104,7 +104,7 @@ namespace Perception
 				}
 
 				//try to open the System storage
-				Result.m_StoreRoot.OpenStorage(STR_STOREROOT, nssFlags.OPEN | nssFlags.USE_MEMORY_MAPS | nssFlags.READ_ONLY, ref Result.m_StoreSystem);
+				Result.m_StoreRoot.OpenStorage(STR_STOREROOT, nssFlags.nssOPEN_EXISTING | nssFlags.USE_MEMORY_MAPS | nssFlags.nssACCESS_READ_ONLY, out Result.m_StoreSystem);
 
 				//on a NSS error, release the object and return NULL
 				if (Result.m_StoreSystem == null)
@@ -266,18 +266,18 @@ namespace Perception
                 if (File.Exists(FileName))
                 {
                     Result.UpdateCreationTime();
-                    nssFlags flags = nssFlags.READ_ONLY | nssFlags.OPEN | nssFlags.USE_MEMORY_MAPS;
+                    nssFlags flags = nssFlags.nssACCESS_READ_ONLY | nssFlags.nssOPEN_EXISTING | nssFlags.USE_MEMORY_MAPS;
                     // Other readers are allowed only in single-file recording mode, where the
                     // recording shares this file.
                     if (GlobalManager.Instance.GetSingleFileRecording())
                     {
                         flags |= nssFlags.ALLOW_SIMULT_READERS;
                     }
-                    Result.m_NssFile.OpenStorage(FileName, flags, ref Result.m_StoreRoot);
+                    Result.m_NssFile.OpenStorage(FileName, flags, out Result.m_StoreRoot);
                 }
                 if (Result.m_StoreRoot == null)
                 {
-                    Result.m_NssFile.CreateStorage(FileName, nssFlags.CREATE | nssFlags.WRITE_ONLY | nssFlags.ALLOW_SIMULT_READERS, out Result.m_StoreRoot);
+                    Result.m_NssFile.CreateStorage(FileName, nssFlags.nssCREATE_NEW | nssFlags.WRITE_ONLY | nssFlags.ALLOW_SIMULT_READERS, out Result.m_StoreRoot);
                 }
 
 				//on a NSS error, release the object and return NULL
@@ -287,11 +287,11 @@ namespace Perception
 				}
 
 				//try to create/open the System storage
-                Result.m_StoreRoot.OpenStorage(STR_STOREROOT, nssFlags.OPEN | nssFlags.USE_MEMORY_MAPS | nssFlags.READ_ONLY, ref Result.m_StoreSystem);
+                Result.m_StoreRoot.OpenStorage(STR_STOREROOT, nssFlags.nssOPEN_EXISTING | nssFlags.USE_MEMORY_MAPS | nssFlags.nssACCESS_READ_ONLY, out Result.m_StoreSystem);
 
                 if (Result.m_StoreSystem == null)
                 {
-                    Result.m_StoreRoot.CreateStorage(STR_STOREROOT, nssFlags.CREATE | nssFlags.WRITE_ONLY | nssFlags.USE_MEMORY_MAPS | nssFlags.ALLOW_SIMULT_READERS, ref Result.m_StoreSystem);
+                    Result.m_StoreRoot.CreateStorage(STR_STOREROOT, nssFlags.nssCREATE_NEW | nssFlags.WRITE_ONLY | nssFlags.USE_MEMORY_MAPS | nssFlags.ALLOW_SIMULT_READERS, out Result.m_StoreSystem);
                 }
 				//on a NSS error, release the object and return NULL
 				if (Result.m_StoreSystem == null)
@@ -458,7 +458,7 @@ namespace Perception
                     return false;
                 }
 
-                m_StoreSystem.OpenStorage(RegionDescription.Store, nssFlags.READ_ONLY | nssFlags.OPEN, ref Store);
+                m_StoreSystem.OpenStorage(RegionDescription.Store, nssFlags.nssACCESS_READ_ONLY | nssFlags.nssOPEN_EXISTING, out Store);
                 if (Store == null)
                 {
                     return false;
@@ -566,7 +566,7 @@ namespace Perception
 			try
 			{
 				//the OPEN flag test if the requested region exists in the storage
-				m_StoreSystem.OpenStorage(RegionName, nssFlags.OPEN | nssFlags.READ_ONLY, ref Store);
+				m_StoreSystem.OpenStorage(RegionName, nssFlags.nssOPEN_EXISTING | nssFlags.nssACCESS_READ_ONLY, out Store);
 
 				//if the OpenStorage call failed, we return false
 				if (Store == null)
@@ -575,10 +575,10 @@ namespace Perception
 				}
 
 				//try to open the requested data item
-				Store.OpenStream(DataName, nssFlags.OPEN | nssFlags.READ_ONLY, ref Item);
+				Store.OpenStream(DataName, nssFlags.nssOPEN_EXISTING | nssFlags.nssACCESS_READ_ONLY, out Item);
                 if (Item == null)
                 {
-                    Store.OpenStream(DataName + 'x', nssFlags.OPEN | nssFlags.READ_ONLY, ref Item);
+                    Store.OpenStream(DataName + 'x', nssFlags.nssOPEN_EXISTING | nssFlags.nssACCESS_READ_ONLY, out Item);
                 }
 				if (Item == null)
 				{
@@ -662,9 +662,9 @@ namespace Perception
         {
             if (this.UseCompression)
             {
-                return nssFlags.CREATE | nssFlags.WRITE_ONLY | nssFlags.COMPRESSED;
+                return nssFlags.nssCREATE_NEW | nssFlags.WRITE_ONLY | nssFlags.COMPRESSED;
             }
-            return nssFlags.CREATE | nssFlags.WRITE_ONLY;
+            return nssFlags.nssCREATE_NEW | nssFlags.WRITE_ONLY;
         }
 
         private bool Save(string RegionName, string DataName, Stream Data)
@@ -689,11 +689,11 @@ namespace Perception
 			try
 			{
 				//the OPEN function test if the requested region exists
-				m_StoreSystem.OpenStorage(RegionName, nssFlags.OPEN | nssFlags.READ_ONLY, ref Store);
+				m_StoreSystem.OpenStorage(RegionName, nssFlags.nssOPEN_EXISTING | nssFlags.nssACCESS_READ_ONLY, out Store);
 				//if the region doesn't exists, we create the storage
 				if (Store == null)
 				{
-					m_StoreSystem.CreateStorage(RegionName, nssFlags.OPEN | nssFlags.READ_ONLY, ref Store);
+					m_StoreSystem.CreateStorage(RegionName, nssFlags.nssOPEN_EXISTING | nssFlags.nssACCESS_READ_ONLY, out Store);
 				}
 
 				//if the CreateStorage call failed, we return false
@@ -715,7 +715,7 @@ namespace Perception
                 }
 
 				//create the item
-                Store.CreateStream(StreamName, this.GetStreamFlags(), ref NSSStream);
+                Store.CreateStream(StreamName, this.GetStreamFlags(), out NSSStream);
 
 				//could we create our item?
 				if (NSSStream == null)

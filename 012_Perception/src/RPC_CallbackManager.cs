@@ -275,7 +275,7 @@ namespace Perception
                 catch (Exception ex)
                 {
                     percLib32.PERC_ASSERT_FAILURE_MSG(string.Format("RPC_CallbackManager: IRPC_CallbackHandler.GetItem Exception: {0} {1} {2}", ex.Message, Environment.NewLine, ex.StackTrace));
-                    result = RPC_CallbackResult.Error;
+                    result = RPC_CallbackResult.Failed;
                 }
             }
 
@@ -296,7 +296,7 @@ namespace Perception
                 catch (Exception ex)
                 {
                     percLib32.PERC_ASSERT_FAILURE_MSG(string.Format("RPC_CallbackManager: IRPC_CallbackHandler.SetItem Exception: {0} {1} {2}", ex.Message, Environment.NewLine, ex.StackTrace));
-                    result = RPC_CallbackResult.Error;
+                    result = RPC_CallbackResult.Failed;
                 }
             }
 
@@ -317,7 +317,7 @@ namespace Perception
                 catch (Exception ex)
                 {
                     percLib32.PERC_ASSERT_FAILURE_MSG(string.Format("RPC_CallbackManager: IRPC_CallbackHandler.PerformCommand Exception: {0} {1} {2}", ex.Message, Environment.NewLine, ex.StackTrace));
-                    result = RPC_CallbackResult.Error;
+                    result = RPC_CallbackResult.Failed;
                 }
             }
 

@@ -270,7 +270,7 @@ namespace Perception.PowerWizard.TALBEVIO
 			if (_dataManager == null)
 				return;
 
-			_dataManager.MakeValidName(ref name, DataManagerValidateName.wKNameValidateDefault);
+			_dataManager.MakeValidName(ref name, DataManagerValidateName.dmvnNone);
 		}
 
 		bool IPWHardwareProvider.RealTimeFormulaDatabaseInitialized

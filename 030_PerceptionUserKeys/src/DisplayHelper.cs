@@ -617,7 +617,7 @@ namespace Perception.UserKeys
                 // Without explicit names, every pool entry matching "Active.*" of type psASI is
                 // added.
                 DataSourceManager.PoolEntries.GetNames("Active.*",
-                    PoolEntryType.psASI, out poolEntryArray);
+                    PoolEntryType.POOL_TYPE_WAVEFORMS, out poolEntryArray);
 
                 // The untyped Array from the pool is copied into a string[] as expected by
                 // AddDataSources. An empty pool gives an empty array.
@@ -672,7 +672,7 @@ namespace Perception.UserKeys
             IDView idView = null;
             // The command is routed through the view obtained as idmOther. Without a view, nothing
             // is invoked and Failed is returned.
-            itfDisplay.GetView(DisplayModeType.idmOther, out idView);
+            itfDisplay.GetView(DisplayModeType.defaultMode, out idView);
             if (idView == null) { return ActionResultType.Failed; }
             ActionResultType actRes;
             idView.InvokeCommand(action, out actRes);

@@ -124,7 +124,7 @@ namespace Perception.UserKeys
                 // The unit is set whenever the source exists, even when the value then comes from
                 // parsing the name.
                 cUnits = iDS.YUnit;
-                if (iDS.DataType == DataSourceDataType.dstDouble)
+                if (iDS.DataType == DataSourceDataType.Number)
                 {
                     return Convert.ToDouble(iDS.Value);
                 }
@@ -145,12 +145,12 @@ namespace Perception.UserKeys
             if (null != iDS)
             {
                 cUnits = iDS.YUnit;
-                if (iDS.DataType == DataSourceDataType.dstDouble)
+                if (iDS.DataType == DataSourceDataType.Number)
                 {
                     return Convert.ToDouble(iDS.Value);
                 }
                 
-                if (iDS.DataType == DataSourceDataType.dstString)
+                if (iDS.DataType == DataSourceDataType.String)
                 {
                     return (iDS.Value).ToString();
                 }
@@ -233,7 +233,7 @@ namespace Perception.UserKeys
         public static bool GetDataSourceValue(string DataSourceName, out object oValue, out PoolEntryType poolEntryType)
         {
             oValue = null;
-            poolEntryType = PoolEntryType.petUnknown;
+            poolEntryType = PoolEntryType.Invalid;
             if (String.IsNullOrEmpty(DataSourceName))
             {
                 return false;

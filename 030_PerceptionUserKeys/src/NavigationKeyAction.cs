@@ -305,7 +305,7 @@ namespace Perception.UserKeys
                 return;
             }
             double cursorLocation;
-            if (comInterface.ReviewType == ReviewModeType.kSweepMode)
+            if (comInterface.ReviewType == ReviewModeType.ReviewSweeps)
             {
                 var iSweepNumber = GetSweepNumber(dNewCursorTime, m_ActiveTrace.TraceProp.DataSrc);
                 // Only a positive sweep number switches the shown sweep; -1 (not found) leaves the
@@ -343,7 +343,7 @@ namespace Perception.UserKeys
         /// </summary>
         private int GetSweepNumber(double dTime, IDataSrc iDS)
         {
-            if (iDS != null && (iDS.DataType == DataSourceDataType.kTSDT_Real || iDS.DataType == DataSourceDataType.kTSDT_Integer))
+            if (iDS != null && (iDS.DataType == DataSourceDataType.Number || iDS.DataType == DataSourceDataType.kTSDT_Integer))
             {
                 var nSweeps = iDS.Sweeps.Count;
                 var nLeft = 1;
@@ -476,7 +476,7 @@ namespace Perception.UserKeys
                     iRet = DisplayHelper.DoAction(m_ActiveDisplay, ActionType.kGoToPreviousVoiceMark);
             }
 
-            KeyActionInfo.ActionResult = iRet;
+            KeyActionInfo.ActionResult = (NavigationKeyActionResultType)iRet;
         }
         private double DoFindMarker(WavFindDirection FindDirection, double dCursorTime, NavigationKeyActionInfo KeyActionInfo)
         {
@@ -894,7 +894,7 @@ namespace Perception.UserKeys
                 m_ActiveDisplay.ComInterface as TimeDisplayLib.TimeDisplay;
             // In sweep mode, cursor display times are converted to trace time before sampling the
             // values.
-            if (comInterface.ReviewType == ReviewModeType.kSweepMode)
+            if (comInterface.ReviewType == ReviewModeType.ReviewSweeps)
             {
                 // in sweep mode, display time is relative and we need to convert it to absolute time for the calculation
                 var dSweepRelativeTime1 = 0D;

@@ -378,7 +378,7 @@ namespace Perception.Dialogs {
         #endregion Properties
 
         #region Methods
-        internal void ConfigureSaveRecording(Perception.RecordingLoaders.SaveRecording mySave) {
+        internal void ConfigureSaveRecording(RecordingLoaders.SaveRecording mySave) {
             double dPegStartPt = double.NaN, dPegEndPt = double.NaN;
 
             if(radBetweenCur.Checked) {

@@ -557,9 +557,9 @@ namespace Perception.Scripting
 
       if (exportTimeInterval == ExportPartStyle.AlternateZoomedSegment)
       {
-        if (IsZoomAvailable(itfDisplay, DisplayModeType.C_DISP_MODE_SCALE2))
+        if (IsZoomAvailable(itfDisplay, DisplayModeType.Alternate))
         {
-          itfDisplay.GetViewTime(DisplayModeType.C_DISP_MODE_SCALE2, ref cursorStart, ref cursorEnd);
+          itfDisplay.GetViewTime(DisplayModeType.Alternate, ref cursorStart, ref cursorEnd);
           Perception.Common.Automation.CommonAutomation.ConvertDisplayTimeToRelative(itfDisplay, ref cursorStart, ref cursorEnd);
         }
         else
@@ -570,9 +570,9 @@ namespace Perception.Scripting
       }
       else if (exportTimeInterval == ExportPartStyle.ZoomedSegment)
       {
-        if (IsZoomAvailable(itfDisplay, DisplayModeType.C_DISP_MODE_ZOOM))
+        if (IsZoomAvailable(itfDisplay, DisplayModeType.Primary))
         {
-          itfDisplay.GetViewTime(DisplayModeType.C_DISP_MODE_ZOOM, ref cursorStart, ref cursorEnd);
+          itfDisplay.GetViewTime(DisplayModeType.Primary, ref cursorStart, ref cursorEnd);
           Perception.Common.Automation.CommonAutomation.ConvertDisplayTimeToRelative(itfDisplay, ref cursorStart, ref cursorEnd);
         }
         else
@@ -791,7 +791,7 @@ namespace Perception.Scripting
       try
       {
         double dAdHocPointTime = itfDisplay.Cursors.ActiveItem.time;
-        itfDisplay.ConvertDisplayTimeToRelativeTraceTime(itfDisplay.ActiveTrace, dAdHocPointTime, ref dAdHocPointTime);
+        itfDisplay.ConvertDisplayTimeToRelativeTraceTime(itfDisplay.ActiveTrace, dAdHocPointTime, out dAdHocPointTime);
 
         switch (_channelsStyle)
         {

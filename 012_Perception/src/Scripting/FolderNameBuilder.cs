@@ -252,7 +252,7 @@ namespace Perception.Scripting
         /// seconds is February 1 at 01:00 UTC. ToLocalTime treats the unspecified kind as UTC.
         /// Without a recording, the current local time and an empty name are used.
         /// </summary>
-        public static string Build(FolderNameBuilder Builder, Perception.RecordingInterface.IRecording Recording)
+        public static string Build(FolderNameBuilder Builder, RecordingInterface.IRecording Recording)
 		{
 			string strSourceFileName = string.Empty;
             DateTime Timestamp = DateTime.Now;

@@ -139,7 +139,7 @@ namespace Perception.PowerWizard.Interfaces
                 Color color = new Color();
                 if (dataSrc != null)
                 {
-                    DataSrc.Core.Extensions.IDataSrcExtensions.GetPrimaryColor(dataSrc, ref color);
+                    DataSrc.Core.Extensions.IDataSrcExtensions.GetPrimaryColor(dataSrc, out color);
                     return color;
                 }
 

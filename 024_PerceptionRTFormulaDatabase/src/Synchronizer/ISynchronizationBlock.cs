@@ -2,7 +2,7 @@ using Perception.Common;
 using Perception.Common.Notification;
 using System.Collections.Generic;
 using System.Linq;
-using Perception.RecordingInterface;
+using RecordingInterface;
 using Perception.RTFormulaDatabase.Synchronizer;
 
 #pragma warning disable 1591
@@ -81,7 +81,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
         /// <summary>
         /// Returns starttime and values
         /// </summary>
-        Perception.RecordingInterface.IDataSegment Segment(Section section);
+        RecordingInterface.IDataSegment Segment(Section section);
 
         /// <summary>
         /// Returns starttime and value pairs

@@ -348,7 +348,7 @@ namespace Perception.PowerWizard
                             {
                                 DTrace newTrace = null;
 
-                                traces.AddDataSource( ref newTrace, trace );
+                                traces.AddDataSource( out newTrace, trace );
                                 if ( newTrace != null )
                                 {
                                     var traceProp = newTrace.TraceProp;

@@ -4087,7 +4087,7 @@ namespace Perception.PowerWizard
             DTrace trace = default(DTrace);
             foreach (var fromSource in lstDataSources)
             {
-                pane.Traces.AddDataSource(ref trace, fromSource);
+                pane.Traces.AddDataSource(out trace, fromSource);
                 if (trace != null)
                 {
                     trace.Activate();

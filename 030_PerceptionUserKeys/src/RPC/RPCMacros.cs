@@ -75,7 +75,7 @@ namespace Perception.UserKeys.RPC
                     }
                     else
                     {
-                        return RPC_CallbackResult.Success;
+                        return RPC_CallbackResult.Ok;
                     }
                 }
             }

@@ -34,7 +34,7 @@ namespace Perception.UserKeys.Scripting
         this.lblSource.Text = Resources.IDS_CONFIGURE_SOURCE_LABEL_TEXT;
       }
       // The selector only offers string, float, datetime and int pool entries.
-      this.dssXPosition.Filter = Perception.DataSrcManager.PoolEntryType.STRING | Perception.DataSrcManager.PoolEntryType.FLOAT | Perception.DataSrcManager.PoolEntryType.DATETIME | Perception.DataSrcManager.PoolEntryType.INT;
+      this.dssXPosition.Filter = DataSrcManager.PoolEntryType.STRING | DataSrcManager.PoolEntryType.Double | DataSrcManager.PoolEntryType.DATETIME | DataSrcManager.PoolEntryType.INT;
 
     }
 

@@ -172,7 +172,7 @@ namespace Perception.PowerWizard.RPC
             object tmpPairs = stringPairs;
             RPC_CallbackResult result = GetCreatorConfigurationStrings(ref tmpPairs);
 
-            if (result != RPC_CallbackResult.RPC_OK)
+            if (result != RPC_CallbackResult.Ok)
                 return result;
 
             IKeyValuePairs tmpValues = value as IKeyValuePairs;
@@ -181,7 +181,7 @@ namespace Perception.PowerWizard.RPC
             // object it passed in.
             RPCClassicToCreatorConverter.ConvertCreatorToClassicValues(stringPairs, ref tmpValues);
 
-            return RPC_CallbackResult.RPC_OK;
+            return RPC_CallbackResult.Ok;
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Perception.PowerWizard.RPC
             // A setup that is not ready is reported to the client as success. Every other result
             // passes through unchanged.
             if (result == RPC_CallbackResult.RPC_NOT_READY)
-                return RPC_CallbackResult.RPC_OK;
+                return RPC_CallbackResult.Ok;
 
             return result;
         }
@@ -269,7 +269,7 @@ namespace Perception.PowerWizard.RPC
                 return RPC_CallbackResult.RPC_BAD_PARAM;
             // Appends to the caller's collection under the fixed ID 1. Existing entries are kept.
             names.Add(1, "ePower_Suite");
-            return RPC_CallbackResult.RPC_OK;
+            return RPC_CallbackResult.Ok;
         }
 
         /// <summary>
@@ -316,14 +316,14 @@ namespace Perception.PowerWizard.RPC
             object tmpPairs = stringPairs;
             RPC_CallbackResult result = GetCreatorConfigurationStrings(ref tmpPairs);
 
-            if (result != RPC_CallbackResult.RPC_OK)
+            if (result != RPC_CallbackResult.Ok)
                 return result;
 
             IKeyStringPairs tmpValues = value as IKeyStringPairs;
 
             RPCClassicToCreatorConverter.ConvertCreatorToClassicString(stringPairs, ref tmpValues);
 
-            return RPC_CallbackResult.RPC_OK;
+            return RPC_CallbackResult.Ok;
         }
 
         /// <summary>
@@ -350,7 +350,7 @@ namespace Perception.PowerWizard.RPC
             RPC_CallbackResult result = SetCreatorConfigurationStrings(tmpPairs);
 
             if (result == RPC_CallbackResult.RPC_NOT_READY)
-                return RPC_CallbackResult.RPC_OK;
+                return RPC_CallbackResult.Ok;
 
             return result;
 
@@ -381,7 +381,7 @@ namespace Perception.PowerWizard.RPC
 
             //validate if the datas are correctly gotten
             if (keyNames.Count != valuesReal.Count)
-                return RPC_CallbackResult.RPC_ERROR;
+                return RPC_CallbackResult.Failed;
 
             //Sets the out parameter's key-value -pairs
             for (int i = 0; i < keyNames.Count; i++)
@@ -391,7 +391,7 @@ namespace Perception.PowerWizard.RPC
                 stringValues.SetValue(keyNames[i], valuesReal[i]);
             }
 
-            return RPC_CallbackResult.RPC_OK;
+            return RPC_CallbackResult.Ok;
 
         }
 
@@ -420,13 +420,13 @@ namespace Perception.PowerWizard.RPC
 
             // On a mismatch nothing is copied, so the caller's pairs stay unchanged.
             if (keyNames.Count != keyValues.Count)
-                return RPC_CallbackResult.RPC_ERROR;
+                return RPC_CallbackResult.Failed;
 
             //Sets the out parameter's key-value -pairs
             for (int i = 0; i < keyNames.Count; i++)
                 pairs.SetValue(keyNames[i], keyValues[i]);
 
-            return RPC_CallbackResult.RPC_OK;
+            return RPC_CallbackResult.Ok;
         }
 
         /// <summary>
@@ -520,7 +520,7 @@ namespace Perception.PowerWizard.RPC
 
             // Every failure from the setup collapses to BAD_PARAM, so the client cannot tell its
             // causes apart.
-            if (callBackResult == eDriveCallBackResult.OK) return RPC_CallbackResult.RPC_OK;
+            if (callBackResult == eDriveCallBackResult.OK) return RPC_CallbackResult.Ok;
             else return RPC_CallbackResult.RPC_BAD_PARAM;
         }
         #endregion RPC Help Functions

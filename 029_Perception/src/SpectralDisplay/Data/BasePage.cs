@@ -717,7 +717,7 @@ namespace Perception.SpectralDisplay.Data
             // are we not a waveform type? or data processing type? or unknown pool entry type?
             if ( (poolEntry.EntryType != DataSrcManager.PoolEntryType.POOL_TYPE_WAVEFORMS) &&
                  (poolEntry.EntryType != DataSrcManager.PoolEntryType.POOL_TYPE_DATA_PROCESSING) &&
-                 (poolEntry.EntryType != DataSrcManager.PoolEntryType.POOL_TYPE_UNKNOWN))
+                 (poolEntry.EntryType != DataSrcManager.PoolEntryType.Invalid))
             {
                 return false;
             }
@@ -1262,7 +1262,7 @@ namespace Perception.SpectralDisplay.Data
                     // if not (waveform or data processing or unknown), destroy it
                     else if ( (itfPoolEntry.EntryType != DataSrcManager.PoolEntryType.POOL_TYPE_WAVEFORMS) &&
                               (itfPoolEntry.EntryType != DataSrcManager.PoolEntryType.POOL_TYPE_DATA_PROCESSING) &&
-                              (itfPoolEntry.EntryType != DataSrcManager.PoolEntryType.POOL_TYPE_UNKNOWN) )
+                              (itfPoolEntry.EntryType != DataSrcManager.PoolEntryType.Invalid) )
                     {
                         // not a supported pool entry type, close this trace
                         bDevastateBTrace = true;

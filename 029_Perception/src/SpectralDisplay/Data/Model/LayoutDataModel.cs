@@ -1164,7 +1164,7 @@ namespace Perception.SpectralDisplay.Data.Model
                 var layout = LinkedDisplayLayout;
                 // In sweep review, the start of the selected sweep limits the range. If that start
                 // cannot be found, the page's signal start time is used.
-                if (layout != null && layout.ReviewMode == ReviewModeType.Sweep)
+                if (layout != null && layout.ReviewMode == ReviewModeType.ReviewSweeps)
                 {
                     var sweepStartTime = double.NaN;
                     var sweepEndTime = double.NaN;
@@ -1201,7 +1201,7 @@ namespace Perception.SpectralDisplay.Data.Model
                 }
 
                 var layout = LinkedDisplayLayout;
-                if (layout != null && layout.ReviewMode == ReviewModeType.Sweep)
+                if (layout != null && layout.ReviewMode == ReviewModeType.ReviewSweeps)
                 {
                     var sweepStartTime = double.NaN;
                     var sweepEndTime = double.NaN;
