@@ -51,7 +51,7 @@ namespace Perception.DataSrc.Core.Internal
             ISampleBuffer buffer = NewBuffer(_segment, firstSample, fetchSize);
             double[] samplesBuffer = buffer.Samples;
 
-            if (buffer.Result == ProcessingResult.Success && samplesBuffer != null)
+            if (buffer.Result == ProcessingResult.NoError && samplesBuffer != null)
             {
                 int actualFetchSize = samplesBuffer.Length;
                 // A short read means the segment ended early. Shrinking _lastSample makes the next

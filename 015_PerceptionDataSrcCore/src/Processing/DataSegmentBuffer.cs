@@ -22,25 +22,25 @@ namespace Perception.DataSrc.Core.Processing
 
         /// <summary>
         /// Reads at most once. A failed or empty read stays recorded in _result and is not retried.
-        /// A null result is ReadError; a non-double or empty array is EndOfStream, and Samples then
+        /// A null result is NoSuchData; a non-double or empty array is NoSamples, and Samples then
         /// returns null.
         /// </summary>
         private void ReadSamplesOnce()
         {
-            if (_result != ProcessingResult.Success || _samples != null)
+            if (_result != ProcessingResult.NoError || _samples != null)
                 return;
             object samples;
             _segment.Waveform(DataSourceResultType.dsrDouble, _firstSample, _numberOfSamples, 1, out samples);
             if (samples == null)
             {
-                _result = ProcessingResult.ReadError;
+                _result = ProcessingResult.NoSuchData;
             }
             else
             {
                 _samples = samples as double[];
                 if (_samples == null || _samples.Length < 1)
                 {
-                    _result = ProcessingResult.EndOfStream;
+                    _result = ProcessingResult.NoSamples;
                     _samples = null;
                 }
             }

@@ -24,7 +24,7 @@ namespace Perception.DataSrc.Core.Processing
             m_itfDataSegment = aDataSegment;
             // Continuity, interval and start time are read once here. EndTime reads the segment
             // each time, so it depends on the segment reference that Dispose clears.
-            m_IsContinuousToPrevious = m_itfDataSegment.RelationToPrevious == SegmentRelation.srSegmContinuousToPrevious;
+            m_IsContinuousToPrevious = m_itfDataSegment.RelationToPrevious == SegmentRelation.Continuous;
             m_dSampleInterval = m_itfDataSegment.SampleInterval;
             m_dStartTimeSegment = m_itfDataSegment.StartTime;
         }
@@ -76,7 +76,7 @@ namespace Perception.DataSrc.Core.Processing
             if (m_itfDataSrc != null)
             {
                 var sourceName = m_itfDataSrc.Name;
-                DiagnosticsLogger.Assert(this.Result == ProcessingResult.Success, $"WavCalc.SegmentProcessor: Reading samples from segment resulted in error {this.Result} for datasource {sourceName}");
+                DiagnosticsLogger.Assert(this.Result == ProcessingResult.NoError, $"WavCalc.SegmentProcessor: Reading samples from segment resulted in error {this.Result} for datasource {sourceName}");
             }
         }
 

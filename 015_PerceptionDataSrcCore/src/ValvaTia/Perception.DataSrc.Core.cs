@@ -17,7 +17,6 @@ using System.Runtime.InteropServices;
 using Perception.Core.Property;
 using ValvaTia;
 using Perception.Core.Extensions;
-using Perception.Core.Threading;
 using DataSrcManager;
 #pragma warning disable CS1591
 
@@ -548,7 +547,7 @@ namespace Perception.DataSrc.Core
     public class PoolEntryEx : DataSrcManager._IPoolEntryEvents, IPoolEntryEx
     {
         static DataSrcManager.DataManager s_DataManager;
-        static private IPoolEntriesNET s_PoolEntriesNet;
+        static private PoolEntries s_PoolEntriesNet;
 
         private DataSrcManager.IPoolEntry m_itfPoolEntry;
 
@@ -573,7 +572,7 @@ namespace Perception.DataSrc.Core
             }
 
             s_DataManager = new DataSrcManager.DataManager();
-            s_PoolEntriesNet = s_DataManager.PoolEntries as IPoolEntriesNET;
+            s_PoolEntriesNet = s_DataManager.PoolEntries;
         }
 
         public static DataSrcManager.IDataManager DataManager
@@ -598,8 +597,8 @@ namespace Perception.DataSrc.Core
         public static bool EntryExists(string strEntry)
         {
             InitDataManager();
-            // s_PoolEntriesNet is null when PoolEntries does not implement IPoolEntriesNET. In
-            // that case this returns false and GetNames returns null names.
+            // s_PoolEntriesNet is null when the data manager has no pool. In that case this
+            // returns false and GetNames returns null names.
             return s_PoolEntriesNet != null && s_PoolEntriesNet.EntryExists(strEntry);
         }
 
