@@ -1,6 +1,5 @@
-// Part of the NSS stand-in: one stream of a compound file, also offered as a COM IStream, through
-// which the program copies whole streams. Each call opens the OpenMcdf stream afresh (see
-// NssStorage) at the stream's own position.
+// Part of the NSS stand-in: one stream over an OpenMcdf stream, also offered as a COM IStream,
+// through which the program copies whole streams.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -21,24 +20,27 @@ namespace Perception.NSS
             m_Name = name;
         }
 
-        /// <summary>Runs an operation on the stream at this stream's position, and keeps the new position.</summary>
-        private T Use<T>(Func<CfbStream, T> op)
+        /// <summary>OpenMcdf's stream objects go stale when their siblings change: each call opens the stream afresh at the position held here.</summary>
+        private T Use<T>(Func<CfbStream, T> action)
         {
-            using (CfbStream s = m_Parent.Current.OpenStream(m_Name))
+            lock (m_Parent.Lock)
             {
-                s.Position = Math.Min(m_Position, s.Length);
-                T r = op(s);
-                m_Position = s.Position;
-                return r;
+                using (CfbStream s = m_Parent.m_Storage.OpenStream(m_Name))
+                {
+                    s.Position = m_Position;
+                    T result = action(s);
+                    m_Position = s.Position;
+                    return result;
+                }
             }
         }
 
         public void Read(byte[] Buffer, int Count, out int BytesRead)
         {
-            BytesRead = Use(s =>
+            BytesRead = Use(st =>
             {
                 int total = 0, n;
-                while (total < Count && (n = s.Read(Buffer, total, Count - total)) > 0)
+                while (total < Count && (n = st.Read(Buffer, total, Count - total)) > 0)
                     total += n;
                 return total;
             });
@@ -70,27 +72,22 @@ namespace Perception.NSS
             Put(b, b.Length);
         }
 
+        /// <summary>Written bytes reach the file at once, as the native library's do.</summary>
         private void Put(byte[] buffer, int count)
         {
-            Use(s => { s.Write(buffer, 0, count); return 0; });
+            Use(st => { st.Write(buffer, 0, count); return 0; });
         }
 
         public void Seek(long Offset, nssSeekFlags Origin, out long Position)
         {
-            m_Position = Math.Max(0, (Origin == nssSeekFlags.nssFromCurrent ? m_Position : 0) + Offset);
-            Position = m_Position;
-        }
-
-        private long Length
-        {
-            get { return Use(s => s.Length); }
+            Position = Use(st => st.Seek(Offset, Origin == nssSeekFlags.nssFromCurrent ? SeekOrigin.Current : SeekOrigin.Begin));
         }
 
         public void GetInfo(ref string Name, ref nssFlags Flags, ref long Size, ref long CompressedSize)
         {
             Name = m_Name;
             Flags = 0;
-            Size = CompressedSize = Length;
+            Size = CompressedSize = Use(st => st.Length);
         }
 
         public void GetProperties(out int Count, byte[] Properties)
@@ -125,14 +122,14 @@ namespace Perception.NSS
 
         void IStream.Seek(long dlibMove, int dwOrigin, IntPtr plibNewPosition)
         {
-            m_Position = Math.Max(0, (dwOrigin == 1 ? m_Position : dwOrigin == 2 ? Length : 0) + dlibMove);
+            long pos = Use(st => st.Seek(dlibMove, (SeekOrigin)dwOrigin));
             if (plibNewPosition != IntPtr.Zero)
-                Marshal.WriteInt64(plibNewPosition, m_Position);
+                Marshal.WriteInt64(plibNewPosition, pos);
         }
 
         void IStream.SetSize(long libNewSize)
         {
-            Use(s => { s.SetLength(libNewSize); return 0; });
+            Use(st => { st.SetLength(libNewSize); return 0; });
         }
 
         void IStream.CopyTo(IStream pstm, long cb, IntPtr pcbRead, IntPtr pcbWritten)
@@ -140,7 +137,7 @@ namespace Perception.NSS
             byte[] buffer = new byte[64 * 1024];
             long done = 0;
             int n;
-            while (done < cb && (n = Use(s => s.Read(buffer, 0, (int)Math.Min(buffer.Length, cb - done)))) > 0)
+            while (done < cb && (n = Use(st => st.Read(buffer, 0, (int)Math.Min(buffer.Length, cb - done)))) > 0)
             {
                 pstm.Write(buffer, n, IntPtr.Zero);
                 done += n;
@@ -153,7 +150,7 @@ namespace Perception.NSS
 
         void IStream.Stat(out System.Runtime.InteropServices.ComTypes.STATSTG pstatstg, int grfStatFlag)
         {
-            pstatstg = new System.Runtime.InteropServices.ComTypes.STATSTG { pwcsName = m_Name, type = 2, cbSize = Length };
+            pstatstg = new System.Runtime.InteropServices.ComTypes.STATSTG { pwcsName = m_Name, type = 2, cbSize = Use(st => st.Length) };
         }
 
         void IStream.Commit(int grfCommitFlags)
