@@ -68,9 +68,8 @@ namespace Perception.Recording.Loader.UFF58
          s = m_UFF58Re.ReadLine();
          Title = s.Trim();
          s = m_UFF58Re.ReadLine();
-         // The untrimmed line is compared, so "NONE" with trailing spaces is still appended to the
-         // title.
-         if (s != "NONE")
+         // Record 2 is appended to the title unless it is "NONE".
+         if (s.Trim() != "NONE")
          {
             Title += "-" + s.Trim();
          }

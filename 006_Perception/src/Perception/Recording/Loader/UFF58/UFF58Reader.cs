@@ -177,7 +177,7 @@ namespace Perception.Recording.Loader.UFF58
                   }
                }
                currentLine = ReadLine();
-               if (currentLine == null)
+               if (BaseStream.Position >= BaseStream.Length && currentLine.Length == 0)
                {
                   break;
                }

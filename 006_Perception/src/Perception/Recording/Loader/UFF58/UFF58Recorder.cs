@@ -64,7 +64,7 @@ namespace Perception.Recording.Loader.UFF58
          // One time sweep covers all channels, using the shared X header.
          Perception.Recording.Loader.Base.DataSweep sw = new Perception.Recording.Loader.Base.DataSweep(m_Reader.XHeader.X0, m_Reader.XHeader.XStep, m_Reader.XHeader.SampleCount);
          sw.SetTriggerInfo(0.0, RecordingInterface.TriggerSourceInfo.Manual);
-         AddSweep(RecordingInterface.DataSourceSelect.Time, sw);
+         AddSweep(RecordingInterface.DataSourceSelect.rSourceRAW, sw);
       }
       public string Comment
       {

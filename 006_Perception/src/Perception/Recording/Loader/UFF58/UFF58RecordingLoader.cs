@@ -2,7 +2,7 @@ namespace Perception.Recording.Loader.UFF58
 {
    [System.Runtime.InteropServices.ComVisible(true)]
    [System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.None)]
-   public class UFF58RecordingLoader : DataRecordingLoader, RecordingInterface.IRecordingLoader
+   public class UFF58RecordingLoader : Perception.Recording.Loader.Base.DataRecordingLoader, RecordingInterface.IRecordingLoader
    {
       #region Public members
       /// <summary>
@@ -28,8 +28,8 @@ namespace Perception.Recording.Loader.UFF58
          return CanLoad;
       }
       /// <summary>
-      /// Checks only the first two lines: "-1" then a record starting with "58". An empty file
-      /// gives a null line and throws.
+      /// Checks only the first two lines: "-1" then a record starting with "58". An empty or
+      /// one-line file is not one.
       /// </summary>
       private bool IsUFF58File(string Name)
       {
@@ -38,6 +38,10 @@ namespace Perception.Recording.Loader.UFF58
          string cRecord2 = sr.ReadLine();
          sr.Close();
          sr.Dispose();
+         if (cLine == null || cRecord2 == null)
+         {
+            return false;
+         }
          cLine = cLine.Trim();
          if (cLine == "-1")
          {

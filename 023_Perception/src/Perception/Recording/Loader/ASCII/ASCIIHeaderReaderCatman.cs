@@ -175,8 +175,8 @@ namespace Perception.Recording.Loader.ASCII
                 }
             }
 
-            // Counts lines read after line 13 until the empty line that ends the header.
-            int nLastHeaderLine = 13;
+            // Counts the 14 lines read so far and those up to the empty line that ends the header.
+            int nLastHeaderLine = 14;
             cDatLine = "xxx";
             while (!string.IsNullOrEmpty(cDatLine))
             {

@@ -298,9 +298,8 @@ namespace Perception.Recording.Loader.ASCII
             // number and gives 0.
             int.TryParse(cInp.Substring(0, nP1), out iBits);
 
-            // Skips "bits" and the character after it, plus one more, assuming a single space
-            // before the sample count.
-            string cStr = cInp.Substring(nP1 + 6);
+            // Skips "bits" and the single space before the sample count.
+            string cStr = cInp.Substring(nP1 + 5);
 
             int nP2 = cStr.IndexOf("samples");
             // A missing "samples" gives -1 and Substring throws.

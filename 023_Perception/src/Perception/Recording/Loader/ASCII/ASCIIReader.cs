@@ -67,7 +67,6 @@ namespace Perception.Recording.Loader.ASCII
                 case AsciiFiletype.fiCatman:
                     m_ASCIIhdr = new ASCIIHeaderReaderCatman(this);
                     m_ASCIIhdr.cSeparator = m_Separator;
-                    m_NumberOfHeaderLines = 38;
                     break;
                 default:
                     break;
@@ -80,6 +79,8 @@ namespace Perception.Recording.Loader.ASCII
             // split with it.
             m_ASCIIhdr.ReadHeader();
             m_Separator = m_ASCIIhdr.cSeparator;
+            if (m_AsciiFiletype == AsciiFiletype.fiCatman)
+                m_NumberOfHeaderLines = m_ASCIIhdr.nNumberOfHeaderLines;
 
             m_XHeader = new XHeader();
             // With no channel names the reader stops here: YHeaders stays null and no data is
@@ -105,7 +106,7 @@ namespace Perception.Recording.Loader.ASCII
             {
                 YHeader yHeader = new YHeader();
                 yHeader.Name = m_ASCIIhdr.aChannelNames[nChannel];
-                yHeader.YUnits = getStringValue(m_ASCIIhdr.YUnits, nChannel);
+                yHeader.YUnits = getStringValue(m_ASCIIhdr.YUnits, m_AsciiFiletype == AsciiFiletype.fiCatman ? ((ASCIIHeaderReaderCatman)m_ASCIIhdr).GetIndex(nChannel + 1) - 1 : nChannel);
                 yHeader.StartTime = m_XHeader.X0;
                 // An absent scale factor row means unscaled values; a present row with a missing
                 // or unparsable entry gives NaN, which turns every sample of that channel into
@@ -136,10 +137,10 @@ namespace Perception.Recording.Loader.ASCII
             // catch then falls back to fiPerception.
             string str1 = base.ReadLine();
             string str2 = base.ReadLine();
-            str1 = str1.Trim(new char[] { ' ' });
-            str2 = str2.Trim(new char[] { ' ' });
             try
             {
+                str1 = str1.Trim(new char[] { ' ' });
+                str2 = str2.Trim(new char[] { ' ' });
                 if (str1 == "12")
                 {
                     // In the "12" and "5" layouts the first character of the second line is taken
@@ -304,8 +305,9 @@ namespace Perception.Recording.Loader.ASCII
                 double[] dData = new double[m_XHeader.SampleCount];
                 for (int nIndex = 0; nIndex < m_XHeader.SampleCount; nIndex++)
                 {
-                    // Column 0 holds the x value, so channel data starts at column 1.
-                    dData[nIndex] = getDoubleValue(strLines[nIndex], 1) * m_YHeaders[0].ScaleFactor;
+                    // Column 0 holds the x value, so channel data starts at column 1; catman maps the
+                    // channel to its column.
+                    dData[nIndex] = getDoubleValue(strLines[nIndex], m_AsciiFiletype == AsciiFiletype.fiCatman ? ((ASCIIHeaderReaderCatman)m_ASCIIhdr).GetIndex(1) : 1) * m_YHeaders[0].ScaleFactor;
                     if (dData[nIndex] > dMaximum) dMaximum = dData[nIndex];
                     if (dData[nIndex] < dMinimum) dMinimum = dData[nIndex];
                 }

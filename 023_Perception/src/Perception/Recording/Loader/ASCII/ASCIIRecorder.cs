@@ -80,7 +80,7 @@ namespace Perception.Recording.Loader.ASCII
             DataSweep Sweep = new DataSweep(m_Reader.XHeader.X0, m_Reader.XHeader.XStep, (long) m_Reader.XHeader.SampleCount);
             Sweep.SetTriggerInfo(0, RecordingInterface.TriggerSourceInfo.stUnknown);
 
-            base.AddSweep(RecordingInterface.DataSourceSelect.soDatafromFiles, Sweep);
+            base.AddSweep(RecordingInterface.DataSourceSelect.rSourceRAW, Sweep);
         }
 
         internal void Waveform(ASCIIChannel Channel, DataSweep Sweep, int FirstSample, int ResultCount, out object Data)
