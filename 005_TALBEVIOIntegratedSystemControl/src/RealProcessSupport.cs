@@ -21,7 +21,7 @@ namespace TALBEVIO.IntegratedSystem.Control
         /// the single-instance event.
         /// </summary>
         private const string c_szComponentCode = "{77D72379-6464-0282-BBAA-2B6F0E8172EA}";
-        private const string c_szIntegratedSystemFolder = @"C:\ProgramData\SELDAVIK\IntegratedSystem";
+        private static readonly string c_szIntegratedSystemFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SELDAVIK", "IntegratedSystem");
 
         // Hard coded guid for this process
         // Since we are checking to see if the SAME file is running twice, since
@@ -109,9 +109,8 @@ namespace TALBEVIO.IntegratedSystem.Control
         /// </summary>
         internal static bool UpdateProcess()
         {
-            // Paths are upper-cased before comparing because Windows paths are case-insensitive.
+            // Paths are upper-cased only for comparing because Windows paths are case-insensitive.
             var szShouldRunPath = RunPath.ToUpperInvariant();
-            var szInstallPath = InstallPath.ToUpperInvariant();
             var szCurrentlyRunningPath = CurrentlyRunningPath.ToUpperInvariant();
 
             // We are the isolated process... so return false
@@ -120,11 +119,11 @@ namespace TALBEVIO.IntegratedSystem.Control
 
             var bUpdateRunPath = false;
             // If either file is missing, the copy is attempted without comparing versions.
-            if (File.Exists(szInstallPath) && File.Exists(szShouldRunPath))
+            if (File.Exists(InstallPath) && File.Exists(RunPath))
             {
                 // If the install path is a newer version, replace the file
-                var fviInstallPath = FileVersionInfo.GetVersionInfo(szInstallPath);
-                var fviRunPath = FileVersionInfo.GetVersionInfo(szShouldRunPath);
+                var fviInstallPath = FileVersionInfo.GetVersionInfo(InstallPath);
+                var fviRunPath = FileVersionInfo.GetVersionInfo(RunPath);
                 var lInstallVersion = SetupDI.SetupDiVersionStringToLong(fviInstallPath.FileVersion);
                 var lCurrentVersion = SetupDI.SetupDiVersionStringToLong(fviRunPath.FileVersion);
                 // Only a strictly newer installed version replaces the copy; an equal or older one
@@ -137,7 +136,7 @@ namespace TALBEVIO.IntegratedSystem.Control
 
             if (bUpdateRunPath)
             {
-                ReplaceFile(szShouldRunPath, szInstallPath);
+                ReplaceFile(RunPath, InstallPath);
             }
             // true means this is not the isolated copy, whether or not the copy succeeded.
             return true;
@@ -159,9 +158,10 @@ namespace TALBEVIO.IntegratedSystem.Control
 
             try
             {
-                var strDestination = string.Empty;
-                File.Copy(strInstall, strDestination);
-                Kernel32.MoveFileEx(strInstall, strShouldRun, Kernel32.MoveFileFlags.MOVEFILE_DELAY_UNTIL_REBOOT|Kernel32.MoveFileFlags.MOVEFILE_REPLACE_EXISTING);
+                // A copy beside the target, moved over it at the next reboot.
+                var strDestination = strShouldRun + ".new";
+                File.Copy(strInstall, strDestination, true);
+                Kernel32.MoveFileEx(strDestination, strShouldRun, Kernel32.MoveFileFlags.MOVEFILE_DELAY_UNTIL_REBOOT|Kernel32.MoveFileFlags.MOVEFILE_REPLACE_EXISTING);
                 return true;
             }
             catch (Exception)

@@ -22,6 +22,9 @@ namespace TALBEVIO.IntegratedSystem.Control
                 if (m_settings != null)
                 {
                     controlSettingsBindingSource.DataSource = m_settings;
+                    // Mono's binding does not follow the item's PropertyChanged (the value that Load reads
+                    // would not show): the box reads it again on each change.
+                    m_settings.PropertyChanged += (sender, e) => checkWatchDogEnabled.DataBindings["Checked"].ReadValue();
                 }
             }
         }
