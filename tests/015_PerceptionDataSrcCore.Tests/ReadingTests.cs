@@ -1,13 +1,18 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using Perception.Data.Core.Interfaces;
 using Perception.Data.Core.Processing;
 using Perception.DataSrc.Core.Interfaces;
 using Perception.DataSrc.Core.Processing;
+using Perception.DataSrc.Core.Waveform;
 using RecordingInterface;
 using Xunit;
 
 namespace Perception.DataSrc.Core.Tests
 {
+    [Collection("Engine")]
     public class ReadingTests
     {
         static List<double[]> ReadAll(DataSegmentForwardProcessor p)
@@ -42,6 +47,27 @@ namespace Perception.DataSrc.Core.Tests
                 Assert.Equal(new[] { 10.0, 6 }, samples[0]);
                 Assert.Equal(new[] { 11.5, 12 }, samples[6]);
                 Assert.False(p.GetNextSegment());
+            }
+        }
+
+        /// <summary>The engine's U1 (325 V, 50 Hz, 1 kHz) read and reduced through its pool entry.</summary>
+        [Fact]
+        public void EngineChannel_IsReadAndReducedThroughThePool()
+        {
+            IDataSrc u1 = PoolEntryEx.GetPoolEntry(Engine.U1).DataSource;
+            Assert.True(SpinWait.SpinUntil(() => u1.Sweeps.EndTime > 0.05, 2000));
+            using (var p = new DataSourceForwardProcessor(u1, 0, 0.02, null))
+            {
+                Assert.True(p.GetNextSegment());
+                var samples = ReadAll(p.Segment);
+                Assert.Equal(21, samples.Count);
+                foreach (var s in samples)
+                    Assert.Equal(325 * Math.Sin(2 * Math.PI * 50 * s[0]), s[1], 6);
+
+                object data;
+                UnreducedToReduced.ReduceData(p.Segment.DataSegment, DataSourceResultType.dsrDouble, 1, 2, 20, out data);
+                var r = (double[,])data;
+                Assert.Equal(new double[] { -325, 325, 0, 0 }, new[] { r[0, 0], r[1, 0], r[0, 1], r[1, 1] }.Select(v => Math.Round(v, 6)));
             }
         }
 
