@@ -272,7 +272,7 @@ namespace Perception
                 Init();
 
             if (!ExecuteAction(context.OwnerWindow, out cError))
-                return HandleError(context, cError, ScriptActionResult.Failed);
+                return HandleError(context, cError, ScriptActionResult.Error);
 
             return ScriptActionResult.Success;
         }

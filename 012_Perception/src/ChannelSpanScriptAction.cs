@@ -102,9 +102,9 @@ namespace Perception
             string cError;
             if (!ExecuteAction(context.OwnerWindow, out cError))
             {
-                return HandleError(context, cError, ScriptActionResult.SCRIPT_ACTION_ABORT);
+                return HandleError(context, cError, ScriptActionResult.Cancel);
             }
-            return ScriptActionResult.SCRIPT_ACTION_CONTINUE;
+            return ScriptActionResult.Success;
         }
 
         private ScriptActionResult HandleError(IScriptContext context, string message, ScriptActionResult actionResult)

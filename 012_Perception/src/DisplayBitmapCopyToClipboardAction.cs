@@ -28,9 +28,9 @@ namespace Perception
             if (!ExecuteAction(context.OwnerWindow, out cError))
             {
                 return HandleError(context, cError,
-                    ScriptActionResult.SCRIPT_ACTION_ABORT );
+                    ScriptActionResult.Cancel );
             }
-            return ScriptActionResult.SCRIPT_ACTION_CONTINUE;
+            return ScriptActionResult.Success;
         }
 
         private ScriptActionResult HandleError(IScriptContext context, string message, ScriptActionResult actionResult)

@@ -13,7 +13,7 @@ namespace Perception
     /// <summary>
     /// Support class for managing an experiment file.
     /// </summary>
-    internal class Experiment : IExperiment
+    internal class Experiment : Interfaces.IExperiment
     {
         private static Experiment s_Experiment;
         /// <summary>

@@ -48,7 +48,7 @@ namespace Perception
     /// system, the recording and data managers, the active experiment, user and definer modes, and
     /// the reset callbacks.
     /// </summary>
-    internal class GlobalManager : Interfaces.IProgram, IDisposable, ISettings
+    internal class GlobalManager : IProgram, IDisposable, ISettings
     {
         #region -- members --------------------------------------------------
 
@@ -67,7 +67,7 @@ namespace Perception
         private Perception.Remoting.RpcServer m_RpcServer;
         private static GlobalManager m_Instance = null;
         private static object m_sLock = new object();
-        private UserMode m_UserMode = Interfaces.UserMode.DESIGNMODE;
+        private UserMode m_UserMode = UserMode.Advanced;
         private List<Interfaces.IResetCallback> m_lstResetCallback = new List<Interfaces.IResetCallback>();
         private object m_LockResetCallbackList = new object();
         private ActiveExperimentInfo m_ActiveOpenExperiment = null;
@@ -163,7 +163,7 @@ namespace Perception
         public UserMode UserMode
         {
             get { return m_UserMode; }
-            set { SetUserMode(UserMode.DESIGNMODE); }
+            set { SetUserMode(UserMode.Advanced); }
         }
 
 
@@ -177,7 +177,7 @@ namespace Perception
                 UserModeChanged(oldMode, newMode);
         }
 
-        ApplicationMode Interfaces.IProgram.ApplicationMode
+        ApplicationMode IProgram.ApplicationMode
         {
             get { return ApplicationMode; }
         }
@@ -528,10 +528,10 @@ namespace Perception
             var Result = CtrlAcquisitionSystemUserMode.AS_UM_VIEWER;
             switch (Mode)
             {
-                case UserMode.DESIGNMODE:
+                case UserMode.Advanced:
                     Result = CtrlAcquisitionSystemUserMode.AS_UM_DESIGNER;
                     break;
-                case UserMode.SIMULATIONMODE:
+                case UserMode.Simulator:
                     Result = CtrlAcquisitionSystemUserMode.AS_UM_DESIGNER;
                     break;
             }
@@ -669,7 +669,7 @@ namespace Perception
             get { return m_ComponentManager; }
         }
 
-        public Interfaces.ISheetManager SheetManager
+        public ISheetManager SheetManager
         {
             get { return m_SheetManager; }
         }
@@ -684,7 +684,7 @@ namespace Perception
             get { return Perception.Experiment.Instance; }
         }
 
-        public Interfaces.ISettings ApplicationSettings
+        public ISettings ApplicationSettings
         {
             get { return this; }
         }
@@ -736,7 +736,7 @@ namespace Perception
             }
             foreach (var listItem in listToDelete)
             {
-                ((Interfaces.IProgram)this).UnregisterResetCallback(listItem);
+                ((IProgram)this).UnregisterResetCallback(listItem);
             }
         }
 
@@ -806,7 +806,7 @@ namespace Perception
                 // Each call removes the first entry, so the loop ends once the list is empty.
                 while (m_lstResetCallback.Count > 0)
                 {
-                    ((Interfaces.IProgram)this).UnregisterResetCallback(m_lstResetCallback[0]);
+                    ((IProgram)this).UnregisterResetCallback(m_lstResetCallback[0]);
                 }
 
                 m_OpenRecordings.RecordingClosed -= new RmOpenRecordings.RecordingClosedDelegate(OpenRecordings_RecordingClosed);
@@ -992,7 +992,7 @@ namespace Perception
             }
         }
 
-        public Interfaces.IPerceptionObjectManager ExternalObjectManager
+        public IPerceptionObjectManager ExternalObjectManager
         {
             get
             {

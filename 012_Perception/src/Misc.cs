@@ -299,7 +299,7 @@ namespace Perception
 
 						return false;
 
-					case ManuallyCreateType.SheetCanBeCreated:
+					case ManuallyCreateType.Multiple:
 
 						return true;
 

@@ -40,7 +40,7 @@ namespace Perception
             string cError = "";
             if (!ExecuteAction(context.OwnerWindow, out cError))
             {
-                return HandleError(context, cError, ScriptActionResult.Failure);
+                return HandleError(context, cError, ScriptActionResult.Error);
             }
             return ScriptActionResult.Success;
         }

@@ -856,7 +856,7 @@ namespace Perception
 			m_IProgram = iProgram;
 
 			// FSW 4062 - Setting the user name programatically
-			SetUserName(WorkbookType.Primary.ToString());
+			SetUserName(WorkbookType.PrimaryWorkbook.ToString());
 
 			// Inject the program interface into the singleton object.
 			Perception.Processing.AutomationProcess.Instance.ProgramInterface = iProgram;

@@ -1500,7 +1500,7 @@ namespace Perception
 		{
 			foreach ( var type in SheetManager.Instance.GetAllLoadedTypes<IApplicationSheet>() )
 			{
-				if ( SheetManager.Instance.GetStartupBehavior( type ) != SheetStartupBehavior.Hide )
+				if ( SheetManager.Instance.GetStartupBehavior( type ) != SheetStartupBehavior.LoadAndDontShow )
 				{
 					var userModeAttribute = SheetManager.Instance.GetUserModePreferenceAttribute( type );
 					if ( userModeAttribute != null )

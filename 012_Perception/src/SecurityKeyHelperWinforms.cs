@@ -266,7 +266,7 @@ namespace Perception
                     {
                         // Free mode switches to standalone and re-reads the key state so later
                         // checks see the new mode.
-                        GlobalManager.ApplicationMode = ApplicationMode.Standalone;
+                        GlobalManager.ApplicationMode = ApplicationMode.FreeMode;
                         ret = true;
                         Init();
                     }

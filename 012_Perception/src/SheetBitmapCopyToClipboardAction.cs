@@ -22,7 +22,7 @@ namespace Perception
             string cError = "";
             if (!ExecuteAction(context.OwnerWindow, out cError))
             {
-                return HandleError(context, cError, Perception.Interfaces.ScriptActionResult.Failure);
+                return HandleError(context, cError, Perception.Interfaces.ScriptActionResult.Error);
             }
             return Perception.Interfaces.ScriptActionResult.Success;
         }

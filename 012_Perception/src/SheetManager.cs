@@ -139,7 +139,7 @@ namespace Perception
 
                 // Only Inactive is reset, so a sheet that is already Selected or Unselected keeps
                 // its state.
-                if (sheet.UIState == UIState.Inactive)
+                if (sheet.UIState == UIState.Hidden)
                 {
                     sheet.UIState = UIState.Unselected;
                 }
@@ -154,7 +154,7 @@ namespace Perception
                 User32.ShowWindow(parentForm.Handle, WindowState.Hide);
 
                 // Inactive is the state ReInit uses to tell hidden sheets from shown ones.
-                sheet.UIState = UIState.Inactive;
+                sheet.UIState = UIState.Hidden;
 
                 if (GlobalManager.Instance.InternalWorkbench != null)
                 {
@@ -283,7 +283,7 @@ namespace Perception
             }
 
             object oSupportedEditions;
-            Type type = sir.GetInformation(InformationItem.SupportedTypes, out oSupportedEditions);
+            Type type = sir.GetInformation(InformationItem.LicenseKeyOption, out oSupportedEditions);
 
             List<long> options = oSupportedEditions as List<long>;
 
@@ -1089,10 +1089,10 @@ namespace Perception
 				if (behavior == SheetStartupBehavior.DontLoad)
 					sheetsToDestroy.Add(item);
 
-				if ((behavior == SheetStartupBehavior.LoadAndDontShow) && (item.UIState != UIState.Inactive))
+				if ((behavior == SheetStartupBehavior.LoadAndDontShow) && (item.UIState != UIState.Hidden))
 					sheetsToHide.Add(item);
 
-				if ((behavior == SheetStartupBehavior.LoadAndShow) && (item.UIState == UIState.Inactive))
+				if ((behavior == SheetStartupBehavior.LoadAndShow) && (item.UIState == UIState.Hidden))
 					sheetsToShow.Add(item);
 			}
 

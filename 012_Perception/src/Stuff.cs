@@ -175,7 +175,7 @@ namespace Perception
 					{
 						percLib32.PERC_ASSERT_FAILURE_EXCEPTION( exc );
 					}
-					Vwb.Instance.Open( strSourceFile, NssRegion.Stream_Data, false, true );
+					Vwb.Instance.Open( strSourceFile, NssRegion.Global_All, false, true );
 					// After a revert the application is always back in display mode, never definer
 					// mode.
 					GlobalManager.Instance.DefinerMode = false;	//Revert always put us in display mode
@@ -229,7 +229,7 @@ namespace Perception
 			{
 				// The recovery file is hidden after saving. Its existence alone is what
 				// RecoveryRequired treats as a sign of a crash.
-				Vwb.Instance.SaveAs(this.RecoveryFile, NssRegion.Stream_Data);
+				Vwb.Instance.SaveAs(this.RecoveryFile, NssRegion.Global_All);
 
 				File.SetAttributes(this.RecoveryFile, File.GetAttributes(this.RecoveryFile) | FileAttributes.Hidden); 
 
@@ -438,7 +438,7 @@ namespace Perception
 				strTempFile = Path.ChangeExtension(strTempFile, Path.GetExtension(RecoveryFile));
 				File.Copy(RecoveryFile, strTempFile, true);
 
-				Vwb.Instance.Open( strTempFile, NssRegion.Stream_Data, false, true );
+				Vwb.Instance.Open( strTempFile, NssRegion.Global_All, false, true );
 				// CurrentVwb is cleared so a later save cannot go to the temp copy or the recovery
 				// path.
 				GlobalManager.Instance.InternalWorkbench.CurrentVwb = string.Empty;
@@ -586,7 +586,7 @@ namespace Perception
 
 				bool bRemo = typeof( Sheets.IRemovableSheet ).IsAssignableFrom( type );
 
-				if( (Misc.IsManuallyCreatableSheet( type ) == ManuallyCreateType.CreateAndDelete)
+				if( (Misc.IsManuallyCreatableSheet( type ) == ManuallyCreateType.Multiple)
 					|| bRemo )
 				{
 					// A single & would be shown as a mnemonic underline in the message box, so it

@@ -146,7 +146,7 @@ namespace Perception
             foreach (Workbook curWorkbook in GlobalManager.Instance.InternalWorkbench)
             {
                 //Find panes with this type and set their visibility
-                if (curWorkbook.DXperience.DockingPanes.FindPanelsByType(PaneType.DataStatus,
+                if (curWorkbook.DXperience.DockingPanes.FindPanelsByType(PaneType.Status,
                                                                          out var statusPanes))
                 {
                     foreach (DockPanelPlus panel in statusPanes)
@@ -242,7 +242,7 @@ namespace Perception
             //Loop through each workbook's verify panes
             foreach (Workbook curBook in GlobalManager.Instance.InternalWorkbench)
             {
-                if (curBook.DXperience.DockingPanes.FindPanelsByType(PaneType.DataStatus,
+                if (curBook.DXperience.DockingPanes.FindPanelsByType(PaneType.Status,
                                                                      out var statusPanes))
                 {
                     foreach (DockPanelPlus panel in statusPanes)

@@ -600,7 +600,7 @@ namespace Perception
 
 				// Only sheets that users can create are moved to the primary workbook. The other
 				// sheets are disposed in Cleanup.
-				if (Sheet != null && Misc.IsManuallyCreatableSheet(Sheet.GetType()) == ManuallyCreateType.USER)
+				if (Sheet != null && Misc.IsManuallyCreatableSheet(Sheet.GetType()) == ManuallyCreateType.Multiple)
 				{
 					// Move Sheet to the main window when I am the last one to use this sheet
 					GlobalManager.Instance.InternalWorkbench.MoveSheetToParent( WorkbookView, Sheet );
@@ -638,7 +638,7 @@ namespace Perception
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION(e);
 				Trace.TraceError(Resources.IDS_MSG_SETACTIVEUISTATE,
-					UIState.INACTIVE, e.Message);
+					UIState.Inactive, e.Message);
 			}
 		}
 		#endregion
@@ -711,30 +711,30 @@ namespace Perception
 				{
 					// Minimized sheets keep their state, and all other inactive sheets are set to
 					// hidden.
-					if (Sheet == null || Sheet.UIState == UIState.MINIMIZED)
+					if (Sheet == null || Sheet.UIState == UIState.Hidden)
 						continue;;
 
 					if (Sheet == activeSheet)
 						continue;;
 
-					Sheet.UIState = UIState.HIDDEN;
+					Sheet.UIState = UIState.Unselected;
 				}
 				catch (Exception e)
 				{
 					percLib32.PERC_ASSERT_FAILURE_EXCEPTION(e);
 					Trace.TraceError(Resources.IDS_MSG_SETACTIVEUISTATE,
-						UIState.INACTIVE, e.Message);
+						UIState.Inactive, e.Message);
 				}
 			}
 
 			// Set Sheet to active state
-			activeSheet.UIState = UIState.ACTIVE;
+			activeSheet.UIState = UIState.Active;
 
 			// Update menus
 			if (DXperience.MenuBars != null)
 			{
 				DXperience.MenuBars.CopyMenus(activeSheet);
-				DXperience.MenuBars.UpdateMenu(MenuType.MAIN);
+				DXperience.MenuBars.UpdateMenu(MenuType.MT_Edit);
 			}
 
 			// Add deactivate handler
@@ -775,13 +775,13 @@ namespace Perception
 
 			try
 			{
-				SetActiveUIState(UIState.ACTIVE);
+				SetActiveUIState(UIState.Active);
 			}
 			catch (Exception ex)
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
 				Trace.TraceError(Resources.IDS_MSG_SETACTIVEUISTATE,
-					UIState.ACTIVE, ex.Message);
+					UIState.Active, ex.Message);
 			}
 		}
 		
@@ -796,13 +796,13 @@ namespace Perception
 			base.OnDeactivate(e);
 			try
 			{
-				SetActiveUIState(UIState.INACTIVE);
+				SetActiveUIState(UIState.Inactive);
 			}
 			catch (Exception ex)
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
 				Trace.TraceError(Resources.IDS_MSG_SETACTIVEUISTATE,
-					UIState.INACTIVE, ex.Message);
+					UIState.Inactive, ex.Message);
 			}
 		}
 
@@ -841,10 +841,10 @@ namespace Perception
 			if (this.DXperience == null || this.DXperience.MenuBars == null)
 				return;
 
-			this.DXperience.MenuBars.UpdateMenu(MenuType.TRIGGER);
-			this.DXperience.MenuBars.UpdateToolBar(ToolBarType.SHEET);
+			this.DXperience.MenuBars.UpdateMenu(MenuType.MT_Control);
+			this.DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_Dynamic);
 			this.DXperience.MenuBars.UpdateToolBar(ToolBarType.CUSTOM);
-			this.DXperience.MenuBars.UpdateToolBar(ToolBarType.VALUE_LOGGER);
+			this.DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_LogFile);
 
 			HookNotification();
 			HookHelp();
@@ -967,7 +967,7 @@ namespace Perception
 
 					ISheet Sheet = Misc.GetContainedSheet(page.MdiChild);
 
-					if( Sheet != null && Sheet.UIState != UIState.MINIMIZED )
+					if( Sheet != null && Sheet.UIState != UIState.Hidden )
 					{
 						Form = page.MdiChild;
 						break;
@@ -995,7 +995,7 @@ namespace Perception
 				{
                     // An already active sheet is only run through the full activation again when
                     // AllowActiveSheet is set. Otherwise just its menus are copied again.
-                    if (activatedContainedSheet.UIState != UIState.ACTIVE || AllowActiveSheet)
+                    if (activatedContainedSheet.UIState != UIState.Active || AllowActiveSheet)
 					{
 						// NOTE: From the user's standpoint, the following lines will introduce flicker when the
 						// active sheet (for whatever reason) gets activated by some other member of the code.
@@ -1660,12 +1660,12 @@ namespace Perception
 		{
 			try
 			{
-				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.PRINT))
+				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.Print))
 					return;
 
 				ICommon Common = ActiveSheet as ICommon;
 				if (Common != null)
-					Common.Print(PrintOption.PREVIEW);
+					Common.Print(PrintOption.Preview);
 			}
 			catch (Exception e)
 			{
@@ -1680,7 +1680,7 @@ namespace Perception
 		{
 			try
 			{
-				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.PRINT))
+				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.Print))
 					return;
 
 				ICommon Common = ActiveSheet as ICommon;
@@ -1960,7 +1960,7 @@ namespace Perception
 		{
 			try
 			{
-				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.CUT))
+				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.Cut))
 					return;
 
 				ICommon Common = ActiveSheet as ICommon;
@@ -1970,7 +1970,7 @@ namespace Perception
 
 					// Update the menu to set Undo / Redo labels
 					if (DXperience.MenuBars != null)
-						DXperience.MenuBars.UpdateMenu(MenuType.MAIN);
+						DXperience.MenuBars.UpdateMenu(MenuType.MT_Edit);
 				}
 			}
 			catch (Exception e)
@@ -1987,7 +1987,7 @@ namespace Perception
 		{
 			try
 			{
-				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.COPY))
+				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.Copy))
 					return;
 
 				ICommon Common = ActiveSheet as ICommon;
@@ -1997,7 +1997,7 @@ namespace Perception
 
 					// Update the menu to set Copy / Redo labels
 					if (DXperience.MenuBars != null)
-						DXperience.MenuBars.UpdateMenu(MenuType.MAIN);
+						DXperience.MenuBars.UpdateMenu(MenuType.MT_Edit);
 				}
 			}
 			catch (Exception e)
@@ -2014,7 +2014,7 @@ namespace Perception
 		{
 			try
 			{
-				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.COPY_TO_FILE))
+				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.CopyToFile))
 					return;
 
 				(ActiveSheet as ICommonEx)?.CopyToFile();
@@ -2033,7 +2033,7 @@ namespace Perception
 		{
 			try
 			{
-				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.PASTE))
+				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.Paste))
 					return;
 
 				ICommon Common = ActiveSheet as ICommon;
@@ -2054,7 +2054,7 @@ namespace Perception
 		{
 			try
 			{
-				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.PASTE_FROM_FILE))
+				if (!UIControl.CanExecuteCommonOption(DXperience, CommonOption.PasteFromFile))
 					return;
 
 				(ActiveSheet as ICommonEx)?.PasteFromFile();
@@ -2206,7 +2206,7 @@ namespace Perception
 				else
 					VoiceMarkRecorder.Instance.RecordVoiceMark();
 
-				m_DXperience.MenuBars.UpdateToolBar(ToolBarType.SHEET);
+				m_DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_Dynamic);
 			}
 			catch (Exception e)
 			{
@@ -2298,7 +2298,7 @@ namespace Perception
 			   return;
 			}
 
-			DXperience.MenuBars.UpdateToolBar(ToolBarType.VALUE_LOGGER);
+			DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_LogFile);
 		}
 		
 		/// <summary>
@@ -2614,7 +2614,7 @@ namespace Perception
 				
 				//Check existing user key groups for new Id
 				List<DockPanelPlus> panels;
-				if (m_DXperience.DockingPanes.FindPanelsByType(PaneType.UserKey, out panels))
+				if (m_DXperience.DockingPanes.FindPanelsByType(PaneType.UserKeyGroup, out panels))
 				{
 					bool foundPanel;
 					do
@@ -2832,7 +2832,7 @@ namespace Perception
 				Form activeForm = GetActiveForm();
 				// When the workbook itself has focus and help is allowed, the message is not
 				// passed to the base WndProc, which leaves it to the menu handling.
-				if (activeForm == this && PerceptionObjectManager.Instance.Allowed(MenuItemType.SHOW_HELP))
+				if (activeForm == this && PerceptionObjectManager.Instance.Allowed(MenuItemType.MIT_Help_ViewHelp))
 				{
 					return;
 				}
@@ -3110,11 +3110,11 @@ namespace Perception
 			}
 
 			// Repaint the acquisition menu button (and others for this group status)
-			m_DXperience.MenuBars.UpdateToolBar(ToolBarType.ACQUISITION);
-			m_DXperience.MenuBars.UpdateMenu(MenuType.TRIGGER);
+			m_DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_AcqControl);
+			m_DXperience.MenuBars.UpdateMenu(MenuType.MT_Control);
 
 			// Also reflect the group status in the VoiceMarkers icon
-			m_DXperience.MenuBars.UpdateToolBar(ToolBarType.SHEET);
+			m_DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_Dynamic);
 
             // And TareOffset button
             m_DXperience.MenuBars.UpdateToolBar(ToolBarType.CUSTOM);
@@ -3125,10 +3125,10 @@ namespace Perception
 			this.InvokeOnUI(() =>
 			{
 				// Repaint the acquisition menu button (and others for this group status)
-				m_DXperience.MenuBars.UpdateToolBar(ToolBarType.ACQUISITION);
-				m_DXperience.MenuBars.UpdateMenu(MenuType.TRIGGER);
+				m_DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_AcqControl);
+				m_DXperience.MenuBars.UpdateMenu(MenuType.MT_Control);
 				// Also reflect the group status in the VoiceMarkers icon
-				m_DXperience.MenuBars.UpdateToolBar(ToolBarType.SHEET);
+				m_DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_Dynamic);
 				// And TareOffset button
 				m_DXperience.MenuBars.UpdateToolBar(ToolBarType.CUSTOM);
 
@@ -3296,7 +3296,7 @@ namespace Perception
 		public virtual void Initialize(IProgram iProgram)
 		{
 			m_IProgram = iProgram;
-			SetUserName(WorkbookType.MAIN.ToString());
+			SetUserName(WorkbookType.Workbook.ToString());
 		}
 
 		/// <summary>
@@ -3519,7 +3519,7 @@ namespace Perception
 				DockPanelPlus dockPanePlus = pan as DockPanelPlus;
 				if (dockPanePlus != null)
 				{
-					if (dockPanePlus.PaneType == PaneType.UserKey)
+					if (dockPanePlus.PaneType == PaneType.UserKeyGroup)
 					{
 						m_lstSerializedPanes.Add(new PaneSerializeData(dockPanePlus.ID, dockPanePlus.PaneType, dockPanePlus.Id.ToString()));
 					}
@@ -3745,13 +3745,13 @@ namespace Perception
 						// If the sheet has not been activated, UIState will be set alright!
 						DiagnosticLoadVwbProgress.NotifyExtendedProgress(VwbProgressCategory.Workbook, String.Format("Setting state of sheet {0} to {1}", sheet.UserName, m_tdmLstUIStates[iIndex]));
 						sheet.UIState = m_tdmLstUIStates[iIndex];
-						GlobalManager.Instance.Workbench.ToggleTabVisibility(sheet, sheet.UIState != UIState.MINIMIZED);
+						GlobalManager.Instance.Workbench.ToggleTabVisibility(sheet, sheet.UIState != UIState.Hidden);
 					}
 					catch (Exception e)
 					{
 						percLib32.PERC_ASSERT_FAILURE_EXCEPTION(e);
 						Trace.TraceError(Resources.IDS_MSG_SETACTIVEUISTATE,
-							UIState.INACTIVE, e.Message);
+							UIState.Inactive, e.Message);
 					}
 				}
 			}

@@ -27,7 +27,7 @@ namespace Perception.Sheets.MU
 
         public ManuallyCreateType ManuallyCreatable
         {
-            get { return ManuallyCreateType.Start; }
+            get { return ManuallyCreateType.NormalCreation; }
         }
         #endregion
     }

@@ -14,7 +14,7 @@ namespace Perception.Sheets.MU
         /// </summary>
         public Type GetInformation(InformationItem item, out Object Information)
         {
-            if (item == InformationItem.Resource_Description)
+            if (item == InformationItem.SheetDescription)
             {
                 Information = Resources.IDS_SHEET_DESCRIPTION;
             }

@@ -160,11 +160,11 @@ namespace Perception.Sheets.ProbeStatus
         public override InitializeState Initialize(IProgram iProgram)
         {
             base.Initialize(iProgram);
-            InitializeState = Perception.InitializeState.Initialized;
+            InitializeState = Sheets.InitializeState.Initialized;
             if (IProgram.UserMode == UserMode.Technician)
                 return InitializeState;
 
-            InitializeState = Perception.InitializeState.InitializationFailed;
+            InitializeState = Sheets.InitializeState.InitializationFailed;
 
             CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
             ExtendedStatusCtrl.SetLinkedGroup(system.Groups.GroupAll);

@@ -29,7 +29,7 @@ namespace Perception.Sheets.ProbeStatus
         public ManuallyCreateType ManuallyCreatable
         {
             // YesSystemLoading is the value reported to the host for manual creation.
-            get { return ManuallyCreateType.YesSystemLoading; }
+            get { return ManuallyCreateType.NormalCreation; }
         }
     }
 }

@@ -25,17 +25,17 @@ namespace Perception.Sheets.ProbeStatus
             // value.
             switch (item)
             {
-                case InformationItem.Description:
+                case InformationItem.SheetDescription:
                     Information = Resources.IDS_SHEET_DESCRIPTION;
                     break;
                 // These are the same two options that SecurityCheck accepts, each cast to long.
-                case InformationItem.ProbeSecurityKeys:
+                case InformationItem.LicenseKeyOption:
                     List<long> L = new List<long>();
                     L.Add(((long)SecurityKeyOption.Pro));
                     L.Add(((long)SecurityKeyOption.MultiProbe));
                     Information = L;
                     break;
-                case InformationItem.RestrictionBase:
+                case InformationItem.SheetBaseID:
                     Information = (RestrictionBase)851968; 
                     break;
                 // Unknown items get a plain object, so Information is never null and GetType

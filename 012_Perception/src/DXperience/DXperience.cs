@@ -353,7 +353,7 @@ namespace Perception.DXperience
 				return;
 
 			foreach( Type tp in SheetManager.Instance.GetAllLoadedTypes<Sheets.ISheet>() ) {
-				if( Misc.IsManuallyCreatableSheet( tp ) != Sheets.ManuallyCreateType.Visible )
+				if( Misc.IsManuallyCreatableSheet( tp ) != Sheets.ManuallyCreateType.Multiple )
 					continue;
 				Sheets.ISheetInformationProvider infoSheet = SheetManager.Instance.GetSheetInfoProvider( tp );
 				if( infoSheet == null || String.IsNullOrEmpty( infoSheet.Name ) )
@@ -392,7 +392,7 @@ namespace Perception.DXperience
 				// "A&B" becomes "A&&B". The rename dialog still receives the raw name.
 				string modifiedPropName = Regex.Replace( sheet.UserName, "&", "&&" );
 				bool isRenamable = typeof( Sheets.IRenamableSheet ).IsAssignableFrom( sheetType );
-				if( mcType == Sheets.ManuallyCreateType.Visible || isRenamable ) {
+				if( mcType == Sheets.ManuallyCreateType.Multiple || isRenamable ) {
 					MenuItemData mid = new MenuItemData( Perception.Properties.Resources.IDS_MENU_SHEETS_RENAME );
 					ToolStripMenuItem tsmi = new ToolStripMenuItem( String.Format( mid.Text, modifiedPropName ) );
 					if( mid.ID >= 0 ) tsmi.Tag = baseID + mid.ID;
@@ -421,7 +421,7 @@ namespace Perception.DXperience
 
 				// 3. Delete
 				bool isRemovable = typeof( Sheets.IRemovableSheet ).IsAssignableFrom( sheetType );
-				if( mcType == Sheets.ManuallyCreateType.Visible || isRemovable ) {
+				if( mcType == Sheets.ManuallyCreateType.Multiple || isRemovable ) {
 					MenuItemData mid = new MenuItemData( Perception.Properties.Resources.IDS_MENU_SHEETS_DELETE );
 					ToolStripMenuItem tsmi = new ToolStripMenuItem( String.Format( mid.Text, modifiedPropName ) );
 					if( mid.ID >= 0 ) tsmi.Tag = baseID + mid.ID;

@@ -1555,7 +1555,7 @@ namespace Perception.DXperience
         /// <param name="visible">visibility</param>
         public void Toggle(int id, bool visible)
         {
-            BarSubItemPlus barItemPlus = m_DXperience.MenuBars.GetMenu(MenuType.Window);
+            BarSubItemPlus barItemPlus = m_DXperience.MenuBars.GetMenu(MenuType.MT_Window);
             if (barItemPlus == null)
                 return;
 
@@ -1827,13 +1827,13 @@ namespace Perception.DXperience
             }
 
             if (copy.HasFlag(ItemsToUpdate.MenuControl))
-                m_DXperience.MenuBars.UpdateMenu(MenuType.Control);
+                m_DXperience.MenuBars.UpdateMenu(MenuType.MT_Control);
 
             if (copy.HasFlag(ItemsToUpdate.ToolbarContols))
-                m_DXperience.MenuBars.UpdateToolBar(ToolBarType.AcqSequencing);
+                m_DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_AcqControl);
 
             if (copy.HasFlag(ItemsToUpdate.ToolbarBalance))
-                m_DXperience.MenuBars.UpdateToolBar(ToolBarType.Edit);
+                m_DXperience.MenuBars.UpdateToolBar(ToolBarType.TBT_ZeroBalance);
         }
 
         /// <summary>
@@ -1930,7 +1930,7 @@ namespace Perception.DXperience
         {
             // When user key groups are not allowed, nothing is created, not even the menu item.
             // This check runs outside the lock.
-            if (!PerceptionObjectManager.Instance.Allowed(MenuType.UserKeyGroup))
+            if (!PerceptionObjectManager.Instance.Allowed(MenuType.MT_Window_UserKeys))
                 return;
 
             // This lock serialises additions and removals, so two events for the same group cannot
@@ -1967,7 +1967,7 @@ namespace Perception.DXperience
                     string title = userKeyGroup.Name;
 
                     // Add menu item to appropriate tool/menu bar
-                    BarItem barItem = m_DXperience.MenuBars.AddDockControl(MenuType.UserKeyGroup, title);
+                    BarItem barItem = m_DXperience.MenuBars.AddDockControl(MenuType.MT_Window_UserKeys, title);
                     // Without a menu item no pane is created. The item is then given the pane id,
                     // so the close and visibility handlers can find it through the pane's Id.
                     if (barItem == null)
@@ -2055,7 +2055,7 @@ namespace Perception.DXperience
                     userKeysControl.Dispose();
 
                     // Remove menu item from tool/menu bar
-                    m_DXperience.MenuBars.RemoveDockControl(MenuType.UserKeyGroup, id);
+                    m_DXperience.MenuBars.RemoveDockControl(MenuType.MT_Window_UserKeys, id);
 
                     // Remove panel instance
                     DockPanelPlus panel;

@@ -1857,7 +1857,7 @@ namespace Perception.DXperience
                     if (sheet.UIState == UIState.Hidden)
                     {
                         m_SheetManager.Show(sheet);
-                        sheet.UIState = UIState.Normal;
+                        sheet.UIState = UIState.Unselected;
                     }
                     else
                     {
@@ -3220,7 +3220,7 @@ namespace Perception.DXperience
             foreach (Type eachSheetType in m_SheetManager.GetAllLoadedTypes<ISheet>())
             {
                 // Only multi-child sheet types get a "New" entry.
-                if (Misc.IsManuallyCreatableSheet(eachSheetType) != ManuallyCreateType.MulitChild)
+                if (Misc.IsManuallyCreatableSheet(eachSheetType) != ManuallyCreateType.Multiple)
                 {
                     continue;
                 }
@@ -3289,7 +3289,7 @@ namespace Perception.DXperience
             }
 
             List<DockPanelPlus> userKeysList;
-            if (m_DXperience.DockingPanes.FindPanelsByType(PaneType.PT_UserControlKeys, out userKeysList))
+            if (m_DXperience.DockingPanes.FindPanelsByType(PaneType.UserKeyGroup, out userKeysList))
             {
                 // User keys panels are numbered from 1, and the tenth and later get no
                 // accelerator.
@@ -3861,7 +3861,7 @@ namespace Perception.DXperience
 
                 // A sheet is listed only once it is initialised, able to print and manually
                 // creatable.
-                if (eachSheet.InitializeState == InitializeState.Finished)
+                if (eachSheet.InitializeState == InitializeState.Initialized)
                 {
                     ICommon print = eachSheet as ICommon;
                     if (print != null && print.CanExecute(CommonOption.Print))
@@ -3872,7 +3872,7 @@ namespace Perception.DXperience
                             // Multi-child sheets are listed only when hosted in this workbook,
                             // checked through the MDI parent of their form. Sheets that are not
                             // user controls, or have no form, are left out.
-                            if (temp == ManuallyCreateType.MulitChild)
+                            if (temp == ManuallyCreateType.Multiple)
                             {
                                 System.Windows.Forms.UserControl control = eachSheet as System.Windows.Forms.UserControl;
                                 if (control != null && control.ParentForm != null)
@@ -4029,7 +4029,7 @@ namespace Perception.DXperience
             {
                 bool definermode = GlobalManager.Instance.DefinerMode;
                 this.SetRestrictions(menuItem,
-                                (PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(menuItem.Id) == RestrictionsType.None),
+                                (PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(menuItem.Id) == RestrictionsType.RESTRICTION_NONE),
                                 definermode);
             }
         }
@@ -4061,7 +4061,7 @@ namespace Perception.DXperience
                     BarSubItemLink elemSubItem = obj as BarSubItemLink;
                     if (elemSubItem != null)
                     {
-                        this.SetRestrictions(elemSubItem.Item, PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(elemSubItem.ItemId) == RestrictionsType.None, definerModer);
+                        this.SetRestrictions(elemSubItem.Item, PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(elemSubItem.ItemId) == RestrictionsType.RESTRICTION_NONE, definerModer);
                         //Fill the submenu with appropriate values
                         this.SubMenu_Popup(elemSubItem.Item, EventArgs.Empty);
                         this.SetRestrictions(elemSubItem.VisibleLinks, definerModer);
@@ -4078,7 +4078,7 @@ namespace Perception.DXperience
                             PopupMenuPlus barPopup = barButtonItemLink.Item.DropDownControl as PopupMenuPlus;
                             if (barPopup != null)
                             {
-                                this.SetRestrictions(barButtonItemLink.Item, PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(barButtonItemLink.ItemId) == RestrictionsType.None, definerModer);
+                                this.SetRestrictions(barButtonItemLink.Item, PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(barButtonItemLink.ItemId) == RestrictionsType.RESTRICTION_NONE, definerModer);
                                 this.SubMenu_Popup(barPopup, EventArgs.Empty);
                                 this.SetRestrictions(barPopup.ItemLinks, definerModer);
                                 continue;
@@ -4093,7 +4093,7 @@ namespace Perception.DXperience
                         BarItem barItem = elemItem.Item;
                         if (barItem != null)
                         {
-                            this.SetRestrictions(barItem, PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(elemItem.ItemId) == RestrictionsType.None, definerModer);
+                            this.SetRestrictions(barItem, PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(elemItem.ItemId) == RestrictionsType.RESTRICTION_NONE, definerModer);
                         }
                     }
                 }

@@ -123,7 +123,7 @@ namespace Perception.DXperience
 
             // The current mode is read from GlobalManager and the arguments are ignored. This is
             // why InitStatusFields can call the handler with the same mode passed twice.
-            this.m_itemReviewMode.Visibility = (GlobalManager.Instance.UserMode == UserMode.ReviewMode) ? 
+            this.m_itemReviewMode.Visibility = (GlobalManager.Instance.UserMode == UserMode.Review) ? 
                                                 DevExpress.XtraBars.BarItemVisibility.Always : DevExpress.XtraBars.BarItemVisibility.Never;
 
             if (m_itemReviewMode != null)

@@ -154,7 +154,7 @@ namespace Perception.DXperience
 		/// </summary>
 		internal static int GetUniqueId( DXperience DXperience, ToolBarType toolBarType )
 		{
-			BarSubItemPlus menu = DXperience.MenuBars.GetMenu( MenuType.Windows );
+			BarSubItemPlus menu = DXperience.MenuBars.GetMenu( MenuType.MT_Window );
 			if( menu == null ) {
 				return Unknown;
 			}

@@ -46,9 +46,9 @@ namespace Perception.Dialogs
                 _acquisitionController.AcquisitionStateChanged += _acquisitionController_AcquisitionStateChanged;
             }
 
-            cbSheetDefault.Items.Add(ConvertSheetStartupBehaviorToString(Perception.SheetStartupBehavior.SheetLoadOnly));
-            cbSheetDefault.Items.Add(ConvertSheetStartupBehaviorToString(Perception.SheetStartupBehavior.SheetLoadNoVisible));
-            cbSheetDefault.Items.Add(ConvertSheetStartupBehaviorToString(Perception.SheetStartupBehavior.SheetLoadVisible));
+            cbSheetDefault.Items.Add(ConvertSheetStartupBehaviorToString(Perception.SheetStartupBehavior.DontLoad));
+            cbSheetDefault.Items.Add(ConvertSheetStartupBehaviorToString(Perception.SheetStartupBehavior.LoadAndDontShow));
+            cbSheetDefault.Items.Add(ConvertSheetStartupBehaviorToString(Perception.SheetStartupBehavior.LoadAndShow));
 
             FillSheetsList();
 
@@ -437,7 +437,7 @@ namespace Perception.Dialogs
             if (sheetInfoRetriever != null)
             {
                 object oDescr;
-                sheetInfoRetriever.GetInformation(Perception.Sheets.InformationItem.InfoItem_sheetDescription, out oDescr);
+                sheetInfoRetriever.GetInformation(Perception.Sheets.InformationItem.SheetDescription, out oDescr);
 
                 if (oDescr is string)
                 {
@@ -534,16 +534,16 @@ namespace Perception.Dialogs
         {
             switch (ssb)
             {
-                case Perception.SheetStartupBehavior.SheetLoadOnly:
+                case Perception.SheetStartupBehavior.DontLoad:
                     {
                         return Properties.Resources.IDS_SHEET_DEFAULT_UNLOADED;
                     }
-                case Perception.SheetStartupBehavior.SheetLoadNoVisible:
+                case Perception.SheetStartupBehavior.LoadAndDontShow:
                     {
                         return Properties.Resources.IDS_SHEET_DEFAULT_NOTVISIBLE;
                     }
 
-                case Perception.SheetStartupBehavior.SheetLoadVisible:
+                case Perception.SheetStartupBehavior.LoadAndShow:
                     {
                         return Properties.Resources.IDS_SHEET_DEFAULT_VISIBLE;
                     }
@@ -560,15 +560,15 @@ namespace Perception.Dialogs
         {
             if (string.Compare(value, Properties.Resources.IDS_SHEET_DEFAULT_UNLOADED) == 0)
             {
-                return Perception.SheetStartupBehavior.SheetLoadOnly;
+                return Perception.SheetStartupBehavior.DontLoad;
             }
 
             if (string.Compare(value, Properties.Resources.IDS_SHEET_DEFAULT_NOTVISIBLE) == 0)
             {
-                return Perception.SheetStartupBehavior.SheetLoadNoVisible;
+                return Perception.SheetStartupBehavior.LoadAndDontShow;
             }
 
-            return Perception.SheetStartupBehavior.SheetLoadVisible;
+            return Perception.SheetStartupBehavior.LoadAndShow;
         }
 
         private string GetSheetStatus(System.Type t)
@@ -578,7 +578,7 @@ namespace Perception.Dialogs
             // Only the first instance decides whether the status reads visible or not visible.
             if (instances.Count > 0)
             {
-                if (instances[0].UIState == Perception.Sheets.UIState.uisNotVisible)
+                if (instances[0].UIState == Perception.Sheets.UIState.Hidden)
                 {
                     return Properties.Resources.IDS_SHEET_STATUS_NOTVISIBLE;
                 }

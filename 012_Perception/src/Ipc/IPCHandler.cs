@@ -69,9 +69,9 @@ namespace Perception.Ipc
                 case FileType.Experiment:
                     var res = Experiment.Instance.Load(F.FullName);
 
-                    if ((res & LoadExperimentResult.Corrupt) == LoadExperimentResult.Corrupt)
+                    if ((res & LoadExperimentResult.Error) == LoadExperimentResult.Error)
                     {
-                        if ((res & LoadExperimentResult.NotInIdle) == LoadExperimentResult.NotInIdle)
+                        if ((res & LoadExperimentResult.StorageActive) == LoadExperimentResult.StorageActive)
                         {
                             PerceptionMessageBox.Show(Resources.IDS_EXPERIMENT_LOAD_NOT_IDLE, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                         }

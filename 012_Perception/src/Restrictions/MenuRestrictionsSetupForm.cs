@@ -37,13 +37,13 @@ namespace Perception.Restrictions
 
         protected override void InitializeInternal()
         {
-            AddMenu(MenuType.Main);
-            AddMenu(MenuType.File);
-            AddMenu(MenuType.Manage);
-            AddMenu(MenuType.Edit);
-            AddMenu(MenuType.Tools);
-            AddMenu(MenuType.Solvers);
-            AddMenu(MenuType.Help);
+            AddMenu(MenuType.MT_Control);
+            AddMenu(MenuType.MT_File);
+            AddMenu(MenuType.MT_Sheets);
+            AddMenu(MenuType.MT_Edit);
+            AddMenu(MenuType.MT_Automation);
+            AddMenu(MenuType.MT_Window);
+            AddMenu(MenuType.MT_Help);
             AddSheetMenus();
         }
 

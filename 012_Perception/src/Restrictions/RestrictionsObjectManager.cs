@@ -263,7 +263,7 @@ namespace Perception.Restrictions
                 return m_DefinerRestrictor.GetRestriction(restrictionID);
             }
 
-            return RestrictionsType.none;
+            return RestrictionsType.RESTRICTION_NONE;
         }
 
         public void SetRestriction(int restrictionID, RestrictionsType restrictionsType)
@@ -308,13 +308,13 @@ namespace Perception.Restrictions
                 CheckSheetsMenu();
 
                 // static menus:
-                CheckMenu(MenuType.Main, DXperience);
-                CheckMenu(MenuType.File, DXperience);
-                CheckMenu(MenuType.Manage, DXperience);
-                CheckMenu(MenuType.Edit, DXperience);
-                CheckMenu(MenuType.Tools, DXperience);
-                CheckMenu(MenuType.Solvers, DXperience);
-                CheckMenu(MenuType.Help, DXperience);
+                CheckMenu(MenuType.MT_Control, DXperience);
+                CheckMenu(MenuType.MT_File, DXperience);
+                CheckMenu(MenuType.MT_Sheets, DXperience);
+                CheckMenu(MenuType.MT_Edit, DXperience);
+                CheckMenu(MenuType.MT_Automation, DXperience);
+                CheckMenu(MenuType.MT_Window, DXperience);
+                CheckMenu(MenuType.MT_Help, DXperience);
             }
             finally
             {
@@ -453,7 +453,7 @@ namespace Perception.Restrictions
                     }
                     
                     // set restriction:
-                    if (parenRestrictionsType != RestrictionsType.none)
+                    if (parenRestrictionsType != RestrictionsType.RESTRICTION_NONE)
                     {
                         SetRestriction(itemLinkId, parenRestrictionsType);
                     }
@@ -510,7 +510,7 @@ namespace Perception.Restrictions
                 foreach (BarItemLink itemLink in collection)
                 {
                     // set restriction:
-                    if (parenRestrictionsType != RestrictionsType.none)
+                    if (parenRestrictionsType != RestrictionsType.RESTRICTION_NONE)
                     {
                         SetRestriction(itemLink.ItemId, parenRestrictionsType);
                     }

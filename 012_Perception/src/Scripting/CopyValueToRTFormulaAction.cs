@@ -65,8 +65,8 @@ namespace Perception.Scripting
         {
             string cError;
             if (!ExecuteAction(context.OwnerWindow, out cError))
-                return HandleError(context, cError, ScriptActionResult.UserAbort);
-            return ScriptActionResult.Continue;
+                return HandleError(context, cError, ScriptActionResult.Cancel);
+            return ScriptActionResult.Success;
         }
 
         /// <summary>

@@ -105,9 +105,9 @@ namespace Perception.Scripting
 			string cError;
 
 			if (!ExecuteAction(out cError))
-				return HandleError(context, cError, ScriptActionResult.UserAbort);
+				return HandleError(context, cError, ScriptActionResult.Cancel);
 
-			return ScriptActionResult.Continue;
+			return ScriptActionResult.Success;
 		}
 
 		private bool ExecuteAction(out string strError)

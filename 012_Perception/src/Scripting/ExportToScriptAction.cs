@@ -192,7 +192,7 @@ namespace Perception.Scripting
       // other choice reads cursors, zoom or traces from the display.
       if (ExportPartStyle.CompleteRecording != _partStyle || ExportChannelsStyle.AllChannelsOnTheActiveRecording != _channelsStyle)
         if (null == display)
-          return HandleError(context, Resources.USERKEY_EXPORT_NoActiveDisplayFound, ScriptActionResult.Failed);
+          return HandleError(context, Resources.USERKEY_EXPORT_NoActiveDisplayFound, ScriptActionResult.Error);
 
       // This is null when there is no display. That is allowed only in the complete-recording,
       // active-recording case checked above.
@@ -209,11 +209,11 @@ namespace Perception.Scripting
       if (!GetRecordingStartEndTime(itfDisplay, _partStyle,
         dataSources, out dStartTime, out dEndTime, out strErrorMsg, ref sweepIndex))
       {
-        return HandleError(context, strErrorMsg, ScriptActionResult.Failed);
+        return HandleError(context, strErrorMsg, ScriptActionResult.Error);
       }
 
       if (dataSources == null)
-        return HandleError(context, Resources.USERKEY_EXPORT_NoDataFound, ScriptActionResult.Failed);
+        return HandleError(context, Resources.USERKEY_EXPORT_NoDataFound, ScriptActionResult.Error);
 
       // The exporter expects start <= end. A zoom view reported in reverse order, for example 5.0
       // to 2.0, becomes 2.0 to 5.0.
@@ -236,7 +236,7 @@ namespace Perception.Scripting
       string strMessage = string.Empty;
       if (!exportInfo.ParameterVerification(out strMessage))
       {
-        return HandleError(context, strMessage, ScriptActionResult.Failed);
+        return HandleError(context, strMessage, ScriptActionResult.Error);
       }
 
       if(null != context.OwnerWindow)
@@ -265,10 +265,10 @@ namespace Perception.Scripting
         thread.Start(exportInfo);
         thread.Join();
         if (m_bExportSuccessful == false)
-          return HandleError(context, m_ExportResultMessage, ScriptActionResult.Failed);
+          return HandleError(context, m_ExportResultMessage, ScriptActionResult.Error);
       }
 
-      return ScriptActionResult.Completed;
+      return ScriptActionResult.Success;
     }
 
 

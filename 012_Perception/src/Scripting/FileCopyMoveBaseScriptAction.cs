@@ -113,7 +113,7 @@ namespace Perception.Scripting
             {
                 return HandleError(context, message, ScriptActionResult.Cancel);
             }
-            return ScriptActionResult.OK;
+            return ScriptActionResult.Success;
         }
 
         /// <summary>

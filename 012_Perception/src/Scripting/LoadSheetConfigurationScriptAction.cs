@@ -204,7 +204,7 @@ namespace Perception.Scripting
 			// into whichever sheet comes first.
 			if (sheet == null)
 			{
-				return this.HandleError(context, Resources.IDS_ACTION_LOADSHEETCONFIG_ERROR, ScriptActionResult.Failure);
+				return this.HandleError(context, Resources.IDS_ACTION_LOADSHEETCONFIG_ERROR, ScriptActionResult.Error);
 			}
 
 			// Retrieve the name of the file to operate on.
@@ -214,7 +214,7 @@ namespace Perception.Scripting
 				return this.HandleError(
 					context,
 					Resources.IDS_ACTION_LOADSHEETCONFIG_ERROR_NOCONFIG,
-					ScriptActionResult.Failure);
+					ScriptActionResult.Error);
 			}
 			// Checked before Load so that a missing file and a failed load give different
 			// messages.
@@ -225,7 +225,7 @@ namespace Perception.Scripting
 					String.Format(
 						Resources.IDS_ACTION_LOADSHEETCONFIG_ERROR_CONFIGNOTEXIST,
 						configFile),
-					ScriptActionResult.Failure);
+					ScriptActionResult.Error);
 			}
 
 			if (!sheet.Load(configFile))
@@ -235,7 +235,7 @@ namespace Perception.Scripting
 					String.Format(
 						Resources.IDS_ACTION_LOADSHEETCONFIG_ERROR_LOADINGCONFIG,
 						configFile),
-					ScriptActionResult.Failure);
+					ScriptActionResult.Error);
 			}
 
 			return ScriptActionResult.Success;

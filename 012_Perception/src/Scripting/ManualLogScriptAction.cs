@@ -79,7 +79,7 @@ namespace Perception.Scripting
 				return this.HandleError(
 					context,
 					Resources.IDS_ACTION_MANUALLOG_ERROR_NOTALLOWED,
-					ScriptActionResult.Failure);
+					ScriptActionResult.Error);
 			}
 
 			//Get the parent window to use as owner if needed.

@@ -57,7 +57,7 @@ namespace Perception.Scripting
             // assert in HandleError.
             if (!ExecuteAction(context != null ? context.OwnerWindow : null, out strError))
             {
-                return HandleError(context, strError, ScriptActionResult.ExecutionFailed);
+                return HandleError(context, strError, ScriptActionResult.Error);
             };
 
             return ScriptActionResult.Success;

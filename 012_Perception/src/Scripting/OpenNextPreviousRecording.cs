@@ -114,7 +114,7 @@ namespace Perception.Scripting
         // the assert handler.
         if (context == null || context.OwnerWindow == null)
         {
-          return HandleError(this, context, msg, ScriptActionResult.EvaluationError);
+          return HandleError(this, context, msg, ScriptActionResult.Error);
         }
         else
         {
@@ -134,7 +134,7 @@ namespace Perception.Scripting
         string msg = this.Next ? Resources.IDS_ACTION_NEXTRECORDING_ERROR_NOFILE : Resources.IDS_ACTION_PREVIOUSRECORDING_ERROR_NOFILE;
         if (context == null || context.OwnerWindow == null)
         {
-          return HandleError(this, context, msg, ScriptActionResult.EvaluationError);
+          return HandleError(this, context, msg, ScriptActionResult.Error);
         }
         else
         {
@@ -448,7 +448,7 @@ namespace Perception.Scripting
         return HandleError(sAction,
                            context,
                            string.Format(Resources.IDS_ACTION_RECORDING_ERROR_FILENOTFOUND, RecordingName),
-                           ScriptActionResult.EvaluationError);
+                           ScriptActionResult.Error);
       }
 
       // load the recording and assign a reference name
@@ -459,7 +459,7 @@ namespace Perception.Scripting
       }
       catch (Exception)
       {
-        return ScriptActionResult.DataError;
+        return ScriptActionResult.Error;
       }
 
       return ScriptActionResult.Success;

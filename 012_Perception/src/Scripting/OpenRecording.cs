@@ -260,7 +260,7 @@ namespace Perception.Scripting
         return HandleError(sAction,
                            context,
                            string.Format(Resources.IDS_ACTION_RECORDING_ERROR_FILENOTFOUND, recordingName),
-                           ScriptActionResult.EvaluationError);
+                           ScriptActionResult.Error);
       }
 
       // load the recording and assign a reference name
@@ -275,7 +275,7 @@ namespace Perception.Scripting
       }
       catch (Exception)
       {
-        return ScriptActionResult.DataError;
+        return ScriptActionResult.Error;
       }
 
       return ScriptActionResult.Success;

@@ -97,7 +97,7 @@ namespace Perception.Scripting
                 return HandleError(context, cError, ScriptActionResult.Error);
             }
 
-            return ScriptActionResult.Ok;
+            return ScriptActionResult.Success;
         }
 
         #endregion

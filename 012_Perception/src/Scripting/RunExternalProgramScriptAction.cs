@@ -123,7 +123,7 @@ namespace Perception.Scripting
             }
 
             // Always Ok. The exit code and a timeout do not affect the result.
-            return ScriptActionResult.Ok;
+            return ScriptActionResult.Success;
 
         }
 

@@ -126,9 +126,9 @@ namespace Perception.Scripting
             string message;
             if( !ExecuteAction( context.OwnerWindow, out message ) )
             {
-                return HandleError( context, message, ScriptActionResult.Failed );
+                return HandleError( context, message, ScriptActionResult.Error );
             }
-            return ScriptActionResult.Succeeded;
+            return ScriptActionResult.Success;
         }
 
         private ScriptActionResult HandleError(

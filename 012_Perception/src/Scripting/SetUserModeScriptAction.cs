@@ -72,7 +72,7 @@ namespace Perception.Scripting
         {
             // Always reports Ok; the action itself produces no error result.
             GlobalManager.Instance.SetUserModeAndShowWaitDialog(UserMode);
-            return ScriptActionResult.Ok;
+            return ScriptActionResult.Success;
         }
 
         #endregion

@@ -1153,7 +1153,7 @@ namespace Perception.PowerWizard
                 if (toolStripItem.Tag != null)
                 {
                     var restriction = localRestrictionsManager.GetRestriction(nBaseID + (int)toolStripItem.Tag);
-                    bool bEditAllowed = (restriction == RestrictionsType.Edit);
+                    bool bEditAllowed = (restriction == RestrictionsType.RESTRICTION_NONE);
                     bool bViewAllowed = bEditAllowed || bDefinerMode;
                     toolStripItem.Available = bViewAllowed;
                     toolStripItem.BackColor = bEditAllowed ? Color.Transparent : Color.LightGray;

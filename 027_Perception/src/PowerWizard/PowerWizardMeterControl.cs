@@ -1228,7 +1228,7 @@ namespace Perception.PowerWizard
 
                 if (toolStripItem.Tag != null)
                 {
-                    bool userVisible = (localRestrictionsManager.GetRestriction(nBaseID + (int)toolStripItem.Tag) == RestrictionsType.UserVisible);
+                    bool userVisible = (localRestrictionsManager.GetRestriction(nBaseID + (int)toolStripItem.Tag) == RestrictionsType.RESTRICTION_NONE);
                     bool enabled = userVisible || bDefinerMode;
 
                     toolStripItem.Available = enabled;

@@ -69,7 +69,7 @@ namespace Perception.UserKeys.RPC
                 // same as for an unknown name.
                 if (script != null && script.Name == macro)
                 {
-                    if (script.RunAction(_context) != ScriptActionResult.Continue)
+                    if (script.RunAction(_context) != ScriptActionResult.Success)
                     {
                         break;
                     }

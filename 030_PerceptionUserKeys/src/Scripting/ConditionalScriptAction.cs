@@ -21,7 +21,7 @@ namespace Perception.UserKeys.Scripting
   ///   FalseAction can be a key, mouse stock or script
   /// </summary>
   [Serializable()]
-  public class ConditionalScriptAction : IScriptAction, ISerializable, IScriptActionInfo, IConfigurableEx, IDeserializationCallback, IScriptUser
+  public class ConditionalScriptAction : IScriptAction, ISerializable, IScriptActionInfo, IConfigurableEx, IDeserializationCallback, IScriptUser, IScriptUserName
   {
     #region SERIALIZATION CONSTANTS
     /// <summary>
@@ -282,10 +282,10 @@ namespace Perception.UserKeys.Scripting
       string strMsg = string.Empty;
       if (!this.ExecuteAction(context, out strMsg))
       {
-        return this.HandleError(context, strMsg, ScriptActionResult.continueOnError);
+        return this.HandleError(context, strMsg, ScriptActionResult.Error);
       }
 
-      return ScriptActionResult.success;
+      return ScriptActionResult.Success;
     }
 
     #endregion

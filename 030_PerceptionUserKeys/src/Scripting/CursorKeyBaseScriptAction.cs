@@ -23,7 +23,7 @@ namespace Perception.UserKeys.Scripting
             // Failures are returned as results through HandleError. No exception is thrown.
             if (cursorNavigationControl == null)
             {
-                return HandleError(context, Resources.IDS_ACTION_ERROR_NO_INSTANCE, ScriptActionResult.ERROR);
+                return HandleError(context, Resources.IDS_ACTION_ERROR_NO_INSTANCE, ScriptActionResult.Error);
             }
 
             // The context may be null, and then any dialog opened by the subclass has no owner
@@ -36,7 +36,7 @@ namespace Perception.UserKeys.Scripting
             var navigationKeyActionInfo = GetNavigationKeyActionInfo(ownerWindow);
             if (navigationKeyActionInfo == null)
             {
-                return HandleError(context, Resources.IDS_ACTION_ERROR_NO_CONFIG, ScriptActionResult.ERROR);
+                return HandleError(context, Resources.IDS_ACTION_ERROR_NO_CONFIG, ScriptActionResult.Error);
             }
 
             // A go-to-position request without a position counts as not configured. The cursor is
@@ -45,7 +45,7 @@ namespace Perception.UserKeys.Scripting
                 && navigationKeyActionInfo.Xposition == "")
             {
                 // not configured, can't be done, but no error
-                return ScriptActionResult.SUCCESS;
+                return ScriptActionResult.Success;
             }
 
             cursorNavigationControl.DoKeyAction(navigationKeyActionInfo);
@@ -54,10 +54,10 @@ namespace Perception.UserKeys.Scripting
             // the user.
             if (navigationKeyActionInfo.ActionResult != 0)
             {
-                return HandleError(context, NavigationKeyActionInfo.ActionResult2String(navigationKeyActionInfo.ActionResult), ScriptActionResult.ERROR);
+                return HandleError(context, NavigationKeyActionInfo.ActionResult2String(navigationKeyActionInfo.ActionResult), ScriptActionResult.Error);
             }
 
-            return ScriptActionResult.SUCCESS;
+            return ScriptActionResult.Success;
         }
 
         internal abstract NavigationKeyActionInfo GetNavigationKeyActionInfo(IWin32Window ownerWindow);

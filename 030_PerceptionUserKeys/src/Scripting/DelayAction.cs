@@ -58,7 +58,7 @@ namespace Perception.UserKeys.Scripting
                 Cursor.Current = Cursors.Default;
             }
 
-            return ScriptActionResult.SUCCESS;
+            return ScriptActionResult.Success;
         }
 
         void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

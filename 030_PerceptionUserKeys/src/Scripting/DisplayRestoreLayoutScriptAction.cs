@@ -48,9 +48,9 @@ namespace Perception.UserKeys.Scripting
 			string cError = "";
 			if (!ExecuteAction(context.OwnerWindow, out cError))
 			{
-				return HandleError(context, cError, ScriptActionResult.Error_CouldNotPerformAction);
+				return HandleError(context, cError, ScriptActionResult.Error);
 			}
-			return ScriptActionResult.ActionExecuted;
+			return ScriptActionResult.Success;
 		}
 
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)

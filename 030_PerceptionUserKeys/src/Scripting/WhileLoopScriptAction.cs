@@ -82,7 +82,7 @@ namespace Perception.UserKeys.Scripting
             {
                 return HandleError(context, strError, ScriptActionResult.Stop);
             }
-            return ScriptActionResult.Continue;
+            return ScriptActionResult.Success;
         }
 
         /// <summary>

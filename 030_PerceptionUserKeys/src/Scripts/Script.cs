@@ -171,7 +171,7 @@ namespace Perception.UserKeys.Scripts
                 {
                     var message = string.Format(Properties.Resources.IDS_SCRIPT_NOT_ALLOWED,
                         Environment.NewLine);
-                    return HandleError(context, message, ScriptActionResult.Fatal);
+                    return HandleError(context, message, ScriptActionResult.Stop);
                 }
 
                 IScript script = this;
@@ -181,7 +181,7 @@ namespace Perception.UserKeys.Scripts
                 {
                     var name = script.Name;
                     var message = string.Format(Properties.Resources.IDS_SCRIPT_RECURSIVE_ERROR, name);
-                    return HandleError(context, message, ScriptActionResult.MoreInfo);
+                    return HandleError(context, message, ScriptActionResult.Error);
                 }
                 // Iterates a copy so edits made while actions run cannot break the loop.
                 List<IScriptAction> statements = script.Statements.ToList();
@@ -198,12 +198,12 @@ namespace Perception.UserKeys.Scripts
                         return stepResult;
                     }
                 }
-                return ScriptActionResult.Ok;
+                return ScriptActionResult.Success;
             }
             catch (Exception exc)
             {
                 percLib32.PERC_ASSERT_FAILURE_EXCEPTION(exc);
-                return HandleError(context, Properties.Resources.IDS_SCRIPT_UNKNOWN_ERROR, ScriptActionResult.MoreInfo);
+                return HandleError(context, Properties.Resources.IDS_SCRIPT_UNKNOWN_ERROR, ScriptActionResult.Error);
             }
         }
 
@@ -215,12 +215,12 @@ namespace Perception.UserKeys.Scripts
         {
             switch (res)
             {
-                case ScriptActionResult.Fatal:
+                case ScriptActionResult.Stop:
                     {
                         return true;
                     }
-                case ScriptActionResult.Ok:
-                case ScriptActionResult.MoreInfo:
+                case ScriptActionResult.Success:
+                case ScriptActionResult.Error:
                     {
                         return false;
                     }

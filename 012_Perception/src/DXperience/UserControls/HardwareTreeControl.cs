@@ -66,14 +66,14 @@ namespace Perception.DXperience.UserControls
             System.Collections.Generic.List<DockPanelPlus> paneContainer;
 
             // Every hardware properties pane is shown.
-            if (book.DXperience.DockingPanes.FindPanelsByType(PaneType.HardWareProperties, out paneContainer))
+            if (book.DXperience.DockingPanes.FindPanelsByType(PaneType.PropertyTree, out paneContainer))
             {
                 foreach (var item in paneContainer)
                 {
                     book.DXperience.DockingPanes.Toggle(item.Id, true);
                 }
             }
-            if (book.DXperience.DockingPanes.FindPanelsByType(PaneType.Navigator, out paneContainer))//dont make this navigator if we could include hardware tree navigator
+            if (book.DXperience.DockingPanes.FindPanelsByType(PaneType.HardwareTree, out paneContainer))//dont make this navigator if we could include hardware tree navigator
             {
                 foreach (var item in paneContainer)
                 {

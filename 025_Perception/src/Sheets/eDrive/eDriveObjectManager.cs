@@ -50,7 +50,7 @@ namespace Perception.Sheets.eDrive
         {
             // The help entry is offered only when help is available. Every other menu item is
             // allowed.
-            if (menuitemtype == MenuItemType.InstrumentHelp)
+            if (menuitemtype == MenuItemType.MIT_Help_ViewHelp)
                 return Perception.Controls.Help.PerceptionHelp.IsHelpAvailable;
 
             return true;

@@ -206,14 +206,14 @@ namespace Perception.Sheets.eDrive
                 if (sheet == eDriveSheet)
                 {
                     IProgram.SheetManager.Show(sheet);
-                    IProgram.SheetManager.SetStartupBehavior(sheet.GetType(), SheetStartupBehavior.New);
+                    IProgram.SheetManager.SetStartupBehavior(sheet.GetType(), SheetStartupBehavior.LoadAndShow);
                     continue;
                 }
 
                 if (sheet is IInfoSheet)
                 {
                     IProgram.SheetManager.Hide(sheet);
-                    IProgram.SheetManager.SetStartupBehavior(sheet.GetType(), SheetStartupBehavior.Disabled);
+                    IProgram.SheetManager.SetStartupBehavior(sheet.GetType(), SheetStartupBehavior.DontLoad);
                     continue;
                 }
 
@@ -340,11 +340,11 @@ namespace Perception.Sheets.eDrive
             // program.
             if (!eDriveSecurityCheck())
             {
-                base.InitializeState = Sheets.InitializeState.Failed;
+                base.InitializeState = Sheets.InitializeState.InitializationFailed;
             }
             else
             {
-                base.InitializeState = Sheets.InitializeState.OK;
+                base.InitializeState = Sheets.InitializeState.Initialized;
                 RegisterExternalObjectManager();
             }
             _eDriveSetupControl?.Initialize(iProgram);
@@ -499,7 +499,7 @@ namespace Perception.Sheets.eDrive
          // Without a control, start is allowed and the details stay empty.
          if (_eDriveSetupControl == null)
          {
-            return StartCondition.Ok;
+            return StartCondition.Continue;
          }
 
          return _eDriveSetupControl.PreStart(WindowHandle, ref StartConditionDetails);

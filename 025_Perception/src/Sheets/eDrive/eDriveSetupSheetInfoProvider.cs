@@ -40,7 +40,7 @@ namespace Perception.Sheets.eDrive
         {
             get
             {
-                return ManuallyCreateType.Yes;
+                return ManuallyCreateType.NormalCreation;
             }
         }
 

@@ -23,7 +23,7 @@ namespace Perception.Sheets.eDrive
                 case InformationItem.SheetID:
                     Information = (long)8914111;
                     break;
-                case InformationItem.SupportedRestrictions:
+                case InformationItem.SheetBaseID:
                     Information = RestrictionBase.HideBrowser;
                     break;
                 default:

@@ -93,7 +93,7 @@ namespace Perception.Sheets.HPHV.Formulas
         private string _strUserName = Properties.Resources.IDS_USERNAME;
         private Perception.IProgram _iProgram = null;
         private InitializeState _initializeState;
-        private UIState _UIState = UIState.StandAlone;
+        private UIState _UIState = UIState.Idle;
 
         /// <summary>
         /// Required designer variable.
@@ -287,7 +287,7 @@ namespace Perception.Sheets.HPHV.Formulas
             // SerializationLocation can use it.
             if (!this.SecurityCheck())
             {
-                this._initializeState = InitializeState.InitializeFailed;
+                this._initializeState = InitializeState.InitializationFailed;
                 return _initializeState;
             }
 
@@ -296,7 +296,7 @@ namespace Perception.Sheets.HPHV.Formulas
             // Registration happens only after the child control has the program.
             this.Register();
 
-            this._initializeState = InitializeState.InitializeCalled;
+            this._initializeState = InitializeState.Initialized;
             return _initializeState;
         }
 
@@ -1160,7 +1160,7 @@ namespace Perception.Sheets.HPHV.Formulas
         /// </summary>
         public ManuallyCreateType ManuallyCreatable
         {
-            get { return ManuallyCreateType.ManuallyCreateable; }
+            get { return ManuallyCreateType.Multiple; }
         }
 
         #endregion
@@ -1183,7 +1183,7 @@ namespace Perception.Sheets.HPHV.Formulas
         {
             switch (item)
             {
-                case InformationItem.Description:
+                case InformationItem.SheetDescription:
                     Information = HPHV.Formulas.Properties.Resources.IDS_SHEET_DESCRIPTION;
                     break;
 
@@ -1197,7 +1197,7 @@ namespace Perception.Sheets.HPHV.Formulas
                     Information = licenseKeyOptions;
                     break;
 
-                case InformationItem.Restriction:
+                case InformationItem.SheetBaseID:
                     // The restriction is returned as RestrictionBase, which is the type the caller
                     // reads back from GetInformation.
                     Information = (Perception.RestrictionBase)Perception.RestrictionID.SP_SpecPane;

@@ -241,7 +241,7 @@ namespace Perception.Sheets.HPHV.Formulas
       }
 
       StartConditionDetails = string.Empty;
-      return StartCondition.SC_READY;
+      return StartCondition.Continue;
     }
     #endregion
 
@@ -435,7 +435,7 @@ namespace Perception.Sheets.HPHV.Formulas
         restrictionID = 0;
       }
 
-      return ((_program?.RestrictionsManager.GetRestriction(restrictionID + 3) == RestrictionsType.RT_ENABLED) || isDefiner);
+      return ((_program?.RestrictionsManager.GetRestriction(restrictionID + 3) == RestrictionsType.RESTRICTION_NONE) || isDefiner);
     }
 
     internal void SetActiveDisplay()

@@ -33,7 +33,7 @@ namespace Perception.Sheets.HPHV.Formulas
             this.table1.BackColor = System.Drawing.SystemColors.Control;
             resources.ApplyResources(this.table1, "table1");
             this.table1.Name = "table1";
-            this.table1.Restrictions = Perception.RestrictionsType.NONE;
+            this.table1.Restrictions = Perception.RestrictionsType.RESTRICTION_NONE;
             this.table1.RestrictionsID_Callback = null;
             this.table1.UserName = "HPHV Table";
             // 

@@ -1,0 +1,9 @@
+namespace Perception
+{
+    /// <summary>
+    /// The program's main window.
+    /// </summary>
+    public interface IPrimaryWorkbook : IWorkbook
+    {
+    }
+}

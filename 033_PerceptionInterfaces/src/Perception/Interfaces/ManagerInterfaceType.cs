@@ -1,0 +1,12 @@
+namespace Perception.Interfaces
+{
+    /// <summary>
+    /// The managers IProgram.GetManager hands out.
+    /// </summary>
+    public enum ManagerInterfaceType
+    {
+        AutomationProcess,
+        ComponentManager,
+        SheetManager,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Perception.Interfaces
+{
+    /// <summary>
+    /// The state of a user button.
+    /// </summary>
+    public enum UserButtonState
+    {
+    }
+}

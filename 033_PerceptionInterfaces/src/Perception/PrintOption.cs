@@ -1,0 +1,8 @@
+namespace Perception
+{
+    public enum PrintOption
+    {
+        NORMAL,
+        Preview,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Perception.Sheets
+{
+    /// <summary>
+    /// A sheet the user may delete.
+    /// </summary>
+    public interface IRemovableSheet : ISheet
+    {
+    }
+}

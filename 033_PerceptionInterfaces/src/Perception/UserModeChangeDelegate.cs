@@ -1,0 +1,4 @@
+namespace Perception
+{
+    public delegate void UserModeChangeDelegate(UserMode oldMode, UserMode newMode);
+}
