@@ -90,7 +90,7 @@ namespace Perception.HarmonicAnalysis.Data.Data
         /// </summary>
         private void Start()
         {
-            this.State = DataRequestState.Started;
+            this.State = DataRequestState.InProcess;
             var tasks = new List<Task<bool>>();
             // A snapshot taken under the collection lock, so traces added or removed meanwhile do
             // not disturb the loop.
@@ -123,7 +123,7 @@ namespace Perception.HarmonicAnalysis.Data.Data
 
             if (gotData)
             {
-                this.State = noData ? DataRequestState.PartiallyLoaded : DataRequestState.Loaded;
+                this.State = noData ? DataRequestState.PartiallyLoaded : DataRequestState.Success;
             }
             else
             {
@@ -137,9 +137,9 @@ namespace Perception.HarmonicAnalysis.Data.Data
         /// </summary>
         void IDataRequest.ApplyData()
         {
-            if (this.State < DataRequestState.Loaded)
+            if (this.State < DataRequestState.Success)
             {
-                this.State = DataRequestState.Loaded;
+                this.State = DataRequestState.Success;
             }
             var requests = _requests?.GetReadOnlyCollection();
             if (requests != null)
@@ -331,7 +331,7 @@ namespace Perception.HarmonicAnalysis.Data.Data
 
                 // Once the request is beyond Started the frame is applied at once, as happens for
                 // traces added later.
-                if(_request.State > DataRequestState.Started)
+                if(_request.State > DataRequestState.InProcess)
                 {
                     this.ApplyData();
                 }

@@ -160,14 +160,14 @@ namespace Perception.HarmonicAnalysis.Data.Model.Data
 
             switch (lastRequest.State)
             {
-                case DataRequestState.NotStarted:
-                case DataRequestState.Pending:
+                case DataRequestState.Created:
+                case DataRequestState.InProcess:
                     return false;
 
                 // Analysing counts as finished here, so data is applied at that stage.
-                case DataRequestState.Finished:
-                case DataRequestState.FinishedWithoutData:
-                case DataRequestState.Analysing:
+                case DataRequestState.Success:
+                case DataRequestState.NoDataObtained:
+                case DataRequestState.PartiallyLoaded:
 
                     return true;
             }

@@ -50,7 +50,7 @@ namespace Perception.SpectralDisplay.Data
             _width = width;
             _height = height;
 
-            if (_scaleMethodX == SpectralDisplayXAxisStyle.eLog)
+            if (_scaleMethodX == SpectralDisplayXAxisStyle.Logarithmic)
             {
                 // For a log x-axis the frequencies must be greater than 0; Log10(0) gives
                 // -Infinity and a negative value gives NaN.
@@ -58,7 +58,7 @@ namespace Perception.SpectralDisplay.Data
                 maxFrequency = Math.Log10(maxFrequency);
             }
 
-            if (_scaleMethodY == SpectralDisplayYAxisStyle.eLog)
+            if (_scaleMethodY == SpectralDisplayYAxisStyle.Logarithmic)
             {
                 if (minAmplitude > 0) { minAmplitude = Math.Log10(minAmplitude); } else { minAmplitude = 0; }
                 if (maxAmplitude > 0) { maxAmplitude = Math.Log10(maxAmplitude); } else { maxAmplitude = 0; }
@@ -76,7 +76,7 @@ namespace Perception.SpectralDisplay.Data
         internal double ConvertFrequencyToPosition(double frequency)
         {
             if (double.IsNaN(frequency)) { return 0; }
-            if (_scaleMethodX == SpectralDisplayXAxisStyle.eLog)
+            if (_scaleMethodX == SpectralDisplayXAxisStyle.Logarithmic)
             {
                 frequency = Math.Log10(frequency);
             }
@@ -89,7 +89,7 @@ namespace Perception.SpectralDisplay.Data
         {
             if (double.IsNaN(amplitude)) { return 0; }
 
-            if (_scaleMethodY == SpectralDisplayYAxisStyle.eLog)
+            if (_scaleMethodY == SpectralDisplayYAxisStyle.Logarithmic)
             {
                 if (amplitude > 0) { amplitude = Math.Log10(amplitude); } else { amplitude = 0; }
             }
@@ -113,7 +113,7 @@ namespace Perception.SpectralDisplay.Data
 
             var min = minFrequency;
             var max = maxFrequency;
-            if (scaleMethod == SpectralDisplayXAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayXAxisStyle.Logarithmic)
             {
                 min = Math.Log10(min);
                 max = Math.Log10(max);
@@ -121,7 +121,7 @@ namespace Perception.SpectralDisplay.Data
 
             var ret = min + (max - min) * percentage;
 
-            if (scaleMethod == SpectralDisplayXAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayXAxisStyle.Logarithmic)
             {
                 ret = Math.Pow(10, ret);
             }
@@ -138,7 +138,7 @@ namespace Perception.SpectralDisplay.Data
             var max = maxAmplitude;
 
 
-            if (ScaleMethod == SpectralDisplayYAxisStyle.eLog)
+            if (ScaleMethod == SpectralDisplayYAxisStyle.Logarithmic)
             {
                 if (min > 0) { min = Math.Log10(min); } else { min = 0; }
                 if (max > 0) { max = Math.Log10(max); } else { max = 0; }
@@ -149,7 +149,7 @@ namespace Perception.SpectralDisplay.Data
             var ret = max -
                       (max - min) * percentage;
 
-            if (ScaleMethod == SpectralDisplayYAxisStyle.eLog)
+            if (ScaleMethod == SpectralDisplayYAxisStyle.Logarithmic)
             {
                 ret = Math.Pow(10, ret);
             }
@@ -171,7 +171,7 @@ namespace Perception.SpectralDisplay.Data
             var min = minFrequency;
             var max = maxFrequency;
 
-            if (scaleMethod == SpectralDisplayXAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayXAxisStyle.Logarithmic)
             {
                 min = Math.Log10(min);
                 max = Math.Log10(max);
@@ -179,7 +179,7 @@ namespace Perception.SpectralDisplay.Data
 
             var ret = min + (max - min) / width * position;
 
-            if (scaleMethod == SpectralDisplayXAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayXAxisStyle.Logarithmic)
             {
                 ret = Math.Pow(10, ret);
             }
@@ -192,7 +192,7 @@ namespace Perception.SpectralDisplay.Data
             var min = minAmplitude;
             var max = maxAmplitude;
 
-            if (scaleMethod == SpectralDisplayYAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayYAxisStyle.Logarithmic)
             {
                 if (min > 0) { min = Math.Log10(min); } else { min = 0; }
                 if (max > 0) { max = Math.Log10(max); } else { max = 0; }
@@ -203,7 +203,7 @@ namespace Perception.SpectralDisplay.Data
             var ret = min +
                       (max - min) / height * (height - position);
 
-            if (scaleMethod == SpectralDisplayYAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayYAxisStyle.Logarithmic)
             {
                 ret = Math.Pow(10, ret);
             }
@@ -219,7 +219,7 @@ namespace Perception.SpectralDisplay.Data
             var max = maxFrequency;
             var current = frequency;
 
-            if (scaleMethod == SpectralDisplayXAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayXAxisStyle.Logarithmic)
             {
                 min = Math.Log10(min);
                 max = Math.Log10(max);
@@ -240,7 +240,7 @@ namespace Perception.SpectralDisplay.Data
             var max = maxAmplitude;
             var current = amplitude;
 
-            if (scaleMethod == SpectralDisplayYAxisStyle.eLog)
+            if (scaleMethod == SpectralDisplayYAxisStyle.Logarithmic)
             {
                 if (min > 0) { min = Math.Log10(min); } else { min = 0; }
                 if (max > 0) { max = Math.Log10(max); } else { max = 0; }

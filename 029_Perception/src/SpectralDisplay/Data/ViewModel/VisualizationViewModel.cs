@@ -1284,11 +1284,11 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     // Only Done, Failed and Cancelled release the request slot. Created and
                     // Requested keep it occupied.
                     case DataRequestState.Created:
-                    case DataRequestState.Requested:
+                    case DataRequestState.InProcess:
                         return false; // request is not finished yet
 
-                    case DataRequestState.Done:
-                    case DataRequestState.Failed:
+                    case DataRequestState.Success:
+                    case DataRequestState.Error:
                     case DataRequestState.Cancelled:
                         return true; // request is finished
 
@@ -2573,11 +2573,11 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 switch (lastRequest.State)
                 {
                     case DataRequestState.Created:
-                    case DataRequestState.Requested:
+                    case DataRequestState.InProcess:
                         return false; // request is not finished yet
 
-                    case DataRequestState.Done:
-                    case DataRequestState.Failed:
+                    case DataRequestState.Success:
+                    case DataRequestState.Error:
                     case DataRequestState.Cancelled:
                         return true; // request is finished
 
@@ -2820,11 +2820,11 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 switch (lastRequest.State)
                 {
                     case DataRequestState.Created:
-                    case DataRequestState.Requested:
+                    case DataRequestState.InProcess:
                         return false; // request is not finished yet
 
-                    case DataRequestState.Done:
-                    case DataRequestState.Failed:
+                    case DataRequestState.Success:
+                    case DataRequestState.Error:
                     case DataRequestState.Cancelled:
                         return true; // request is finished
 

@@ -1594,7 +1594,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
             var divisions = _yDivisions;
             SpectralDisplayYAxisStyle axisStyle = this._model.DisplaySetup.YScale.Style;
 
-            if (axisStyle != SpectralDisplayYAxisStyle.Log)
+            if (axisStyle != SpectralDisplayYAxisStyle.Logarithmic)
             {
                 //linear
                 var divs = _model.DisplayLayout.VerticalDivisions;
@@ -1823,7 +1823,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
 
         protected virtual bool GetAdvancedScaling()
         {
-            return _model.DisplayXAxisSetup.Style == SpectralDisplayXAxisStyle.Log && _model.DisplayXAxisSetup.AutoScale;
+            return _model.DisplayXAxisSetup.Style == SpectralDisplayXAxisStyle.Logarithmic && _model.DisplayXAxisSetup.AutoScale;
         }
     }
 }

@@ -1,0 +1,11 @@
+namespace Perception.Components
+{
+    /// <summary>
+    /// The frequency axis of a spectral display.
+    /// </summary>
+    public enum SpectralDisplayXAxisStyle
+    {
+        Linear,
+        Logarithmic,
+    }
+}

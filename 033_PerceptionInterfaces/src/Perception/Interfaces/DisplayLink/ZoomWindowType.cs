@@ -1,0 +1,11 @@
+namespace Perception.Interfaces.DisplayLink
+{
+    /// <summary>
+    /// The plot a zoom applies to.
+    /// </summary>
+    public enum ZoomWindowType
+    {
+        MainWindow,
+        AltWindow,
+    }
+}
