@@ -189,12 +189,10 @@ namespace Perception.Controls.Generic
         /// </summary>
         private void CommandSpaceClicked()
         {
-            // Uses the command fields, which are null until the CommandPlay and CommandPause
-            // properties have been read, normally by their bindings.
             if (State == PlaybackState.Playing)
-                _pauseCommand.Execute(null);
+                CommandPause.Execute(null);
             else
-                _playCommand.Execute(null);
+                CommandPlay.Execute(null);
         }
 
         public ICommand CommandPlay
@@ -323,9 +321,9 @@ namespace Perception.Controls.Generic
             }
             set
             {
-                // Compares the clamped value with the current position, but the position is set to
-                // the unclamped value.
-                if (Math.Min(Math.Max(value, 0.0), TotalSeconds) != CurrentPostion)
+                // The position is kept between 0 and the media's length.
+                value = Math.Min(Math.Max(value, 0.0), TotalSeconds);
+                if (value != CurrentPostion)
                 {
                     // Pauses around the seek, and resumes only if playback was active, so a paused
                     // player stays paused after seeking.
