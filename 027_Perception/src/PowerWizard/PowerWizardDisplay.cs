@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Perception.Common;
+using Perception.Common; using Perception.Components;
 using Perception.Common.ExtensionMethods;
 using Perception.Common.Helpers;
 using Perception.Core.Diagnostics;
