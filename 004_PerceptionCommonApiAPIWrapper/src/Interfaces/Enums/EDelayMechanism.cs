@@ -10,6 +10,7 @@ namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
         /// </summary>
         Auto     = 0,
         E2E      = 1,
-        P2P      = 2
+        P2P      = 2,
+        IEEE_AS  = 3
     }
 }

@@ -11,6 +11,8 @@ namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
         Off      = 0,
         Green    = 1,
         Yellow   = 2,
-        Red      = 3
+        Red      = 3,
+        FastFlash = 4,
+        Running  = 5
     }
 }

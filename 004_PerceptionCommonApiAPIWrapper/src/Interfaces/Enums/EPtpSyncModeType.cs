@@ -10,6 +10,9 @@ namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
         /// </summary>
         Standalone   = 2,
         Slave        = 0,
-        Master       = 1
+        Master       = 1,
+        MultiDeviceSync = 3,
+        /// <summary> No sync mode in the quality report </summary>
+        Undefined    = -1
     }
 }

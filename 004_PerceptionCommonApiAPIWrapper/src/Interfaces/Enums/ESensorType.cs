@@ -53,6 +53,8 @@ namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
         /// <summary>FBG wavelength.</summary>
         FbgWavelength               =21,
         /// <summary>FBG accelerometer.</summary>
-        FbgAccelerometer            =22
+        FbgAccelerometer            =22,
+        SmartSensor                 =23,
+        CommonApi_END_UNKNOWN       =24
     }
 }

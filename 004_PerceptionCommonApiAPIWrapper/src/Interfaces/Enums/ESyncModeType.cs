@@ -10,6 +10,7 @@ namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
         /// </summary>
         Standalone   = 0,
         Slave        = 1,
-        Master       = 2
+        Master       = 2,
+        MultiDeviceSync = 3
     }
 }

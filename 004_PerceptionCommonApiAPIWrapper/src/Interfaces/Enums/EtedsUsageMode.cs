@@ -20,7 +20,13 @@ namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
         /// <summary> Use TEDS data mandatory, disable channels without TEDS </summary>
         UseRequired          = 2,
 
+        /// <summary> Use the sensor template only, not the TEDS data </summary>
+        UseTemplateOnly      = 3,
+
         /// <summary> Use TEDS manually entered Databuffers </summary>
-        UseManually          = 100
+        UseManually          = 100,
+
+        /// <summary> Unknown mode </summary>
+        CommonApi_END_UNKNOWN = 101
     }
 }

@@ -11,6 +11,7 @@ namespace Perception.Driver.CommonAPI.Enums
         UNKNOWN      = -1,
         OFF          = 0,
         LOWPASS      = 1,
-        HIGHPASS     = 2
+        HIGHPASS     = 2,
+        ANTIALIASING = 3
     }
 }

@@ -1,0 +1,10 @@
+namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
+{
+    /// <summary>
+    /// Engineering unit of a channel's values
+    /// </summary>
+    public enum EngineeringUnit
+    {
+        UserDefined = 0
+    }
+}

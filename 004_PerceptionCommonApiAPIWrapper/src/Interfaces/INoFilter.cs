@@ -1,0 +1,9 @@
+namespace Perception.CommonApi.APIWrapper.Interfaces
+{
+    /// <summary>
+    /// No filter is applied
+    /// </summary>
+    public interface INoFilter : IFilter
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Perception.CommonApi.APIWrapper.Interfaces
+{
+    /// <summary>
+    /// Represents a voltage sensor
+    /// </summary>
+    public interface IVoltageSensor : ISensor
+    {
+    }
+}
