@@ -1,13 +1,14 @@
 namespace Perception.Interfaces
 {
     using System;
+    using System.ComponentModel;
     using TimeView;
 
     /// <summary>
     /// A trace of a spectral display: its data source in the pool and the time-display trace it is
     /// linked to. It sits beside Display because it names the display's trace type.
     /// </summary>
-    public interface IWPFBaseTrace : IDisposable
+    public interface IWPFBaseTrace : INotifyPropertyChanged, IDisposable
     {
         string Name { get; set; }
 
