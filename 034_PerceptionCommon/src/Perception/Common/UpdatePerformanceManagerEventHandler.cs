@@ -1,0 +1,4 @@
+namespace Perception.Common
+{
+    public delegate void UpdatePerformanceManagerEventHandler(UpdatePerformanceManager.Action action);
+}
