@@ -1,0 +1,4 @@
+namespace Perception.Common
+{
+    public delegate void StringEventHandler(string text);
+}

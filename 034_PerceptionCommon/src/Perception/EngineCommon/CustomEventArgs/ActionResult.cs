@@ -1,0 +1,12 @@
+namespace Perception.EngineCommon.CustomEventArgs
+{
+    /// <summary>
+    /// How a step of connecting the hardware went.
+    /// </summary>
+    public enum ActionResult
+    {
+        Success,
+        Warning,
+        Fail
+    }
+}
