@@ -2,10 +2,18 @@
 // (available) mainframes, the connected mainframes, the groups of their recorders, the acquisition setup and
 // the acquisition state. The simulated hardware has no sequencer and never reports over-temperature or
 // voltage errors; its mainframes run free (no timebase synchronisation).
+// It saves its settings (the acquisition setup, the connected mainframes and their settings) as XML into a COM
+// stream and loads them back, connecting the saved mainframes (IPersistStreamInit). It is the top problem
+// provider: the problems of the providers below its mainframes (their formula databases) add up here.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.InteropServices.ComTypes;
+using System.Text;
+using System.Xml.Linq;
+using Perception.Core.Serialization;
+using Perception.Interfaces;
 using Perception.ILO.Engine.Drivers;
 using PerceptionDriver;
 using System.Windows.Forms;
@@ -15,7 +23,7 @@ using Perception.ILO.Engine.Simulation;
 
 namespace Perception.ILO.Engine
 {
-    public class CtrlAcquisitionSystem : IDisposable
+    public class CtrlAcquisitionSystem : IDisposable, IPersistStreamInit, IProblemProvider, IProblemProviderOwner
     {
         public delegate void InitializingDelegate(object sender, CtrlAcquisitionSystemInitAction Action, int ActionPercentage, string ActionInfo, string ActionInfoLocal, int TotalPercentage);
         public delegate void MessageBoxDelegateResultCallback(DialogResult Result);
@@ -44,9 +52,12 @@ namespace Perception.ILO.Engine
 
         readonly SystemState m_State;
         readonly List<DriverHost> m_Drivers = new List<DriverHost>();
+        readonly ProblemContainer m_Problems;
+        readonly List<IProblemProvider> m_ProblemProviders = new List<IProblemProvider>();
 
         internal CtrlAcquisitionSystem()
         {
+            m_Problems = new ProblemContainer(this, "AcquisitionSystem");
             Configuration = new CfgConfiguration(this);
             MainFrames = new CtrlMainFrames();
             Groups = new CtrlGroups(this);
@@ -172,6 +183,113 @@ namespace Perception.ILO.Engine
         {
             SameMaster = true;
         }
+
+        #region Settings (IPersistStreamInit)
+
+        /// <summary>Writes the acquisition setup and each connected mainframe's settings.</summary>
+        public void Save(IStream stream, bool clearDirty)
+        {
+            var settings = new XElement("AcquisitionSystem", ((AcquisitionSetup)AcquisitionSetup).CreateSettings(),
+                MainFrames.Select(m => m.CreateSettings()));
+            ComStream.Write(stream, Encoding.UTF8.GetBytes(settings.ToString()));
+        }
+
+        /// <summary>
+        /// Connects each saved mainframe that is available and applies its settings, then the acquisition setup;
+        /// Initializing reports the progress. Settings this engine did not write change nothing.
+        /// </summary>
+        public void Load(IStream stream)
+        {
+            XElement settings;
+            try
+            {
+                settings = XElement.Parse(Encoding.UTF8.GetString(ComStream.ReadAll(stream)));
+            }
+            catch (System.Xml.XmlException)
+            {
+                Initializing?.Invoke(this, CtrlAcquisitionSystemInitAction.csInitFailed, 100, "Settings", "Settings", 100);
+                return;
+            }
+            IsLoading = true;
+            try
+            {
+                var mainFrames = settings.Elements("MainframeSettings").ToList();
+                for (int i = 0; i < mainFrames.Count; i++)
+                {
+                    string name = (string)mainFrames[i].Attribute("Name");
+                    int percentage = 100 * i / mainFrames.Count;
+                    var cfg = Configuration[name];
+                    Initializing?.Invoke(this, cfg == null ? CtrlAcquisitionSystemInitAction.csWarning : CtrlAcquisitionSystemInitAction.csInitializing,
+                        0, name, name, percentage);
+                    CtrlMainFrame mainFrame = null;
+                    cfg?.Connect("", "", "", Encoding.UTF8.GetBytes(mainFrames[i].ToString()), ref mainFrame);
+                }
+                ((AcquisitionSetup)AcquisitionSetup).ApplySettings(settings);
+                Initializing?.Invoke(this, CtrlAcquisitionSystemInitAction.csNone, 100, "Settings", "Settings", 100);
+            }
+            finally
+            {
+                IsLoading = false;
+            }
+        }
+
+        #endregion
+
+        #region Problems (IProblemProvider, IProblemProviderOwner)
+
+        public event ProblemDelegate ProblemAdded;
+        public event ProblemDelegate ProblemRemoved;
+        public event ProblemDelegate AggregateProblemAdded;
+        public event ProblemDelegate AggregateProblemRemoved;
+        public event ProblemProviderNameDelegate ProviderNameChanged;
+
+        string IProblemProvider.Name => "Acquisition System";
+
+        /// <summary>The engine's problems are those of its formula databases.</summary>
+        public ProblemProviderType ProviderType => ProblemProviderType.Formulas;
+
+        public int ProblemCount => m_Problems.ProblemCount;
+        public int AggregateProblemCount => m_Problems.AggregateProblemCount;
+        public IProblem Problem(int Index) => m_Problems.GetProblem(Index);
+        public IProblem AggregateProblem(int Index) => m_Problems.GetAggregateProblem(Index);
+
+        public void AddChildProblemProvider(IProblemProvider provider)
+        {
+            lock (m_ProblemProviders)
+                if (!m_ProblemProviders.Contains(provider))
+                    m_ProblemProviders.Add(provider);
+        }
+
+        public void RemoveChildProblemProvider(IProblemProvider provider)
+        {
+            lock (m_ProblemProviders)
+                m_ProblemProviders.Remove(provider);
+        }
+
+        /// <summary>The providers below the system and below its mainframes.</summary>
+        public void GetChildProblemProviders(List<IProblemProvider> providers)
+        {
+            lock (m_ProblemProviders)
+                providers.AddRange(m_ProblemProviders);
+            foreach (CtrlMainFrame mainFrame in MainFrames)
+                mainFrame.GetChildProblemProviders(providers);
+        }
+
+        public IProblemProviderOwner GetProblemProviderParent() => null;
+
+        public void FireAggregateProblemAdded(IProblemProvider provider, IProblem problem)
+        {
+            m_Problems.AddAggregate(problem);
+            AggregateProblemAdded?.Invoke(provider, problem);
+        }
+
+        public void FireAggregateProblemRemoved(IProblemProvider provider, IProblem problem)
+        {
+            m_Problems.RemoveAggregate(problem);
+            AggregateProblemRemoved?.Invoke(provider, problem);
+        }
+
+        #endregion
 
         /// <summary>Called by the groups when their acquisition state changes.</summary>
         internal void UpdateState()

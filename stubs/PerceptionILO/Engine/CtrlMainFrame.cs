@@ -1,8 +1,10 @@
 // Stand-in for the acquisition engine (Perception.ILO): a connected mainframe: its recorders, storage state,
 // field-bus and timebase settings, and the real-time formula database the engine runs on it. The formula
 // database is reached, as on the real engine, through the non-public properties RTFormulaDBWrapper and
-// ComInterface.
+// ComInterface. It owns the formula database's problem provider and passes its problems up to the acquisition
+// system (IProblemProviderOwner).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -10,10 +12,11 @@ using System.Text;
 using System.Xml.Linq;
 using Perception.ILO.Engine.Simulation;
 using Perception.ILO.Interops.Engine;
+using Perception.Interfaces;
 
 namespace Perception.ILO.Engine
 {
-    public class CtrlMainFrame : IDisposable
+    public class CtrlMainFrame : IDisposable, IProblemProviderOwner
     {
         public delegate void FieldBusSettingsChangedDelegate(object sender, CtrlFieldBusSettingItem Mask, CtrlFieldBusConfigurationMode ConfigMode,
             double MinimumLatency, bool OverrideLatency, double UserDefinedLatency, bool OverrideNaN, double UserDefinedNaN);
@@ -146,6 +149,39 @@ namespace Perception.ILO.Engine
         internal RTFormulaDBWrapper RTFormulaDBWrapper { get; }
 
         internal ICtrlMainFrame ComInterface { get; }
+
+        #endregion
+
+        #region Problem providers (the formula database) below the mainframe
+
+        readonly List<IProblemProvider> m_ProblemProviders = new List<IProblemProvider>();
+
+        public void AddChildProblemProvider(IProblemProvider provider)
+        {
+            lock (m_ProblemProviders)
+                if (!m_ProblemProviders.Contains(provider))
+                    m_ProblemProviders.Add(provider);
+        }
+
+        public void RemoveChildProblemProvider(IProblemProvider provider)
+        {
+            lock (m_ProblemProviders)
+                m_ProblemProviders.Remove(provider);
+        }
+
+        public void GetChildProblemProviders(List<IProblemProvider> providers)
+        {
+            lock (m_ProblemProviders)
+                providers.AddRange(m_ProblemProviders);
+        }
+
+        public IProblemProviderOwner GetProblemProviderParent() => AcquisitionSystem;
+
+        public void FireAggregateProblemAdded(IProblemProvider provider, IProblem problem) =>
+            AcquisitionSystem.FireAggregateProblemAdded(provider, problem);
+
+        public void FireAggregateProblemRemoved(IProblemProvider provider, IProblem problem) =>
+            AcquisitionSystem.FireAggregateProblemRemoved(provider, problem);
 
         #endregion
 

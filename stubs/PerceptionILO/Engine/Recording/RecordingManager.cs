@@ -1,18 +1,23 @@
 // Stand-in for the acquisition engine (Perception.ILO): the recording manager: where and under which name the
 // acquisition stores its recordings, the recording being written, the open recordings and the registered
 // recording loaders. The simulated mainframes store on the PC, so there are no mainframe archive folders and no
-// copy jobs.
+// copy jobs. Its settings (storage folder, recording name and number, options) are saved as XML into a COM stream
+// and loaded back (IPersistStreamInit).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices.ComTypes;
+using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using Perception.Core.Serialization;
 using Perception.ILO.Engine.Recording;
 
 namespace Perception.ILO.Engine
 {
-    public class RecordingManager : IDisposable
+    public class RecordingManager : IDisposable, IPersistStreamInit
     {
         public delegate void RecordingStartedDelegate(object sender, object Recording, object RootStorage, object SystemStorage);
         public delegate void RecordingClosedDelegate(object sender, string Name, string ReferenceName);
@@ -152,6 +157,34 @@ namespace Perception.ILO.Engine
             recording.Finish();
             if (!recording.IsPreview)
                 RecordingClosed?.Invoke(this, recording.FullPath, ActiveReference);
+        }
+
+        public void Save(IStream stream, bool clearDirty)
+        {
+            var settings = new XElement("RecordingManager", new XAttribute("Location", m_Location), new XAttribute("UserName", m_UserName),
+                new XAttribute("Number", m_Number), new XAttribute("Options", CreateRecordingOptions), new XAttribute("Rollover", ContinuousRollover));
+            ComStream.Write(stream, Encoding.UTF8.GetBytes(settings.ToString()));
+        }
+
+        /// <summary>Applies saved settings; settings this engine did not write change nothing.</summary>
+        public void Load(IStream stream)
+        {
+            XElement settings;
+            try
+            {
+                settings = XElement.Parse(Encoding.UTF8.GetString(ComStream.ReadAll(stream)));
+            }
+            catch (System.Xml.XmlException)
+            {
+                return;
+            }
+            if (settings.Name != "RecordingManager")
+                return;
+            if (settings.Attribute("Options") != null)
+                CreateRecordingOptions = (RMRecordingOptionFlags)Enum.Parse(typeof(RMRecordingOptionFlags), (string)settings.Attribute("Options"));
+            ContinuousRollover = (int?)settings.Attribute("Rollover") ?? ContinuousRollover;
+            RemoteStorageLocation = (string)settings.Attribute("Location");
+            SetUserNameAndNumber((string)settings.Attribute("UserName"), (int?)settings.Attribute("Number") ?? m_Number);
         }
 
         void FireNameChanged() => CurrentRecordingNameChanged?.Invoke(this, CurrentRecordingName, CurrentRecordingPath);

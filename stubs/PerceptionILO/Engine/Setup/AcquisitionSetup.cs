@@ -1,5 +1,7 @@
 // Stand-in for the acquisition engine (Perception.ILO): the acquisition setup of the simulated system. The
-// acquisition reads it when it starts: storage mode, trigger sources, duration and sweep count.
+// acquisition reads it when it starts: storage mode, trigger sources, duration and sweep count. The engine's
+// settings save it and its trigger setup.
+using System.Xml.Linq;
 using Perception.ILO.Engine.Interfaces;
 
 namespace Perception.ILO.Engine.Setup
@@ -36,6 +38,21 @@ namespace Perception.ILO.Engine.Setup
         public IAcquisitionTriggerSetup TriggerSetup { get; }
         public IAcquisitionRecordingSetup RecordingSetup { get; }
         public ICapabilitiesCollection Capabilties { get; }
+
+        /// <summary>The setup and its trigger setup as the engine's settings save them.</summary>
+        internal XElement[] CreateSettings() => new[]
+        {
+            ToXml("Setup", nameof(DataStorageMode), nameof(PreTriggerInSeconds), nameof(PostTriggerInSeconds), nameof(PostTriggerMode),
+                nameof(StartFlags), nameof(StopFlags), nameof(DurationInSeconds), nameof(SweepCount)),
+            ((TriggerSetup)TriggerSetup).ToXml("TriggerSetup", nameof(TriggerSetup.TriggerSourceMask), nameof(TriggerSetup.StopTriggerSourceMask),
+                nameof(TriggerSetup.TriggerArmEnabled), nameof(TriggerSetup.AutoTriggerTimeout))
+        };
+
+        internal void ApplySettings(XElement settings)
+        {
+            FromXml(settings.Element("Setup"));
+            ((TriggerSetup)TriggerSetup).FromXml(settings.Element("TriggerSetup"));
+        }
 
         /// <summary>The length of one sweep in seconds when the storage mode stores sweeps, else 0 (continuous).</summary>
         internal double SweepLength =>
