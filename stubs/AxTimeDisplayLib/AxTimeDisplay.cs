@@ -1,6 +1,7 @@
 // Stand-in for the WinForms host of the native time-display control (AxTimeDisplayLib.AxTimeDisplay).
 // It holds a TimeDisplayLib display object (GetOcx) and draws only the names of the active page's
-// traces with the displayed span: the native renderer is not rebuilt.
+// traces with the displayed span: the native renderer is not rebuilt. Disposed, it takes the display's pool
+// variables out of the data pool.
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
@@ -33,6 +34,13 @@ namespace AxTimeDisplayLib
         {
             get { return m_Ocx.ReviewType; }
             set { m_Ocx.ReviewType = value; Invalidate(); }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                m_Ocx.UserName = null;
+            base.Dispose(disposing);
         }
 
         protected override void OnPaint(PaintEventArgs e)

@@ -1,14 +1,24 @@
 // Part of the TimeDisplayLib stand-in: the display object. It holds a layout (TimeView), its views
 // and review settings, and converts between display time and a trace's own time; in sweep review the
-// display time counts from the trigger of the shown sweep.
+// display time counts from the trigger of the shown sweep. It saves and loads its setup (IPersistStreamInit, see
+// DisplaySetup) and keeps its active sweep in the data pool under its user name (see ActiveSweepSource).
+using System.Runtime.InteropServices.ComTypes;
+using Perception.Core.Serialization;
 using RecordingInterface;
 using TimeView;
 
 namespace TimeDisplayLib
 {
-    public class TimeDisplayClass : TimeDisplay
+    public class TimeDisplayClass : TimeDisplay, IPersistStreamInit
     {
         private readonly DLayoutClass m_Layout = new DLayoutClass();
+        private readonly ActiveSweepSource m_ActiveSweep;
+        private string m_UserName;
+
+        public TimeDisplayClass()
+        {
+            m_ActiveSweep = new ActiveSweepSource(this);
+        }
 
         public DLayout Layout { get { return m_Layout; } }
         public CDCursors Cursors { get { return m_Layout.Cursors; } }
@@ -24,7 +34,15 @@ namespace TimeDisplayLib
 
         public AcquisitionState AcquisitionState { get; set; }
         public VerticalCursorSizeType VerticalCursorSize { get; set; }
-        public string UserName { get; set; }
+        public string UserName
+        {
+            get { return m_UserName; }
+            set
+            {
+                m_ActiveSweep.Rename(m_UserName, value);
+                m_UserName = value;
+            }
+        }
         public bool SingleView { get; set; }
         public bool ShowCursorValues { get; set; } = true;
         public bool ShowPageSelect { get; set; } = true;
@@ -91,6 +109,16 @@ namespace TimeDisplayLib
         public void ConvertDisplayTimeToRelativeTraceTime(DTrace Trace, double DisplayTime, out double RelativeTime)
         {
             RelativeTime = DisplayTime + SweepOffset(Trace);
+        }
+
+        public void Save(IStream stream, bool clearDirty)
+        {
+            DisplaySetup.Save(this, stream);
+        }
+
+        public void Load(IStream stream)
+        {
+            DisplaySetup.Load(this, stream);
         }
 
         public void ConvertRelativeTraceTimeToDisplayTime(DTrace Trace, double RelativeTime, out double DisplayTime)
