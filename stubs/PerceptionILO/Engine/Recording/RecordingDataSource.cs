@@ -1,19 +1,22 @@
 // Stand-in for the acquisition engine (Perception.ILO): the data source of a recorded channel: one sweep of
 // equidistant samples from the start of the recording, its display range and properties. While the recording is
-// written it raises DataAdded to the sinks advised through IConnectionPointContainer.
+// written it raises DataAdded to the sinks advised through IConnectionPointContainer, and hands out live
+// subscriptions (ISubscribeMonitor, ISubscribeParameter; see LiveSubscription); a finished recording hands out none.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Runtime.InteropServices.ComTypes;
 using PerceptionCommon;
 using RecordingInterface;
 
 namespace Perception.ILO.Engine.Recording
 {
-    internal class RecordingDataSource : IDataSrc, IConnectionPointContainer
+    internal class RecordingDataSource : IDataSrc, IConnectionPointContainer, ISubscribeMonitor, ISubscribeParameter
     {
         readonly RecordedChannel m_Channel;
         readonly ConnectionPointContainer m_Events = new ConnectionPointContainer(typeof(_IDataSrcEvents));
         readonly PropertyBag m_Properties = new PropertyBag();
+        readonly List<LiveSubscription> m_Subscriptions = new List<LiveSubscription>();
         double m_Reported;
 
         internal RecordingDataSource(RecordedChannel channel)
@@ -95,7 +98,58 @@ namespace Perception.ILO.Engine.Recording
             m_Reported = end;
             if (end > start)
                 m_Events.Fire<_IDataSrcEvents>(s => s.DataAdded(start, end));
+            foreach (var subscription in Subscriptions())
+                subscription.OnSourceData();
         }
+
+        #region Live subscriptions
+
+        public object SubscribeMonitorData(int ResultCount, double TimeFrame, MonitorTriggerMode TriggerMode, double TriggerPosition, double History,
+            MonitorDataMode Mode, int Reduction) =>
+            m_Channel.Recording.Writing ? LiveSubscription.Monitor(this, ResultCount, TimeFrame, History, Mode, Reduction) : null;
+
+        public object SubscribeParameterData(double Interval) =>
+            m_Channel.Recording.Writing ? LiveSubscription.Parameter(this, Interval) : null;
+
+        /// <summary>Modifying or cancelling on the channel's own source applies to all its subscriptions.</summary>
+        void ISubscribeMonitor.ModifySubscription(int ResultCount, double TimeFrame, MonitorTriggerMode TriggerMode, double TriggerPosition,
+            double History, MonitorDataMode Mode, int Reduction)
+        {
+            foreach (var subscription in Subscriptions())
+                subscription.ModifySubscription(ResultCount, TimeFrame, TriggerMode, TriggerPosition, History, Mode, Reduction);
+        }
+
+        void ISubscribeParameter.ModifySubscription(double Interval)
+        {
+            foreach (var subscription in Subscriptions())
+                subscription.ModifySubscription(Interval);
+        }
+
+        public void CancelSubscription()
+        {
+            foreach (var subscription in Subscriptions())
+                subscription.CancelSubscription();
+        }
+
+        internal void AddSubscription(LiveSubscription subscription)
+        {
+            lock (m_Subscriptions)
+                m_Subscriptions.Add(subscription);
+        }
+
+        internal void RemoveSubscription(LiveSubscription subscription)
+        {
+            lock (m_Subscriptions)
+                m_Subscriptions.Remove(subscription);
+        }
+
+        LiveSubscription[] Subscriptions()
+        {
+            lock (m_Subscriptions)
+                return m_Subscriptions.ToArray();
+        }
+
+        #endregion
 
         internal void FireDataChanged() => m_Events.Fire<_IDataSrcEvents>(s => s.DataChanged());
 
