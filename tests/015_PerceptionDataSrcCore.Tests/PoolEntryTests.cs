@@ -112,12 +112,11 @@ namespace Perception.DataSrc.Core.Tests
                 Assert.Equal(new[] { "Modify 0.25", "Cancel" }, ((TestSource)PoolEntryEx.GetPoolEntry("Test.Live.Sub3").DataSource).Calls);
             }
 
-            // A recorded channel of the engine offers no subscription.
-            using (IPoolEntryEx recorded = PoolEntryEx.GetPoolEntry(Engine.U1))
+            // The preview's channel of the engine hands out a live subscription.
+            using (IPoolEntryEx live = PoolEntryEx.GetPoolEntry(Engine.U1))
+            using (var subscription = live.SubscribeMinMax(100, 0.5, MonitorTriggerMode.Immediate, 0, 1))
             {
-                Assert.Null(recorded.SubscribeMinMax(100, 0.5, MonitorTriggerMode.Immediate, 0, 0));
-                Assert.Null(recorded.SubscribeOneOutOfN(100, MonitorTriggerMode.Immediate, 0, 0, 2));
-                Assert.Null(recorded.SubscribeParameter(0.5));
+                Assert.NotNull(subscription);
             }
         }
     }
