@@ -1,4 +1,3 @@
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Perception.ILO;
 using System.Windows.Controls;
 

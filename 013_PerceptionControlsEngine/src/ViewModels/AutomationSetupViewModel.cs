@@ -85,7 +85,7 @@ namespace Perception.Controls.Engine.ViewModels
 
       _automationAtStartCommand = new AutomationSetupItem(CommandProvider.GetCommand("automation://StartAcquisition")
                                                          ,Resources.IDS_AUTOMATION_START_CAPTION);
-      _automationAtStopCommand = new AutomationSetupItem(CommandProvider.GetCommand("automation://StartAcquisition")
+      _automationAtStopCommand = new AutomationSetupItem(CommandProvider.GetCommand("automation://StopAcquisition")
                                                           ,Resources.IDS_AUTOMATION_STOP_CAPTION);
 
       _automationAtEndDataRecorded = new AutomationSetupItem(CommandProvider.GetCommand("automation://AfterDataRecorded")

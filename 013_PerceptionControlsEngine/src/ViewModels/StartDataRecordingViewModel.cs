@@ -7,7 +7,6 @@ using Perception.ILO.Engine;
 using Perception.ILO.Engine.Interfaces;
 using Perception.Core.Binding;
 using Perception.Core.Property;
-using Perception.Core.Environment;
 using Perception.Core.Conversion;
 using Perception.Controls.Engine.Commands;
 

@@ -7,8 +7,6 @@ using Perception.ILO.Engine.Interfaces;
 using Perception.Core.Binding;
 using Perception.Core.Property;
 using Perception.Core.Conversion;
-using Perception.Core.Environment;
-using Perception.Core.Commands;
 using Perception.Controls.Engine.Properties;
 
 namespace Perception.Controls.Engine.ViewModels

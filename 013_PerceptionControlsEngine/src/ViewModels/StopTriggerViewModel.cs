@@ -153,8 +153,8 @@ namespace Perception.Controls.Engine.ViewModels {
         public Visibility VisibilityRTFDB {
             get {
                 // RTFDB is offered only when the largest allowed value of StopTriggerSourceMask in
-                // the capabilities contains the RTFDB flag.
-                if (_triggerCapas != null && new ILO.TypedCapabilities<ILO.CtrlTriggerSourceMask>(_triggerCapas[nameof(Interfaces.IAcquisitionTriggerSetup.StopTriggerSourceMask)]).MaximumValue.HasFlag(ILO.CtrlTriggerSourceMask.RTFDB)) {
+                // the capabilities contains the RTFDBEvent flag.
+                if (_triggerCapas != null && new ILO.TypedCapabilities<ILO.CtrlStopTriggerSourceMask>(_triggerCapas[nameof(Interfaces.IAcquisitionTriggerSetup.StopTriggerSourceMask)]).MaximumValue.HasFlag(ILO.CtrlStopTriggerSourceMask.RTFDBEvent)) {
                     return Visibility.Visible;
                 }
                 return Visibility.Collapsed;
