@@ -6,8 +6,6 @@ using Hbm.Api.Common.Entities.Signals;
 using Hbm.Api.Common.Enums;
 using Hbm.Api.SensorDB;
 using Hbm.Api.SensorDB.Entities;
-using Hbm.Api.SensorDB.Entities.Calibrations;
-using Hbm.Api.SensorDB.Entities.Comments;
 using Hbm.Api.SensorDB.Entities.Sensors;
 using Perception.CommonApi.APIWrapper.Helpers;
 using Perception.Win32;

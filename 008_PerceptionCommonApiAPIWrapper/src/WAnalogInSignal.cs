@@ -32,11 +32,19 @@ namespace Perception.CommonApi.APIWrapper
             decimal freq = _signal.SelectedFilter.Frequency;
 
             Logger.LogAPICall("GET: Signal.SelectctedFilter.Frequency", freq);
-            // Only an exact ButterworthFilter type maps to a Butterworth wrapper; any other filter
-            // type, including subclasses, is treated as Bessel.
+            // Each low-pass filter of the device gets the wrapper of its kind; any other filter is
+            // treated as Bessel.
             if (_signal.SelectedFilter.GetType() == typeof(Hbm.Api.Common.Entities.Filters.ButterworthFilter))
             {
                 m_Filter = new WButterworthFilter(freq);
+            }
+            else if (_signal.SelectedFilter is Hbm.Api.Common.Entities.Filters.ButterworthFirFilter)
+            {
+                m_Filter = new WButterworthFirFilter(freq);
+            }
+            else if (_signal.SelectedFilter is Hbm.Api.Common.Entities.Filters.LinearPhaseFilter)
+            {
+                m_Filter = new WLinearPhaseFilter(freq);
             }
             else
             {
@@ -75,16 +83,16 @@ namespace Perception.CommonApi.APIWrapper
         {
             switch (characteristic)
             {
-                case LowpassFilterCharacteristic.eBessel:
+                case LowpassFilterCharacteristic.Bessel:
                     m_Filter = new WBesselFilter(freq);
                     break;
-                case LowpassFilterCharacteristic.eButterworth:
+                case LowpassFilterCharacteristic.Butterworth:
                     m_Filter = new WButterworthFilter(freq);
                     break;
-                case LowpassFilterCharacteristic.eButterworthFir:
+                case LowpassFilterCharacteristic.ButterworthFir:
                     m_Filter = new WButterworthFirFilter(freq);
                     break;
-                case LowpassFilterCharacteristic.eLinearPhase:
+                case LowpassFilterCharacteristic.LinearPhase:
                     m_Filter = new WLinearPhaseFilter(freq);
                     break;
                 default:

@@ -43,7 +43,7 @@ namespace Perception.CommonApi.APIWrapper
                     // The bit order decides how the signal's bits are read from the CAN message.
                     var value = CANSensor.BitSequence;
                     Logger.LogAPICall("GET: CanBusSensor.BitSequence = ", value);
-                    return value;
+                    return (EBitSequence)value;
                 }
             }
         }
@@ -119,7 +119,7 @@ namespace Perception.CommonApi.APIWrapper
                 {
                     var value = CANSensor.RawValueFormat;
                     Logger.LogAPICall("GET: CanBusSensor.RawValueFormat = ", value);
-                    return value;
+                    return (ERawValueFormat)value;
                 }
             }
         }

@@ -1,9 +1,7 @@
 using Hbm.Api.Common.Entities.Channels;
-using Hbm.Api.Common.Entities.Measurement;
 using Hbm.Api.Common.Entities.Problems;
 using Hbm.Api.Common.Entities.Signals;
 using Hbm.Api.Common.Enums;
-using Hbm.Api.QuantumX.Entities.Channels;
 
 using ValvaTia;
 using System.Collections.Generic;
@@ -120,7 +118,15 @@ namespace Perception.CommonApi.APIWrapper
                         return ETedsUsageMode.CommonApi_END_UNKNOWN;
                     Hbm.Api.Common.Enums.TedsUsageMode usageMode = _channel.TedsUsageMode;
                     Logger.LogAPICall("GET: Channel.TedsUsageMode = ", usageMode);
-                    return usageMode;
+                    return (ETedsUsageMode)usageMode;
+                }
+            }
+            set
+            {
+                using (APILockingHelper.Lock)
+                {
+                    _channel.TedsUsageMode = (Hbm.Api.Common.Enums.TedsUsageMode)value;
+                    Logger.LogAPICall("SET: Channel.TedsUsageMode = ", value);
                 }
             }
         }

@@ -62,9 +62,7 @@ namespace Perception.CommonApi.APIWrapper
                 {
                     Hbm.Api.Common.Entities.Channels.Channel channel = m_connector.Channels[n];
                     Logger.LogAPICall("GET: Connector.Channels[] = ", n);
-                    // Insert shifts later entries up by one, so cached wrappers stay at their
-                    // requested index only when channels are requested in ascending order from 0.
-                    m_channels.Insert(n, new WChannel(m_facade, m_device, channel));
+                    SetChannel(n, new WChannel(m_facade, m_device, channel));
                 }
                 return (m_channels[n]); 
             }
@@ -86,7 +84,7 @@ namespace Perception.CommonApi.APIWrapper
                     {
                         Hbm.Api.Common.Entities.Channels.Channel channel = m_connector.Channels[n];
                         Logger.LogAPICall("GET: Connector.Channels[] = ", n);
-                        m_channels.Insert(n, new Perception.CommonApi.APIWrapper.QuantumX.WAnalogInChannel(m_facade, m_device, channel));
+                        SetChannel(n, new Perception.CommonApi.APIWrapper.QuantumX.WAnalogInChannel(m_facade, m_device, channel));
                     }
                     return (m_channels[n] as Perception.CommonApi.APIWrapper.QuantumX.WAnalogInChannel);
                 }
@@ -112,10 +110,7 @@ namespace Perception.CommonApi.APIWrapper
                     {
                         Hbm.Api.Common.Entities.Channels.Channel channel = m_connector.Channels[n];
                         Logger.LogAPICall("GET: Connector.Channels[] = ", n);
-                        if (n < m_channels.Count)
-                            m_channels[n] = new Perception.CommonApi.APIWrapper.QuantumX.WCanChannel(m_facade, m_device, m_connector.Channels[n]);
-                        else
-                            m_channels.Insert(n, new Perception.CommonApi.APIWrapper.QuantumX.WCanChannel(m_facade, m_device, m_connector.Channels[n]));
+                        SetChannel(n, new Perception.CommonApi.APIWrapper.QuantumX.WCanChannel(m_facade, m_device, m_connector.Channels[n]));
                     }
                     return (m_channels[n] as Perception.CommonApi.APIWrapper.QuantumX.WCanChannel);
                 }
@@ -125,6 +120,16 @@ namespace Perception.CommonApi.APIWrapper
                     return null;
                 }
             }
+        }
+
+        /// <summary>
+        /// Caches the wrapper at index n, replacing an earlier one; indexes not asked for yet stay empty.
+        /// </summary>
+        private void SetChannel(int n, IChannel channel)
+        {
+            while (m_channels.Count <= n)
+                m_channels.Add(null);
+            m_channels[n] = channel;
         }
 
         private bool isCanInConnector()

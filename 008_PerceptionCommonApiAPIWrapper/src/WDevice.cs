@@ -14,7 +14,6 @@ using Perception.CommonApi.APIWrapper.Helpers;
 using Hbm.Api.Common.Entities;
 using Perception.Win32.Helpers;
 using Perception.Win32;
-using Perception.CommonApi.APIWrapper.Interfaces.TimeSources;
 using Perception.Driver.CommonAPI.Enums;
 
 namespace Perception.CommonApi.APIWrapper
@@ -487,6 +486,18 @@ namespace Perception.CommonApi.APIWrapper
             return ret;
         }
 
+        /// <summary>
+        /// Sends the channel's sensor settings to the device with the rest of its connector.
+        /// </summary>
+        public void AssignSensor(IChannel channelToAssign)
+        {
+            List<Hbm.Api.Common.Entities.Problems.Problem> problems;
+            Hbm.Api.Common.Entities.Channels.Channel channel = (channelToAssign as WChannel).apiChannel;
+            m_device.AssignConnector(m_device.Connectors.Find(c => c.Channels.Contains(channel)), out problems);
+            Logger.LogAPICall("CALL: Device.AssignConnector() = ", channel.Name);
+            Logger.LogProblems(problems);
+        }
+
         public bool AssignConnector(IConnector connectorToAssign)
         {
             List<Hbm.Api.Common.Entities.Problems.Problem> problems = new List<Hbm.Api.Common.Entities.Problems.Problem>();
@@ -524,7 +535,7 @@ namespace Perception.CommonApi.APIWrapper
         /// </summary>
         public EConnectorConnectedValueType getConnectorConnectedStatus(IConnector connector)
         {
-            return EConnectorConnectedValueType.eUndefined;
+            return EConnectorConnectedValueType.NotSupported;
         }
 
         public EChannelConnectedValueType getChannelConnectedStatus(IChannel channel)

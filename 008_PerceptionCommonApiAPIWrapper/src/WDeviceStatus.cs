@@ -33,7 +33,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (status.StatusType == StatusType.ChannelOverflow)
                 {
-                    return (status as ChannelOverflowStatus).Value;
+                    return (EChannelOverflowValueType)(status as ChannelOverflowStatus).Value;
                 }
             }
             return (EChannelOverflowValueType)( -1);
@@ -57,7 +57,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (status.StatusType == StatusType.ChannelConnected)
                 {
-                    return (status as ChannelConnectedStatus).Value;
+                    return (EChannelConnectedValueType)(status as ChannelConnectedStatus).Value;
                 }
             }
             return (EChannelConnectedValueType)(-1);
@@ -74,7 +74,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (status.StatusType == StatusType.ConnectorParamBusy)
                 {
-                    return (status as ConnectorParamBusyStatus).Value;
+                    return (EConnectorParamBusyValueType)(status as ConnectorParamBusyStatus).Value;
                 }
             }
             return (EConnectorParamBusyValueType)(-1);
@@ -90,7 +90,7 @@ namespace Perception.CommonApi.APIWrapper
             {
                 if (status.StatusType == StatusType.ChannelTeds)
                 {
-                    return (status as ChannelTedsStatus).Value;
+                    return (ETedsValidationValueType)(status as ChannelTedsStatus).Value;
                 }
             }
             return (ETedsValidationValueType)(-1);

@@ -1,5 +1,4 @@
 using Hbm.Api.Common.Entities;
-using Hbm.Api.Common.Entities.Measurement;
 using Perception.CommonApi.APIWrapper.Helpers;
 using Perception.CommonApi.APIWrapper.Interfaces;
 using Perception.CommonApi.APIWrapper.Interfaces.GenericInterfaces;

@@ -1,5 +1,4 @@
 using Hbm.Api.Common.Entities;
-using Hbm.Api.Common.Entities.Measurement;
 using Hbm.Api.Common.Enums;
 using Perception.CommonApi.APIWrapper.Helpers;
 using Perception.CommonApi.APIWrapper.Interfaces;

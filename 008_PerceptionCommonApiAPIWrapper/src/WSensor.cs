@@ -1,12 +1,6 @@
 using Hbm.Api.Common.Enums;
 using Hbm.Api.SensorDB;
 using Hbm.Api.SensorDB.Entities;
-using Hbm.Api.SensorDB.Entities.Calibrations;
-using Hbm.Api.SensorDB.Entities.CalibrationValues;
-using Hbm.Api.SensorDB.Entities.Comments;
-using Hbm.Api.SensorDB.Entities.Documents;
-using Hbm.Api.SensorDB.Entities.Manufacturers;
-using Hbm.Api.SensorDB.Entities.Properties;
 using Hbm.Api.SensorDB.Entities.Sensors;
 using Perception.CommonApi.APIWrapper;
 using Perception.CommonApi.APIWrapper.Helpers;
@@ -83,7 +77,15 @@ namespace Perception.CommonApi.APIWrapper
                         return ESensorType.CommonApi_END_UNKNOWN;
                     Hbm.Api.SensorDB.Enums.SensorType sensorType = m_Sensor.SensorType;
                     Logger.LogAPICall("GET: Sensor.SensorType = ", sensorType);
-                    return sensorType;
+                    return (ESensorType)sensorType;
+                }
+            }
+            set
+            {
+                using (APILockingHelper.Lock)
+                {
+                    m_Sensor.SensorType = (Hbm.Api.SensorDB.Enums.SensorType)value;
+                    Logger.LogAPICall("SET: Sensor.SensorType = ", value);
                 }
             }
         }
@@ -129,6 +131,14 @@ namespace Perception.CommonApi.APIWrapper
                     var value = m_Sensor.UniqueName;
                     Logger.LogAPICall("GET: Sensor.UniqueName = ", value);
                     return value;
+                }
+            }
+            set
+            {
+                using (APILockingHelper.Lock)
+                {
+                    m_Sensor.UniqueName = value;
+                    Logger.LogAPICall("SET: Sensor.UniqueName = ", value);
                 }
             }
         }

@@ -33,11 +33,11 @@ namespace Perception.CommonApi.APIWrapper
         {
             using (var apiLock = APILockingHelper.Lock)
             {
-                // The first state decides for every sample. With exactly one state, every index
-                // returns that state's validity.
+                // Each sample has its own state. With exactly one state, every index returns that
+                // state's validity.
                 if (n < m_States.Length || m_States.Length == 1)
                 {
-                    return (int)m_States[0] == (int)MeasurementValueState.Valid;
+                    return (int)m_States[m_States.Length == 1 ? 0 : n] == (int)MeasurementValueState.Valid;
                 }
                 return false;
             }

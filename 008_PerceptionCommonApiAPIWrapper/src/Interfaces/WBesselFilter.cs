@@ -17,7 +17,7 @@ namespace Perception.CommonApi.APIWrapper.Interfaces
         public WBesselFilter(decimal freq)
         {
             apiFilter = new Hbm.Api.Common.Entities.Filters.BesselFilter();
-            m_Type = FilterTypes.filtLowpass;
+            m_Type = FilterTypes.LOWPASS;
             m_Characteristic = LowpassFilterCharacteristic.Bessel;
             setDefaultFilterFrequency(freq);
         }

@@ -17,7 +17,7 @@ namespace Perception.CommonApi.APIWrapper.Interfaces
         public WButterworthFilter(decimal freq)
         {
             apiFilter = new Hbm.Api.Common.Entities.Filters.ButterworthFilter();
-            m_Type = FilterTypes.filtLowpass;
+            m_Type = FilterTypes.LOWPASS;
             m_Characteristic = LowpassFilterCharacteristic.Butterworth;
             setDefaultFilterFrequency(freq);
         }

@@ -14,7 +14,7 @@ namespace Perception.CommonApi.APIWrapper.Interfaces
         public WButterworthFirFilter(decimal freq)
         {
             apiFilter = new Hbm.Api.Common.Entities.Filters.ButterworthFirFilter();
-            m_Type = FilterTypes.filtLowpass;
+            m_Type = FilterTypes.LOWPASS;
             m_Characteristic = LowpassFilterCharacteristic.ButterworthFir;
             setDefaultFilterFrequency(freq);
         }

@@ -14,8 +14,8 @@ namespace Perception.CommonApi.APIWrapper.Interfaces
         public WHighpassFilter(decimal freq)
         {
             apiFilter = new Hbm.Api.Common.Entities.Filters.HighpassFilter();
-            m_Type = FilterTypes.filtHighpass;
-            m_Characteristic = LowpassFilterCharacteristic.Defaul;
+            m_Type = FilterTypes.HIGHPASS;
+            m_Characteristic = LowpassFilterCharacteristic.No;
             setDefaultFilterFrequency(freq);
         }
     }

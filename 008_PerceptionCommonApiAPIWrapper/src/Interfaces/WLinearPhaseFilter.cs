@@ -13,7 +13,7 @@ namespace Perception.CommonApi.APIWrapper.Interfaces
         public WLinearPhaseFilter(decimal freq)
         {
             apiFilter = new Hbm.Api.Common.Entities.Filters.LinearPhaseFilter();
-            m_Type = FilterTypes.filtLowpass;
+            m_Type = FilterTypes.LOWPASS;
             m_Characteristic = LowpassFilterCharacteristic.LinearPhase;
             setDefaultFilterFrequency(freq);
         }

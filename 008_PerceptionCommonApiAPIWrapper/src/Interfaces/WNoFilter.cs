@@ -13,8 +13,8 @@ namespace Perception.CommonApi.APIWrapper.Interfaces
         public WNoFilter()
         {
             apiFilter = new Hbm.Api.Common.Entities.Filters.NoFilter();
-            m_Type = FilterTypes.filtNone;
-            m_Characteristic = LowpassFilterCharacteristic.Defaul;
+            m_Type = FilterTypes.OFF;
+            m_Characteristic = LowpassFilterCharacteristic.No;
         }
     }
 }

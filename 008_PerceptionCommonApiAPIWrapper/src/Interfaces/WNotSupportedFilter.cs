@@ -10,8 +10,8 @@ namespace Perception.CommonApi.APIWrapper.Interfaces
         public WNotSupportedFilter()
         {
             apiFilter = new Hbm.Api.Common.Entities.Filters.NotSupportedFilter();
-            m_Type = FilterTypes.filtInvalid;
-            m_Characteristic = LowpassFilterCharacteristic.Defaul;
+            m_Type = FilterTypes.UNKNOWN;
+            m_Characteristic = LowpassFilterCharacteristic.No;
         }
     }
 }

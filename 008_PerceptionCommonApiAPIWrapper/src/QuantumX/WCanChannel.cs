@@ -4,6 +4,9 @@ using Hbm.Api.Common.Entities.Signals;
 using Perception.CommonApi.APIWrapper.Interfaces;
 using Hbm.Api.SensorDB.Entities.Sensors;
 using Perception.Win32.Helpers;
+using Perception.CommonApi.APIWrapper.Helpers;
+using Hbm.Api.Common.Entities.Problems;
+using System.Collections.Generic;
 
 namespace Perception.CommonApi.APIWrapper.QuantumX
 {
@@ -53,6 +56,29 @@ namespace Perception.CommonApi.APIWrapper.QuantumX
         /// <summary>
         /// For CAN channels, Enabled follows IsActivated.
         /// </summary>
+        public bool IsActivated
+        {
+            get
+            {
+                using (var apiLock = APILockingHelper.Lock)
+                {
+                    bool value = (apiChannel as CanInChannel).IsActivated;
+                    Logger.LogAPICall("GET: CanInChannel.IsActivated = ", value);
+                    return value;
+                }
+            }
+            set
+            {
+                using (var apiLock = APILockingHelper.Lock)
+                {
+                    List<Problem> problems;
+                    _device.SetCanChannelActivation(new List<Channel> { apiChannel }, value, out problems);
+                    Logger.LogAPICall("CALL: Device.SetCanChannelActivation() = ", value, 1);
+                    Logger.LogProblems(problems);
+                }
+            }
+        }
+
         public override bool Enabled
         {
             get

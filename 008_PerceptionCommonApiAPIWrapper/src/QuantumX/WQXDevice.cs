@@ -147,6 +147,42 @@ namespace Perception.CommonApi.APIWrapper.QuantumX
             }
         }
 
+        /// <summary>
+        /// Flashes the LED of the whole device.
+        /// </summary>
+        public bool FlashLed(ELedFlashMode mode)
+        {
+            using (var apiLock = APILockingHelper.Lock)
+            {
+                List<Problem> problems;
+                bool ret = m_device.FlashLed((Hbm.Api.Common.Enums.LedFlashMode)mode, out problems);
+                Logger.LogAPICall("CALL: Device.FlashLed() = ", mode);
+                Logger.LogProblems(problems);
+                return ret;
+            }
+        }
+
+        /// <summary>
+        /// The device flashes its LEDs as a whole, so a connector's LED flashes with the device's.
+        /// </summary>
+        public bool FlashLed(ELedFlashMode mode, IConnector connector)
+        {
+            return FlashLed(mode);
+        }
+
+        /// <summary>
+        /// The device takes the new domain when it restarts.
+        /// </summary>
+        public bool SetDataRateDomainType(EDataRateDomainType dataRateDomain)
+        {
+            using (var apiLock = APILockingHelper.Lock)
+            {
+                m_device.DataRateDomain = (Hbm.Api.Common.Enums.DataRateDomainType)dataRateDomain;
+                Logger.LogAPICall("SET: Device.DataRateDomain = ", dataRateDomain);
+                return true;
+            }
+        }
+
         public string HardwareVersion
         {
             get

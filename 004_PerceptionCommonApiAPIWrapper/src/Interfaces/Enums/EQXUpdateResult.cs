@@ -8,6 +8,7 @@ namespace Perception.CommonApi.APIWrapper.Interfaces.Enums
     {
         HBM_UPDATE_SUCCESS = 0,		//!< success
         HBM_UPDATE_ERROR = -1,		//!< undefined error
+        HBM_UPDATE_GETPORT_FAILED = -2,	//!< no port of the device's update service
         /// <summary>
         /// Value -2 is unused; do not assume codes are contiguous.
         /// </summary>
