@@ -138,8 +138,8 @@ namespace Perception
 
             BELROFENSkin.Init();
 
-            //Initialize WPF for Win Forms; the lambda is compiled only when it runs, so where the runtime has no WPF (Mono) the start goes on without it
-            try { new Action(() => WpfInFormsHelper.EnableWpfInFormsApp())(); } catch (Exception ex) when (ex is BadImageFormatException || ex is TypeLoadException) { }
+            //Initialize WPF for Win Forms
+            WpfInFormsHelper.EnableWpfInFormsApp();
 
             Program mainForm = new Program();
             mainForm.RealMain(args);
