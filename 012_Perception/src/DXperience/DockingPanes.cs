@@ -20,9 +20,6 @@ using Perception.Acquisition;
 using Perception.Controls.Disk_Performance;
 using Perception.Controls.Interfaces;
 using Perception.DXperience.UserControls;
-using Perception.NavigatorTrees.Nav;
-using Perception.NavigatorTrees.Recording;
-using Perception.NavigatorTrees.Problems;
 
 namespace Perception.DXperience
 {
