@@ -567,7 +567,7 @@ namespace Perception
                 percLib32.PERC_ASSERT_FAILURE_EXCEPTION(e);
                 string sMessage = string.Format(Resources.IDS_PATH_OR_FILE_INVALID, strFileName);
                 string sText = this.Text;
-                PerceptionMessageBox.Show(this, sMessage, sText, PerceptionMessageBoxButtons.Ok, PerceptionMessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
+                PerceptionMessageBox.Show(this, sMessage, sText, PerceptionMessageBoxButtons.OK, PerceptionMessageBoxIcon.Error, System.Windows.Forms.MessageBoxDefaultButton.Button1);
                 return false;
             }
 

@@ -316,7 +316,7 @@ namespace Perception.RTFormulaDatabase
         {
             // While a deferred update is running, connections are ignored here; the end-of-defer
             // handler then picks up all mainframes at once.
-            if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.NONE)
+            if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.None)
             {
                 //-- define beginning and end for adding devices in UpdatePerformanceManager!
                 return;

@@ -1279,10 +1279,10 @@ namespace Perception.PowerWizard
         case DragDropEffects.None:
           // Only None and Move have custom cursors. Any other effect falls back to the default
           // cursors below.
-          cursor = SharedCursors.GetCursor(PerceptionCursor.cdd_NoBuild_default);
+          cursor = SharedCursors.GetCursor(PerceptionCursor.DragNone);
           break;
         case DragDropEffects.Move:
-          cursor = SharedCursors.GetCursor(PerceptionCursor.cdd_Move_default);
+          cursor = SharedCursors.GetCursor(PerceptionCursor.DragMove);
           break;
       }
 

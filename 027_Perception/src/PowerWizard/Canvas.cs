@@ -1,5 +1,5 @@
 using Perception.Common;
-using Perception.Common.ExtensionMethods.UI;
+using Perception.Common.ExtensionMethods;
 using Perception.Controls;
 using Perception.Core.Extensions;
 using Perception.PowerWizard.Data;

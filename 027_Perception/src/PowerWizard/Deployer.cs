@@ -51,7 +51,7 @@ namespace Perception.PowerWizard
     {
       // Nested batches end one by one; only the outermost end, when no action remains current, may
       // release the deferred request.
-      if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.NoAction)
+      if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.None)
         return;
 
       // A batch that ends without a setup set has nothing to deploy, so any pending request stays
@@ -112,7 +112,7 @@ namespace Perception.PowerWizard
 
       // A batch in the update manager also suppresses the event;
       // UpdatePerformanceManager_EndDeferUpdates picks the flag up when the batch ends.
-      if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.NoAction)
+      if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.None)
       {
         _notificationSupressed = true;
         return;

@@ -104,10 +104,10 @@ namespace Perception.UserKeys.Usercontrols
       switch (effect)
       {
         case DragDropEffects.Move:
-          cursor = SharedCursors.GetCursor(PerceptionCursor.Move);
+          cursor = SharedCursors.GetCursor(PerceptionCursor.DragMove);
           break;
         case DragDropEffects.None:
-          cursor = SharedCursors.GetCursor(PerceptionCursor.Cancel);
+          cursor = SharedCursors.GetCursor(PerceptionCursor.DragNone);
           break;
       }
 
