@@ -126,7 +126,7 @@ namespace Perception.Dialogs
             {
                 if (IsHandleCreated && !IsDisposed)
                 {
-                    BeginInvoke(new MethodInvoker(Close));
+                    BeginInvoke(new EventHandler(Timer_Tick), this, EventArgs.Empty);
                 }
             }
             catch (InvalidOperationException)
