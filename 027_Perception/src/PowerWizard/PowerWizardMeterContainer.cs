@@ -647,7 +647,7 @@ namespace Perception.PowerWizard
                         {
                             SetColumnSpan(ctlPW, ColumnCount);
                         }
-                        pwmb.AutoSizeBehaviour = DigitalMeter.AutoSizeBehaviourStyle.NONE;
+                        pwmb.AutoSizeBehaviour = DigitalMeter.AutoSizeBehaviourStyle.None;
                     }
                 }
             }

@@ -716,11 +716,11 @@ namespace Perception.PowerWizard
         private RadioButton XFixed_RadioButton;
         private RadioButton XAuto_RadioButton;
         private Label label2;
-        private ComboBox_AutoDropDownWidth_RightAlligned cmbX;
+        private ComboBox_AutoDropDownWidth_RightAligned cmbX;
         private Label lblX;
         private TableLayoutPanel tlpY;
         private Label label11;
-        private ComboBox_AutoDropDownWidth_RightAlligned cmbY;
+        private ComboBox_AutoDropDownWidth_RightAligned cmbY;
         private Label lblY;
         private TransparentLinedLabel llYaxis;
         private Label label13;
@@ -731,7 +731,7 @@ namespace Perception.PowerWizard
         private RadioButton YAuto_RadioButton;
         private TableLayoutPanel tlpZ;
         private Label label4;
-        private ComboBox_AutoDropDownWidth_RightAlligned cmbZ;
+        private ComboBox_AutoDropDownWidth_RightAligned cmbZ;
         private Label lblZ;
         private TransparentLinedLabel llZaxis;
         private Label label6;
@@ -762,7 +762,7 @@ namespace Perception.PowerWizard
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.tlpX = new System.Windows.Forms.TableLayoutPanel();
             this.label2 = new System.Windows.Forms.Label();
-            this.cmbX = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth_RightAlligned();
+            this.cmbX = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth_RightAligned();
             this.lblX = new System.Windows.Forms.Label();
             this.tllXaxis = new Perception.Controls.Extended_Controls.TransparentLinedLabel();
             this.label1 = new System.Windows.Forms.Label();
@@ -773,7 +773,7 @@ namespace Perception.PowerWizard
             this.XAuto_RadioButton = new System.Windows.Forms.RadioButton();
             this.tlpY = new System.Windows.Forms.TableLayoutPanel();
             this.label11 = new System.Windows.Forms.Label();
-            this.cmbY = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth_RightAlligned();
+            this.cmbY = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth_RightAligned();
             this.lblY = new System.Windows.Forms.Label();
             this.llYaxis = new Perception.Controls.Extended_Controls.TransparentLinedLabel();
             this.label13 = new System.Windows.Forms.Label();
@@ -786,7 +786,7 @@ namespace Perception.PowerWizard
             this.HeightLinesNumericUpDown = new System.Windows.Forms.NumericUpDown();
             this.isolineIntervalLabel = new System.Windows.Forms.Label();
             this.label4 = new System.Windows.Forms.Label();
-            this.cmbZ = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth_RightAlligned();
+            this.cmbZ = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth_RightAligned();
             this.lblZ = new System.Windows.Forms.Label();
             this.llZaxis = new Perception.Controls.Extended_Controls.TransparentLinedLabel();
             this.label6 = new System.Windows.Forms.Label();
