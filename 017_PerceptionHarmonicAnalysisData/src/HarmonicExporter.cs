@@ -150,14 +150,13 @@ namespace Perception.HarmonicAnalysis.Data
                     strOrders.Append(SEP + OrderUnits + " (" + data.Units + ")");
 
                     //Write all the orders
-                    var nEntries = Math.Min(data.Orders.Count, nOrds);
+                    var nEntries = Math.Max(0, Math.Min(data.Orders.Count - startOrd, nOrds));
                     // The row index restarts for each trace so every trace adds exactly one cell
                     // to each order row.
                     n = 0;
                     for (int i = startOrd; i < nEntries + startOrd; i++)
                     {
-                        // The orders list is indexed from the start order, so this requires it to
-                        // hold at least nEntries plus startOrd entries.
+                        // The orders list is indexed by order number, from the start order on.
                         var ord = data.Orders[i];
                         orderEntries[n++].Append(SEP + ord.Amplitude.ToString(CultureInfo.InvariantCulture));
                     }

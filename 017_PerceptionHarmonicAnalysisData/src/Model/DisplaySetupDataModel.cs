@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Windows;
 using System.Windows.Media;
 
-using Perception.Core.FormsAndWpf;
 using Perception.Core.Serialization;
 using Perception.HarmonicAnalysis.Data.Interfaces;
 using Perception.Win32;
@@ -573,6 +572,23 @@ namespace Perception.HarmonicAnalysis.Data.Model
         {
         percLib32.PERC_ASSERT_FAILURE_EXCEPTION(e);
         }
+      }
+
+    /// <summary>
+    /// Follows the layout of the linked display (null: none): its layout events resync the chart
+    /// colours, which are taken over at once.
+    /// </summary>
+    private void SyncLinkedDisplay(TimeDisplayLib.ITimeDisplay linkedDisplay)
+      {
+      if (this._linkedDisplayLayout != null)
+        this._linkedDisplayLayout.Changed -= this._linkedDisplayLayout_Changed;
+
+      this._linkedDisplayLayout = linkedDisplay?.Layout;
+      if (this._linkedDisplayLayout == null)
+        return;
+
+      this._linkedDisplayLayout.Changed += this._linkedDisplayLayout_Changed;
+      this.SyncLinkedDisplayProperties(this._linkedDisplayLayout);
       }
 
     /// <summary>

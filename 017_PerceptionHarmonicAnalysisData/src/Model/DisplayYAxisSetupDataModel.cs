@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 namespace Perception.HarmonicAnalysis.Data.Model
 {
-    internal class DisplayYAxisSetupDataModel : Core.Property.PropertyChanged, IHADisplayYAxisSetup
+    internal class DisplayYAxisSetupDataModel : Core.Property.PropertyChanged, IHADisplayYAxisSetup, ISerializable
     {
         /// <summary>
         /// The default style is logarithmic with a fixed bottom of 0; the log clamp in

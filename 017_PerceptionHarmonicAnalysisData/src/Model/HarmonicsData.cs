@@ -34,6 +34,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
 		#region HarmonicsData private data
 
 		private BufferCast _blob;
+		private readonly byte[] _bytes;
 
 		#endregion HarmonicsData private data
 
@@ -61,6 +62,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
 		public HarmonicsData(byte[] blob)
 		{
 			_blob = new BufferCast(blob);
+			_bytes = blob;
 			Time = _blob.DoubleBuffer[offsetToTime];
 		
 			// A size mismatch or misaligned offset is only logged; decoding carries on with the
@@ -190,8 +192,8 @@ namespace Perception.HarmonicAnalysis.Data.Model
 				if (NumberOfFrequencyComponents > 0)
 				{
 					// Buffer.BlockCopy offsets are in bytes, so OffsetToData is used as a byte
-					// offset into the double array.
-					Buffer.BlockCopy(_blob.DoubleBuffer, OffsetToData, realValues, 0, NumberOfFrequencyComponents * 8);
+					// offset into the blob.
+					Buffer.BlockCopy(_bytes, OffsetToData, realValues, 0, NumberOfFrequencyComponents * 8);
 				}
 
 				return realValues;
@@ -207,7 +209,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
 				{
 					// Imaginary parts follow the real parts directly: N doubles later, i.e. N * 8
 					// bytes.
-					Buffer.BlockCopy(_blob.DoubleBuffer, OffsetToData + NumberOfFrequencyComponents * 8, imaginaryValues, 0, NumberOfFrequencyComponents * 8);
+					Buffer.BlockCopy(_bytes, OffsetToData + NumberOfFrequencyComponents * 8, imaginaryValues, 0, NumberOfFrequencyComponents * 8);
 				}
 
 				return imaginaryValues;

@@ -291,7 +291,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
 				if (value != null)
 				{
 					Subscription =
-						value.SubscribeMinMax(points: 1, initAt:0.1, filter:MonitorTriggerMode.No, updatePeriod:0, minimalDuration:10);
+						value.SubscribeMinMax(ResultCount: 1, TimePerBuffer: 0.1, TgMode: MonitorTriggerMode.No, TriggerPosition: 0, History: 10);
 				}
 				else
 				{

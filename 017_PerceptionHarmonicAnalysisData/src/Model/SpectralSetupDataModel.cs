@@ -2,14 +2,9 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using Perception.Core.Serialization;
-using Perception.Core.Interfaces;
-using PerceptionS = Perception.Core.Properties.Perception;
 using Perception.Core.Property;
-using Perception.Interfaces.DataLink.Data;
 using Perception.Core.Diagnostics;
-using Perception.DataSrc.Helper;
 using Perception.HarmonicAnalysis.Data.Model.Data;
-using PerceptionS2 = Perception.HarmonicAnalysis.Data.Properties.Perception;
 using Perception.HarmonicAnalysis.Data.Interfaces;
 using Perception.Serialization;
 

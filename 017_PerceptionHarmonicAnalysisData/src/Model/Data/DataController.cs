@@ -2,15 +2,12 @@ using Perception.DataSrc.Core.Interfaces;
 using Perception.Core.Binding;
 using Perception.Interfaces.DisplayLink;
 using Perception.DataSrc.Core;
-using Perception.DataSrc.Core.Data;
 using Perception.Core.Property;
 using Perception.HarmonicAnalysis.Data.Interfaces;
 using System.Collections.ObjectModel;
 using Perception.HarmonicAnalysis.Data.Data;
 using Perception.Interfaces.Data;
-using PerceptionS = Perception.Core.Properties.Perception;
 using System.Collections.Specialized;
-using Perception.Common.Interfaces;
 using System.ComponentModel;
 using Perception.Core.Extensions;
 

@@ -1214,7 +1214,7 @@ namespace Perception.HarmonicAnalysis.Data.ViewModel.Data
     {
       get
       {
-        if (_model.DisplaySetup.ControlAreaStyle == HAControlAreaStyle.None)
+        if (_model.DisplaySetup.ControlAreaStyle == HAControlAreaStyle.NoControls)
         {
           return Vis.Collapsed;
         }

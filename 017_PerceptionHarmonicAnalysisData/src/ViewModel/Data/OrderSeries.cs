@@ -1,6 +1,4 @@
 using Perception.Core.Binding;
-using Perception.Core.Callbacks;
-using Perception.Core.Interfaces;
 using Perception.Core.Property;
 using Perception.HarmonicAnalysis.Data.Interfaces;
 using System;
