@@ -768,7 +768,7 @@ namespace Perception
 		private void SecurityKey_KeyErrorOccured(object Sender, KeyError Error, int buildFile, int buildKey)
 		{
 			// No key Error then get out
-			if (Error == KeyError.None)
+			if (Error == KeyError.NoError)
 			{
 				return;
 			}

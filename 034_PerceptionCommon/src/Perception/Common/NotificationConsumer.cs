@@ -56,18 +56,18 @@ namespace Perception.Common
             }
             Close();
             Label popup = new Label();
-            popup.AutoSize = true;
-            popup.MaximumSize = new Size(Math.Max(200, form.ClientSize.Width / 3), 0);
             popup.Padding = new Padding(8);
             popup.BorderStyle = BorderStyle.FixedSingle;
             bool error = NotificationManager.Icon(notification.Type) != PerceptionMessageBoxIcon.Information;
             popup.BackColor = error ? ColorHelper.SELDAVIK_ALARM_YELLOW : ColorHelper.SELDAVIK_PASTEL_BLUE;
             popup.ForeColor = ColorHelper.SELDAVIK_DARK_BLUE;
             popup.Text = notification.Category + Environment.NewLine + notification.LocalMessage;
+            Size text = TextRenderer.MeasureText(popup.Text, popup.Font, new Size(Math.Max(200, form.ClientSize.Width / 3), 0), TextFormatFlags.WordBreak);
+            popup.Size = new Size(text.Width + 20, text.Height + 20);
             popup.Click += (sender, e) => Close();
             form.Controls.Add(popup);
             Point anchorOnForm = form.PointToClient(anchor.Parent == null ? anchor.Location : anchor.Parent.PointToScreen(anchor.Location));
-            Size size = popup.PreferredSize;
+            Size size = popup.Size;
             int top = s_Alignment == NotifierVerticalAlignment.Top
                 ? anchorOnForm.Y - size.Height - VerticalOffset
                 : anchorOnForm.Y + anchor.Height + VerticalOffset;

@@ -45,7 +45,8 @@ namespace Perception.Common
             NewCalibrationReceived = 1L << 23,
             CalibrationPointsDownloaded = 1L << 24,
             AlarmValueChanged = 1L << 25,
-            Busy = 1L << 26,
+            Experiment = 1L << 26,
+            Busy = 1L << 27,
 
             /// <summary>
             /// Set in every action that refreshes the mainframes' information.

@@ -26,16 +26,6 @@ namespace Perception.DXperience
             get { return Color.White; }
         }
 
-        internal static Color FormBackground
-        {
-            get { return SystemColors.Control; }
-        }
-
-        internal static Color FormForeground
-        {
-            get { return SystemColors.ControlText; }
-        }
-
         public static void Init()
         {
             SelectedSkin = SkinName;

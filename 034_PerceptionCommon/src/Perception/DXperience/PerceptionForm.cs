@@ -1,12 +1,10 @@
 namespace Perception.DXperience
 {
-    using System.Drawing;
     using System.Windows.Forms;
     using Perception.Common;
 
     /// <summary>
-    /// The base form of the program's windows and dialogs: the program's icon, font scaling and the
-    /// colours of the selected skin.
+    /// The base form of the program's windows and dialogs: the program's icon and font scaling.
     /// </summary>
     public class PerceptionForm : Form
     {
@@ -14,8 +12,6 @@ namespace Perception.DXperience
         {
             AutoScaleMode = AutoScaleMode.Font;
             Icon = StandardIcons.Perception;
-            BackColor = BELROFENSkin.FormBackground;
-            ForeColor = BELROFENSkin.FormForeground;
         }
     }
 }
