@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using Perception.Controls;
 using Perception.Components;
 using DevExpress.XtraBars;
-using Perception.Operators;
 
 namespace Perception.UserKeys
 {

@@ -4,6 +4,7 @@ using System.Xml;
 using Perception.WavCalc;
 using Perception.Common;
 using Perception.XmlTools;
+using Perception.UserKeys.Commands;
 
 namespace Perception.UserKeys
 {

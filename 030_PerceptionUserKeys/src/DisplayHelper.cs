@@ -1,9 +1,7 @@
-using ColorMapLib;
 using DataSrcManager;
 using Perception.Common;
 using Perception.Components;
 using Perception.Win32;
-using PredefReviewProc;
 using RecordingInterface;
 using System;
 using System.Collections.Generic;

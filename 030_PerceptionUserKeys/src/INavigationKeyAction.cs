@@ -1,5 +1,4 @@
 using Perception.Components;
-using Perception.VariableControl;
 
 namespace Perception.UserKeys
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using DevExpress.XtraBars;
 using Perception.Components;
-using Perception.VariableControl;
 
 using Perception.UserVariables;
 

@@ -476,7 +476,8 @@ namespace Perception.UserKeys
                     iRet = DisplayHelper.DoAction(m_ActiveDisplay, ActionType.kGoToPreviousVoiceMark);
             }
 
-            KeyActionInfo.ActionResult = (NavigationKeyActionResultType)iRet;
+            // The display's results carry the navigation codes; an action it does not know is a failure.
+            KeyActionInfo.ActionResult = iRet == ActionResultType.kInvalidAction ? NavigationKeyActionResultType.Failed : (NavigationKeyActionResultType)iRet;
         }
         private double DoFindMarker(WavFindDirection FindDirection, double dCursorTime, NavigationKeyActionInfo KeyActionInfo)
         {
@@ -846,8 +847,8 @@ namespace Perception.UserKeys
             var dNewYPos1 = (Y1 - dMax) / (dMin - dMax);
             var dNewYPos2 = (Y2 - dMax) / (dMin - dMax);
 
-            dNewYPos1 = (dTop - dBottom) * dNewYPos1 + dBottom;
-            dNewYPos2 = (dTop - dBottom) * dNewYPos2 + dBottom;
+            dNewYPos1 = (dBottom - dTop) * dNewYPos1 + dTop;
+            dNewYPos2 = (dBottom - dTop) * dNewYPos2 + dTop;
 
             m_Layout.SlopeCursors[nCursor].SetLocation(X1, dNewYPos1, X2, dNewYPos2);
         }

@@ -29,14 +29,14 @@ namespace Perception.UserKeys
 
         // Handle saving/loading a display component
 
-        public static void AddDisplayToXmlDoc(string DisplayNodeName, Display aDisplay, XmlDocument xmlDoc, XmlNode node) {
+        public static XmlNode AddDisplayToXmlDoc(string DisplayNodeName, Display aDisplay, XmlDocument xmlDoc, XmlNode node) {
             // The component's XML becomes the inner XML of a new element, so it must be
             // well-formed or the InnerXml assignment throws.
             XmlNode displayNode = xmlDoc.CreateNode(XmlNodeType.Element, DisplayNodeName, "");
             string strDisplayXml;
             SaveDisplayCmpToXMLString(aDisplay, out strDisplayXml);
             displayNode.InnerXml = strDisplayXml;
-            node.AppendChild(displayNode);
+            return node.AppendChild(displayNode);
         }
 
         /// <summary>

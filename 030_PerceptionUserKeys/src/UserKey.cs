@@ -288,7 +288,7 @@ namespace Perception.UserKeys
 								// Found identical script, take found script and dispose loaded script
 								if (string.Compare(m_LoadedScript.Name, script.Name) == 0)
 								{
-									m_ScriptAction = m_LoadedScript;
+									m_ScriptAction = script;
 									m_LoadedScript = null;
 									m_LoadedScriptName = string.Empty;
 									return;

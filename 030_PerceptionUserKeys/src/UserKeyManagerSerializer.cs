@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using Perception.Common;
-using Perception.Common.Logging;
-using Perception.Core.Localization;
 using Perception.WavCalc;
 using Perception.XmlTools;
 

@@ -6,7 +6,6 @@ using Perception.Common;
 using Perception.Controls.Search;
 using Perception.DXperience;
 using Perception.Interfaces;
-using Perception.Interops;
 using Perception.UserKeys.Usercontrols;
 
 namespace Perception.UserKeys.Scripting
@@ -18,9 +17,12 @@ namespace Perception.UserKeys.Scripting
     /// </summary>
     internal class ConditionalScriptActionPropertiesForm : PerceptionForm
     {
+        private readonly IConfigurableContext m_Context;
+
         public ConditionalScriptActionPropertiesForm(string actionName, IConfigurableContext context)
         {
             InitializeComponent();
+            m_Context = context;
  
             Text = string.Format(Properties.Resources.IDS_CONFIGURE_SCRIPTACTION_CAPTION, actionName);
 
@@ -206,7 +208,7 @@ namespace Perception.UserKeys.Scripting
             {
                 // The labels are refreshed only when the dialog was not cancelled, since help text
                 // can depend on the settings (DelayAction shows its delay).
-                if (UserKeyGroupSetupForm.SetupDialog(configurable, this) != DialogResult.Cancel)
+                if (UserKeyGroupSetupForm.SetupDialog(configurable, this, m_Context) != DialogResult.Cancel)
                 {
                     SetScriptActionInfo(scriptAction, searchControl, configure, label);
                 }

@@ -23,7 +23,7 @@ namespace Perception.UserKeys.Scripting
     public GoToPrevLevelCrossingScriptAction()
     {
       // These defaults match the fallbacks used by the deserialization constructor.
-      LevelCrossingType = CrossingType.Up;
+      LevelCrossingType = CrossingType.CROSSINGTYPE_POSITIVE_UP;
       LevelCrossingLevel = "0";
     }
 
@@ -31,7 +31,7 @@ namespace Perception.UserKeys.Scripting
     public GoToPrevLevelCrossingScriptAction(SerializationInfo info, StreamingContext context)
     {
       // Get value, use default if key is not included in info
-      CrossingType defaultVal = CrossingType.Up;
+      CrossingType defaultVal = CrossingType.CROSSINGTYPE_POSITIVE_UP;
       LevelCrossingType = Perception.Tools.GetValue(info, LEVEL_CROSSING_TYPE_KEY, defaultVal);
 
       string defaultValLvl = "0";

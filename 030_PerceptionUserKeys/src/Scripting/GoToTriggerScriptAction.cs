@@ -356,9 +356,9 @@ namespace Perception.UserKeys.Scripting
             nai.Xposition = XPosition;
             nai.CenterDisplayOnCursor = bCenterDisplayAtCursor;
             navigator.DoKeyAction(nai);
-            // Only PERC_PASSED counts as success. DoKeyAction reports its result through the info
+            // Only OK counts as success. DoKeyAction reports its result through the info
             // object, not a return value.
-            if (nai.ActionResult != percErrorCode.PERC_PASSED)
+            if (nai.ActionResult != NavigationKeyActionResultType.OK)
             {
                 return false;
             }

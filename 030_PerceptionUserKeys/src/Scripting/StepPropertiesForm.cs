@@ -2,7 +2,6 @@ namespace Perception.UserKeys.Scripting
 {
     using RecordingInterface;
     using Perception.UserKeys.Properties;
-    using Perception.DataAccess;
 
     using DXperience;
 

@@ -101,7 +101,7 @@ namespace Perception.UserKeys.Scripting
             }
             // otherwise the message needs to be logged here.
             else
-                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
+                PercLib32.PERC_ASSERT(false, message, PercLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             return actionResult;
         }
@@ -134,11 +134,9 @@ namespace Perception.UserKeys.Scripting
             }
 
             // The condition is checked first and short-circuits, so the counter only advances
-            // while the condition holds. With the postfix increment and <=, the macro can run up
-            // to MaxLoops + 1 times: for MaxLoops 2, the counter values 0, 1 and 2 each pass. The
-            // macro's result is not checked, so the loop ends only when the condition fails or the
-            // limit is reached.
-            while( EvaluationIsTrue() && nLoopCounter++ <= m_nMaxLoops )
+            // while the condition holds; the macro runs at most MaxLoops times. The macro's result
+            // is not checked, so the loop ends only when the condition fails or the limit is reached.
+            while( EvaluationIsTrue() && nLoopCounter++ < m_nMaxLoops )
             {
                 pTrueMacro.RunAction(context);
             }

@@ -4,6 +4,7 @@ using Perception.Common.Helpers;
 using Perception.Interfaces;
 using Perception.UserKeys.Properties;
 using Perception.UserKeys.Usercontrols;
+using Perception.Win32;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -3,13 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using Perception.Common;
-using Perception.Controls.Display;
 using Perception.Core.Conversion;
 using Perception.Interfaces;
 using Perception.UserKeys;
 using Perception.Win32;
 using Perception.Common.Helpers;
-using Perception.Controls.Display.NewAxBinding;
 using IDisplay = Perception.Components.IDisplay;
 
 namespace Perception.UserKeys.Usercontrols {

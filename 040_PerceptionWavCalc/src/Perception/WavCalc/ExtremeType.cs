@@ -1,0 +1,8 @@
+namespace Perception.WavCalc
+{
+    public enum ExtremeType
+    {
+        kLocalMaximum = 0,
+        kLocalMinimum = 1,
+    }
+}
