@@ -43,12 +43,14 @@ namespace Perception.Controls.Disk_Performance
                 {
                     m_Group.StorageActiveChanged -= Group_StorageActiveChanged;
                     m_Group.TimebaseSettingsChanged -= Group_TimebaseSettingsChanged;
+                    m_Group.AcquisitionStateChanged -= Group_AcquisitionStateChanged;
                 }
                 m_Group = value;
                 if (m_Group != null)
                 {
                     m_Group.StorageActiveChanged += Group_StorageActiveChanged;
                     m_Group.TimebaseSettingsChanged += Group_TimebaseSettingsChanged;
+                    m_Group.AcquisitionStateChanged += Group_AcquisitionStateChanged;
                 }
                 m_Keys.Group = value;
                 m_Disk.SetGroup(value);
@@ -64,6 +66,11 @@ namespace Perception.Controls.Disk_Performance
         }
 
         private void Group_StorageActiveChanged(object sender, bool newVal)
+        {
+            ShowInfoOnUI();
+        }
+
+        private void Group_AcquisitionStateChanged(object sender, int running, int oneShot, int stopping, int paused, int idle)
         {
             ShowInfoOnUI();
         }

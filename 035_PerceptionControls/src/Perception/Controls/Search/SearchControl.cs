@@ -22,7 +22,6 @@ namespace Perception.Controls.Search
         private readonly CUEBannerTextBox m_TextBox = new CUEBannerTextBox();
         private readonly Button m_DropDownButton = new Button();
         private readonly ListBox m_List = new ListBox();
-        private readonly ToolStripDropDown m_Popup = new ToolStripDropDown();
         private ISearchControlInfoProvider m_Provider;
         private bool m_SettingText;
         private char m_CategorySeperator = '\0';
@@ -49,14 +48,10 @@ namespace Perception.Controls.Search
             m_List.DrawItem += List_DrawItem;
             m_List.SelectedIndexChanged += List_SelectedIndexChanged;
             m_List.MouseClick += (s, e) => ChooseSelected();
-
-            ToolStripControlHost host = new ToolStripControlHost(m_List);
-            host.Margin = Padding.Empty;
-            host.Padding = Padding.Empty;
-            host.AutoSize = false;
-            m_Popup.Items.Add(host);
-            m_Popup.AutoClose = true;
-            m_Popup.Padding = Padding.Empty;
+            m_List.BorderStyle = BorderStyle.FixedSingle;
+            m_List.Visible = false;
+            m_List.TabStop = false;
+            m_TextBox.LostFocus += (s, e) => { if (!m_List.Focused) ClosePopup(); };
 
             Controls.Add(m_TextBox);
             Controls.Add(m_DropDownButton);
@@ -128,13 +123,23 @@ namespace Perception.Controls.Search
         {
             base.OnEnabledChanged(e);
             if (!Enabled)
-                m_Popup.Close();
+                ClosePopup();
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (!Visible)
+                ClosePopup();
         }
 
         protected override void Dispose(bool disposing)
         {
             if (disposing)
-                m_Popup.Dispose();
+            {
+                m_List.Parent?.Controls.Remove(m_List);
+                m_List.Dispose();
+            }
             base.Dispose(disposing);
         }
 
@@ -150,18 +155,18 @@ namespace Perception.Controls.Search
             {
                 case Keys.Down:
                 case Keys.Up:
-                    if (!m_Popup.Visible)
+                    if (!m_List.Visible)
                         ShowHits(m_TextBox.Text);
                     MoveSelection(e.KeyCode == Keys.Down ? 1 : -1);
                     e.Handled = true;
                     break;
                 case Keys.Enter:
-                    if (m_Popup.Visible)
+                    if (m_List.Visible)
                         ChooseSelected();
                     e.Handled = e.SuppressKeyPress = true;
                     break;
                 case Keys.Escape:
-                    m_Popup.Close();
+                    ClosePopup();
                     e.Handled = true;
                     break;
             }
@@ -191,18 +196,26 @@ namespace Perception.Controls.Search
             }
             m_List.EndUpdate();
 
-            if (m_List.Items.Count == 0)
+            Form form = FindForm();
+            if (m_List.Items.Count == 0 || form == null)
             {
-                m_Popup.Close();
+                ClosePopup();
                 return;
             }
+            // The list is laid over the form, below the box, so it may reach past this control.
+            if (m_List.Parent != form)
+                form.Controls.Add(m_List);
             m_List.ItemHeight = Font.Height + 2;
-            Size size = new Size(Math.Max(Width, 120), Math.Min(12, m_List.Items.Count) * m_List.ItemHeight + 2);
-            m_List.Size = size;
-            m_Popup.Items[0].Size = size;
-            if (!m_Popup.Visible)
-                m_Popup.Show(this, new Point(0, Height));
+            m_List.Size = new Size(Math.Max(Width, 120), Math.Min(12, m_List.Items.Count) * m_List.ItemHeight + 4);
+            m_List.Location = form.PointToClient(PointToScreen(new Point(0, Height)));
+            m_List.Visible = true;
+            m_List.BringToFront();
             m_TextBox.Focus();
+        }
+
+        private void ClosePopup()
+        {
+            m_List.Visible = false;
         }
 
         private string FormatCategory(string category)
@@ -236,7 +249,7 @@ namespace Perception.Controls.Search
         {
             if (!(m_List.SelectedItem is ISearchControlResultObject hit))
                 return;
-            m_Popup.Close();
+            ClosePopup();
             SetText(hit.ToString());
             if (m_Provider != null)
                 m_Provider.SelectedObject = hit;
