@@ -35,5 +35,10 @@ namespace Perception.Core.Serialization
         {
             get { return System.Windows.Media.Color.FromArgb(A, R, G, B); }
         }
+
+        public System.Drawing.Color FormsColor
+        {
+            get { return System.Drawing.Color.FromArgb(A, R, G, B); }
+        }
     }
 }
