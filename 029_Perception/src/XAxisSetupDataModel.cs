@@ -1,5 +1,6 @@
 using Perception.Components;
 using Perception.Core.Property;
+using Perception;
 using Perception.Core.Serialization;
 using System.Runtime.Serialization;
 
@@ -7,7 +8,7 @@ using System.Runtime.Serialization;
 /// Frequency axis settings; values are stored under fixed string keys so saved settings survive a
 /// rebuild.
 /// </summary>
-internal class XAxisSetupDataModel : PropertyChanged, ISpectralDisplayXAxisSetup
+internal class XAxisSetupDataModel : PropertyChanged, ISpectralDisplayXAxisSetup, ISerializable
 {
     /// <summary>
     /// These keys are the serialized names and also the change-notification names, so renaming one

@@ -1,12 +1,13 @@
 using Perception.Components;
 using Perception.Core.Property;
+using Perception;
 using Perception.Core.Serialization;
 using System.Runtime.Serialization;
 
 /// <summary>
 /// Value axis settings, same layout and serialization rules as the frequency axis model.
 /// </summary>
-internal class YAxisSetupDataModel : PropertyChanged, ISpectralDisplayYAxisSetup
+internal class YAxisSetupDataModel : PropertyChanged, ISpectralDisplayYAxisSetup, ISerializable
 {
     /// <summary>
     /// Serialized names double as change-notification names; renaming one breaks loading of saved

@@ -17,7 +17,6 @@ using System.Windows;
 using Perception.Core.Binding;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
-using Perception.SpectralDisplay.Data.Helper;
 using Perception.SpectralDisplay.Data.ViewModel;
 using DataContractAttribute = System.Runtime.Serialization.DataContractAttribute;
 using DataMemberAttribute = System.Runtime.Serialization.DataMemberAttribute;

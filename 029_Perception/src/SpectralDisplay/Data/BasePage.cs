@@ -7,7 +7,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Media;
 using Perception.Components;
-using Perception.Core.Exceptions;
 using Perception.Core.Property;
 using Perception.Core.Extensions;
 using Perception.Core.Serialization;

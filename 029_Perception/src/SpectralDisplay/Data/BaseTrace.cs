@@ -4,30 +4,22 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Windows.Media;
 using System.Linq;
-using ESpectralDisplayChannelMode = Perception.Components.ESpectralDisplayChannelMode;
-using ESpectralDisplaySource = Perception.Components.ESpectralDisplaySource;
 using Perception.Controls.Generic;
 using Perception.SpectralDisplay.Data.Properties;
 using Perception.Win32;
-using IDataSource = Perception.Interfaces.IDataSource;
 using Perception.Common;
 using Perception.Core.Binding;
 using Perception.Core.Diagnostics;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
-using Perception.Data.SpectralDisplay;
 using Perception.DataSrc.Core;
 using Perception.FFT;
 using Perception.Interfaces;
-using Perception.SpectralDisplay.Data.Datasources;
 using Perception.SpectralDisplay.Data.Model;
 using Microsoft.Win32;
 using Perception.Win32.Extensions;
-using Perception.MiniView.DataSource;
 using TimeView;
 using Perception.Interfaces.DisplayLink;
-using Perception.Core.Collections;
-using DataSourceManager = Perception.SpectralDisplay.Data.Helper.DataSourceManager;
 using Color = System.Windows.Media.Color;
 
 namespace Perception.SpectralDisplay.Data
@@ -380,7 +372,7 @@ namespace Perception.SpectralDisplay.Data
             {
                 var layout = BaseLayout;
 
-                return (null != layout) && ((layout.LiveState & EBasicStateModes.Record) == EBasicStateModes.Record);
+                return (null != layout) && ((layout.LiveState & SpectralDisplayLiveState.Recording) == SpectralDisplayLiveState.Recording);
             }
         }
 

@@ -1,16 +1,8 @@
 using System;
 using Perception.Interfaces;
 using Perception.Common;
-using Perception.Interfaces.Log;
 using Perception.Serialization;
-using Perception.Serialization.References;
-using Perception.Serialization.Resolvers;
 using Perception.Win32;
-using Perception.Serialization.DataContracts.Common;
-using Perception.SpectralDisplay.Data.Helper;
-using Perception.Data.SpectralDisplay;
-using Perception.Data.ApplicationState;
-using ESpectralDisplayOverlaySinglePlotMode = Perception.SpectralDisplay.Data.Helper.ESpectralDisplayOverlaySinglePlotMode;
 using Perception.Components;
 
 namespace Perception.SpectralDisplay.Data

@@ -1,4 +1,3 @@
-using Perception.Core.Collections;
 using Perception.Core.Diagnostics;
 using Perception.Core.Extensions;
 using Perception.Interfaces;

@@ -13,7 +13,7 @@ namespace Perception.FFT
         None = 0,
 
         /// <summary>The power mean of a fixed number of frames.</summary>
-        Linear = 0x1,
+        Fixed = 0x1,
 
         /// <summary>A running power mean in which each new frame weighs 1/N.</summary>
         Exponential = 0x2,

@@ -74,6 +74,32 @@ namespace Perception.FFT
         }
 
         /// <summary>
+        /// The auto power of the frames of frameSize samples from the start of samples on, each
+        /// frameSize·(1 - overlap) samples after the one before, as many as fit, combined by the
+        /// averager; null when not one frame fits. lastFrameStart is the index of the last
+        /// frame's first sample.
+        /// </summary>
+        public static double[] AutoPower(double[] samples, int frameSize, double overlap, FFTWindow window, SpectrumAverager averager, out int lastFrameStart)
+        {
+            lastFrameStart = -1;
+            if (samples == null || frameSize < 2 || samples.Length < frameSize)
+            {
+                return null;
+            }
+            int hop = Math.Max(1, (int)Math.Round(frameSize * (1.0 - Math.Max(0.0, overlap))));
+            var weights = GetWindow(window, frameSize);
+            var frame = new double[frameSize];
+            double[] result = null;
+            for (int start = 0; start + frameSize <= samples.Length; start += hop)
+            {
+                Array.Copy(samples, start, frame, 0, frameSize);
+                result = averager.Add(AutoPower(frame, weights));
+                lastFrameStart = start;
+            }
+            return result;
+        }
+
+        /// <summary>
         /// The equivalent noise bandwidth of the window in hertz: the auto power of noise divided
         /// by it gives its density.
         /// </summary>

@@ -1,7 +1,7 @@
 namespace Perception.FFT
 {
     /// <summary>
-    /// Combines the auto power of successive frames by the average method: Linear takes the mean
+    /// Combines the auto power of successive frames by the average method: Fixed takes the mean
     /// of the first FrameCount frames and then holds it, Exponential weighs each new frame 1/n
     /// (n growing to FrameCount), MaximumHold keeps the largest value of each line, None passes
     /// each frame on alone.
@@ -86,7 +86,7 @@ namespace Perception.FFT
                     m_count = 1;
                     return m_average;
                 }
-                if ((m_method & AverageMethod.Linear) == AverageMethod.Linear && m_count >= m_frameCount)
+                if ((m_method & AverageMethod.Fixed) == AverageMethod.Fixed && m_count >= m_frameCount)
                 {
                     return m_average;
                 }

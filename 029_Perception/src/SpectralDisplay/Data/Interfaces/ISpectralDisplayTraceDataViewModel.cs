@@ -13,6 +13,11 @@ namespace Perception.SpectralDisplay.Data.Interfaces
     /// </summary>
     public interface ISpectralDisplayTraceDataViewModel : INotifyPropertyChanged
     {
+        /// <summary>
+        /// The pool entry of the trace.
+        /// </summary>
+        string PoolEntry { get; }
+
         void ClearCache();
 
         /// <summary>

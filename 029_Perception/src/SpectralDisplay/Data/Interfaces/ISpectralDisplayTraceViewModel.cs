@@ -1,4 +1,3 @@
-using Perception.SpectralDisplay.Data.ViewModel.Core;
 
 namespace Perception.SpectralDisplay.Data.Interfaces
 {

@@ -9,15 +9,12 @@ using Perception.Components;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
 using Perception.Interfaces;
-using Perception.Interfaces.Configuration;
 
 using Color = System.Drawing.Color;
-using Converters = Perception.Core.Drawing.Converters;
+using Converters = Perception.SpectralDisplay.Data.Converters;
 using PropertyChanged = Perception.Core.Property.PropertyChanged;
-using ColorConvertor = Perception.Controls.Generic.TypeConvertors.ColorConvertor;
 using Perception.Core.Extensions;
 using System.Windows.Controls;
-using Perception.Core.Enum;
 
 namespace Perception.SpectralDisplay.Data.Model
 {

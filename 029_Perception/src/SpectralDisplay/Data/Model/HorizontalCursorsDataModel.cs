@@ -4,22 +4,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Runtime.Serialization;
 
-using Perception.Components.Design;
-using Perception.Components.Design.TypeConvertors;
-using Perception.Controls.Generic.TypeConvertors;
 using PropertyChanged = Perception.Core.Property.PropertyChanged;
 using Perception.Core.Serialization;
 using Perception.Interfaces;
 using Perception.Core.Property;
-using Perception.Core.Enum;
-using Perception.Interfaces.PropertyGrid;
 using Perception.Components;
 using System.IO;
 using System.Windows.Media.Imaging;
-using Perception.Core.Drawing;
 
 using Color = System.Windows.Media.Color;
-using Converters = Perception.Core.Drawing.Converters;
+using Converters = Perception.SpectralDisplay.Data.Converters;
 using PngBitmapEncoder = System.Windows.Media.Imaging.PngBitmapEncoder;
 
 namespace Perception.SpectralDisplay.Data.Model

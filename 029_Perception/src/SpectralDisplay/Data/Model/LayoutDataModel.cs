@@ -18,7 +18,6 @@ using TimeDisplayLib;
 using TimeView;
 using Perception.SpectralDisplay.Data.Properties;
 using Perception.Controls.Generic;
-using Perception.Core.Dialog;
 using Perception.Core.Numerics;
 using Perception.Common;
 using System.Globalization;
@@ -392,7 +391,7 @@ namespace Perception.SpectralDisplay.Data.Model
             // The averaging setup is refreshed unless the averaging flags equal exactly
             // IS_SET_AVERAGING_OVERLAP. With no spectral setup, the null-conditional makes this do
             // nothing.
-            if (_spectralSetup == null || (_spectralSetup.Averaging & SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP) != SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP)
+            if (_spectralSetup == null || _spectralSetup.Averaging != SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP)
             {
                 _spectralSetup?.UpdateAveragingSetup(true);
             }
@@ -460,7 +459,7 @@ namespace Perception.SpectralDisplay.Data.Model
         {
             ClearYAxisAveragingList();
             // Only averaging modes other than the bare overlap value follow the start time reset.
-            if (_spectralSetup != null && (_spectralSetup.Averaging & SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP) != SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP)
+            if (_spectralSetup != null && _spectralSetup.Averaging != SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP)
             {
                 _spectralSetup.Averaging_StartTime = dStartTime;
             }
@@ -469,7 +468,7 @@ namespace Perception.SpectralDisplay.Data.Model
         protected override void UpdateStartTimeAbstract(ref double dStartTime)
         {
             ClearYAxisAveragingList();
-            if (_spectralSetup != null && (_spectralSetup.Averaging & SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP) != SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP)
+            if (_spectralSetup != null && _spectralSetup.Averaging != SpectralDisplayFrameAveragingType.IS_SET_AVERAGING_OVERLAP)
             {
                 // In averaging modes other than the bare overlap value, the caller's start time is
                 // replaced by the averaging start.
@@ -1029,7 +1028,7 @@ namespace Perception.SpectralDisplay.Data.Model
             }
             for (var i = 0; i < _verticalCursors.Count; i++)
             {
-                if (_horizontalCursors[i] != null && _horizontalCursors[i] != null)
+                if (_horizontalCursors[i] != null && _verticalCursors[i] != null)
                 {
                     if (_linkedCursors)
                     {
@@ -1134,7 +1133,7 @@ namespace Perception.SpectralDisplay.Data.Model
                     return CursorType.None;
                 // Live acquisition uses the tracking cursor type. In every other state the free
                 // cursor type is used.
-                return LiveState.HasFlag(ten_eCD_LIVE_STATE.hTEN_STATE_LIVE_ACQ_RUN) ? track.TrackingCursorType : track.FreeCursorType;
+                return LiveState.HasFlag(SpectralDisplayLiveState.Live) ? track.TrackingCursorType : track.FreeCursorType;
             }
         }
 

@@ -4,7 +4,6 @@ using Perception.Core.Property;
 using Perception.Core.Serialization;
 using Perception.DataSrc.Core;
 using Perception.Interfaces.DisplayLink;
-using Perception.SpectralDisplay.Data.Controls.SpectralDisplayGraphControls;
 using System.Runtime.Serialization;
 
 namespace Perception.SpectralDisplay.Data.Model

@@ -3,7 +3,6 @@ using Perception.Core.Property;
 using Perception.Core.Serialization;
 using Perception.DataSrc.Core;
 using Perception.FFT;
-using Perception.FFT.Common;
 using Perception.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -32,7 +31,7 @@ namespace Perception.SpectralDisplay.Data.Model
         private double m_resolution = double.NaN;
         private int m_numberOfLines = 2048;
         private double m_frameTime = double.NaN;
-        private AverageMethod m_Averaging = AverageMethod.AverageMethodRMS_Exponential;
+        private AverageMethod m_Averaging = AverageMethod.Exponential;
 
         private bool m_AveragingEnabled;
         private double m_dAveraging_StartTime = double.NaN;
@@ -418,7 +417,7 @@ namespace Perception.SpectralDisplay.Data.Model
         {
             // Only when the exponential RMS bit is absent is the end time recomputed; with it the
             // method returns without resetting.
-            if ((Averaging & AverageMethod.AverageMethodRMS_Exponential) != AverageMethod.AverageMethodRMS_Exponential)
+            if ((Averaging & AverageMethod.Exponential) != AverageMethod.Exponential)
             {
                 if (AlwaysResetAverage)
                     ResetAverageAndClearCache();

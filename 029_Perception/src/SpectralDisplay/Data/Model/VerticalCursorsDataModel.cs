@@ -17,7 +17,7 @@ namespace Perception.SpectralDisplay.Data.Model
     /// Vertical cursor state on a spectrum chart. When Value or the layout's active trace changes,
     /// a linked cursor is given the active trace's amplitude at this cursor's frequency.
     /// </summary>
-    public class VerticalCursorsDataModel : PropertyChanged, ISpectralDisplayCursor
+    public class VerticalCursorsDataModel : PropertyChanged, ISpectralDisplayCursor, ISerializable
     {
         #region Fields
 

@@ -34,9 +34,9 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
         public static readonly Dictionary<AverageMethod, string> AverageMthods = new Dictionary<AverageMethod, string>()
         {
-            {AverageMethod.Linear, Properties.Resources.IDS_FFTAVERAGING_LINEAR},
+            {AverageMethod.Fixed, Properties.Resources.IDS_FFTAVERAGING_LINEAR},
             {AverageMethod.Exponential, Properties.Resources.IDS_FFTAVERAGING_EXPONENTIAL},
-            {AverageMethod.PeakHold, Properties.Resources.IDS_FFTAVERAGING_PEAKHOLD},
+            {AverageMethod.MaximumHold, Properties.Resources.IDS_FFTAVERAGING_PEAKHOLD},
         };
 
     }

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Drawing;
 using Perception.Common;
-using Perception.Common.CultureInvariant;
 using Perception.Components;
 using Perception.Core.Property;
 using Perception.Interfaces;

@@ -12,6 +12,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
     using Perception.Core.Property;
     using Perception.FFT;
     using Perception.Interfaces;
+    using Perception.Interfaces.DisplayLink;
     using Perception.SpectralDisplay.Data.Model;
 
     /// <summary>
@@ -377,7 +378,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             {
                 // Outside measure mode every method is offered. During measurement only the three
                 // listed methods are offered.
-                if ((_layout.LiveState & LiveState.Measure) != LiveState.Measure)
+                if ((_layout.LiveState & SpectralDisplayLiveState.Live) != SpectralDisplayLiveState.Live)
                 {
                     return SpectralConstants.AverageMthods;
                 }
@@ -552,7 +553,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
         {
             switch (_spectralSetup.WindowType)
             {
-                case FFTWindow.None:
+                case FFTWindow.Rectangular:
                     return Properties.Resources.FFTWindow_Rectangular;
                 case FFTWindow.Hanning:
                     return Properties.Resources.FFTWindow_Hanning;
@@ -560,7 +561,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 // Both flattop variants share one image.
                 case FFTWindow.Flattop_HFT70:
                     return Properties.Resources.FFTWindow_Flattop936;
-                case FFTWindow.BlackmanCommon:
+                case FFTWindow.Blackman:
                     return Properties.Resources.FFTWindow_Blackman_Common;
                 case FFTWindow.BlackmanLinear:
                     return Properties.Resources.FFTWindow_Blackman_LinearDecay;

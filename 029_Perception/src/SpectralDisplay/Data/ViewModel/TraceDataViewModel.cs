@@ -2,6 +2,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 {
     using LinePlot;
     using Perception.Components;
+    using Perception.Core.Conversion;
     using Perception.Core.Extensions;
     using Perception.Core.Property;
     using Perception.FFT;

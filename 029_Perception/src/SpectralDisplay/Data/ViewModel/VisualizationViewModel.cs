@@ -12,7 +12,6 @@ using Perception.FFT;
 using Perception.Interfaces;
 using Perception.Interfaces.Data;
 using Perception.Interfaces.DisplayLink;
-using Perception.Interfaces.Enums;
 using Perception.NVH.Data.Model;
 using Perception.SpectralDisplay.Data.Interfaces;
 using Perception.SpectralDisplay.Data.Properties;
@@ -66,8 +65,8 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             :base(DisplaySetup)
         {
             _model = model;
-            _model.SpectralSetup.PropertyChanged.HookPropertyChanged(OnSpectralSetupChanged);
-            _model.DisplayLayout.PropertyChanged.HookPropertyChanged(OnDisplayLayoutChanged);
+            _model.SpectralSetup.HookPropertyChanged(OnSpectralSetupChanged);
+            _model.DisplayLayout.HookPropertyChanged(OnDisplayLayoutChanged);
         }
 
         /// <summary>
@@ -77,11 +76,11 @@ namespace Perception.SpectralDisplay.Data.ViewModel
         {
             if (disposing)
             {
-                _model.SpectralSetup.PropertyChanged.UnhookPropertyChanged(OnSpectralSetupChanged);
-                _model.DisplayLayout.PropertyChanged.UnhookPropertyChanged(OnDisplayLayoutChanged);
+                _model.SpectralSetup.UnhookPropertyChanged(OnSpectralSetupChanged);
+                _model.DisplayLayout.UnhookPropertyChanged(OnDisplayLayoutChanged);
                 // Handlers are unhooked before the plots are disposed, so that no change
                 // notification reaches this object during teardown.
-                _reviewViewModel.PropertyChanged.UnhookPropertyChanged(OnReviewViewModelChanged);
+                _reviewViewModel.UnhookPropertyChanged(OnReviewViewModelChanged);
                 _replayControl.Dispose();
                 _replayControl = null;
 
@@ -427,7 +426,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     // forwarded, and ReplayLink is announced because it first becomes available
                     // here.
                     _reviewViewModel = new ReviewLinePlotViewModel(this) { ViewType = ViewType.Review };
-                    _reviewViewModel.PropertyChanged.HookPropertyChanged(OnReviewViewModelChanged);
+                    _reviewViewModel.HookPropertyChanged(OnReviewViewModelChanged);
                     NotifyPropertyChanged(nameof(ReplayLink));
                 }
 
@@ -454,7 +453,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             {
                 // Reading this creates the review plot on first use. After disposal
                 // ReviewViewModel is null, so this must not be read then.
-                return ReviewViewModel.ReplayLink;
+                return ReviewViewModel.ReplayLink as IReplayDataLink;
             }
         }
 
@@ -749,9 +748,9 @@ namespace Perception.SpectralDisplay.Data.ViewModel
         {
             get
             {
-                // Any value containing the Off flag is shown as off. Otherwise the frame count is
+                // Averaging without a method is shown as off. Otherwise the frame count is
                 // shown.
-                if ((_model.SpectralSetup.Averaging & SpectralAveragingType.Off) == SpectralAveragingType.Off)
+                if (_model.SpectralSetup.Averaging == AverageMethod.None)
                 {
                     return Perception.SpectralDisplay.Data.Properties.Resources.IDS_SpectralDisplay_TOOLBAR_AVERAGING + ": " + Perception.SpectralDisplay.Data.Properties.Resources.IDS_SpectralDisplay_TOOLBAR_AVERAGING_OFF;
                 }
@@ -1112,7 +1111,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             {
                 LiveTraceViewModel liveTraceViewModel = new LiveTraceViewModel(_displayLayout, _displaySetup, _spectralSetup, _linePlot, item as ISpectralDisplayTrace);
                 liveTraceViewModel.DataInvalidated += OnDataInvalidated;
-                liveTraceViewModel.PropertyChanged.HookPropertyChanged(OnTraceChanged);
+                liveTraceViewModel.HookPropertyChanged(OnTraceChanged);
                 return liveTraceViewModel;
             }
 
@@ -1131,7 +1130,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                 // The live request spans one frame from the given start.
                 _lastRequest = new DataRequest(this, startTime, startTime + _displayLayout.FrameDuration, _displayLayout);
-                _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                _lastRequest.HookPropertyChanged(OnRequestChanged);
 
                 return true;
             }
@@ -1145,7 +1144,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 {
                     foreach (LiveTraceViewModel trace in this)
                     {
-                        trace.PropertyChanged.UnhookPropertyChanged(OnTraceChanged);
+                        trace.UnhookPropertyChanged(OnTraceChanged);
                         trace.DataInvalidated -= OnDataInvalidated;
                     }
                 }
@@ -1163,7 +1162,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 DisposeLastRequest();
 
                 _lastRequest = new DataRequest(this, Double.NaN, Double.NaN, _displayLayout);
-                _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                _lastRequest.HookPropertyChanged(OnRequestChanged);
                 _lastRequest.DrawAsync();
             }
 
@@ -1246,7 +1245,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
             private void DisposeLastRequest()
             {
-                _lastRequest?.PropertyChanged.UnhookPropertyChanged(OnRequestChanged);
+                _lastRequest?.UnhookPropertyChanged(OnRequestChanged);
                 _lastRequest?.Dispose();
                 _lastRequest = null;
             }
@@ -1305,7 +1304,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
         /// <summary>
         /// Represents a collection of WPFReviewTraceViewModels
         /// </summary>
-        public class ReviewTraceDataViewModelCollection : TraceDataViewModelCollection, IAveragingReplayDataLink
+        public class ReviewTraceDataViewModelCollection : TraceDataViewModelCollection, IAveragingReplayDataLink, IReplayDataLink
         {
             #region Fields
 
@@ -1332,10 +1331,10 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 // removal in Dispose.
                 lock (_replayLock)
                 {
-                    _spectralSetup.PropertyChanged.HookPropertyChanged(OnSpectralSetupChanged);
-                    _displaySetup.XScale.PropertyChanged.HookPropertyChanged(OnXScaleChanged);
-                    _displaySetup.YScale.PropertyChanged.HookPropertyChanged(OnYScaleChanged);
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _spectralSetup.HookPropertyChanged(OnSpectralSetupChanged);
+                    _displaySetup.XScale.HookPropertyChanged(OnXScaleChanged);
+                    _displaySetup.YScale.HookPropertyChanged(OnYScaleChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -1357,14 +1356,14 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                         //Guard against accessing the line plot while it is being destroyed
                         lock (_replayLock)
                         {
-                            _spectralSetup.PropertyChanged.UnhookPropertyChanged(OnSpectralSetupChanged);
-                            _displaySetup.XScale.PropertyChanged.UnhookPropertyChanged(OnXScaleChanged);
-                            _displaySetup.YScale.PropertyChanged.UnhookPropertyChanged(OnYScaleChanged);
-                            _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                            _spectralSetup.UnhookPropertyChanged(OnSpectralSetupChanged);
+                            _displaySetup.XScale.UnhookPropertyChanged(OnXScaleChanged);
+                            _displaySetup.YScale.UnhookPropertyChanged(OnYScaleChanged);
+                            _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
                             foreach (ReviewTraceViewModel trace in this)
                             {
                                 trace.DataInvalidated -= OnDataInvalidated;
-                                trace.PropertyChanged.UnhookPropertyChanged(OnTraceChanged);
+                                trace.UnhookPropertyChanged(OnTraceChanged);
                             }
                         }
                     }
@@ -1386,7 +1385,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             {
                 ReviewTraceViewModel reviewTraceViewModel = new ReviewTraceViewModel(_displayLayout, _displaySetup, _spectralSetup, _linePlot, item as ISpectralDisplayTrace);
                 reviewTraceViewModel.DataInvalidated += OnDataInvalidated;
-                reviewTraceViewModel.PropertyChanged.HookPropertyChanged(OnTraceChanged);
+                reviewTraceViewModel.HookPropertyChanged(OnTraceChanged);
                 return reviewTraceViewModel;
             }
             #endregion Properties
@@ -1556,6 +1555,11 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 }
             }
 
+            IDataRequest IReplayDataLink.CreateDataRequest(IDataRequestInfo request)
+            {
+                return new DataRequest(this, request.StartTime, request.EndTime, _displayLayout);
+            }
+
             void IAveragingReplayDataLink.ManualRequest(double starttime, double averageStart, double requestStart, Boolean clearCache)
             {
                 // Prevent blocking the UI thread.
@@ -1596,13 +1600,13 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     // The handler is detached around the layout writes so that setting
                     // DisplayedStartTime or redrawing the cursor does not trigger Recalculate and
                     // a second request.
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     _spectralSetup.Averaging_StartTime = averageStart;
                     _displayLayout.DisplayedStartTime = activeTrace.DisplayedStartTime(starttime, averageStart);
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(starttime, averageStart, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -1674,7 +1678,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     // OnLayoutChanged is unhooked while this method writes layout values itself,
                     // so its own updates cannot re-enter Recalculate. It must be re-hooked on
                     // every path that reaches this point.
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     Double cursorTime = double.NaN;
 
@@ -1695,7 +1699,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                         (_displayLayout.TimeReference as IAveragingDisplayTimeReference).UpdateTimeWithoutRedraw(cursorTime);
                     }
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -1909,11 +1913,11 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
 
                     _spectralSetup.Averaging_StartTime = cachedAveragingStartTime;
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
                     _displayLayout.DisplayedStartTime = activeTrace.DisplayedStartTime(cachedStartTime, cachedAveragingStartTime);
 
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(cachedStartTime, cachedAveragingStartTime, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -1981,7 +1985,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     _lastRequest.StartAsync();
 
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     Double calcCursorTime = (Double)((decimal)startTime + (decimal)endOffset - (decimal)frameDuration);
 
@@ -1990,7 +1994,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(calcCursorTime, averagingStartTime, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -2053,7 +2057,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     _lastRequest.StartAsync();
 
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     Double calcCursorTime = (Double)((decimal)startTime + (decimal)endOffset - (decimal)frameDuration);
 
@@ -2062,7 +2066,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(calcCursorTime, averagingStartTime, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }			
 
@@ -2132,7 +2136,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     _lastRequest.StartAsync();
 
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     Double calcCursorTime = (Double)((decimal)startTime + (decimal)endOffset - (decimal)frameDuration);
 
@@ -2141,7 +2145,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(calcCursorTime, averagingStartTime, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
 
             }
@@ -2207,7 +2211,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     _lastRequest.StartAsync();
 
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     Double calcCursorTime = (Double)((decimal)startTime + (decimal)endOffset - (decimal)frameDuration);
 
@@ -2215,7 +2219,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     _displayLayout.DisplayedStartTime = activeTrace.DisplayedStartTime(calcCursorTime, averagingStartTime);
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(calcCursorTime, averagingStartTime, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -2267,7 +2271,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     _lastRequest.StartAsync();
 
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     Double calcCursorTime = (Double)((decimal)startTime + (decimal)endOffset - (decimal)frameDuration);
 
@@ -2275,7 +2279,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     _displayLayout.DisplayedStartTime = activeTrace.DisplayedStartTime(calcCursorTime, averagingStartTime);
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(calcCursorTime, averagingStartTime, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -2328,13 +2332,13 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                     Double calcCursorTime = (Double)((decimal)startTime + (decimal)endOffset - (decimal)frameDuration);
 
-                    _displayLayout.PropertyChanged.UnhookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.UnhookPropertyChanged(OnLayoutChanged);
 
                     _spectralSetup.Averaging_StartTime = averagingStartTime;
                     _displayLayout.DisplayedStartTime = activeTrace.DisplayedStartTime(calcCursorTime, averagingStartTime);
                     (_displayLayout.TimeReference as IAveragingDisplayTimeReference).RedrawCursor(calcCursorTime, averagingStartTime, _spectralSetup.Averaging_EndTime, _displayLayout.CurrentCursorType);
 
-                    _displayLayout.PropertyChanged.HookPropertyChanged(OnLayoutChanged);
+                    _displayLayout.HookPropertyChanged(OnLayoutChanged);
                 }
             }
 
@@ -2357,7 +2361,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 // The request covers one frame from the current layout start.
                 Double endTime = _displayLayout.StartTime + _displayLayout.FrameDuration;
                 _lastRequest = new DataRequest(this, _displayLayout.StartTime, endTime, _displayLayout);
-                _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                _lastRequest.HookPropertyChanged(OnRequestChanged);
 
                 return true;
             }
@@ -2380,7 +2384,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 }
 
                 _lastRequest = new DataRequest(this, startTime, endTime, _displayLayout);
-                _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                _lastRequest.HookPropertyChanged(OnRequestChanged);
 
                 return true;
             }
@@ -2398,7 +2402,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 DisposeLastRequest();
 
                 _lastRequest = new DataRequest(this, requestInfo.StartTime, requestInfo.EndTime, _displayLayout);
-                _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                _lastRequest.HookPropertyChanged(OnRequestChanged);
                 _lastRequest.StartAsync();
 
                 return null;
@@ -2436,7 +2440,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                         // A request with NaN bounds is used only for DrawAsync, to redraw without
                         // a time range.
                         _lastRequest = new DataRequest(this, Double.NaN, Double.NaN, _displayLayout);
-                        _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                        _lastRequest.HookPropertyChanged(OnRequestChanged);
                         _lastRequest?.DrawAsync();
                     }
                 });
@@ -2619,7 +2623,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             /// </summary>
             private void DisposeLastRequest()
             {
-                _lastRequest?.PropertyChanged.UnhookPropertyChanged(OnRequestChanged);
+                _lastRequest?.UnhookPropertyChanged(OnRequestChanged);
                 _lastRequest?.Dispose();
                 _lastRequest = null;
             }
@@ -2654,7 +2658,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 ReadOnlyObservableCollection<IWPFBaseTrace> collection,
                 BaseLinePlotViewModel linePlot) : base(displayLayout, displaySetup, spectralSetup, collection, linePlot)
             {
-                _linePlot.PropertyChanged.HookPropertyChanged(OnViewModelChanged);
+                _linePlot.HookPropertyChanged(OnViewModelChanged);
             }
 
             /// <summary>
@@ -2664,7 +2668,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             {
                 if (disposing)
                 {
-                    _linePlot.PropertyChanged.UnhookPropertyChanged(OnViewModelChanged);
+                    _linePlot.UnhookPropertyChanged(OnViewModelChanged);
 
                     foreach (ZoomTraceViewModel trace in this)
                     {
@@ -2730,7 +2734,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     _lastRequest = new DataRequest(this, _displayLayout.StartTime, _displayLayout.StartTime + _displayLayout.FrameDuration, _displayLayout);
                 }
 
-                _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                _lastRequest.HookPropertyChanged(OnRequestChanged);
 
                 return true;
             }
@@ -2749,7 +2753,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                     DisposeLastRequest();
                 }
                 _lastRequest = new DataRequest(this, Double.NaN, Double.NaN, _displayLayout);
-                _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                _lastRequest.HookPropertyChanged(OnRequestChanged);
                 _lastRequest.DrawAsync();
             }
 
@@ -2770,7 +2774,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                             DisposeLastRequest();
                         }
                         _lastRequest = new DataRequest(this, Double.NaN, Double.NaN, _displayLayout);
-                        _lastRequest.PropertyChanged.HookPropertyChanged(OnRequestChanged);
+                        _lastRequest.HookPropertyChanged(OnRequestChanged);
                         _lastRequest.DrawAsync();
                         break;
                 }
@@ -2781,7 +2785,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             /// </summary>
             private void DisposeLastRequest()
             {
-                _lastRequest?.PropertyChanged.UnhookPropertyChanged(OnRequestChanged);
+                _lastRequest?.UnhookPropertyChanged(OnRequestChanged);
                 _lastRequest?.Dispose();
                 _lastRequest = null;
             }

@@ -5,17 +5,15 @@ using System.Windows;
 using System.Windows.Data;
 
 using Perception.Common;
-using Perception.Common.Extensions;
 using Perception.Common.Helpers;
 using Perception.Components;
 using Perception.Core;
 using Perception.Core.Extensions;
-using Perception.Common.Settings;
 using Perception.Core.Property;
-using Perception.Controls.Generic.Services;
 
 using Perception.FFT;
 using Perception.Interfaces;
+using Perception.Interfaces.DisplayLink;
 using Perception.SpectralDisplay.Data.Properties;
 using Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs;
 using Perception.SpectralDisplay.Data.Interfaces;
@@ -107,7 +105,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                 case "LiveBehaviour":
                     
                     // The start time is cleared only when the Ongoing flag is absent.
-                    if ((_model.DisplayLayout.LiveState & LiveState.Ongoing) != LiveState.Ongoing)
+                    if ((_model.DisplayLayout.LiveState & SpectralDisplayLiveState.Live) != SpectralDisplayLiveState.Live)
                     {
                         UpdateStartTime(Double.NaN);
                     }
@@ -195,7 +193,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
             {
                 // A trace is subscribed only when both Ongoing and Subscribed are set; otherwise
                 // its live trace is disposed.
-                if ((_model.DisplayLayout.LiveState & (LiveState.Ongoing | LiveState.Subscribed)) == (LiveState.Ongoing | LiveState.Subscribed))
+                if ((_model.DisplayLayout.LiveState & (SpectralDisplayLiveState.Live | SpectralDisplayLiveState.Recording)) == (SpectralDisplayLiveState.Live | SpectralDisplayLiveState.Recording))
                 {
                     trace.CreateSubscription();
                 }

@@ -93,14 +93,14 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                 // zoom value or a NaN percentage falls back to the full review range.
                 if (ViewType == ViewType.Primary)
                 {
-                    return _model.LastZoomValue is null || Single.IsNaN(_model.LastZoomValue.MaxAmplitudePercentage) ? 
+                    return _model.LastZoomValue is null || double.IsNaN(_model.LastZoomValue.MaxAmplitudePercentage) ? 
                         _model.ReviewViewModel.MaximumAmplitude : Calculations.ConvertPercentageToAmplitude(
                             _model.LastZoomValue.MaxAmplitudePercentage, _model.ReviewViewModel.MinimumAmplitude,
                             _model.ReviewViewModel.MaximumAmplitude, YAxisStyle);
                 }
                 else
                 {
-                    return _model.LastAltZoomValue is null || Single.IsNaN(_model.LastAltZoomValue.MaxAmplitudePercentage) ? _model.ReviewViewModel.MaximumAmplitude : 
+                    return _model.LastAltZoomValue is null || double.IsNaN(_model.LastAltZoomValue.MaxAmplitudePercentage) ? _model.ReviewViewModel.MaximumAmplitude : 
                         Calculations.ConvertPercentageToAmplitude(_model.LastAltZoomValue.MaxAmplitudePercentage, _model.ReviewViewModel.MinimumAmplitude, _model.ReviewViewModel.MaximumAmplitude, YAxisStyle);
                 }
             }
@@ -113,7 +113,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
             {
                 if (ViewType == ViewType.Primary)
                 {
-                    return _model.LastZoomValue is null || Single.IsNaN(_model.LastZoomValue.MinAmplitudePercentage) ? 
+                    return _model.LastZoomValue is null || double.IsNaN(_model.LastZoomValue.MinAmplitudePercentage) ? 
                         _model.ReviewViewModel.MinimumAmplitude : Calculations.ConvertPercentageToAmplitude(
                             _model.LastZoomValue.MinAmplitudePercentage, _model.ReviewViewModel.MinimumAmplitude,
                             _model.ReviewViewModel.MaximumAmplitude, YAxisStyle);
@@ -121,7 +121,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                 else
                 {
                     return _model.LastAltZoomValue is null || 
-                           Single.IsNaN(_model.LastAltZoomValue.MinAmplitudePercentage) ? 
+                           double.IsNaN(_model.LastAltZoomValue.MinAmplitudePercentage) ? 
                             _model.ReviewViewModel.MinimumAmplitude : Calculations.ConvertPercentageToAmplitude(
                             _model.LastAltZoomValue.MinAmplitudePercentage, _model.ReviewViewModel.MinimumAmplitude, 
                             _model.ReviewViewModel.MaximumAmplitude, YAxisStyle);
@@ -136,14 +136,14 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
             {
                 if (ViewType == ViewType.Primary)
                 {
-                    return _model.LastZoomValue is null || Single.IsNaN(_model.LastZoomValue.MaxFrequencyPercentage)
+                    return _model.LastZoomValue is null || double.IsNaN(_model.LastZoomValue.MaxFrequencyPercentage)
                         ? _model.ReviewViewModel.MaximumFrequency : Calculations.ConvertPercentageToFrequency(
                             _model.LastZoomValue.MaxFrequencyPercentage, _model.ReviewViewModel.MinimumFrequency,
                             _model.ReviewViewModel.MaximumFrequency, XAxisStyle);
                 }
                 else
                 {
-                    return _model.LastAltZoomValue is null || Single.IsNaN(_model.LastAltZoomValue.MaxFrequencyPercentage)
+                    return _model.LastAltZoomValue is null || double.IsNaN(_model.LastAltZoomValue.MaxFrequencyPercentage)
                         ? _model.ReviewViewModel.MaximumFrequency : Calculations.ConvertPercentageToFrequency(
                             _model.LastAltZoomValue.MaxFrequencyPercentage, _model.ReviewViewModel.MinimumFrequency,
                             _model.ReviewViewModel.MaximumFrequency, XAxisStyle);
@@ -158,14 +158,14 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
             {
                 if (ViewType == ViewType.Primary)
                 {
-                    return _model.LastZoomValue is null || Single.IsNaN(_model.LastZoomValue.MinFrequencyPercentage)
+                    return _model.LastZoomValue is null || double.IsNaN(_model.LastZoomValue.MinFrequencyPercentage)
                          ? _model.ReviewViewModel.MinimumFrequency : Calculations.ConvertPercentageToFrequency(
                              _model.LastZoomValue.MinFrequencyPercentage, _model.ReviewViewModel.MinimumFrequency,
                              _model.ReviewViewModel.MaximumFrequency, XAxisStyle);
                 }
                 else
                 {
-                    return _model.LastAltZoomValue is null || Single.IsNaN(_model.LastAltZoomValue.MinFrequencyPercentage)
+                    return _model.LastAltZoomValue is null || double.IsNaN(_model.LastAltZoomValue.MinFrequencyPercentage)
                         ? _model.ReviewViewModel.MinimumFrequency : Calculations.ConvertPercentageToFrequency(
                             _model.LastAltZoomValue.MinFrequencyPercentage, _model.ReviewViewModel.MinimumFrequency, 
                             _model.ReviewViewModel.MaximumFrequency, XAxisStyle);

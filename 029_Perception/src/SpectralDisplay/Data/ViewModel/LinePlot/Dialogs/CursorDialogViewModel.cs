@@ -118,6 +118,15 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs
             SetInformation();
         }
 
+        /// <summary>
+        /// A frequency with four significant digits and its engineering prefix, e.g. "1.500 k"
+        /// for 1500 (the caller appends "Hz").
+        /// </summary>
+        private static string ConvertFrequencyToString(double frequency)
+        {
+            return ConvertDoubleToString(frequency, 4, "Hz");
+        }
+
         void SetInformation()
         {
             // The readout needs exactly two vertical cursors and a frame with valid data;

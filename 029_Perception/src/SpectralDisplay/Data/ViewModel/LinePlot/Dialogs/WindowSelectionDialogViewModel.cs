@@ -91,19 +91,19 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs
 
             _windows.Add(Properties.Resources.IDS_SpectralDisplayWINDOW_RECTANGULAR);
             _images.Add(Properties.Resources.FFTWindow_Rectangular);
-            _values.Add((int)FFTWindow.FFTWin_Rectangular);
+            _values.Add((int)FFTWindow.Rectangular);
             _windows.Add(Properties.Resources.IDS_SpectralDisplayWINDOW_HANNING);
             _images.Add(Properties.Resources.FFTWindow_Hanning);
-            _values.Add((int)FFTWindow.FFTWin_Hanning);
+            _values.Add((int)FFTWindow.Hanning);
             _windows.Add(Properties.Resources.IDS_SpectralDisplayWINDOW_FLATTOP);
             _images.Add(Properties.Resources.FFTWindow_Flattop936);
-            _values.Add((int)FFTWindow.FFTWin_Flattop);
+            _values.Add((int)FFTWindow.Flattop);
             _windows.Add(Properties.Resources.IDS_SpectralDisplayWINDOW_BLACKMAN);
             _images.Add(Properties.Resources.FFTWindow_Blackman_Common);
-            _values.Add((int)FFTWindow.FFTWin_Blackman);
+            _values.Add((int)FFTWindow.Blackman);
             _windows.Add(Properties.Resources.IDS_SpectralDisplayWINDOW_KAISER_BESSEL);
             _images.Add(Properties.Resources.FFTWindow_KaiserBessel);
-            _values.Add((int)FFTWindow.FFTWin_KaiserBessel);
+            _values.Add((int)FFTWindow.KaiserBessel);
 
 
             // These properties carry no value; the notifications only signal the view to reload

@@ -1,0 +1,6 @@
+namespace Perception.Interfaces.Components.SpectralDisplay
+{
+    public class SpectralDisplayFactory : INVHFactory
+    {
+    }
+}
