@@ -384,9 +384,9 @@ namespace Perception.UserKeys
         public static IUserKeyGroup ReadUserKeyGroupFromString(string strXmlUserkeySetup, out string errorMsg)
         {
             errorMsg = string.Empty;
-            // The string is encoded as UTF-16 (Encoding.Unicode) before it is handed to the
-            // loader.
-            object obj = XMLLoaderSaver.LoadObjectFromStream(new System.IO.MemoryStream(System.Text.Encoding.Unicode.GetBytes(strXmlUserkeySetup)), out errorMsg);
+            // The string is encoded as UTF-8, the encoding its XML declaration names (see SaveUserKeyGroupStr),
+            // before it is handed to the loader.
+            object obj = XMLLoaderSaver.LoadObjectFromStream(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(strXmlUserkeySetup)), out errorMsg);
             if (obj == null)
             {
                 return null;
