@@ -151,5 +151,22 @@ namespace Perception.UserKeys.Tests
             Assert.NotEqual(ScriptActionResult.Success, Run(Configured<GoToTriggerScriptAction>("UseDialog", false, "TriggerNumber", "9"), context));
             Assert.Single(context.Messages);
         }
+
+        [Fact]
+        public void UserKey_ClickedRunsItsAction()
+        {
+            var program = Program("Keys.Test.Wave6");
+            program.Cursor(1).time = 0.1;
+            var key = new UserKey { Text = "Step" };
+            key.ScriptAction = Configured<StepForwardScriptAction>("StepSize", "0.3");
+            using (var control = new Usercontrols.UserKeyControl { UserKey = key })
+            {
+                control.PerformClick();
+                Assert.Equal(0.4, program.Cursor(1).time, 9);
+                control.SetupMode = true;
+                control.PerformClick();
+                Assert.Equal(0.4, program.Cursor(1).time, 9);
+            }
+        }
     }
 }
