@@ -12,6 +12,7 @@ namespace Perception.Dialogs
     using Perception.Core.Diagnostics;
     using Perception.ILO.Engine;
     using Perception.Sheets;
+    using RecordingInterface;
 
     /// <summary>
     /// File > Load Recording: the user picks recording files of the kinds the recording manager opens (its
@@ -138,7 +139,10 @@ namespace Perception.Dialogs
             return opened.Count > 0;
         }
 
-        /// <summary>One entry for all the kinds the recording manager opens, then one for each kind.</summary>
+        /// <summary>
+        /// One entry for all the kinds the recording manager opens, then one for its own kind (the first) and one
+        /// for each registered loader (its description and extensions).
+        /// </summary>
         private static string Filter(RecordingManager manager)
         {
             Array extensions;
@@ -147,9 +151,11 @@ namespace Perception.Dialogs
             string[] patterns = extensions.Cast<string>().Select(e => "*" + e).ToArray();
             StringBuilder filter = new StringBuilder();
             filter.Append("Recordings (").Append(string.Join(";", patterns)).Append(")|").Append(string.Join(";", patterns));
-            foreach (string pattern in patterns)
+            filter.Append('|').Append(patterns[0].Substring(2).ToUpperInvariant()).Append(" files (").Append(patterns[0]).Append(")|").Append(patterns[0]);
+            foreach (IRecordingLoader loader in manager.FileLoaders.Loaders)
             {
-                filter.Append('|').Append(pattern.Substring(2).ToUpperInvariant()).Append(" files (").Append(pattern).Append(")|").Append(pattern);
+                string kinds = string.Join(";", (loader.Extension ?? string.Empty).Split(new[] { '|', ';', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(e => "*." + e.Trim().TrimStart('*', '.')));
+                filter.Append('|').Append(loader.Description).Append(" (").Append(kinds).Append(")|").Append(kinds);
             }
             filter.Append("|All files (*.*)|*.*");
             return filter.ToString();

@@ -21,6 +21,16 @@ namespace Perception.ILO.Engine
                     m_Loaders.Add(Loader);
         }
 
+        /// <summary>The registered loaders, in the order they were registered.</summary>
+        public IList<IRecordingLoader> Loaders
+        {
+            get
+            {
+                lock (m_Loaders)
+                    return m_Loaders.ToList();
+            }
+        }
+
         /// <summary>The extensions of the registered loaders ("uff|unv" gives uff and unv).</summary>
         internal IEnumerable<string> Extensions
         {
