@@ -26,6 +26,9 @@ namespace TimeDisplayLib
         bool ShowPageSelect { get; set; }
         bool ShowReplayControls { get; set; }
         bool ShowTimeScaleIndicator { get; set; }
+        /// <summary>Pixel size of the control area's icons.</summary>
+        int IconSize { get; set; }
+        ZoomModeType ZoomMode { get; set; }
         /// <summary>View is null when the display has no such view.</summary>
         void GetView(DisplayModeType Mode, out IDView View);
         /// <summary>Leaves the times as they are when the display has no such view.</summary>

@@ -16,9 +16,9 @@ namespace TimeDisplayLib
 {
     internal static class DisplaySetup
     {
-        static readonly string[] s_Display = { "ReviewType", "SingleView", "ShowCursorValues", "ShowPageSelect", "ShowReplayControls", "ShowTimeScaleIndicator", "VerticalCursorSize" };
-        static readonly string[] s_Layout = { "SweepID", "LiveDisplayMode", "LiveTriggerMode", "ActiveTraceIndication" };
-        static readonly string[] s_PageProp = { "BackgroundColor", "ForegroundColor", "PaneSeparatorColor", "FaceName", "FontSize", "YAnnoWidth", "EventShow", "YAnnoCursorMode" };
+        static readonly string[] s_Display = { "ReviewType", "SingleView", "ShowCursorValues", "ShowPageSelect", "ShowReplayControls", "ShowTimeScaleIndicator", "VerticalCursorSize", "IconSize", "ZoomMode" };
+        static readonly string[] s_Layout = { "SweepID", "LiveDisplayMode", "LiveTriggerMode", "ActiveTraceIndication", "AutoLayout", "AutoLayoutTracesPerPane" };
+        static readonly string[] s_PageProp = { "BackgroundColor", "ForegroundColor", "PaneSeparatorColor", "FaceName", "FontSize", "YAnnoWidth", "EventShow", "YAnnoCursorMode", "XAnnoTimeMode" };
         static readonly string[] s_PaneProp = { "GridColor", "GridShow", "GridMode", "GridHeight" };
         static readonly string[] s_TraceProp = { "Name", "DataSourceName", "ShowZeroLine", "OverridePrimaryColor", "PrimaryColor" };
 

@@ -48,6 +48,8 @@ namespace TimeDisplayLib
         public bool ShowPageSelect { get; set; } = true;
         public bool ShowReplayControls { get; set; } = true;
         public bool ShowTimeScaleIndicator { get; set; } = true;
+        public int IconSize { get; set; } = 16;
+        public ZoomModeType ZoomMode { get; set; } = ZoomModeType.ZoomModeSingle;
         /// <summary>The view shown in the display area.</summary>
         internal DisplayModeType ShownView { get; private set; }
 

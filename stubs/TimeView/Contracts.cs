@@ -27,6 +27,9 @@ namespace TimeView
         LiveTriggerModeType LiveTriggerMode { get; set; }
         bool FetchDataSynchronous { get; set; }
         ActiveTraceIndicationMode ActiveTraceIndication { get; set; }
+        /// <summary>Whether new traces are spread over panes, and how many a pane then takes.</summary>
+        bool AutoLayout { get; set; }
+        int AutoLayoutTracesPerPane { get; set; }
         /// <summary>Back to one page with one pane.</summary>
         void InitLayout();
         event _IDLayoutEvents_ChangedEventHandler Changed;
@@ -146,6 +149,7 @@ namespace TimeView
         int YAnnoWidth { get; set; }
         bool EventShow { get; set; }
         YAnnoCursorModeType YAnnoCursorMode { get; set; }
+        XAnnoTimeModeType XAnnoTimeMode { get; set; }
     }
 
     public interface DPageProp : IDPageProp { }

@@ -30,6 +30,10 @@ namespace TimeView
     public enum ActiveTraceIndicationMode { None, Highlight }
     public enum GridModeType { AnnoSimple }
     public enum YAnnoCursorModeType { Data, Relative }
+    /// <summary>Time annotation: from the start of the data or the clock time.</summary>
+    public enum XAnnoTimeModeType { Relative, Absolute }
+    /// <summary>The zoom views a display offers: none, the zoom, or the zoom and the alternate zoom.</summary>
+    public enum ZoomModeType { ZoomModeOff, ZoomModeSingle, ZoomModeDual }
 
     /// <summary>Commands a view carries out.</summary>
     public enum ActionType

@@ -57,6 +57,8 @@ namespace TimeView
         public LiveTriggerModeType LiveTriggerMode { get; set; }
         public bool FetchDataSynchronous { get; set; }
         public ActiveTraceIndicationMode ActiveTraceIndication { get; set; }
+        public bool AutoLayout { get; set; }
+        public int AutoLayoutTracesPerPane { get; set; } = 1;
 
         public void InitLayout()
         {
@@ -429,6 +431,7 @@ namespace TimeView
             YAnnoWidth = from.YAnnoWidth;
             EventShow = from.EventShow;
             YAnnoCursorMode = from.YAnnoCursorMode;
+            XAnnoTimeMode = from.XAnnoTimeMode;
         }
 
         public uint BackgroundColor
@@ -448,6 +451,7 @@ namespace TimeView
         public int YAnnoWidth { get; set; } = 75;
         public bool EventShow { get; set; } = true;
         public YAnnoCursorModeType YAnnoCursorMode { get; set; }
+        public XAnnoTimeModeType XAnnoTimeMode { get; set; }
     }
 
     internal class PaneProp : DPaneProp

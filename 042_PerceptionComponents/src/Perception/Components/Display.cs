@@ -42,7 +42,6 @@ namespace Perception.Components
             Controls.Add(m_Header);
             Visible = visible;
             UserName = userName;
-            Ocx.UserName = userName;
             Ocx.Layout.Changed += Layout_Changed;
             m_TimeDisplay.GotFocus += (s, e) => Enter?.Invoke(this, EventArgs.Empty);
         }
@@ -152,6 +151,14 @@ namespace Perception.Components
             CursorWindowShowing = !compact;
             StatisticsWindowShowing = false;
             Ocx.ShowPageSelect = !compact;
+        }
+
+        /// <summary>
+        /// The zoom views the display offers.
+        /// </summary>
+        public void SetZoomStyle(ZoomModeType mode)
+        {
+            Ocx.ZoomMode = mode;
         }
 
         /// <summary>
@@ -289,6 +296,7 @@ namespace Perception.Components
                 }
 
                 m_UserName = value;
+                Ocx.UserName = value;
                 m_Header.Text = value;
                 UserNameChanged?.Invoke(this, EventArgs.Empty);
             }
