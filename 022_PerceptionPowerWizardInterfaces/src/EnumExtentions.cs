@@ -10,12 +10,12 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public static bool IsAveragingEnabled(this PWAveragingMode averagingMode)
     {
-      // Time and both RTFDB modes count as averaging; every other value, including ones added
+      // Interval and both RTFDB modes count as averaging; every other value, including ones added
       // later, returns false.
       switch (averagingMode)
       {
-        case PWAveragingMode.Time:
-        case PWAveragingMode.RTFDBTime:
+        case PWAveragingMode.Interval:
+        case PWAveragingMode.RTFDBInterval:
         case PWAveragingMode.RTFDBSamples:
           return true;
         default:
@@ -28,10 +28,10 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public static bool IsRTFDBAveraging(this PWAveragingMode averagingMode)
     {
-      // Only the two RTFDB modes count here; plain Time averaging returns false.
+      // Only the two RTFDB modes count here; plain Interval averaging returns false.
       switch (averagingMode)
       {
-        case PWAveragingMode.RTFDBTime:
+        case PWAveragingMode.RTFDBInterval:
         case PWAveragingMode.RTFDBSamples:
           return true;
         default:
@@ -44,11 +44,11 @@ namespace Perception.PowerWizard.Interfaces
     /// </summary>
     public static bool IsFluctuationEnabled(this PWFluctuationMode fluctuationMode)
     {
-      // Only Absolute and Relative enable fluctuation; any other value returns false.
+      // Only Interval and Samples enable fluctuation; None (off) and any other value return false.
       switch (fluctuationMode)
       {
-        case PWFluctuationMode.Absolute:
-        case PWFluctuationMode.Relative:
+        case PWFluctuationMode.Interval:
+        case PWFluctuationMode.Samples:
           return true;
         default:
           return false;

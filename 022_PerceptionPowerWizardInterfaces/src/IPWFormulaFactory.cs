@@ -1,5 +1,4 @@
 using Perception.Core;
-using Perception.Endpointz;
 
 namespace Perception.PowerWizard.Interfaces
 {

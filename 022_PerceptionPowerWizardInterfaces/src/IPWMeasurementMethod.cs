@@ -1,4 +1,3 @@
-using Perception.Core.Graphics;
 using Perception.PowerWizard.Interfaces.Properties;
 using System.Collections.Generic;
 

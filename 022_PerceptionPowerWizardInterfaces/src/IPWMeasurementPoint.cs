@@ -33,6 +33,21 @@ namespace Perception.PowerWizard.Interfaces
       }
 
       /// <summary>
+      /// The name the point is shown with ("Block.Connector").
+      /// </summary>
+      string MeasurementPointName { get; }
+
+      /// <summary>
+      /// The name of the point in a classic eDrive setup, or null.
+      /// </summary>
+      string LegacyMPName { get; }
+
+      /// <summary>
+      /// True when the point only acquires its channels (no measurement method).
+      /// </summary>
+      bool IsDAQ { get; }
+
+      /// <summary>
       /// Both calls return an int; the meaning of the value is set by the implementation.
       /// </summary>
       int RegisterUser(IPWMeasurementPointUser measurementPointUser);

@@ -1,7 +1,3 @@
-using Perception.Core.Sampling;
-using Perception.DataSeries;
-using Perception.Endpointz;
-using Perception.MathParser;
 using Perception.Core.Binding;
 using Perception.PowerWizard.Interfaces.Properties;
 
@@ -24,7 +20,9 @@ namespace Perception.PowerWizard.Interfaces
       /// The member name and key are spelled Anlysis; renaming either breaks lookups that use it.
       /// </summary>
       [LocalizedDescription("PWOptionalFormulas_HarmonicAnlysis", typeof(Resources))]
-      HarmonicAnlysis
+      HarmonicAnlysis,
+      [LocalizedDescription("PWOptionalFormulas_ApparentPower", typeof(Resources))]
+      ApparentPower
    }
 
 }

@@ -1,7 +1,3 @@
-using Perception.Core.Sampling;
-using Perception.DataSeries;
-using Perception.Endpointz;
-using Perception.MathParser;
 
 namespace Perception.PowerWizard.Interfaces
 {

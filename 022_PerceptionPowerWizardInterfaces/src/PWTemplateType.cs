@@ -32,6 +32,23 @@ namespace Perception.PowerWizard.Interfaces
       eGrid_ThreePhase_Mains_Transformer_Load,
       eGrid_ThreePhase_Mains_Inverter_Load,
       eGrid_ThreePhase_Generator_Load,
-      eGrid_ThreePhase_Generator_Transformer_Load
+      eGrid_ThreePhase_Generator_Transformer_Load,
+
+      /// <summary>
+      /// The setups of the classic eDrive modes, which the classic conversion builds diagrams
+      /// for.
+      /// </summary>
+      Classic,
+      EDrive,
+      WindIg,
+      BrakeInverter,
+      BrakeInverterSimple,
+      eAxle,
+      e2Axle,
+      eAxle_Only,
+      Axle,
+      TandemAxle,
+      BrakeAxle,
+      LintBrakeSimple_Only
    }
 }

@@ -67,5 +67,10 @@ namespace Perception.PowerWizard.Interfaces.Properties
     {
       get { return ResourceManager.GetString("PWOptionalFormulas_SpaceVectors", resourceCulture); }
     }
+
+    internal static string PWOptionalFormulas_ApparentPower
+    {
+      get { return ResourceManager.GetString("PWOptionalFormulas_ApparentPower", resourceCulture); }
+    }
   }
 }
