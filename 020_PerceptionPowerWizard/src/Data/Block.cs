@@ -6,13 +6,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using Perception.Core.Extensions;
-using Perception.Core.Logging;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
 using Perception.Interfaces;
-using Perception.Interops.Serial;
 using Perception.PowerWizard.Interfaces;
-using Perception.PowerWizard.Data.Controller.Managers;
 using Perception.PowerWizard.Data.DataHandling;
 using d = Perception.PowerWizard.Interfaces.DataProviderHelper;
 
@@ -369,21 +366,21 @@ namespace Perception.PowerWizard.Data
 		}
 
 		/// <summary>
-		/// Stop halts the slicer. DetectHardware, Run and Retrieving refresh its timeout from the
-		/// averager preferences before starting it. Any other state leaves the slicer as it is.
+		/// Idle halts the slicer. Preview, Record and Paused refresh its timeout from the averager
+		/// preferences before starting it. Any other state leaves the slicer as it is.
 		/// </summary>
 		private void SetAcquisitionState(PWAcquisitionState acquisitionState)
 		{
 			switch (acquisitionState)
 			{
-				case PWAcquisitionState.Stop:
+				case PWAcquisitionState.Idle:
 					{
 						_dataSlicer?.Stop();
 					}
 					break;
-				case PWAcquisitionState.DetectHardware:
-				case PWAcquisitionState.Run:
-				case PWAcquisitionState.Retrieving:
+				case PWAcquisitionState.Preview:
+				case PWAcquisitionState.Record:
+				case PWAcquisitionState.Paused:
 					{
 						if (_dataSlicer != null)
 						{
@@ -502,7 +499,7 @@ namespace Perception.PowerWizard.Data
 			{
 				foreach (IPWDataProvider pro in rprovider)
 				{
-					if (pro.DataType == PWDataType.MaximumDMM)
+					if (pro.DataType == PWDataType.Calculated_async)
 					{
 						IPWDataNotifier notifier = pro as IPWDataNotifier;
 						if (notifier != null)
@@ -977,7 +974,7 @@ namespace Perception.PowerWizard.Data
 		#region Events
 		private void OnPowerWizardHardwareManagerPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
-			if (e.PropertyName == nameof(PowerWizardDataManager.AcquisitionState) && _powerWizardHardwareManager != null)
+			if (e.PropertyName == nameof(IPWHardwareManager.AcquisitionState) && _powerWizardHardwareManager != null)
 			{
 				SetAcquisitionState(_powerWizardHardwareManager.AcquisitionState);
 			}

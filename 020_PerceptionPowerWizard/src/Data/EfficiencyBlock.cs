@@ -13,7 +13,6 @@ using Perception.PowerWizard.Data.MeasurementMethods;
 using Perception.PowerWizard.Data.Properties;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
-using Perception.PowerWizard.Shared.Common;
 using Perception.Core.Extensions;
 using Perception.Core.Serialization;
 
@@ -407,9 +406,9 @@ namespace Perception.PowerWizard.Data
                         helper.AddComment("END Power loss / Verlustleistung (Direction: input to output)");
 
                         // Set the Signal Type
-                        P_in_w_efficiency.SignalType = PWSignalType.EfficiencyPercent;
+                        P_in_w_efficiency.SignalType = PWSignalType.Efficiency;
 
-                        var historicalMeterConfigSetupInfo1 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MeterName8);
+                        var historicalMeterConfigSetupInfo1 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Efficiency);
                         historicalMeterConfigSetupInfo1.AddDataProvider(P_in as IPWDataProvider);
                         historicalMeterConfigSetupInfo1.AddDataProvider(P_out as IPWDataProvider);
                         historicalMeterConfigSetupInfo1.AddDataProvider(P_in_w_efficiency as IPWDataProvider);
@@ -453,9 +452,9 @@ namespace Perception.PowerWizard.Data
                         helper.AddComment("END Power loss / Verlustleistung (Direction: output to input)");
 
                         // Set the Signal Type
-                        P_out_w_efficiency.SignalType = PWSignalType.EfficiencyPercent;
+                        P_out_w_efficiency.SignalType = PWSignalType.Efficiency;
 
-                        var historicalMeterConfigSetupInfo2 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MeterName8);
+                        var historicalMeterConfigSetupInfo2 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Efficiency);
                         historicalMeterConfigSetupInfo2.AddDataProvider(P_in as IPWDataProvider);
                         historicalMeterConfigSetupInfo2.AddDataProvider(P_out as IPWDataProvider);
                         historicalMeterConfigSetupInfo2.AddDataProvider(P_out_w_efficiency as IPWDataProvider);
@@ -465,7 +464,7 @@ namespace Perception.PowerWizard.Data
                     // Both directions are built, so the names get "_I>O" and "_O>I" suffixes to
                     // stay distinct within the block's region. The headline efficiency is the
                     // input-to-output one.
-                    case PWEfficiencyDirections.All:
+                    case PWEfficiencyDirections.BothDirections:
                         helper.AddComment("START Efficiency (Eta) (Direction: input to output)");
                         helper.AddComment("Note: //  Efficiency (eta) = Output power / Input power  //  in [% ]");
                         var etaInputToOutput_inter2 = helper.CreateDivide(new[]
@@ -530,10 +529,10 @@ namespace Perception.PowerWizard.Data
                         helper.AddComment("END Power loss / Verlustleistung (Direction: output to input)");
 
                         // Set the Signal Type
-                        P_in_w_efficiency.SignalType = PWSignalType.EfficiencyPercent;
-                        P_out_w_efficiency.SignalType = PWSignalType.EfficiencyPercent;
+                        P_in_w_efficiency.SignalType = PWSignalType.Efficiency;
+                        P_out_w_efficiency.SignalType = PWSignalType.Efficiency;
 
-                        var historicalMeterConfigSetupInfo4 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MeterName8);
+                        var historicalMeterConfigSetupInfo4 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Efficiency);
                         historicalMeterConfigSetupInfo4.AddDataProvider(P_in as IPWDataProvider);
                         historicalMeterConfigSetupInfo4.AddDataProvider(P_out as IPWDataProvider);
                         historicalMeterConfigSetupInfo4.AddDataProvider(P_in_w_efficiency as IPWDataProvider);
@@ -578,9 +577,9 @@ namespace Perception.PowerWizard.Data
                         helper.AddComment("END Power loss / Verlustleistung");
 
                         // Set the Signal Type
-                        P_in_w_efficiency.SignalType = PWSignalType.EfficiencyPercent;
+                        P_in_w_efficiency.SignalType = PWSignalType.Efficiency;
 
-                        var historicalMeterConfigSetupInfo3 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MeterName8);
+                        var historicalMeterConfigSetupInfo3 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Efficiency);
                         historicalMeterConfigSetupInfo3.AddDataProvider(P_in as IPWDataProvider);
                         historicalMeterConfigSetupInfo3.AddDataProvider(P_out as IPWDataProvider);
                         historicalMeterConfigSetupInfo3.AddDataProvider(P_in_w_efficiency as IPWDataProvider);
@@ -1271,15 +1270,15 @@ namespace Perception.PowerWizard.Data
             // preferences on each start.
             switch (acquisitionState)
             {
-                case PWAcquisitionState.None:
+                case PWAcquisitionState.Idle:
                 {
                     _dataSlicer?.Stop();
                 }
                 break;
 
-                case PWAcquisitionState.RTFDB:
-                case PWAcquisitionState.Analysis:
-                case PWAcquisitionState.BackCalculate:
+                case PWAcquisitionState.Preview:
+                case PWAcquisitionState.Record:
+                case PWAcquisitionState.Paused:
                 {
                     if (_dataSlicer != null)
                     {
@@ -2001,7 +2000,7 @@ namespace Perception.PowerWizard.Data
                     {
                         return Resources.IDS_EFFICIENCYDIRECTION_OUT_TO_IN;
                     }
-                case PWEfficiencyDirections.All:
+                case PWEfficiencyDirections.BothDirections:
                     {
                         return Resources.IDS_EFFICIENCYDIRECTION_BOTH;
                     }

@@ -49,7 +49,7 @@ namespace Perception.PowerWizard.Data {
          // first created.
          SetDataProvidersSource(source);
 
-         MeterStyle = PWMeterStyles.Graph | PWMeterStyles.Table;
+         MeterStyle = PWMeterStyles.Large;
 
          _measurementMethod = _measurementPoint?.MeasurementMethod;
          HookMeasurementMethod(_measurementMethod);

@@ -17,8 +17,8 @@ namespace Perception.PowerWizard.Data {
       RangeObservableCollection<IPWDataProvider> IPWDataProvidersSetup.SelectedDataProviders => _dataProviders;
 
       /// <summary>
-      /// Builds the initial async list: drops averaged, demand, ratio, period and flicker signal
-      /// types, sorts by group, and puts a header before each group.
+      /// Builds the initial async list: drops averaged signal types, sorts by group, and puts a
+      /// header before each group.
       /// </summary>
       void IPWDataProvidersSetup.SetInitialDataProviders() {
 
@@ -29,26 +29,8 @@ namespace Perception.PowerWizard.Data {
          if (sourceDataProviders != null) {
             foreach (IPWDataProvider dataProvider in sourceDataProviders) {
                if (dataProvider != null) {
-                  switch (dataProvider.SignalType) {
-                     case PWSignalType.MaximumDemand:
-                     case PWSignalType.ConsumptionAverage:
-                     case PWSignalType.RealPowerAverage:
-                     case PWSignalType.RealPower100MsAverage:
-                     case PWSignalType.RealPower30MsAverage:
-                     case PWSignalType.Period:
-                     case PWSignalType.ReactivePowerAverage:
-                     case PWSignalType.PowerFactorAverage:
-                     case PWSignalType.FlickerValue:
-                     case PWSignalType.ApparentPowerAverage:
-                     case PWSignalType.ApparentPower100MsAverage:
-                     case PWSignalType.ApparentPower30MsAverage:
-                     case PWSignalType.RealPowerDemand:
-                     case PWSignalType.ReactivePowerDemand:
-                     case PWSignalType.ApparentPowerDemand:
-                     case PWSignalType.RealPowerPeakDemandRatio:
-                     case PWSignalType.ReactivePowerPeakDemandRatio:
-                     case PWSignalType.ApparentPowerDemandRatio:
-                        continue;
+                  if ((dataProvider.SignalType & PWSignalType.Averaged) != 0) {
+                     continue;
                   }
 
                   initialdataProviders.Add(dataProvider);
@@ -69,9 +51,9 @@ namespace Perception.PowerWizard.Data {
                String gs1 = dataProvider1?.GroupName;
                String gs2 = dataProvider2?.GroupName;
 
-               // Within one group, any of the three real-power average types sorts after the
-               // others. For example, with source order [RealPowerAverage, X], X comes first. Two
-               // such types compared to each other return -1 whichever side is passed first, so
+               // Within one group, an averaged active power sorts after the others. For example,
+               // with source order [averaged P, X], X comes first. Two averaged active powers
+               // compared to each other return -1 whichever side is passed first, so
                // their relative order is not stable. Null group names compare equal to each other
                // and sort first.
                if (String.Compare(gs1, gs2) == 0) {
@@ -80,16 +62,12 @@ namespace Perception.PowerWizard.Data {
                   PWSignalType signalType2 = dataProvider2.SignalType;
 
                   switch (signalType2) {
-                     case PWSignalType.RealPowerAverage:
-                     case PWSignalType.RealPower30MsAverage:
-                     case PWSignalType.RealPower100MsAverage:
+                     case PWSignalType.ActivePower | PWSignalType.Averaged:
                         return -1;
                   }
 
                   switch (signalType1) {
-                     case PWSignalType.RealPowerAverage:
-                     case PWSignalType.RealPower30MsAverage:
-                     case PWSignalType.RealPower100MsAverage:
+                     case PWSignalType.ActivePower | PWSignalType.Averaged:
                         return 1;
                   }
 

@@ -77,7 +77,7 @@ namespace Perception.PowerWizard.Data
             _cycleDetectorManager = new CycleProviderManager(this);
             _diagram = new Diagram(this);
             // Averaging window default: WindowTimeInSeconds with 0.2 and 1.
-            _averagerSettings = new AveragerSettings(PWAveragingMode.WindowTimeInSeconds, 0.2, 1);
+            _averagerSettings = new AveragerSettings(PWAveragingMode.Interval, 0.2, 1);
             
             InitPowerWizardSetup();
         }
@@ -384,7 +384,7 @@ namespace Perception.PowerWizard.Data
 
             SetpointManager.Instance.Enabled = info.GetValue(serSetPointEnabled, false);
 
-            _averagerSettings = info.GetValue(serAveragerSettings, new AveragerSettings(PWAveragingMode.WindowTimeInSeconds, 0.2, 1));
+            _averagerSettings = info.GetValue(serAveragerSettings, new AveragerSettings(PWAveragingMode.Interval, 0.2, 1));
 
             // Preferences is a process-wide singleton, so loading a setup overwrites these
             // settings for the whole application, not only for this instance.

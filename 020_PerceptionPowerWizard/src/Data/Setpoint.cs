@@ -55,15 +55,15 @@ namespace Perception.PowerWizard.Data
 
                 switch( format )
                 {
-                    case TimeFormat.Time_Elapsed:
+                    case TimeFormat.relative:
                         return Time.ToString();
-                    case TimeFormat.Time_Of_Day:
+                    case TimeFormat.AbsoluteLocal:
                         // The start moves to local time before the offset is added, so the date
                         // shown is the local date of the trigger.
                         var start = this._startTimeUtc.ToLocalTime();
                         start = start.AddSeconds( Time );
                         return start.ToShortDateString() + " " + Perception.Core.Conversion.Time.ConvertSecondsToString( start.TimeOfDay.TotalSeconds, 3 );
-                    case TimeFormat.Time_Of_Day_Utc:
+                    case TimeFormat.UTCAbsolute:
                         {
                             var t = this._startTimeUtc.AddSeconds( Time );
                             return t.ToShortDateString() + " " + Perception.Core.Conversion.Time.ConvertSecondsToString( t.TimeOfDay.TotalSeconds, 3 );
@@ -190,7 +190,7 @@ namespace Perception.PowerWizard.Data
         internal static bool GetValueAfterTrigger( double[] samples, double[] times, double triggerTime, IPWAveragerSettings averagerSettings, out double value )
         {
             // Any mode other than Average takes the first sample at or after the trigger.
-            if( averagerSettings.Mode == PWAveragingMode.Average )
+            if( averagerSettings.Mode == PWAveragingMode.Interval )
                 return GetAveragedValueAfterTrigger( samples, times, triggerTime, averagerSettings.Interval, out value );
 
             return GetFirstValueAfterTrigger( samples, times, triggerTime, out value );

@@ -115,13 +115,13 @@ namespace Perception.PowerWizard.Data
         }
 
         /// <summary>
-        /// Stopped stops the slicer; Starting, Running and Pausing start it; any other state leaves
+        /// Idle stops the slicer; Starting, Record and Paused start it; any other state leaves
         /// it unchanged. The timeout is set from the current averager settings before Start so it
         /// applies to this run.
         /// </summary>
         private void SetAcquisitionState(PWAcquisitionState acquisitionState)
         {
-            if (acquisitionState == PWAcquisitionState.Stopped)
+            if (acquisitionState == PWAcquisitionState.Idle)
             {
                 if (_dataSlicer != null)
                 {
@@ -130,7 +130,7 @@ namespace Perception.PowerWizard.Data
 
                 return;
             }
-            else if (acquisitionState != PWAcquisitionState.Starting && acquisitionState != PWAcquisitionState.Running && acquisitionState != PWAcquisitionState.Pausing)
+            else if (acquisitionState != PWAcquisitionState.Starting && acquisitionState != PWAcquisitionState.Record && acquisitionState != PWAcquisitionState.Paused)
             {
                 return;
             }
@@ -944,11 +944,11 @@ namespace Perception.PowerWizard.Data
 
                     // Only analog providers and Temp providers are used; all others are ignored
                     // here. CAN therefore takes part only when its data type is analog.
-                    if (dataProvider.DataType == PWDataType.Analog || dataProvider.SignalType == PWSignalType.Temp)
+                    if (dataProvider.DataType == PWDataType.Calculated_async || dataProvider.SignalType == PWSignalType.Temperature)
                     {
                         // CAN and Temp channels have no live trigger. They are read after the
                         // triggered channels and contribute only their last value.
-                        if (dataProvider.SignalType == PWSignalType.Can || dataProvider.SignalType == PWSignalType.Temp)
+                        if (dataProvider.SignalType == PWSignalType.CAN || dataProvider.SignalType == PWSignalType.Temperature)
                         {
                             noTriggerDataProviders.Add(new NoLiveTriggerDataProviderObject(dataProvider));
                         }
@@ -1291,7 +1291,7 @@ namespace Perception.PowerWizard.Data
 
         PWConsumerType IPWDataConsumer.ConsumerType
         {
-            get { return PWConsumerType.Normal; }
+            get { return PWConsumerType.Data; }
         }
 
         #endregion

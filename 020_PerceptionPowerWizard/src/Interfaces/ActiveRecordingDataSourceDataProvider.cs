@@ -12,6 +12,19 @@ namespace Perception.PowerWizard.Interfaces
     {
         private DataProviderProperties _props;
 
+        /// <summary>
+        /// The provider of the pool entry dataSourceName (e.g. "Active.RTFormulas.P1"), in the
+        /// group groupName; its ID is the entry's name without the device prefix.
+        /// </summary>
+        public ActiveRecordingDataSourceDataProvider(string dataSourceName, string groupName)
+        {
+            ID = BuildID(dataSourceName);
+            Name = dataSourceName;
+            DataSourceName = dataSourceName;
+            GroupName = groupName;
+            CreateProperties(ID);
+        }
+
         private string BuildID(string dataSourceName)
         {
             // DataSrcManager might prefix our data source name with device information (like a serial number)
@@ -117,7 +130,7 @@ namespace Perception.PowerWizard.Interfaces
 
                 // A missing source is reported as Steady.
                 return (dataSrc != null && dataSrc.TimeInfo == RecordingInterface.DataSourceTimeInfo.TriggerDeltaTime)
-                    ? PWDataType.Transient : PWDataType.Steady;
+                    ? PWDataType.Calculated_async : PWDataType.Raw;
             }
         }
 
@@ -125,7 +138,7 @@ namespace Perception.PowerWizard.Interfaces
         {
             get
             {
-                return PWSignalType.None;
+                return PWSignalType.Unknown;
             }
         }
 
@@ -188,7 +201,7 @@ namespace Perception.PowerWizard.Interfaces
         {
             get
             {
-                return PWSlicerRelevanceType.All;
+                return PWSlicerRelevanceType.High;
             }
         }
 

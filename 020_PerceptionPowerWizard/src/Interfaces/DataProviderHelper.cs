@@ -19,7 +19,7 @@ namespace Perception.PowerWizard.Interfaces
 
         public static IReadOnlyList<IPWDataProvider> GetAvailableAsyncPowerWizardDataProvidersFromSlicer(IPWDataSlicer dataSlicer)
         {
-            return GetAvailablePowerWizardDataProvidersFromSlicer(dataSlicer, PWDataType.Async);
+            return GetAvailablePowerWizardDataProvidersFromSlicer(dataSlicer, PWDataType.Calculated_async);
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace Perception.PowerWizard.Interfaces
             var availableSignalProviders = new List<IPWDataProvider>();
             foreach (var p in allProviders)
             {
-                if (p.SignalType != PWSignalType.None)
+                if (p.SignalType != PWSignalType.Unknown)
                 {
                     availableSignalProviders.Add(p);
                 }
@@ -65,11 +65,10 @@ namespace Perception.PowerWizard.Interfaces
             {
                 switch (p.SignalType)
                 {
-                    case PWSignalType.Actual:
-                    case PWSignalType.Indicated:
-                    case PWSignalType.Setpoint:
-                    case PWSignalType.Auxiliary:
-                    case PWSignalType.MeasuredBypassFlow:
+                    case PWSignalType.Voltage:
+                    case PWSignalType.Current:
+                    case PWSignalType.Speed:
+                    case PWSignalType.Torque:
                         availableDataProviders.Add(p);
                         break;
                     default:
@@ -81,12 +80,12 @@ namespace Perception.PowerWizard.Interfaces
 
         public static IReadOnlyList<IPWDataProvider> GetTemperatureDataProviders(IPWAdditionalDataProvider additionalDataProvider)
         {
-            return GetDataProviders(additionalDataProvider, PWSignalType.SwitchboxMidplaneTemp);
+            return GetDataProviders(additionalDataProvider, PWSignalType.Temperature);
         }
 
         public static IReadOnlyList<IPWDataProvider> GetCANDataProviders(IPWAdditionalDataProvider additionalDataProvider)
         {
-            return GetDataProviders(additionalDataProvider, PWSignalType.ActualCAN);
+            return GetDataProviders(additionalDataProvider, PWSignalType.CAN);
         }
 
         /// <summary>
@@ -437,7 +436,7 @@ namespace Perception.PowerWizard.Interfaces
 
             foreach (var p in allProviders)
             {
-                if (p.DataType == PWDataType.Async)
+                if (p.DataType == PWDataType.Calculated_async)
                 {
                     availableDataProviders.Add(p);
                 }
@@ -472,7 +471,7 @@ namespace Perception.PowerWizard.Interfaces
             {
                 // Only temperature, CAN and RTFDB signals are added, and only when no equal
                 // provider is already in the list.
-                if (p != null && (p.SignalType == PWSignalType.SwitchboxMidplaneTemp || p.SignalType == PWSignalType.ActualCAN || p.SignalType == PWSignalType.RTFDB))
+                if (p != null && (p.SignalType == PWSignalType.Temperature || p.SignalType == PWSignalType.CAN || p.SignalType == PWSignalType.RTFDB))
                 {
                     if (!availableDataProviders.Contains(p, new DataProviderComparor()))
                     {

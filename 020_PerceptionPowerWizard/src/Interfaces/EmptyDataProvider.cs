@@ -31,12 +31,12 @@ namespace Perception.PowerWizard.Interfaces
 
         PWDataType IPWDataProvider.DataType
         {
-            get { return PWDataType.None; }
+            get { return PWDataType.Unknown; }
         }
 
         PWSignalType IPWDataProvider.SignalType
         {
-            get { return PWSignalType.None; }
+            get { return PWSignalType.Unknown; }
         }
 
         System.Drawing.Color IPWDataProvider.Color
@@ -61,7 +61,7 @@ namespace Perception.PowerWizard.Interfaces
 
         PWSlicerRelevanceType IPWDataProvider.SlicerRelevance
         {
-            get { return PWSlicerRelevanceType.DoesNotParticipate; }
+            get { return PWSlicerRelevanceType.None; }
         }
 
         /// <summary>

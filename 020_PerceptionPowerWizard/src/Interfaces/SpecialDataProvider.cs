@@ -47,12 +47,12 @@ namespace Perception.PowerWizard.Interfaces
 
         PWDataType IPWDataProvider.DataType
         {
-            get { return PWDataType.None; }
+            get { return PWDataType.Unknown; }
         }
 
         PWSignalType IPWDataProvider.SignalType
         {
-            get { return PWSignalType.None; }
+            get { return PWSignalType.Unknown; }
         }
 
         System.Drawing.Color IPWDataProvider.Color
@@ -83,7 +83,7 @@ namespace Perception.PowerWizard.Interfaces
 
         PWSlicerRelevanceType IPWDataProvider.SlicerRelevance
         {
-            get { return PWSlicerRelevanceType.DoesNotParticipate; }
+            get { return PWSlicerRelevanceType.None; }
         }
 
         event DataAddedEventHandler IPWDataNotifier.DataAdded

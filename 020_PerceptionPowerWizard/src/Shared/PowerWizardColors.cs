@@ -3,7 +3,8 @@ namespace Perception.PowerWizard.Shared
     using System.Drawing;
 
     /// <summary>
-    /// Per-phase colours are spread between a FIRST and LAST shade, with phase counted from 1.
+    /// Per-phase colours are spread between a FIRST and LAST shade, with phase counted from 1;
+    /// without a phase the FIRST shade is given (the colour of a sum).
     /// </summary>
     internal static class PowerWizardColors
     {
@@ -102,7 +103,7 @@ namespace Perception.PowerWizard.Shared
         internal static Color MECHANICAL_CONSTANT = Color.FromArgb(255, 255, 255);
 
         // color spectrum for voltages, selected by phase and total phases
-        internal static Color GetVoltageNPhase(int phase, int totalPhases)
+        internal static Color GetVoltageNPhase(int phase = 1, int totalPhases = 1)
         {
             int red = 0x00;
             int blue = 0xff;
@@ -119,7 +120,7 @@ namespace Perception.PowerWizard.Shared
             return Color.FromArgb(red, greenFinal, blue);
         }
 
-        internal static Color GetCurrentNPhase(int phase, int totalPhases)
+        internal static Color GetCurrentNPhase(int phase = 1, int totalPhases = 1)
         {
             int green = 0x00;
             int blue = 0x00;
@@ -136,7 +137,7 @@ namespace Perception.PowerWizard.Shared
             return Color.FromArgb(redFinal, blue, green);
         }
 
-        internal static Color GetInstantaneousPowerNPhase(int phase, int totalPhases)
+        internal static Color GetInstantaneousPowerNPhase(int phase = 1, int totalPhases = 1)
         {
             int green = 0x00;
             int blue = 0x00;
@@ -153,7 +154,7 @@ namespace Perception.PowerWizard.Shared
             return Color.FromArgb(redFinal, green, blue);
         }
 
-        internal static Color GetActivePowerNPhase(int phase, int totalPhases)
+        internal static Color GetActivePowerNPhase(int phase = 1, int totalPhases = 1)
         {
             int red = 0x00;
             int blue = 0x00;
@@ -167,7 +168,7 @@ namespace Perception.PowerWizard.Shared
             return Color.FromArgb(red, greenFinal, blue);
         }
 
-        internal static Color GetApparentPowerNPhase(int phase, int totalPhases)
+        internal static Color GetApparentPowerNPhase(int phase = 1, int totalPhases = 1)
         {
             int red = 0xff;
             int green = 0xff;
@@ -181,7 +182,7 @@ namespace Perception.PowerWizard.Shared
             return Color.FromArgb(red, green, blueFinal);
         }
 
-        internal static Color GetReactivePowerNPhase(int phase, int totalPhases)
+        internal static Color GetReactivePowerNPhase(int phase = 1, int totalPhases = 1)
         {
             // All three channels are stepped separately because the violet shades differ in every
             // component.

@@ -9,7 +9,6 @@ using Perception.Core.Conversion;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
-using Perception.Core.Xml;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Data.Properties;
 
@@ -226,7 +225,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             {
                 // Joint channels are skipped, so their Setup is never pointed at this instance
                 // here.
-                if (channelType == PWChannelType.Joint)
+                if (channelType == PWChannelType.None)
                     continue;
 
                 IReadOnlyList<IPWChannel>? channels = _configSetupInfo?.GetChannels(channelType, false);

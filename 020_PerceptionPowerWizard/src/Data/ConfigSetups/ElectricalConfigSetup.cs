@@ -13,7 +13,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
     /// </summary>
     /// <threadsafety static="true" instance="false"/>
     [Serializable]
-    internal class ElectricalConfigSetup : Data.ConfigSetup,
+    internal class ElectricalConfigSetup : Data.ConfigSetups.ConfigSetup,
         Interfaces.IPWElectricalConfigSetup, ISerializable
     {
         #region Fields
@@ -217,7 +217,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             if (ConfigSetupInfo != null)
             {
                 var channels = ConfigSetupInfo.GetChannels(
-                    Interfaces.PWChannelType.ElectricalCurrent);
+                    Interfaces.PWChannelType.Current);
                 foreach (Interfaces.IPWChannel channel in channels)
                 {
                     // Each channel is pointed back at this setup before its events are hooked.
@@ -229,7 +229,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 _hookedCurrentChannels.AddRange(channels);
 
                 channels = ConfigSetupInfo.GetChannels(
-                    Interfaces.PWChannelType.ElectricalVoltage);
+                    Interfaces.PWChannelType.Voltage);
                 foreach (Interfaces.IPWChannel channel in channels)
                 {
                     channel.Setup = this;
@@ -440,7 +440,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                     if (!Preferences.Instance.UseVoltageTransducers)
                     {
                         var channels = ConfigSetupInfo?.GetChannels(
-                            Interfaces.PWChannelType.ElectricalVoltage);
+                            Interfaces.PWChannelType.Voltage);
                         if (channels != null && channels.Count > 0)
                         {
                             foreach (Interfaces.IPWChannel channel in channels)
@@ -491,23 +491,23 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             if (ConfigSetupInfo == null)
                 return false;
 
-            var voltageChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+            var voltageChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.Voltage);
             // Every channel must offer the None filter type; one channel without it is enough to
             // say no.
             if (voltageChannels.Count > 0)
             {
                 foreach (Interfaces.IPWChannel channel in voltageChannels)
                 {
-                    if (!((Interfaces.IPWVoltageChannel)channel).AvailableFilterTypes.Contains(Interfaces.PWFilterTypes.None))
+                    if (!((Interfaces.IPWVoltageChannel)channel).AvailableFilterTypes.Contains(Interfaces.PWFilterTypes.Off))
                         return false;
                 }
             }
-            var currentChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+            var currentChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.Current);
             if (currentChannels.Count > 0)
             {
                 foreach (Interfaces.IPWChannel channel in currentChannels)
                 {
-                    if (!((Interfaces.IPWCurrentChannel)channel).AvailableFilterTypes.Contains(Interfaces.PWFilterTypes.None))
+                    if (!((Interfaces.IPWCurrentChannel)channel).AvailableFilterTypes.Contains(Interfaces.PWFilterTypes.Off))
                         return false;
                 }
             }
@@ -597,7 +597,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             _autoRange_Requested_Current = value;
             bool change = false;
             var currentChannels = ConfigSetupInfo?.
-                GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+                GetChannels(Interfaces.PWChannelType.Current);
             if (currentChannels != null && currentChannels.Count > 0)
             {
                 foreach (Interfaces.IPWCurrentChannel channel in currentChannels)
@@ -627,7 +627,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             _autoRange_Requested_Voltage = value;
             bool change = false;
             var voltageChannels = ConfigSetupInfo?.
-                GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+                GetChannels(Interfaces.PWChannelType.Voltage);
             if (voltageChannels != null && voltageChannels.Count > 0)
             {
                 foreach (Interfaces.IPWVoltageChannel channel in voltageChannels)
@@ -656,7 +656,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             if (ConfigSetupInfo != null)
             {
                 var voltageChannels = ConfigSetupInfo.
-                    GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+                    GetChannels(Interfaces.PWChannelType.Voltage);
                 // With no voltage channels the requested span is kept but the actual span is left
                 // alone and no change is raised.
                 if (voltageChannels.Count <= 0)
@@ -725,7 +725,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             if (ConfigSetupInfo != null)
             {
                 var currentChannels = ConfigSetupInfo.
-                    GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+                    GetChannels(Interfaces.PWChannelType.Current);
                 // With no current channels the requested span is still stored, so it is applied
                 // once channels appear.
                 if (currentChannels.Count <= 0)
@@ -780,7 +780,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             var filterEnabled = _voltageFilterEnabled;
             // The stored request is only reported as on while the first voltage channel's filter
             // type is not None.
-            if (GetVoltageFilterType() == Interfaces.PWFilterTypes.None)
+            if (GetVoltageFilterType() == Interfaces.PWFilterTypes.Off)
                 filterEnabled = false;
             return filterEnabled;
         }
@@ -791,23 +791,23 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             // The request is stored even when no channel exists, so it is applied once channels
             // appear.
             _voltageFilterEnabled = value;
-            Interfaces.PWFilterTypes filterType = Interfaces.PWFilterTypes.None;
+            Interfaces.PWFilterTypes filterType = Interfaces.PWFilterTypes.Off;
             // Switching on picks Harmonics when the Harmonics optional formula is selected and
             // Custom otherwise; switching off always uses None.
             if (value == true)
             {
                 // If there is a harmonics optional formula selected, use the harmonics filter
                 if (_harmonicsEnabled)
-                    filterType = Interfaces.PWFilterTypes.Harmonics;
+                    filterType = Interfaces.PWFilterTypes.Butterworth;
                 else
-                    filterType = Interfaces.PWFilterTypes.Custom;
+                    filterType = Interfaces.PWFilterTypes.Bessel;
             }
 
             bool change = false;
             if (ConfigSetupInfo != null)
             {
                 var voltageChannels = ConfigSetupInfo.
-                    GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+                    GetChannels(Interfaces.PWChannelType.Voltage);
                 // Only the first channel is compared to decide whether to raise the change, but
                 // every channel is written.
                 change = voltageChannels.Count > 0 ? voltageChannels[0].FilterType != filterType : false;
@@ -854,7 +854,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             if (ConfigSetupInfo != null)
             {
                 var voltageChannels = ConfigSetupInfo.
-                    GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+                    GetChannels(Interfaces.PWChannelType.Voltage);
                 if (voltageChannels.Count <= 0)
                     return;
 
@@ -899,7 +899,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             var filterEnabled = _currentFilterEnabled;
             // The stored request is only reported as on while the first current channel's filter
             // type is not None.
-            if (GetCurrentFilterType() == Interfaces.PWFilterTypes.None)
+            if (GetCurrentFilterType() == Interfaces.PWFilterTypes.Off)
                 filterEnabled = false;
             return filterEnabled;
         }
@@ -908,20 +908,20 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         private void SetCurrentFilterEnabled(bool value)
         {
             _currentFilterEnabled = value;
-            Interfaces.PWFilterTypes filterType = Interfaces.PWFilterTypes.None;
+            Interfaces.PWFilterTypes filterType = Interfaces.PWFilterTypes.Off;
             if (value == true)
             {
                 // If there is a harmonics optional formula selected, use the harmonics filter
                 if (_harmonicsEnabled)
-                    filterType = Interfaces.PWFilterTypes.Harmonics;
+                    filterType = Interfaces.PWFilterTypes.Butterworth;
                 else
-                    filterType = Interfaces.PWFilterTypes.Custom;
+                    filterType = Interfaces.PWFilterTypes.Bessel;
             }
             bool change = false;
             if (ConfigSetupInfo != null)
             {
                 var currentChannels = ConfigSetupInfo.
-                    GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+                    GetChannels(Interfaces.PWChannelType.Current);
                 // Only the first channel decides the change notice; all current channels get the
                 // type whether or not it differs.
                 change = currentChannels.Count > 0 ? currentChannels[0].FilterType != filterType : false;
@@ -967,7 +967,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             if (ConfigSetupInfo != null)
             {
                 var currentChannels = ConfigSetupInfo.
-                    GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+                    GetChannels(Interfaces.PWChannelType.Current);
                 if (currentChannels.Count <= 0)
                     return;
 
@@ -1063,7 +1063,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             config.SetValue(electricalSubSection + "." + nameof(thisElectricalConfigSetup.CurrentFilterFrequency),
                 thisElectricalConfigSetup.CurrentFilterFrequency);
 
-            var channels = thisElectricalConfigSetup.GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+            var channels = thisElectricalConfigSetup.GetChannels(Interfaces.PWChannelType.Voltage);
             foreach (Interfaces.IPWVoltageChannel channel in channels)
             {
                 if (channel != null)
@@ -1075,7 +1075,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 }
             }
 
-            var currentChannels = thisElectricalConfigSetup.ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+            var currentChannels = thisElectricalConfigSetup.ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.Current);
             foreach (Interfaces.IPWCurrentChannel channel in currentChannels)
             {
                 if (channel != null)
@@ -1123,7 +1123,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             thisElectricalConfigSetup.CurrentFilterFrequency = config.GetDouble(electricalSubSection + "." + nameof(thisElectricalConfigSetup.CurrentFilterFrequency),
                 thisElectricalConfigSetup.CurrentFilterFrequency);
 
-            var channels = thisElectricalConfigSetup.GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+            var channels = thisElectricalConfigSetup.GetChannels(Interfaces.PWChannelType.Voltage);
             foreach (Interfaces.IPWVoltageChannel channel in channels)
             {
                 if (channel != null)
@@ -1135,7 +1135,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 }
             }
 
-            var currentChannels = thisElectricalConfigSetup.ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+            var currentChannels = thisElectricalConfigSetup.ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.Current);
             foreach (Interfaces.IPWCurrentChannel channel in currentChannels)
             {
                 if (channel != null)
@@ -1154,7 +1154,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
 
             // Only the first voltage channel is read; the setters keep all voltage channels equal.
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalVoltage) as Interfaces.IPWVoltageChannel;
+                    Interfaces.PWChannelType.Voltage) as Interfaces.IPWVoltageChannel;
             // Null when there is no voltage channel, which leaves the request unknown.
             return channel?.AutoRangeEnabled;
         }
@@ -1166,7 +1166,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 return null;
 
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalCurrent) as Interfaces.IPWCurrentChannel;
+                    Interfaces.PWChannelType.Current) as Interfaces.IPWCurrentChannel;
             return channel?.AutoRangeEnabled;
         }
 
@@ -1181,7 +1181,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 return span;
 
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalVoltage) as Interfaces.IPWVoltageChannel;
+                    Interfaces.PWChannelType.Voltage) as Interfaces.IPWVoltageChannel;
             if (channel == null)
                 return span;
 
@@ -1199,7 +1199,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 return span;
 
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalCurrent) as Interfaces.IPWCurrentChannel;
+                    Interfaces.PWChannelType.Current) as Interfaces.IPWCurrentChannel;
             if (channel == null)
                 return span;
 
@@ -1219,7 +1219,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 return filterType;
 
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalVoltage) as Interfaces.IPWVoltageChannel;
+                    Interfaces.PWChannelType.Voltage) as Interfaces.IPWVoltageChannel;
             if (channel == null)
                 return filterType;
 
@@ -1239,7 +1239,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 return filterType;
 
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalCurrent) as Interfaces.IPWCurrentChannel;
+                    Interfaces.PWChannelType.Current) as Interfaces.IPWCurrentChannel;
             if (channel == null)
                 return filterType;
 
@@ -1258,7 +1258,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 return filterFreq;
 
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalVoltage) as Interfaces.IPWVoltageChannel;
+                    Interfaces.PWChannelType.Voltage) as Interfaces.IPWVoltageChannel;
             if (channel == null)
                 return filterFreq;
 
@@ -1276,7 +1276,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 return filterFreq;
 
             var channel = ConfigSetupInfo.GetFirstChannel(
-                    Interfaces.PWChannelType.ElectricalCurrent) as Interfaces.IPWCurrentChannel;
+                    Interfaces.PWChannelType.Current) as Interfaces.IPWCurrentChannel;
             if (channel == null)
                 return filterFreq;
 
@@ -1290,7 +1290,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             if (ConfigSetupInfo != null)
             {
-                var voltageChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.ElectricalVoltage);
+                var voltageChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.Voltage);
 
                 return GetAllSupportedFilterFrequencies(voltageChannels);
             }
@@ -1302,7 +1302,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             if (ConfigSetupInfo != null)
             {
-                var currentChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.ElectricalCurrent);
+                var currentChannels = ConfigSetupInfo.GetChannels(Interfaces.PWChannelType.Current);
 
                 return GetAllSupportedFilterFrequencies(currentChannels);
             }
@@ -1393,7 +1393,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 tab + FormatSpan(iElecSettings.VoltageSpan, iElecSettings.AutoRangeEnabled_Voltage, "V");
 
             var currentChannels = iElecSettings.GetChannels(
-                Interfaces.PWChannelType.ElectricalCurrent);
+                Interfaces.PWChannelType.Current);
             // The check guards against a null channel list; an empty list still adds the heading.
             if (currentChannels != null)
             {
@@ -1403,7 +1403,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             }
 
             var voltageChannels = iElecSettings.GetChannels(
-                Interfaces.PWChannelType.ElectricalVoltage);
+                Interfaces.PWChannelType.Voltage);
             if (voltageChannels != null)
             {
                 text += Environment.NewLine;
@@ -1437,7 +1437,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
 
             // The harmonics flag is set straight from the new method's formulas, with no filter
             // changes, unlike OptionalFormulasCollectionChanged.
-            _harmonicsEnabled = _optionalFormulas?.Contains(Interfaces.PWOptionalFormulas.Harmonics) ?? false;
+            _harmonicsEnabled = _optionalFormulas?.Contains(Interfaces.PWOptionalFormulas.HarmonicAnlysis) ?? false;
         }
 
         /// <summary>
@@ -1448,7 +1448,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         protected override void OptionalFormulasCollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
             base.OptionalFormulasCollectionChanged(sender, e);
-            var harmonicsEnabled = _optionalFormulas?.Contains(Interfaces.PWOptionalFormulas.Harmonics) ?? false;
+            var harmonicsEnabled = _optionalFormulas?.Contains(Interfaces.PWOptionalFormulas.HarmonicAnlysis) ?? false;
             // Filters change only when the Harmonics formula appears or disappears, not on other
             // formula edits.
             if (_harmonicsEnabled == harmonicsEnabled) return;

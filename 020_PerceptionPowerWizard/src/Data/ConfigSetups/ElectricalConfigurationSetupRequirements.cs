@@ -32,16 +32,15 @@ namespace Perception.PowerWizard.Data.ConfigSetups
 		public ElectricalConfigurationSetupRequirements( int phaseCount, bool allTuplesAreRelated ) :
 			base()
 		{
-			// Set the number of phases to be defined for the two integer values
-			AddIntegerCapability( PWCapsInt.PHASES, phaseCount );
-			// PHASES and VARIABLEPHASES both start from the same phaseCount, so with 3 passed in,
-			// both read 3. Construction gives them no way to differ. The serialization constructor
+			// Set the number of phases to be defined for the two channel counts
+			AddIntegerCapability( PWCapsInt.VoltageChannelCount, phaseCount );
+			// One voltage and one current channel a phase, so with 3 passed in, both counts read 3. The serialization constructor
 			// only hands off to the base, so whatever the base class saves and restores for these
 			// capabilities is all that comes back after loading.
-			AddIntegerCapability( PWCapsInt.VARIABLEPHASES, phaseCount );
+			AddIntegerCapability( PWCapsInt.CurrentChannelCount, phaseCount );
 
 			// Determine if all the tuple values are tied to each other as values are changed
-			AddBooleanCapability( PWCapsBool.ALLTUPLESAREQUAL, allTuplesAreRelated );
+			AddBooleanCapability( PWCapsBool.AllTuplesRelated, allTuplesAreRelated );
 		}
 
 		#endregion		// End Constructors

@@ -159,13 +159,13 @@ namespace Perception.PowerWizard.Data.ConfigSetups
 
             // Pulse widths are only stored here, not pushed to channels. They reach the hardware
             // when a channel raises MinimumPulseWidth or when the property setter is used.
-            PWMinimumPulseWidth torqueMinPulseWidth = info.TryGetValue(serTorqueMinimumPulseWidth, PWMinimumPulseWidth.Automatic, out exists);
+            PWMinimumPulseWidth torqueMinPulseWidth = info.TryGetValue(serTorqueMinimumPulseWidth, PWMinimumPulseWidth.MinimumPulseWidth_01us, out exists);
             if (exists)
             {
                 _torqueMinimumPulseWidth = torqueMinPulseWidth;
             }
 
-            PWMinimumPulseWidth speedMinPulseWidth = info.TryGetValue(serSpeedMinimumPulseWidth, PWMinimumPulseWidth.Automatic, out exists);
+            PWMinimumPulseWidth speedMinPulseWidth = info.TryGetValue(serSpeedMinimumPulseWidth, PWMinimumPulseWidth.MinimumPulseWidth_01us, out exists);
             if (exists)
             {
                 _speedMinimumPulseWidth = speedMinPulseWidth;
@@ -606,7 +606,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                     // of another type would throw InvalidCastException.
                     foreach (IPWAnalogSpeedChannel speedChannel in speedChannels)
                     {
-                        if (!speedChannel.AvailableFilterTypes.Contains(PWFilterTypes.Bypass))
+                        if (!speedChannel.AvailableFilterTypes.Contains(PWFilterTypes.Off))
                         {
                             return false;
                         }
@@ -622,7 +622,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 {
                     foreach (IPWAnalogTorqueChannel torqueChannel in torqueChannels)
                     {
-                        if (!torqueChannel.AvailableFilterTypes.Contains(PWFilterTypes.Bypass))
+                        if (!torqueChannel.AvailableFilterTypes.Contains(PWFilterTypes.Off))
                         {
                             return false;
                         }
@@ -897,19 +897,19 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             config.SetValue(prefix + ".SpeedFilterEnabled", ipwMechCfgSetup.SpeedFilterEnabled);
             config.SetValue(prefix + ".SpeedFilterFrequency", ipwMechCfgSetup.SpeedFilterFrequency);
 
-            foreach (IPWAnalogSpeedChannel item in ipwMechCfgSetup.GetChannels<IPWAnalogSpeedChannel>())
+            foreach (IPWAnalogSpeedChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.AnalogSpeed))
             {
                 config.SetValue(item.UserName + ".Sensor", item.Sensor);
                 config.SetValue(item.UserName + ".InvertSpeed", item.InvertSpeed);
             }
 
-            foreach (IPWAnalogTorqueChannel item in ipwMechCfgSetup.GetChannels<IPWAnalogTorqueChannel>())
+            foreach (IPWAnalogTorqueChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.AnalogTorque))
             {
                 config.SetValue(item.UserName + ".Sensor", item.Sensor);
                 config.SetValue(item.UserName + ".InvertTorque", item.InvertTorque);
             }
 
-            foreach (IPWDigitalSpeedChannel item in ipwMechCfgSetup.GetChannels<IPWDigitalSpeedChannel>())
+            foreach (IPWDigitalSpeedChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.DigitalSpeed))
             {
                 config.SetValue(item.UserName + ".Sensor", item.Sensor);
                 config.SetValue(item.UserName + ".InvertSpeed", item.InvertSpeed);
@@ -921,7 +921,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 config.SetValue(item.UserName + ".MinimumPulseWidth", (double)item.MinimumPulseWidth);
             }
 
-            foreach (IPWDigitalTorqueChannel item in ipwMechCfgSetup.GetChannels<IPWDigitalTorqueChannel>())
+            foreach (IPWDigitalTorqueChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.DigitalTorque))
             {
                 config.SetValue(item.UserName + ".Sensor", item.Sensor);
                 config.SetValue(item.UserName + ".InvertTorque", item.InvertTorque);
@@ -960,19 +960,19 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             ipwMechCfgSetup.SpeedFilterEnabled = config.GetBoolean(prefix + ".SpeedFilterEnabled", ipwMechCfgSetup.SpeedFilterEnabled);
             ipwMechCfgSetup.SpeedFilterFrequency = config.GetDouble(prefix + ".SpeedFilterFrequency", ipwMechCfgSetup.SpeedFilterFrequency);
 
-            foreach (IPWAnalogSpeedChannel item in ipwMechCfgSetup.GetChannels<IPWAnalogSpeedChannel>())
+            foreach (IPWAnalogSpeedChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.AnalogSpeed))
             {
                 item.Sensor = config.GetString(item.UserName + ".Sensor", item.Sensor);
                 item.InvertSpeed = config.GetBoolean(item.UserName + ".InvertSpeed", item.InvertSpeed);
             }
 
-            foreach (IPWAnalogTorqueChannel item in ipwMechCfgSetup.GetChannels<IPWAnalogTorqueChannel>())
+            foreach (IPWAnalogTorqueChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.AnalogTorque))
             {
                 item.Sensor = config.GetString(item.UserName + ".Sensor", item.Sensor);
                 item.InvertTorque = config.GetBoolean(item.UserName + ".InvertTorque", item.InvertTorque);
             }
 
-            foreach (IPWDigitalSpeedChannel item in ipwMechCfgSetup.GetChannels<IPWDigitalSpeedChannel>())
+            foreach (IPWDigitalSpeedChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.DigitalSpeed))
             {
                 item.Sensor = config.GetString(item.UserName + ".Sensor", item.Sensor);
                 item.InvertSpeed = config.GetBoolean(item.UserName + ".InvertSpeed", item.InvertSpeed);
@@ -984,7 +984,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 item.MinimumPulseWidth = (PWMinimumPulseWidth)config.GetDouble(item.UserName + ".MinimumPulseWidth", (double)item.MinimumPulseWidth);
             }
 
-            foreach (IPWDigitalTorqueChannel item in ipwMechCfgSetup.GetChannels<IPWDigitalTorqueChannel>())
+            foreach (IPWDigitalTorqueChannel item in ipwMechCfgSetup.GetChannels(PWChannelType.DigitalTorque))
             {
                 item.Sensor = config.GetString(item.UserName + ".Sensor", item.Sensor);
                 item.InvertTorque = config.GetBoolean(item.UserName + ".InvertTorque", item.InvertTorque);
@@ -1109,7 +1109,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             get
             {
-                return this.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.NumberDigitalTorqueChannels) > 0;
+                return this.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0;
             }
         }
 
@@ -1117,7 +1117,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             get
             {
-                return this.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.NumberDigitalSpeedChannels) > 0;
+                return this.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0;
             }
         }
 
@@ -1234,7 +1234,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 }
                 // The request is clipped to a span every analog channel supports, within 5 %. All
                 // channels then end up on one shared span.
-                _torqueSpan_Actual = span_Requested.ClipToListValue(GetOverlappingTorqueSpans(channels));
+                _torqueSpan_Actual = ChannelHelper.ClipToListValue(span_Requested, GetOverlappingTorqueSpans(channels));
                 foreach (IPWAnalogTorqueChannel item in channels)
                 {
                     if (item.Span != _torqueSpan_Actual)
@@ -1264,7 +1264,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             foreach (IPWChannel item in channels)
             {
                 IReadOnlyList<double> torqueSpans = (item as IPWAnalogTorqueChannel)?.AvailableSpans;
-                result = result.GetOverlappingValues(torqueSpans, ALLOWED_SPAN_DIFFERENCE_PERCENTAGE);
+                result = ChannelHelper.GetOverlappingValues(result, torqueSpans, ALLOWED_SPAN_DIFFERENCE_PERCENTAGE);
             }
 
             return result;
@@ -1375,7 +1375,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 {
                     return changed;
                 }
-                _speedSpan_Actual = span_Requested.ClipToListValue(GetOverlappingSpeedSpans(channels));
+                _speedSpan_Actual = ChannelHelper.ClipToListValue(span_Requested, GetOverlappingSpeedSpans(channels));
                 foreach (IPWAnalogSpeedChannel item in channels)
                 {
                     if (item.Span != _speedSpan_Actual)
@@ -1400,7 +1400,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             foreach (IPWChannel item in channels)
             {
                 IReadOnlyList<double> speedSpans = (item as IPWAnalogSpeedChannel)?.AvailableSpans;
-                result = result.GetOverlappingValues(speedSpans, ALLOWED_SPAN_DIFFERENCE_PERCENTAGE);
+                result = ChannelHelper.GetOverlappingValues(result, speedSpans, ALLOWED_SPAN_DIFFERENCE_PERCENTAGE);
             }
             return result;
         }
@@ -1413,7 +1413,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             var value = _speedFilterEnabled;
             var filterChannelType = GetSpeedFilterType();
-            if (filterChannelType == PWFilterTypes.Bypass)
+            if (filterChannelType == PWFilterTypes.Off)
             {
                 value = false;
             }
@@ -1424,7 +1424,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             var value = _torqueFilterEnabled;
             var filterChannelType = GetTorqueFilterType();
-            if (filterChannelType == PWFilterTypes.Bypass)
+            if (filterChannelType == PWFilterTypes.Off)
             {
                 value = false;
             }
@@ -1440,10 +1440,10 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         private void SetSpeedFilterEnabled(bool value)
         {
             _speedFilterEnabled = value;
-            var filterType = PWFilterTypes.Bypass;
+            var filterType = PWFilterTypes.Off;
             if (value)
             {
-                filterType = PWFilterTypes.LowPass;
+                filterType = PWFilterTypes.Bessel;
             }
             bool notify = false;
 
@@ -1470,10 +1470,10 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         private void SetTorqueFilterEnabled(bool value)
         {
             _torqueFilterEnabled = value;
-            var filterType = PWFilterTypes.Bypass;
+            var filterType = PWFilterTypes.Off;
             if (value)
             {
-                filterType = PWFilterTypes.LowPass;
+                filterType = PWFilterTypes.Bessel;
             }
             bool notify = false;
 
@@ -1503,18 +1503,18 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             if (this.ConfigSetupInfo == null)
             {
-                return PWFilterTypes.None;
+                return PWFilterTypes.Unknown;
             }
 
             IReadOnlyList<IPWChannel> channels = this.ConfigSetupInfo.GetChannels(PWChannelType.AnalogSpeed);
             if (channels.Count <= 0)
             {
-                return PWFilterTypes.None;
+                return PWFilterTypes.Unknown;
             }
             IPWAnalogSpeedChannel channel1 = channels[0] as IPWAnalogSpeedChannel;
             if (channel1 == null)
             {
-                return PWFilterTypes.None;
+                return PWFilterTypes.Unknown;
             }
             return channel1.FilterType;
         }
@@ -1523,18 +1523,18 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             if (this.ConfigSetupInfo == null)
             {
-                return PWFilterTypes.None;
+                return PWFilterTypes.Unknown;
             }
 
             IReadOnlyList<IPWChannel> channels = this.ConfigSetupInfo.GetChannels(PWChannelType.AnalogTorque);
             if (channels.Count <= 0)
             {
-                return PWFilterTypes.None;
+                return PWFilterTypes.Unknown;
             }
             IPWAnalogTorqueChannel channel1 = channels[0] as IPWAnalogTorqueChannel;
             if (channel1 == null)
             {
-                return PWFilterTypes.None;
+                return PWFilterTypes.Unknown;
             }
             return channel1.FilterType;
         }
@@ -1601,7 +1601,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                     return;
                 }
                 // Clipped to a frequency every analog speed channel supports.
-                _speedFilterFrequency_Actual = _speedFilterFrequency_Requested.ClipToListValue(AvailableSpeedFilterFrequencies);
+                _speedFilterFrequency_Actual = ChannelHelper.ClipToListValue(_speedFilterFrequency_Requested, AvailableSpeedFilterFrequencies);
                 foreach (IPWAnalogSpeedChannel item in channels)
                 {
                     if (item.FilterFrequency != _speedFilterFrequency_Actual)
@@ -1634,7 +1634,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
                 {
                     return;
                 }
-                _torqueFilterFrequency_Actual = _torqueFilterFrequency_Requested.ClipToListValue(AvailableTorqueFilterFrequencies);
+                _torqueFilterFrequency_Actual = ChannelHelper.ClipToListValue(_torqueFilterFrequency_Requested, AvailableTorqueFilterFrequencies);
                 foreach (IPWAnalogTorqueChannel item in channels)
                 {
                     if (item.FilterFrequency != _torqueFilterFrequency_Actual)

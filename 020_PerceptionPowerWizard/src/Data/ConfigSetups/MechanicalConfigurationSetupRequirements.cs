@@ -27,16 +27,14 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             bool allTuplesAreRelated,
             bool useDigitalSpeedPosition)
         {
-            this.AddIntegerCapability(PWCapsInt.NumberOfDigitalTorqueSpeedTuples, digital_torque_count);
-            this.AddIntegerCapability(PWCapsInt.NumberOfDigitalSpeedOnlyTuples, digital_speed_count);
+            this.AddIntegerCapability(PWCapsInt.DigitalTorqueChannelCount, digital_torque_count);
+            this.AddIntegerCapability(PWCapsInt.DigitalSpeedChannelCount, digital_speed_count);
 
-            // The analog torque count is stored as NumberOfMEIvsSSITuples and the analog speed
-            // count as NumberOfSSIvsMEITuples.
-            this.AddIntegerCapability(PWCapsInt.NumberOfMEIvsSSITuples, analog_torque_count);
-            this.AddIntegerCapability(PWCapsInt.NumberOfSSIvsMEITuples, analog_speed_count);
+            this.AddIntegerCapability(PWCapsInt.AnalogTorqueChannelCount, analog_torque_count);
+            this.AddIntegerCapability(PWCapsInt.AnalogSpeedChannelCount, analog_speed_count);
 
-            this.AddBooleanCapability(PWCapsBool.AllMechTuplesAreRelated, allTuplesAreRelated);
-            this.AddBooleanCapability(PWCapsBool.UseDigitalSpeed, useDigitalSpeedPosition);
+            this.AddBooleanCapability(PWCapsBool.AllTuplesRelated, allTuplesAreRelated);
+            this.AddBooleanCapability(PWCapsBool.UseDigitalSpeedPosition, useDigitalSpeedPosition);
         }
 
         /// <summary>

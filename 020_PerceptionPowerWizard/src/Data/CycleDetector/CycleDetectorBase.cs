@@ -356,9 +356,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
         {
             switch (e.PropertyName)
             {
-                case nameof(IPWChannel.Span):
-                case nameof(IPWChannel.VoltageSpan):
-                case nameof(IPWChannel.CurrentSpan):
+                case nameof(IPWVoltageChannel.Span):
                     UpdateOperationProperties();
                     break;
             }

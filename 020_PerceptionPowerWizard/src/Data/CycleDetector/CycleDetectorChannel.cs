@@ -8,7 +8,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
     /// in the base class.
     /// </summary>
     [Serializable()]
-    class CycleDetectorChannel : CycleDetectorBase, IPWCycleDetectorChannel
+    class CycleDetectorChannel : CycleDetectorBase, IPWCycleDetectorChannel, System.Runtime.Serialization.ISerializable
     {
         public CycleDetectorChannel(IPWCycleProviderManager parent, IPWCycleProviderInfo info) : base(parent, info)
         {

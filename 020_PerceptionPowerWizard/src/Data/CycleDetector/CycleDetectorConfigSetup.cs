@@ -14,7 +14,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
     /// setup.
     /// </summary>
     [Serializable()]
-    class CycleDetectorConfigSetup : CycleDetectorBase, IPWCycleDetectorConfigSetup
+    class CycleDetectorConfigSetup : CycleDetectorBase, IPWCycleDetectorConfigSetup, System.Runtime.Serialization.ISerializable
     {
         private IPWConfigSetupInfo _configSetupInfo;
         private IPWConfigSetup _configSetup;
@@ -187,11 +187,11 @@ namespace Perception.PowerWizard.Data.CycleDetector
                     {
                         switch (this._channelType)
                         {
-                            case PWChannelType.CDS:
-                            case PWChannelType.PowerSum:
-                            case PWChannelType.MWChannel:
-                            case PWChannelType.MathChannel:
-                            case PWChannelType.SystemChannel:
+                            case PWChannelType.None:
+                            case PWChannelType.DigitalSpeed:
+                            case PWChannelType.DigitalTorque:
+                            case PWChannelType.AnalogSpeed:
+                            case PWChannelType.AnalogTorque:
                                 break;
                             case PWChannelType.Voltage:
                                 if (info is IPWCycleDetectorConfigSetupVoltageInfo)

@@ -19,7 +19,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
     /// formulas under aliases.
     /// </summary>
     [Serializable()]
-    class CycleDetectorLinked : CycleProvider, IPWCycleProviderLink
+    class CycleDetectorLinked : CycleProvider, IPWCycleProviderLink, IPWMeasurementPointUser, ISerializable, IPWDisposing
     {
         private IPWMeasurementPoint _link;
         private IPWFormulaInput _cycle_check;
@@ -111,17 +111,17 @@ namespace Perception.PowerWizard.Data.CycleDetector
         protected override void UpdateOperationProperties()
         {
             GenericFormulaHelper.SetOperationProperties(this._cycle_master,
-                overwrite: true,
+                storeFlag: true,
                 color: PowerWizardColors.CYCLE_SETTING,
                 unit: string.Empty);
 
             GenericFormulaHelper.SetOperationProperties(this._cycle_check,
-                overwrite: true,
+                storeFlag: true,
                 color: PowerWizardColors.CYCLE_SETTING,
                 unit: "Hz");
 
             GenericFormulaHelper.SetOperationProperties(this._cycle_freq,
-                overwrite: true,
+                storeFlag: true,
                 color: PowerWizardColors.CYCLE_SETTING,
                 unit: "Hz");
 
@@ -178,13 +178,13 @@ namespace Perception.PowerWizard.Data.CycleDetector
                 // Runs after every alias exists, so each of them gets its color and unit.
                 UpdateOperationProperties();
 
-                this._cycle_master.SignalType = PWSignalType.CycleMaster;
-                this._cycle_check.SignalType = PWSignalType.CycleMasterCheck;
-                this._cycle_freq.SignalType = PWSignalType.CycleMasterFreq;
+                this._cycle_master.SignalType = PWSignalType.Cycle_Master;
+                this._cycle_check.SignalType = PWSignalType.Cycle_Check;
+                this._cycle_freq.SignalType = PWSignalType.Cycle_Freq;
 
                 if (this._cycle_freq_avg != null)
                 {
-                    this._cycle_freq_avg.SignalType = PWSignalType.CycleMasterFreq;
+                    this._cycle_freq_avg.SignalType = PWSignalType.Cycle_Freq;
                 }
 
                 operations = new List<IPWFormulaOperation>(helper.Operations);

@@ -1,13 +1,9 @@
-using Perception.Interops.CycleConfig;
-using Perception.Interops.Power.Cycle;
-using Perception.Interops.Power.Cycle.Events;
 using Perception.Interfaces;
 using Perception.DataSrc.Core;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Data.Properties;
 using System;
 
-using PWPIO;
 
 namespace Perception.PowerWizard.Data.CycleDetector
 {

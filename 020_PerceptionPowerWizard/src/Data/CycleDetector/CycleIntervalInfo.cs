@@ -1,9 +1,6 @@
 using System;
-using Perception.Core.Define;
-using Perception.Core.Attributes;
 using Perception.PowerWizard.Interfaces;
 using Perception.Core.Property;
-using Perception.Core.DataObject;
 
 namespace Perception.PowerWizard.Data.CycleDetector
 {

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
 
-using Perception.Core.DataObject;
 using Perception.Core.Property;
-using Perception.Core.Resource;
 using Perception.Core.Extensions;
 using Perception.Core.Serialization;
 using System.Collections.Specialized;

@@ -86,10 +86,10 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
     {
       return new List<PWOptionalFormulas>()
       {
-        PWOptionalFormulas.CycleDataConvertion,
+        PWOptionalFormulas.AnglesToFirstVoltage,
         PWOptionalFormulas.FundamentalRMS,
-        PWOptionalFormulas.PhiCosPhi,
-        PWOptionalFormulas.THDF
+        PWOptionalFormulas.PhiAndCosPhi,
+        PWOptionalFormulas.HarmonicAnlysis
       };
     }
 
@@ -157,8 +157,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
         UpdateOperationProperties();
 
-        i.SignalType = PWSignalType.ElectricalCurrent;
-        u.SignalType = PWSignalType.ElectricalVoltage;
+        i.SignalType = PWSignalType.Current;
+        u.SignalType = PWSignalType.Voltage;
 
         // Deploys under the method's identifier before the list is copied out, so the caller gets
         // its own list of the same operations.

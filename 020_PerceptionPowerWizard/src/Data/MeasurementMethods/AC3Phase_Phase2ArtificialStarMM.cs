@@ -82,11 +82,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
     {
       return new List<PWOptionalFormulas>()
       {
-        PWOptionalFormulas.CycleDataConvertion,
+        PWOptionalFormulas.AnglesToFirstVoltage,
         PWOptionalFormulas.FundamentalRMS,
-        PWOptionalFormulas.PhiCosPhi,
-        PWOptionalFormulas.SpaceVector,
-        PWOptionalFormulas.THDF
+        PWOptionalFormulas.PhiAndCosPhi,
+        PWOptionalFormulas.SpaceVectors,
+        PWOptionalFormulas.HarmonicAnlysis
       };
     }
 
@@ -179,12 +179,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
         UpdateOperationProperties();
 
-        i1.SignalType = PWSignalType.ElectricalCurrent;
-        i2.SignalType = PWSignalType.ElectricalCurrent;
-        i3.SignalType = PWSignalType.ElectricalCurrent;
-        u1.SignalType = PWSignalType.ElectricalVoltage;
-        u2.SignalType = PWSignalType.ElectricalVoltage;
-        u3.SignalType = PWSignalType.ElectricalVoltage;
+        i1.SignalType = PWSignalType.Current;
+        i2.SignalType = PWSignalType.Current;
+        i3.SignalType = PWSignalType.Current;
+        u1.SignalType = PWSignalType.Voltage;
+        u2.SignalType = PWSignalType.Voltage;
+        u3.SignalType = PWSignalType.Voltage;
 
         // The region is keyed by Identifier, so each measurement method deploys its own block.
         database.DeployRegion(Identifier, fh.Operations, false);

@@ -99,11 +99,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         {
             return new List<PWOptionalFormulas>()
             {
-                PWOptionalFormulas.HarmonicAnalysis,
-                PWOptionalFormulas.HarmonicAnalysisFast,
-                PWOptionalFormulas.HarmonicAnalysisAGL,
-                PWOptionalFormulas.HarmonicAnalysisFastAGL,
-                PWOptionalFormulas.SpaceVectorTransformationAlphaBetaZero,
+                PWOptionalFormulas.HarmonicAnlysis,
+                PWOptionalFormulas.SpaceVectors,
             };
         }
 
@@ -215,11 +212,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 #region Effective Power Formula
                 // Power, cos phi and fundamental values are built from the star voltages u1..u3,
                 // not the ground voltages, so the transformation above must come first.
-                activePower = AddTreePhasePowerCalculations(gfh, freq, i1, u1, i2, u2, i3, u3, period, out possConfigSetupInfos);
+                activePower = AddTreePhasePowerCalculations(gfh, freq, i1, u1, i2, u2, i3, u3, period, possConfigSetupInfos);
                 #endregion
 
                 #region Cos Phi Formula                
-                AddThreePhasePhiCosPhiOperations(gfh, freq, i1, u1, i2, u2, i3, u3, out possConfigSetupInfos);
+                AddThreePhasePhiCosPhiOperations(gfh, freq, i1, u1, i2, u2, i3, u3, possConfigSetupInfos);
                 #endregion
 
                 #region Fundamental RMS Calculation
@@ -262,9 +259,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 u1G.SignalType = PWSignalType.Voltage;
                 u2G.SignalType = PWSignalType.Voltage;
                 u3G.SignalType = PWSignalType.Voltage;
-                u1.SignalType = PWSignalType.SpaceVector;
-                u2.SignalType = PWSignalType.SpaceVector;
-                u3.SignalType = PWSignalType.SpaceVector;
+                u1.SignalType = PWSignalType.Voltage_Calculated;
+                u2.SignalType = PWSignalType.Voltage_Calculated;
+                u3.SignalType = PWSignalType.Voltage_Calculated;
 
                 // Fields are stored before UpdateOperationProperties, which reads them; calling it
                 // earlier would style nothing.

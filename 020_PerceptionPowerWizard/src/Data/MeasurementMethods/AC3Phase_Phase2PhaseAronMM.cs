@@ -81,11 +81,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         protected override IReadOnlyList<PWOptionalFormulas> GetPossibleOptionalFormulas()
         {
             return new List<PWOptionalFormulas>(5)
-            {   PWOptionalFormulas.FundamentalFull,
-                PWOptionalFormulas.FundamentalSpaceVectorTransform,
-                PWOptionalFormulas.Harmonics,
-                PWOptionalFormulas.HarmonicsWithInterharmonicsAndSpaceVectorTransform,
-                PWOptionalFormulas.ReducedHarmonicsWithSpaceVectorTransform
+            {   PWOptionalFormulas.FundamentalRMS,
+                PWOptionalFormulas.SpaceVectors,
+                PWOptionalFormulas.HarmonicAnlysis
             };
         }
 
@@ -145,8 +143,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 _.AddComment("START of Variable allocation");
 
                 // Channel signals from configsetup
-                var currents = ConfigSetup.GetChannelFormulaInputs(PWChannelType.I);
-                var voltages = ConfigSetup.GetChannelFormulaInputs(PWChannelType.U);
+                var currents = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Current);
+                var voltages = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Voltage);
 
                 // The second current channel is phase 3. Phase 2 current is not measured and is
                 // derived below.
@@ -284,10 +282,10 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 v_32.SignalType = PWSignalType.Voltage;
                 // Derived signals are marked as calculated so they are kept apart from the
                 // measured u_12, u_32, i_1 and i_3.
-                currentNMissing_2.SignalType = PWSignalType.CalculatedCurrent;
-                voltageNMissing_1.SignalType = PWSignalType.CalculatedVoltage;
-                voltageNMissing_2.SignalType = PWSignalType.CalculatedVoltage;
-                voltageNMissing_3.SignalType = PWSignalType.CalculatedVoltage;
+                currentNMissing_2.SignalType = PWSignalType.Current_Calculated;
+                voltageNMissing_1.SignalType = PWSignalType.Voltage_Calculated;
+                voltageNMissing_2.SignalType = PWSignalType.Voltage_Calculated;
+                voltageNMissing_3.SignalType = PWSignalType.Voltage_Calculated;
 
                 database.DeployRegion(Identifier, _.Operations, false);
                 possibleMainMeterConfigSetupInfos = possibleMainMeterConfigSetupInfosList;

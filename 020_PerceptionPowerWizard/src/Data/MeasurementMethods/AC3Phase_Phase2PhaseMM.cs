@@ -1,6 +1,5 @@
 namespace Perception.PowerWizard.Data.MeasurementMethods
 {
-    using Configurations.BaseClasses;
     using ConfigSetups;
     using ConnectionDiagram;
     using Formula;
@@ -89,11 +88,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         {
             return new List<PWOptionalFormulas>
             {
-                PWOptionalFormulas.Harmonics,
+                PWOptionalFormulas.HarmonicAnlysis,
                 PWOptionalFormulas.SpaceVectors,
                 PWOptionalFormulas.FundamentalRMS,
-                PWOptionalFormulas.VoltageQualityEvaluation,
-                PWOptionalFormulas.NonConformityEvaluation
+                PWOptionalFormulas.PhiAndCosPhi,
+                PWOptionalFormulas.AnglesToFirstVoltage
             };
         }
 
@@ -149,8 +148,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 helper.AddRegionStart("Variable allocation");
                 helper.AddComment("START of Variable allocation");
 
-                var currentDefinitions = ConfigSetup.GetChannelFormulaInputs(PWChannelType.CTInput);//retrives the 3 current definitions in order
-                var voltageDefinitions = ConfigSetup.GetChannelFormulaInputs(PWChannelType.VTInput);//retrives the 3 - Line voltages definitions in order
+                var currentDefinitions = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Current);//retrives the 3 current definitions in order
+                var voltageDefinitions = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Voltage);//retrives the 3 - Line voltages definitions in order
 
                 // Indexes 0 to 2 need at least three channel definitions in each list; the
                 // constructor asks for three.
@@ -258,17 +257,17 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 // Has to run after the StoreFormula calls, because it reads the fields they fill;
                 // called earlier, it would get nulls.
                 UpdateOperationProperties();
-                current_1.SignalType = PWSignalType.CT;
-                current_2.SignalType = PWSignalType.CT;
-                current_3.SignalType = PWSignalType.CT;
-                voltage_12.SignalType = PWSignalType.VT;
-                voltage_23.SignalType = PWSignalType.VT;
-                voltage_31.SignalType = PWSignalType.VT;
+                current_1.SignalType = PWSignalType.Current;
+                current_2.SignalType = PWSignalType.Current;
+                current_3.SignalType = PWSignalType.Current;
+                voltage_12.SignalType = PWSignalType.Voltage;
+                voltage_23.SignalType = PWSignalType.Voltage;
+                voltage_31.SignalType = PWSignalType.Voltage;
                 // The derived star voltages get their own signal type so they stay distinct from
                 // the wired VT inputs.
-                voltage1.SignalType = PWSignalType.VT_Otimal_Fundamental;
-                voltage2.SignalType = PWSignalType.VT_Otimal_Fundamental;
-                voltage3.SignalType = PWSignalType.VT_Otimal_Fundamental;
+                voltage1.SignalType = PWSignalType.Voltage_Calculated;
+                voltage2.SignalType = PWSignalType.Voltage_Calculated;
+                voltage3.SignalType = PWSignalType.Voltage_Calculated;
 
                 // The region is deployed under this method's Identifier before the operations are
                 // returned.

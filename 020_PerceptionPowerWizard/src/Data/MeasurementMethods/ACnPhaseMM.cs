@@ -87,8 +87,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         {
             return new List<PWOptionalFormulas>
             {
-                PWOptionalFormulas.HarmonicsCalcRMSByVoltageAllYValues,
-                PWOptionalFormulas.HarmonicsCalcRMSByCurrentAllYValues
+                PWOptionalFormulas.HarmonicAnlysis
             };
         }
 
@@ -233,7 +232,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             {
                 // If there are no setup requirements the count is 0, so no aliases and no
                 // per-phase formulas are built.
-                return SetupRequirements?.GetCapability(PWCapsInt.PhaseCount) ?? 0;
+                return SetupRequirements?.GetCapability(PWCapsInt.VoltageChannelCount) ?? 0;
             }
         }
         #endregion

@@ -63,7 +63,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		{
 		    return new List<PWOptionalFormulas>
 		    {
-		        PWOptionalFormulas.APPARENT_POWER
+		        PWOptionalFormulas.ApparentPower
 		    };
 		}
 
@@ -97,8 +97,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
 				// Current comes from the Actual channels and voltage from the Normal channels;
 				// index 0 is used because the setup requirements ask for a single phase.
-				var currentInput = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Actual);
-				var voltageInput = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Normal);
+				var currentInput = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Current);
+				var voltageInput = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Voltage);
 
 				var current_1 = fh.AddAlias(Identifier + ".i", Identifier, currentInput[0]);
 				var voltage_1 = fh.AddAlias(Identifier + ".u", Identifier, voltageInput[0]);
@@ -148,8 +148,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				StoreFormula(ref _voltage_1, voltage_1, fh);
 				UpdateOperationProperties();
 				
-				current_1.SignalType = PWSignalType.Actual;
-				voltage_1.SignalType = PWSignalType.Normal;
+				current_1.SignalType = PWSignalType.Current;
+				voltage_1.SignalType = PWSignalType.Voltage;
 
 				// Deploys under this method's Identifier, the same prefix used by the ".i" and
 				// ".u" aliases.

@@ -8,7 +8,6 @@ using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
 using Perception.Core.Extensions;
-using Perception.PowerWizard.Data.Formula.Simulation;
 
 namespace Perception.PowerWizard.Data.MeasurementMethods
 {
@@ -412,16 +411,16 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             MeasurementMethod.StoreFormula(ref _powers_active_fluctuation_mean, powersActiveFluctuationMean, formulaHelper);
             MeasurementMethod.StoreFormula(ref _powers_active_fluctuation_stddev, powersActiveFluctuationStdDev, formulaHelper);
             UpdateOperationProperties();
-            currentRms.SignalType = PWSignalType.CurrentRMS;
-            voltageRms.SignalType = PWSignalType.VoltageRMS;
+            currentRms.SignalType = PWSignalType.CycleCurrent;
+            voltageRms.SignalType = PWSignalType.CycleVoltage;
             // The DC means reuse the RMS signal types, so consumers treat them like RMS current
             // and voltage.
-            currentMean.SignalType = PWSignalType.CurrentRMS;
-            voltageMean.SignalType = PWSignalType.VoltageRMS;
+            currentMean.SignalType = PWSignalType.CycleCurrent;
+            voltageMean.SignalType = PWSignalType.CycleVoltage;
             activePower.SignalType = PWSignalType.ActivePower;
             // The DC meter shows the mean current and voltage, the active power and the cycle
             // frequency.
-            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_Active_DC);
+            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.DC);
             mainMeterConfigSetupInfo.AddDataProvider(currentMean as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(voltageMean as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(activePower as IPWDataProvider);
@@ -532,12 +531,12 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             MeasurementMethod.StoreFormula(ref _lambdas, lambdas, formulaHelper);
             MeasurementMethod.StoreFormula(ref _lambdas_mean, lambdasMean, formulaHelper);
             UpdateOperationProperties();
-            currentRms.SignalType = PWSignalType.CurrentRMS;
-            voltageRms.SignalType = PWSignalType.VoltageRMS;
+            currentRms.SignalType = PWSignalType.CycleCurrent;
+            voltageRms.SignalType = PWSignalType.CycleVoltage;
             activePower.SignalType = PWSignalType.ActivePower;
-            apparentPower.SignalType = PWSignalType.ApperantPower;
+            apparentPower.SignalType = PWSignalType.ApparentPower;
             reactivePower.SignalType = PWSignalType.ReactivePower;
-            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_SinglePhase);
+            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.SinglePhase);
             mainMeterConfigSetupInfo.AddDataProvider(currentRms as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(voltageRms as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(activePower as IPWDataProvider);
@@ -739,44 +738,44 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             // later builds.
             _store_p = false;
             UpdateOperationProperties();
-            currentRms1.SignalType = PWSignalType.CurrentRMS;
-            voltageRms1.SignalType = PWSignalType.VoltageRMS;
-            currentRms2.SignalType = PWSignalType.CurrentRMS;
-            voltageRms2.SignalType = PWSignalType.VoltageRMS;
-            currentRms3.SignalType = PWSignalType.CurrentRMS;
-            voltageRms3.SignalType = PWSignalType.VoltageRMS;
+            currentRms1.SignalType = PWSignalType.CycleCurrent;
+            voltageRms1.SignalType = PWSignalType.CycleVoltage;
+            currentRms2.SignalType = PWSignalType.CycleCurrent;
+            voltageRms2.SignalType = PWSignalType.CycleVoltage;
+            currentRms3.SignalType = PWSignalType.CycleCurrent;
+            voltageRms3.SignalType = PWSignalType.CycleVoltage;
             activePower1.SignalType = PWSignalType.ActivePower;
-            apparentPower1.SignalType = PWSignalType.ApperantPower;
+            apparentPower1.SignalType = PWSignalType.ApparentPower;
             reactivePower1.SignalType = PWSignalType.ReactivePower;
             activePower2.SignalType = PWSignalType.ActivePower;
-            apparentPower2.SignalType = PWSignalType.ApperantPower;
+            apparentPower2.SignalType = PWSignalType.ApparentPower;
             reactivePower2.SignalType = PWSignalType.ReactivePower;
             activePower3.SignalType = PWSignalType.ActivePower;
-            apparentPower3.SignalType = PWSignalType.ApperantPower;
+            apparentPower3.SignalType = PWSignalType.ApparentPower;
             reactivePower3.SignalType = PWSignalType.ReactivePower;
             activePowerSum.SignalType = PWSignalType.ActivePower;
-            apparentPowerSum.SignalType = PWSignalType.ApperantPower;
+            apparentPowerSum.SignalType = PWSignalType.ApparentPower;
             reactivePowerSum.SignalType = PWSignalType.ReactivePower;
-            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Balanced);
+            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Collective);
             // The balanced meter shows the averaged RMS values, not per-phase values.
             mainMeterConfigSetupInfo.AddDataProvider(currentsSum as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(voltagesSum as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(activePowerSum as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(apparentPowerSum as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(cycleFreq as IPWDataProvider);
-            MainMeterConfigSetupInfo mainMeterConfigSetupInfoL1 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Unbalanced_L1);
+            MainMeterConfigSetupInfo mainMeterConfigSetupInfoL1 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Phase1);
             mainMeterConfigSetupInfoL1.AddDataProvider(currentRms1 as IPWDataProvider);
             mainMeterConfigSetupInfoL1.AddDataProvider(voltageRms1 as IPWDataProvider);
             mainMeterConfigSetupInfoL1.AddDataProvider(activePower1 as IPWDataProvider);
             mainMeterConfigSetupInfoL1.AddDataProvider(apparentPower1 as IPWDataProvider);
             mainMeterConfigSetupInfoL1.AddDataProvider(cycleFreq as IPWDataProvider);
-            MainMeterConfigSetupInfo mainMeterConfigSetupInfoL2 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Unbalanced_L2);
+            MainMeterConfigSetupInfo mainMeterConfigSetupInfoL2 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Phase2);
             mainMeterConfigSetupInfoL2.AddDataProvider(currentRms2 as IPWDataProvider);
             mainMeterConfigSetupInfoL2.AddDataProvider(voltageRms2 as IPWDataProvider);
             mainMeterConfigSetupInfoL2.AddDataProvider(activePower2 as IPWDataProvider);
             mainMeterConfigSetupInfoL2.AddDataProvider(apparentPower2 as IPWDataProvider);
             mainMeterConfigSetupInfoL2.AddDataProvider(cycleFreq as IPWDataProvider);
-            MainMeterConfigSetupInfo mainMeterConfigSetupInfoL3 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Unbalanced_L3);
+            MainMeterConfigSetupInfo mainMeterConfigSetupInfoL3 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Phase3);
             mainMeterConfigSetupInfoL3.AddDataProvider(currentRms3 as IPWDataProvider);
             mainMeterConfigSetupInfoL3.AddDataProvider(voltageRms3 as IPWDataProvider);
             mainMeterConfigSetupInfoL3.AddDataProvider(activePower3 as IPWDataProvider);
@@ -927,16 +926,16 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             // per-phase S or Q.
             for (int i = 0; i < count; i++)
             {
-                currentsRms[i].SignalType = PWSignalType.CurrentRMS;
-                voltagesRms[i].SignalType = PWSignalType.VoltageRMS;
+                currentsRms[i].SignalType = PWSignalType.CycleCurrent;
+                voltagesRms[i].SignalType = PWSignalType.CycleVoltage;
                 powersActive[i].SignalType = PWSignalType.ActivePower;
             }
             activePowerSum.SignalType = PWSignalType.ActivePower;
-            apparentPowerSum.SignalType = PWSignalType.ApperantPower;
+            apparentPowerSum.SignalType = PWSignalType.ApparentPower;
             reactivePowerSum.SignalType = PWSignalType.ReactivePower;
             // Reuses the three-phase balanced id for any phase count, so the phase-angle code can
             // find this meter by the same id.
-            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Balanced);
+            MainMeterConfigSetupInfo mainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Collective);
             mainMeterConfigSetupInfo.AddDataProvider(activePowerSum as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(apparentPowerSum as IPWDataProvider);
             mainMeterConfigSetupInfo.AddDataProvider(cycleFreq as IPWDataProvider);
@@ -947,7 +946,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 // phase i maps to L1 + i. For i = 2 this gives L3. The enum has to keep L1, L2 and
                 // L3 adjacent and in order, and counts above three run past L3 into whatever
                 // values follow.
-                MainMeterConfigSetupInfo phaseMainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Unbalanced_L1 + i);
+                MainMeterConfigSetupInfo phaseMainMeterConfigSetupInfo = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Phase1 + i);
                 phaseMainMeterConfigSetupInfo.AddDataProvider(currentsRms[i] as IPWDataProvider);
                 phaseMainMeterConfigSetupInfo.AddDataProvider(voltagesRms[i] as IPWDataProvider);
                 phaseMainMeterConfigSetupInfo.AddDataProvider(powersActive[i] as IPWDataProvider);
@@ -973,7 +972,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             IPWMeasurementMethod measurementMethod = this;
             // A null option list does not block the build. Only an explicit false from Contains
             // stops it.
-            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.Phi_CosPhi_Funds) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.Phi_CosPhi_Funds) == false)
+            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.PhiAndCosPhi) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.PhiAndCosPhi) == false)
             {
                 return;
             }
@@ -995,15 +994,15 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             IPWFormulaInput cosPhiFund = formulaHelper.AddCosine(Identifier + ".Cos" + GreekCharactersAndNames.PHI + "_fund", Identifier, phiFund);
             cosPhiFunds.Add(cosPhiFund);
             formulaHelper.AddAverageMeanItems(cosPhiFunds, ref cosPhiFundsMean, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
-            phiFund.SignalType = PWSignalType.FundAnglesInRadians;
-            cosPhiFund.SignalType = PWSignalType.FundCosPhi;
-            MainMeterConfigSetupInfo mainMeterInfo = GetMainMeterInfo(mainMeterConfigInfo, PWConfigSetupInfoId.ChannelSetup_SinglePhase);
+            phiFund.SignalType = PWSignalType.Phi_Fund;
+            cosPhiFund.SignalType = PWSignalType.CosPhi_Fund;
+            MainMeterConfigSetupInfo mainMeterInfo = GetMainMeterInfo(mainMeterConfigInfo, PWConfigSetupInfoId.SinglePhase);
             // Attaches the angle to the single-phase meter. If that meter is missing, this goes to
             // the Empty placeholder.
             mainMeterInfo.AddLoadIndicator(phiFund as IPWDataProvider, ((IPWMainMeterConfigSetupInfo)mainMeterInfo)?.Name);
             formulaHelper.AddComment("END of Computing the phi and cos phi of the fundamental");
             formulaHelper.AddRegionEnd("Phi and Cos Phi");
-            if (measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.AngleToU1) == true && measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.AngleToU1) == true)
+            if (measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.AnglesToFirstVoltage) == true && measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.AnglesToFirstVoltage) == true)
             {
                 formulaHelper.AddCommentSeperator(GenericFormulaHelper.Seperators.equals);
                 formulaHelper.AddRegionStart("Angles to u");
@@ -1018,8 +1017,8 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 // fixed value adds nothing.
                 formulaHelper.AddLinkedMeanItem(angleU, ref anglesToUMean, Identifier);
                 formulaHelper.AddAverageMeanItems(new List<IPWFormulaInput> { angleUI }, ref anglesToUMean, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
-                angleU.SignalType = PWSignalType.AngleToU;
-                angleUI.SignalType = PWSignalType.AnglesInDegree;
+                angleU.SignalType = PWSignalType.PhasorAngleUtoU;
+                angleUI.SignalType = PWSignalType.PhasorAngleUtoI;
                 formulaHelper.AddComment("END of Computing the angles to u");
                 formulaHelper.AddRegionEnd("Angles to u");
             }
@@ -1041,7 +1040,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             {
                 // Unlike the phi gate, AngleToU1 here must be explicitly true in both option
                 // lists.
-                bool addAnglesToU = measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.AngleToU1) == true && measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.AngleToU1) == true;
+                bool addAnglesToU = measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.AnglesToFirstVoltage) == true && measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.AnglesToFirstVoltage) == true;
                 AddNPhasePhiCosPhiOperations(formulaHelper, cycleMaster, new List<IPWFormulaInput> { i_1, i_2, i_3 }, new List<IPWFormulaInput> { u_1, u_2, u_3 }, addAnglesToU, mainMeterInfos);
             }
         }
@@ -1062,7 +1061,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             }
             int count = currents.Count;
             IPWMeasurementMethod measurementMethod = this;
-            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.Phi_CosPhi_Funds) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.Phi_CosPhi_Funds) == false)
+            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.PhiAndCosPhi) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.PhiAndCosPhi) == false)
             {
                 return;
             }
@@ -1077,16 +1076,16 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             formulaHelper.AddRegionStart("Phi and Cos Phi");
             IPWFormulaInput minFundFreqAlias = formulaHelper.AddAlias(Identifier + ".Min_fund_frequency", Identifier, minFundFrequency);
             formulaHelper.AddComment("START of Computing the phi and cos phi of the fundamental");
-            MainMeterConfigSetupInfo mainMeterInfo = GetMainMeterInfo(mainMeterInfos, PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Balanced);
+            MainMeterConfigSetupInfo mainMeterInfo = GetMainMeterInfo(mainMeterInfos, PWConfigSetupInfoId.Collective);
             for (int i = 0; i < count; i++)
             {
                 IPWFormulaInput phiFund = formulaHelper.AddCycleFundamentalPhase($"{Identifier}.{GreekCharactersAndNames.PHI}_fund_{i + 1}", Identifier, voltages[i], currents[i], cycleMaster, minFundFreqAlias);
-                phiFund.SignalType = PWSignalType.FundAnglesInRadians;
+                phiFund.SignalType = PWSignalType.Phi_Fund;
                 phiFunds.Add(phiFund);
                 // The per-phase lookup uses the same L1 + i offset as the power calculations, so
                 // the phase angle ends up on the meter for the same phase, as long as both loops
                 // keep the same order.
-                MainMeterConfigSetupInfo phaseMainMeterInfo = GetMainMeterInfo(mainMeterInfos, PWConfigSetupInfoId.ChannelSetup_TreePhase_3_4_Wire_Unbalanced_L1 + i);
+                MainMeterConfigSetupInfo phaseMainMeterInfo = GetMainMeterInfo(mainMeterInfos, PWConfigSetupInfoId.Phase1 + i);
                 // The same phase angle goes to both the per-phase meter and the balanced meter,
                 // and both use the phase meter's name as the label, so the balanced display can
                 // tell the phases apart. GetMainMeterInfo returns MainMeterConfigSetupInfo.Empty
@@ -1099,7 +1098,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             for (int j = 0; j < count; j++)
             {
                 IPWFormulaInput cosPhiFund = formulaHelper.AddCosine($"{Identifier}.Cos{GreekCharactersAndNames.PHI}_fund_{j + 1}", Identifier, phiFunds[j]);
-                cosPhiFund.SignalType = PWSignalType.FundCosPhi;
+                cosPhiFund.SignalType = PWSignalType.CosPhi_Fund;
                 cosPhiFunds.Add(cosPhiFund);
             }
             formulaHelper.AddAverageMeanItems(cosPhiFunds, ref cosPhiFundsMean, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
@@ -1118,8 +1117,8 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 intermediates.Add(phiFund1Degrees);
                 anglesToU1.Add(angleU1);
                 anglesToU1.Add(angleU1I1);
-                angleU1.SignalType = PWSignalType.AngleToU;
-                angleU1I1.SignalType = PWSignalType.AnglesInDegree;
+                angleU1.SignalType = PWSignalType.PhasorAngleUtoU;
+                angleU1I1.SignalType = PWSignalType.PhasorAngleUtoI;
                 for (int k = 1; k < count; k++)
                 {
                     // Finds the angle of each further voltage against u1 and subtracts that
@@ -1133,8 +1132,8 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                     intermediates.Add(phiFundDegrees);
                     anglesToU1.Add(angleU1Uk);
                     anglesToU1.Add(angleU1Ik);
-                    angleU1Uk.SignalType = PWSignalType.AngleToU;
-                    angleU1Ik.SignalType = PWSignalType.AnglesInDegree;
+                    angleU1Uk.SignalType = PWSignalType.PhasorAngleUtoU;
+                    angleU1Ik.SignalType = PWSignalType.PhasorAngleUtoI;
                 }
                 formulaHelper.AddLinkedMeanItem(angleU1, ref anglesToU1Mean, Identifier);
                 // Starts at 1 because index 0 is the constant u1 angle, which was linked above and
@@ -1188,7 +1187,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 return;
             }
             IPWMeasurementMethod measurementMethod = this;
-            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.RMS_Funds) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.RMS_Funds) == false)
+            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.FundamentalRMS) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.FundamentalRMS) == false)
             {
                 return;
             }
@@ -1208,8 +1207,8 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             IPWFormulaInput voltageFund = formulaHelper.AddCycleFundamentalRMS(Identifier + ".U_fund", Identifier, u_1, cycleMaster, minFundFreqAlias);
             voltagesFund.Add(voltageFund);
             formulaHelper.AddAverageMeanItems(voltagesFund, ref voltagesFundMean, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
-            currentFund.SignalType = PWSignalType.FundCurrentRMS;
-            voltageFund.SignalType = PWSignalType.FundVoltageRMS;
+            currentFund.SignalType = PWSignalType.Current_Fund;
+            voltageFund.SignalType = PWSignalType.Voltage_Fund;
             formulaHelper.AddComment("END of Computing the RMS of the fundamentals");
             formulaHelper.AddRegionEnd("Fundamental U and I");
             formulaHelper.AddCommentSeperator(GenericFormulaHelper.Seperators.equals);
@@ -1242,7 +1241,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             }
             int count = currents.Count;
             IPWMeasurementMethod measurementMethod = this;
-            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.RMS_Funds) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.RMS_Funds) == false)
+            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.FundamentalRMS) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.FundamentalRMS) == false)
             {
                 return;
             }
@@ -1258,7 +1257,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             for (int i = 0; i < count; i++)
             {
                 IPWFormulaInput currentFund = formulaHelper.AddCycleFundamentalRMS($"{Identifier}.I_fund_{i + 1}", Identifier, currents[i], cycleMaster, minFundFreqAlias);
-                currentFund.SignalType = PWSignalType.FundCurrentRMS;
+                currentFund.SignalType = PWSignalType.Current_Fund;
                 currentsFund.Add(currentFund);
             }
             formulaHelper.AddAverageMeanItems(currentsFund, ref currentsFundMean, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
@@ -1269,13 +1268,13 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             // comes from the list count, unlike the fixed 3.0 in the three-phase RMS path.
             IPWFormulaInput currentsFundSum = formulaHelper.AddDivide(Identifier + "." + GreekCharactersAndNames.SIGMA + "_I_fund", Identifier, sum, currentsFund.Count);
             IPWFormulaInput currentsFundSumMean = formulaHelper.AddAverageMean(currentsFundSum, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
-            currentsFundSum.SignalType = PWSignalType.SigmaFundCurrentRMS;
+            currentsFundSum.SignalType = PWSignalType.Current_Fund_Sum;
             formulaHelper.AddComment("END of Computing the RMS current signals of the fundamentals");
             formulaHelper.AddComment("START of Computing the RMS voltage signals of the fundamentals");
             for (int j = 0; j < count; j++)
             {
                 IPWFormulaInput voltageFund = formulaHelper.AddCycleFundamentalRMS($"{Identifier}.U_fund_{j + 1}", Identifier, voltages[j], cycleMaster, minFundFreqAlias);
-                voltageFund.SignalType = PWSignalType.FundVoltageRMS;
+                voltageFund.SignalType = PWSignalType.Voltage_Fund;
                 voltagesFund.Add(voltageFund);
             }
             formulaHelper.AddAverageMeanItems(voltagesFund, ref voltagesFundMean, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
@@ -1284,7 +1283,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             intermediates.Add(sum);
             IPWFormulaInput voltagesFundSum = formulaHelper.AddDivide(Identifier + "." + GreekCharactersAndNames.SIGMA + "_U_fund", Identifier, sum, voltagesFund.Count);
             IPWFormulaInput voltagesFundSumMean = formulaHelper.AddAverageMean(voltagesFundSum, Identifier, base.Diagram?.AverageTimeFormulaInput, base.Diagram?.AverageTotalSamplesFormulaInput, base.Diagram?.AverageSkipFormulaInput);
-            voltagesFundSum.SignalType = PWSignalType.SigmaFundVoltageRMS;
+            voltagesFundSum.SignalType = PWSignalType.Voltage_Fund_Sum;
             formulaHelper.AddComment("END of Computing the RMS voltage signals of the fundamentals");
             formulaHelper.AddRegionEnd("Fundamental U and I");
             formulaHelper.AddCommentSeperator(GenericFormulaHelper.Seperators.equals);
@@ -1326,8 +1325,8 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 MeasurementMethod.StoreFormula(ref _i_alpha, iAlpha, formulaHelper);
                 MeasurementMethod.StoreFormula(ref _i_beta, iBeta, formulaHelper);
                 UpdateOperationProperties();
-                iAlpha.SignalType = PWSignalType.SpaceVectorCurrents;
-                iBeta.SignalType = PWSignalType.SpaceVectorCurrents;
+                iAlpha.SignalType = PWSignalType.SpaceVector;
+                iBeta.SignalType = PWSignalType.SpaceVector;
             }
         }
 
@@ -1353,7 +1352,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 return;
             }
             IPWMeasurementMethod measurementMethod = this;
-            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnalysisIEC61000) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnalysisIEC61000) == false)
+            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnlysis) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnlysis) == false)
             {
                 return;
             }
@@ -1367,13 +1366,13 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
             if (i_1 != null)
             {
                 IPWFormulaInput currentHa = formulaHelper.AddCycleHarmonicsIEC61000(Identifier + ".I_ha", Identifier, i_1, cycleMaster, ratedFundFrequencyAlias);
-                currentHa.SignalType = PWSignalType.HarmonicCurrents;
+                currentHa.SignalType = PWSignalType.Current_HarmonicAnalysis;
                 currentsHa.Add(currentHa);
             }
             if (u_1 != null)
             {
                 IPWFormulaInput voltageHa = formulaHelper.AddCycleHarmonicsIEC61000(Identifier + ".U_ha", Identifier, u_1, cycleMaster, ratedFundFrequencyAlias);
-                voltageHa.SignalType = PWSignalType.HarmonicVoltages;
+                voltageHa.SignalType = PWSignalType.Voltage_HarmonicAnalysis;
                 voltagesHa.Add(voltageHa);
             }
             formulaHelper.AddComment("END of Computing the Harmonic Analysis");
@@ -1392,7 +1391,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 return;
             }
             IPWMeasurementMethod measurementMethod = this;
-            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnalysisIEC61000) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnalysisIEC61000) == false)
+            if (measurementMethod == null || measurementMethod.OptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnlysis) == false || measurementMethod.PossibleOptionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnlysis) == false)
             {
                 return;
             }
@@ -1408,7 +1407,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 if (currents[i] != null)
                 {
                     IPWFormulaInput currentHa = formulaHelper.AddCycleHarmonicsIEC61000($"{Identifier}.I_ha_{i + 1}", Identifier, currents[i], cycleMaster, ratedFundFrequencyAlias);
-                    currentHa.SignalType = PWSignalType.HarmonicCurrents;
+                    currentHa.SignalType = PWSignalType.Current_HarmonicAnalysis;
                     currentsHa.Add(currentHa);
                 }
             }
@@ -1417,7 +1416,7 @@ internal abstract class ElectricalMeasurementMethod : MeasurementMethod, IPWElec
                 if (voltages[j] != null)
                 {
                     IPWFormulaInput voltageHa = formulaHelper.AddCycleHarmonicsIEC61000($"{Identifier}.U_ha_{j + 1}", Identifier, voltages[j], cycleMaster, ratedFundFrequencyAlias);
-                    voltageHa.SignalType = PWSignalType.HarmonicVoltages;
+                    voltageHa.SignalType = PWSignalType.Voltage_HarmonicAnalysis;
                     voltagesHa.Add(voltageHa);
                 }
             }

@@ -4,13 +4,11 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
 
-using Perception.Core.AssemblyManagement;
 using Perception.Core.Extensions;
 using Perception.Core.Serialization;
 using Perception.PowerWizard.Data.ConfigSetups;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram;
-using Perception.PowerWizard.Data.XYScatterChartDefinitions;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
 
@@ -98,8 +96,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 powerWizardChannelManager,
                 parent,
                 new MechanicalConfigurationSetupRequirements(1,
-                    hasSpeed: false,
-                    hasTorque: true))
+                    useDigitalSpeedPosition: false,
+                    allTuplesAreRelated: true))
         {
         }
 
@@ -225,7 +223,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             get
             {
                 return
-                    SetupRequirements.GetCapability(PWCapsInt.TorqueChannelsNumber) > 0;
+                    SetupRequirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0;
             }
         }
 
@@ -234,7 +232,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             get
             {
                 return
-                    SetupRequirements.GetCapability(PWCapsInt.SpeedChannelsNumber) > 0;
+                    SetupRequirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0;
             }
         }
 
@@ -284,16 +282,16 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                     torqueMin = torqueOpt;
                 }
 
-                // hasTorqueOrSpeed is true only when speed is digital.
+                // useDigitalSpeedPosition is true only when speed is digital.
                 ChangeSetupRequirements(
                     new MechanicalConfigurationSetupRequirements(torqueMin, speedMin, torqueMax, speedMax,
-                        capsOnly: false,
-                        hasTorqueOrSpeed: speedMax > 0));
+                        allTuplesAreRelated: false,
+                        useDigitalSpeedPosition: speedMax > 0));
 
                 this.NotifyPropertyChanged(nameof(IPWMixedAnalogDigitalTorqueSpeedMeasurementMethod.UseDigitalTorque));
                 // Changing requirements alters the channel setup and the optional formulas, so
                 // listeners of both are notified as well.
-                this.NotifyPropertyChanged(nameof(PossibleOptionalFormulas));
+                this.NotifyPropertyChanged(nameof(IPWMeasurementMethod.PossibleOptionalFormulas));
                 this.NotifyPropertyChanged(nameof(ConfigSetup));
             }
         }
@@ -345,11 +343,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
                 ChangeSetupRequirements(
                     new MechanicalConfigurationSetupRequirements(torqueMin, speedMin, torqueMax, speedMax,
-                        capsOnly: false,
-                        hasTorqueOrSpeed: speedMax > 0));
+                        allTuplesAreRelated: false,
+                        useDigitalSpeedPosition: speedMax > 0));
 
                 this.NotifyPropertyChanged(nameof(IPWMixedAnalogDigitalTorqueSpeedMeasurementMethod.UseDigitalSpeed));
-                this.NotifyPropertyChanged(nameof(PossibleOptionalFormulas));
+                this.NotifyPropertyChanged(nameof(IPWMeasurementMethod.PossibleOptionalFormulas));
                 this.NotifyPropertyChanged(nameof(ConfigSetup));
             }
         }
@@ -698,9 +696,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 UpdateOperationProperties();
 
                 // explicitly set the signal types
-                power_mech.SignalType = PWSignalType.PowerActive;
-                speed.SignalType = PWSignalType.CycleRPM;
-                torque.SignalType = PWSignalType.CycleMean;
+                power_mech.SignalType = PWSignalType.MechanicalPower;
+                speed.SignalType = PWSignalType.CycleSpeed;
+                torque.SignalType = PWSignalType.CycleTorque;
 
                 // The region is deployed only after every operation has been added to the helper.
                 // Operations added later would not be part of the deployed region.
@@ -710,7 +708,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
                 List<IPWMainMeterConfigSetupInfo> setupInfos = new List<IPWMainMeterConfigSetupInfo>();
 
-                MainMeterConfigSetupInfo sideA = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Measuring);
+                MainMeterConfigSetupInfo sideA = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MechanicalA);
                 sideA.AddDataProvider(torque_in as IPWDataProvider);
                 sideA.AddDataProvider(speed_in as IPWDataProvider);
                 sideA.AddDataProvider(activePower_in as IPWDataProvider);
@@ -718,7 +716,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 // the same cycles.
                 sideA.AddDataProvider(cycleInput as IPWDataProvider);
 
-                MainMeterConfigSetupInfo sideB = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Reference);
+                MainMeterConfigSetupInfo sideB = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MechanicalB);
                 sideB.AddDataProvider(torque_out as IPWDataProvider);
                 sideB.AddDataProvider(speed_out as IPWDataProvider);
                 sideB.AddDataProvider(activePower_out as IPWDataProvider);
@@ -940,8 +938,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             out IPWFormulaInput torque_out_fluctuation_stddev,
             out IPWFormulaInput speed_out_fluctuation_stddev)
         {
-            var torqueChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Torque);
-            var speedChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Speed);
+            var torqueChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque);
+            var speedChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed);
 
             var torqueChannel = torqueChannels[0];
             var speedChannel = speedChannels[0];
@@ -1055,7 +1053,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             out IPWFormulaInput speed_out_fluctuation_stddev)
         {
             var torqueChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque);
-            var speedChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Speed);
+            var speedChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed);
 
             var torqueChannel = torqueChannels[0];
             var speedChannel = speedChannels[0];
@@ -1158,7 +1156,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             out IPWFormulaInput torque_out_fluctuation_stddev,
             out IPWFormulaInput speed_out_fluctuation_stddev)
         {
-            var torqueChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Torque);
+            var torqueChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque);
             var speedChannels = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed);
 
             var torqueChannel = torqueChannels[0];
@@ -1377,11 +1375,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
 
             // explicitly set the signal types
-            torque.SignalType = PWSignalType.CycleMean;
-            speed.SignalType = PWSignalType.CycleRPM;
-            torqueRaw.SignalType = PWSignalType.TorqueAnalog;
-            speedRaw.SignalType = PWSignalType.RPM;
-            activePower.SignalType = PWSignalType.PowerActive;
+            torque.SignalType = PWSignalType.CycleTorque;
+            speed.SignalType = PWSignalType.CycleSpeed;
+            torqueRaw.SignalType = PWSignalType.Torque;
+            speedRaw.SignalType = PWSignalType.Speed;
+            activePower.SignalType = PWSignalType.MechanicalPower;
             StoreFormula(ref _intermediates, intermediates, formulaHelper);
         }
 
@@ -1603,12 +1601,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 true, PowerWizardColors.TORQUE_1, 1);
 
             // explicitly set the signal types
-            torque.SignalType = PWSignalType.CycleMean;
-            speed.SignalType = PWSignalType.CycleRPM;
-            y_mech.SignalType = PWSignalType.Raw;
-            torqueInst.SignalType = PWSignalType.TorqueAnalog;
-            speedInst.SignalType = PWSignalType.RPM;
-            activePower.SignalType = PWSignalType.PowerActive;
+            torque.SignalType = PWSignalType.CycleTorque;
+            speed.SignalType = PWSignalType.CycleSpeed;
+            y_mech.SignalType = PWSignalType.Angle;
+            torqueInst.SignalType = PWSignalType.Torque;
+            speedInst.SignalType = PWSignalType.Speed;
+            activePower.SignalType = PWSignalType.MechanicalPower;
             StoreFormula(ref _intermediates, intermediates, formulaHelper);
         }
 
@@ -1812,18 +1810,18 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
 
             // explicitly set the signal types
-            torque.SignalType = PWSignalType.CycleMean;
-            speed.SignalType = PWSignalType.CycleRPM;
+            torque.SignalType = PWSignalType.CycleTorque;
+            speed.SignalType = PWSignalType.CycleSpeed;
             if (torqueInst != null)
             {
-                torqueInst.SignalType = PWSignalType.TorqueAnalog;
+                torqueInst.SignalType = PWSignalType.Torque;
             }
 
             if (speedInst != null)
             {
-                speedInst.SignalType = PWSignalType.RPM;
+                speedInst.SignalType = PWSignalType.Speed;
             }
-            activePower.SignalType = PWSignalType.PowerActive;
+            activePower.SignalType = PWSignalType.MechanicalPower;
 
             StoreFormula(ref _intermediates, intermediates, formulaHelper);
             StoreFormula(ref _speedRatio, SpeedRatio_alias, formulaHelper);
@@ -2018,18 +2016,18 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             formulaHelper.AddCommentSeperator(GenericFormulaHelper.Seperators.asterix);
 
             // explicitly set the signal types
-            torque.SignalType = PWSignalType.CycleMean;
-            speed.SignalType = PWSignalType.CycleRPM;
+            torque.SignalType = PWSignalType.CycleTorque;
+            speed.SignalType = PWSignalType.CycleSpeed;
             if (torqueInst != null)
             {
-                torqueInst.SignalType = PWSignalType.TorqueAnalog;
+                torqueInst.SignalType = PWSignalType.Torque;
             }
 
             if (speedInst != null)
             {
-                speedInst.SignalType = PWSignalType.RPM;
+                speedInst.SignalType = PWSignalType.Speed;
             }
-            activePower.SignalType = PWSignalType.PowerActive;
+            activePower.SignalType = PWSignalType.MechanicalPower;
 
             StoreFormula(ref _intermediates, intermediates, formulaHelper);
             StoreFormula(ref _speedRatio, SpeedRatio_alias, formulaHelper);
@@ -2211,11 +2209,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 true, PowerWizardColors.TORQUE_1, 1);
 
             // explicitly set the signal types
-            torque.SignalType = PWSignalType.CycleMean;
-            speed.SignalType = PWSignalType.CycleRPM;
-            torqueInst.SignalType = PWSignalType.TorqueAnalog;
-            speedRaw.SignalType = PWSignalType.RPM;
-            activePower.SignalType = PWSignalType.PowerActive;
+            torque.SignalType = PWSignalType.CycleTorque;
+            speed.SignalType = PWSignalType.CycleSpeed;
+            torqueInst.SignalType = PWSignalType.Torque;
+            speedRaw.SignalType = PWSignalType.Speed;
+            activePower.SignalType = PWSignalType.MechanicalPower;
             StoreFormula(ref _intermediates, intermediates, formulaHelper);
         }
 
@@ -2414,12 +2412,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 true, PowerWizardColors.RPM_1, 1);
 
             // explicitly set the signal types
-            torque.SignalType = PWSignalType.CycleMean;
-            speed.SignalType = PWSignalType.CycleRPM;
-            y_mech.SignalType = PWSignalType.Raw;
-            torqueRaw.SignalType = PWSignalType.TorqueAnalog;
-            speedInst.SignalType = PWSignalType.RPM;
-            activePower.SignalType = PWSignalType.PowerActive;
+            torque.SignalType = PWSignalType.CycleTorque;
+            speed.SignalType = PWSignalType.CycleSpeed;
+            y_mech.SignalType = PWSignalType.Angle;
+            torqueRaw.SignalType = PWSignalType.Torque;
+            speedInst.SignalType = PWSignalType.Speed;
+            activePower.SignalType = PWSignalType.MechanicalPower;
             StoreFormula(ref _intermediates, intermediates, formulaHelper);
         }
 

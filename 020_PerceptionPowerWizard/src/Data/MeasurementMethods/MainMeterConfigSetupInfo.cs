@@ -48,9 +48,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 					PWConfigSetupInfoId.Collective => Properties.Resources.IDS_MAINMETER_COLLECTIVE,
 					PWConfigSetupInfoId.MechanicalA => Properties.Resources.IDS_MAINMETER_MECH_A,
 					PWConfigSetupInfoId.MechanicalB => Properties.Resources.IDS_MAINMETER_MECH_B,
-					PWConfigSetupInfoId.DCPowerInput => Properties.Resources.IDS_MAINMETER_DC,
-					PWConfigSetupInfoId.SinglePhasePowerInput => Properties.Resources.IDS_MAINMETER_SINGLE_PHASE,
-					PWConfigSetupInfoId.ThreePhaseEfficiency => Properties.Resources.IDS_MAINMETER_EFF,
+					PWConfigSetupInfoId.DC => Properties.Resources.IDS_MAINMETER_DC,
+					PWConfigSetupInfoId.SinglePhase => Properties.Resources.IDS_MAINMETER_SINGLE_PHASE,
+					PWConfigSetupInfoId.Efficiency => Properties.Resources.IDS_MAINMETER_EFF,
 					// Anything else is the phase setup and our enumerated id value is 1000+ number
 					_ => string.Format(Properties.Resources.IDS_MAINMETER_PHASE, (int)_id - 1000 + 1)
 				};

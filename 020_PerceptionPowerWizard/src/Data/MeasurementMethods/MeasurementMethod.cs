@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Perception.Core.Binding;
 using Perception.Core.Extensions;
-using Perception.Core.Primitives;
 using Perception.Core.Property;
 using Perception.Core.Serialization;
 using Perception.PowerWizard.Data.ConfigSetups;
@@ -1015,24 +1014,24 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		}
 
 		/// <summary>
-		/// Only Unknown stops the slicer and only the continuous states start it. Every other state
-		/// leaves it as it is. The timeout is taken from the averager preferences each time, before
+		/// Only Idle stops the slicer and only the acquiring states (Preview, Record, Paused) start
+		/// it. Every other state leaves it as it is. The timeout is taken from the averager preferences each time, before
 		/// Start.
 		/// </summary>
 		private void SetAcquisitionState(PWAcquisitionState acquisitionState)
 		{
 			switch (acquisitionState)
 			{
-				case PWAcquisitionState.Unknown:
+				case PWAcquisitionState.Idle:
 				{
 					_dataSlicer?.Stop();
 
 					break;
 				}
 
-				case PWAcquisitionState.Continuous:
-				case PWAcquisitionState.Continuous_Paused:
-				case PWAcquisitionState.Continuous_PostInitializing:
+				case PWAcquisitionState.Preview:
+				case PWAcquisitionState.Paused:
+				case PWAcquisitionState.Record:
 				{
 					if (_dataSlicer != null)
 					{
@@ -1058,12 +1057,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				return false;
 			}
 
-			var currentCaps = _setupRequirements.GetCapability(PWCapsInt.Current_RMS);
-			var voltageCaps = _setupRequirements.GetCapability(PWCapsInt.Voltage_RMS);
-			var digitalSpeedCaps = _setupRequirements.GetCapability(PWCapsInt.DigitalSpeed);
-			var analogSpeedCaps = _setupRequirements.GetCapability(PWCapsInt.AnalogSpeed);
-			var digitalTorqueCaps = _setupRequirements.GetCapability(PWCapsInt.DigitalTorque);
-			var analogTorqueCaps = _setupRequirements.GetCapability(PWCapsInt.AnalogTorque);
+			var currentCaps = _setupRequirements.GetCapability(PWCapsInt.CurrentChannelCount);
+			var voltageCaps = _setupRequirements.GetCapability(PWCapsInt.VoltageChannelCount);
+			var digitalSpeedCaps = _setupRequirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount);
+			var analogSpeedCaps = _setupRequirements.GetCapability(PWCapsInt.AnalogSpeedChannelCount);
+			var digitalTorqueCaps = _setupRequirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount);
+			var analogTorqueCaps = _setupRequirements.GetCapability(PWCapsInt.AnalogTorqueChannelCount);
 
 			var currentChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.Voltage);
 			var voltageChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.Current);
@@ -1295,7 +1294,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			var inccc = powerWizardHardwareManager?.Channels;
 			if (inccc != null)
 			{
-				inccc.CollectionChanged += OnHardwareManagerChannelCollectionChanged;
+				((INotifyCollectionChanged)inccc).CollectionChanged += OnHardwareManagerChannelCollectionChanged;
 			}
 		}
 
@@ -1310,7 +1309,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			var inccc = powerWizardHardwareManager?.Channels;
 			if (inccc != null)
 			{
-				inccc.CollectionChanged -= OnHardwareManagerChannelCollectionChanged;
+				((INotifyCollectionChanged)inccc).CollectionChanged -= OnHardwareManagerChannelCollectionChanged;
 			}
 		}
 
@@ -1401,7 +1400,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		{
 			if (e.PropertyName == Reflector.GetMemberName<IPWDataSlicer>(i => i.RegisteredDataProviders))
 			{
-				NotifyPropertyChanged(Reflector.GetMemberName<IPWMeasurementMethod>(i => i.RegisteredDataProviders));
+				NotifyPropertyChanged(Reflector.GetMemberName<IPWMeasurementMethod>(i => i.DataSlicer));
 			}
 		}
 

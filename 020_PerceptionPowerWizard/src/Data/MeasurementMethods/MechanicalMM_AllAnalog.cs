@@ -127,8 +127,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 h.AddComment("START of Variable allocation");
                 // Indexing [0] requires at least one torque channel and one speed channel; an
                 // empty list throws here.
-                IPWFormulaInput torqueChannel = this.ConfigSetup.GetChannelFormulaInputs(PWChannelType.Torque)[0];
-                IPWFormulaInput speedChannel = this.ConfigSetup.GetChannelFormulaInputs(PWChannelType.Speed)[0];
+                IPWFormulaInput torqueChannel = this.ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque)[0];
+                IPWFormulaInput speedChannel = this.ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed)[0];
 
                 if (!(torqueChannel is FormulaStringInput))
                 {
@@ -315,11 +315,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
                 // Signal types tag each formula by role, telling instantaneous raw inputs apart
                 // from cycle means and power.
-                M.SignalType = PWSignalType.TorqueMean;
-                n.SignalType = PWSignalType.SpeedMean;
-                M_raw.SignalType = PWSignalType.TorqueInstantaneous;
-                n_raw.SignalType = PWSignalType.SpeedInstantaneous;
-                P_mech.SignalType = PWSignalType.PowerMechanical;
+                M.SignalType = PWSignalType.CycleTorque;
+                n.SignalType = PWSignalType.CycleSpeed;
+                M_raw.SignalType = PWSignalType.Torque;
+                n_raw.SignalType = PWSignalType.Speed;
+                P_mech.SignalType = PWSignalType.MechanicalPower;
 
                 // Deploy region into RTFDB
                 database.DeployRegion(Identifier, h.Operations, false);

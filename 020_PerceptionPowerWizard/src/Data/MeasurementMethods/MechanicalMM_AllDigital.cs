@@ -1,17 +1,13 @@
 using Perception.Common;
 
-using Perception.Controls.DataObjectModel;
 
 using Perception.Core.Extensions;
-using Perception.PowerWizard.Controls;
 using Perception.PowerWizard.Data.ConfigSetups;
 using Perception.PowerWizard.Data.Formula;
 using Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram;
 using Perception.PowerWizard.Data.Properties;
-using Perception.PowerWizard.Extensions;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
-using Perception.PowerWizard.Shared.Drawing;
 
 using System;
 using System.Collections.Generic;
@@ -194,16 +190,16 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 gfh.AddRegionStart( "Variable allocation" );
 				gfh.AddComment( "START of Variable allocation" );
 				// Create alias names in context to FDB formula database
-				var torqueChannel          = ConfigSetup.GetChannelFormulaInputs( PWChannelType.Torque )[ 0 ];
-				var rpmChannel             = ConfigSetup.GetChannelFormulaInputs( PWChannelType.Speed )[ 0 ];
+				var torqueChannel          = ConfigSetup.GetChannelFormulaInputs( PWChannelType.DigitalTorque )[ 0 ];
+				var rpmChannel             = ConfigSetup.GetChannelFormulaInputs( PWChannelType.DigitalSpeed )[ 0 ];
 				rawTorque                     = gfh.AddAlias( Identifier + ".M_raw",      Identifier, torqueChannel );
 				angle                         = gfh.AddAlias( Identifier + ".y_mech",     Identifier, rpmChannel );
 				// These stay null when the channel is not the matching digital type, which the
 				// fallback below covers for string inputs only.
-				var rpmPulseA                 = (rpmChannel as IPWDigitalSpeedChannel)?.A_Pulse_Channel;
-				var rpmPulseB                 = (rpmChannel as IPWDigitalSpeedChannel)?.B_Pulse_Channel;
-				var rpmPulseRef               = (rpmChannel as IPWDigitalSpeedChannel)?.Ref_Pulse_Channel;
-				var rawtorquePulse            = (torqueChannel as IPWDigitalTorqueChannel)?.Raw_Pulse_Channel;
+				IPWFormulaInput rpmPulseA     = (rpmChannel as IPWDigitalSpeedChannel)?.A_Pulse_Channel as IPWFormulaInput;
+				IPWFormulaInput rpmPulseB     = (rpmChannel as IPWDigitalSpeedChannel)?.B_Pulse_Channel as IPWFormulaInput;
+				IPWFormulaInput rpmPulseRef   = (rpmChannel as IPWDigitalSpeedChannel)?.Ref_Pulse_Channel as IPWFormulaInput;
+				IPWFormulaInput rawtorquePulse = (torqueChannel as IPWDigitalTorqueChannel)?.Raw_Pulse_Channel as IPWFormulaInput;
 
 				// Only a string-based speed input gets pulse channels derived from its own name.
 				// Other inputs with no digital pulse channels leave these aliases built on null
@@ -374,18 +370,18 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				UpdateOperationProperties();
 			    
                 // Set formula operation signal types
-				torque.SignalType = PWSignalType.TORQUE_N_M;
-				speed.SignalType = PWSignalType.SPEED_N_RPM;
+				torque.SignalType = PWSignalType.CycleTorque;
+				speed.SignalType = PWSignalType.CycleSpeed;
 				// The angle is tagged as a radian-based signal (2π per revolution) even though its
 				// display unit is degree.
-				angle.SignalType = PWSignalType.ANGLE_PI_2;
+				angle.SignalType = PWSignalType.Angle;
 				
-				M_inst.SignalType = PWSignalType.TORQUE_INSTANTANEOUS_N_M;
-				n_inst.SignalType = PWSignalType.SPEED_INSTANTANEOUS_N_RPM;
-				power.SignalType = PWSignalType.POWER_MECHANICAL_W;
+				M_inst.SignalType = PWSignalType.Torque;
+				n_inst.SignalType = PWSignalType.Speed;
+				power.SignalType = PWSignalType.MechanicalPower;
 		
 				// The instantaneous cycle output is tagged as a time in seconds.
-				cycleInstFormula.SignalType = PWSignalType.CYCLE_TIME_S;
+				cycleInstFormula.SignalType = PWSignalType.Cycle_Master;
 
 				// Deployment must follow the signal type assignments above, so the region reaches
 				// the database with its operations fully configured.

@@ -140,8 +140,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 addFormula.AddComment("START of Variable allocation");
                 // Index 0 assumes the config setup supplies at least one channel of each type; an
                 // empty list throws here.
-                var torqueRawPulse = ConfigSetup.GetChannelFormulaInputs(PWChannelType.PulseTorqueMaster)[0];
-                var speedRawPulse = ConfigSetup.GetChannelFormulaInputs(PWChannelType.Speed)[0];
+                var torqueRawPulse = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque)[0];
+                var speedRawPulse = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed)[0];
                 IPWFormulaInput clockTime = null;
 
                 var torqueRaw = addFormula.AddAlias(Identifier + ".M_raw", Identifier, torqueRawPulse);
@@ -268,12 +268,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
                 // Signal types are set after UpdateOperationProperties and before the region is
                 // deployed.
-                torque.SignalType = PWSignalType.Torque;
-                speed.SignalType = PWSignalType.Speed;
-                torqueInst.SignalType = PWSignalType.TorqueInstantaneous;
-                speedInst.SignalType = PWSignalType.SpeedInstantaneous;
-                powerMech.SignalType = PWSignalType.PowerMechanical;
-                cycleMasterInst.SignalType = PWSignalType.CycleMasterInstantaneous;
+                torque.SignalType = PWSignalType.CycleTorque;
+                speed.SignalType = PWSignalType.CycleSpeed;
+                torqueInst.SignalType = PWSignalType.Torque;
+                speedInst.SignalType = PWSignalType.Speed;
+                powerMech.SignalType = PWSignalType.MechanicalPower;
+                cycleMasterInst.SignalType = PWSignalType.Cycle_Master;
 
                 // Deploys all operations built above under this method's identifier.
                 database.DeployRegion(Identifier, addFormula.Operations, false);

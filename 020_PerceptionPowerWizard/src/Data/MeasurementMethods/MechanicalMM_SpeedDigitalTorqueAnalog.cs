@@ -165,8 +165,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 // Only the first analog torque channel and the first digital speed channel are
                 // used. The setup requirements passed to the constructor ask for exactly one of
                 // each.
-                var torqueChannel = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorqueChannel)[0];
-                var speedChannel = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeedChannel)[0];
+                var torqueChannel = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque)[0];
+                var speedChannel = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed)[0];
 
                 var torque_raw = formulaHelper.AddAlias(Identifier + ".M_raw", Identifier, torqueChannel);
 
@@ -331,13 +331,13 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
                 // Signal types are assigned on the locals after they are stored. This relies on
                 // the stored fields and the locals referring to the same formula objects.
-                torque.SignalType = PWSignalType.TorqueCycle;
-                speed.SignalType = PWSignalType.SpeedCycle;
-                angle_mech.SignalType = PWSignalType.Speed;
-                torque_inst.SignalType = PWSignalType.TorqueInstantaneous;
-                speed_inst.SignalType = PWSignalType.SpeedInstantaneous;
-                power_mech.SignalType = PWSignalType.Power;
-                cycle_Master_inst.SignalType = PWSignalType.AcquitayCycle;
+                torque.SignalType = PWSignalType.CycleTorque;
+                speed.SignalType = PWSignalType.CycleSpeed;
+                angle_mech.SignalType = PWSignalType.Angle;
+                torque_inst.SignalType = PWSignalType.Torque;
+                speed_inst.SignalType = PWSignalType.Speed;
+                power_mech.SignalType = PWSignalType.MechanicalPower;
+                cycle_Master_inst.SignalType = PWSignalType.Cycle_Master;
 
                 // The region is deployed only after all operations are collected and their
                 // properties and signal types are set.

@@ -177,7 +177,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         {
             // Create list of IPWMainMeaurementConfigurations IDs
             MainMeterConfigSetupInfo info
-                = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MECH_ID);
+                = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MechanicalA);
             info.AddDataProvider(M as IPWDataProvider);
             info.AddDataProvider(n as IPWDataProvider);
             info.AddDataProvider(P_mech as IPWDataProvider);

@@ -248,7 +248,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			{
 				// The capability count comes from the current setup requirements, so this flips as
 				// soon as ChangeSetupRequirements replaces them.
-				return SetupRequirements.GetCapability(PWCapsInt.cmcDigitalTorqueChannelUsed) > 0;
+				return SetupRequirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0;
 			}
 		}
 
@@ -256,7 +256,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		{
 			get
 			{
-				return SetupRequirements.GetCapability(PWCapsInt.cmcDigitalSpeedChannelUsed) > 0;
+				return SetupRequirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0;
 			}
 		}
 
@@ -314,7 +314,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				NotifyPropertyChanged(nameof(IPWMixedAnalogDigitalTorqueSpeedMeasurementMethod.UseDigitalTorque));
 				// Listeners must re-read the optional formulas and the config setup, because both
 				// depend on the channel kinds just replaced.
-				NotifyPropertyChanged(nameof(PossibleOptionalFormulas));
+				NotifyPropertyChanged(nameof(IPWMeasurementMethod.PossibleOptionalFormulas));
 				NotifyPropertyChanged(nameof(ConfigSetup));
 			}
 		}
@@ -372,7 +372,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				NotifyPropertyChanged(nameof(IPWMixedAnalogDigitalTorqueSpeedMeasurementMethod.UseDigitalSpeed));
 				// Listeners must re-read the optional formulas and the config setup, because both
 				// depend on the new speed kind.
-				NotifyPropertyChanged(nameof(PossibleOptionalFormulas));
+				NotifyPropertyChanged(nameof(IPWMeasurementMethod.PossibleOptionalFormulas));
 				NotifyPropertyChanged(nameof(ConfigSetup));
 			}
 		}
@@ -660,10 +660,10 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				UpdateOperationProperties();
 
 				// signal output types of the totals
-				powerMech_inst.SignalType = PWSignalType.mtPower;
-				M_total_inst.SignalType = PWSignalType.mtTorque;
-				n_total.SignalType = PWSignalType.mtRPM;
-				n_diff_inst.SignalType = PWSignalType.mtRPM;
+				powerMech_inst.SignalType = PWSignalType.MechanicalPower;
+				M_total_inst.SignalType = PWSignalType.Torque;
+				n_total.SignalType = PWSignalType.CycleSpeed;
+				n_diff_inst.SignalType = PWSignalType.Speed;
 
 
 				////////////////
@@ -676,7 +676,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
 				// First choice: total torque, mean speed, speed difference and total power, plus
 				// the cycle index.
-				var possibleMainMeterConfigSetupInfo_0 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.TSPM);
+				var possibleMainMeterConfigSetupInfo_0 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.Collective);
 				possibleMainMeterConfigSetupInfo_0.AddDataProvider(M_total_inst as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_0.AddDataProvider(n_total as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_0.AddDataProvider(n_diff_inst as IPWDataProvider);
@@ -685,14 +685,14 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				possibleMainMeterConfigSetupInfo_0.AddDataProvider(cycle_index as IPWDataProvider);
 
 				// Second choice: left shaft signals only.
-				var possibleMainMeterConfigSetupInfo_1 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.TORQUE_OUT);
+				var possibleMainMeterConfigSetupInfo_1 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MechanicalA);
 				possibleMainMeterConfigSetupInfo_1.AddDataProvider(torque_left as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_1.AddDataProvider(speed_left as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_1.AddDataProvider(activePower_left as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_1.AddDataProvider(cycle_index as IPWDataProvider);
 
 				// Third choice: right shaft signals, offered as the mirrored torque output.
-				var possibleMainMeterConfigSetupInfo_2 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.TORQUE_OUT_MIRRORED);
+				var possibleMainMeterConfigSetupInfo_2 = new MainMeterConfigSetupInfo(PWConfigSetupInfoId.MechanicalB);
 				possibleMainMeterConfigSetupInfo_2.AddDataProvider(torque_right as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_2.AddDataProvider(speed_right as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_2.AddDataProvider(activePower_right as IPWDataProvider);
@@ -717,11 +717,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		/// </summary>
 		private void CreateFormulasAllDigital(GenericFormulaHelper formulaHelper, IPWFormulaInput cycleInput, out IPWFormulaInput activePower_left, out IPWFormulaInput torque_left, out IPWFormulaInput speed_left, out IPWFormulaInput torqueRaw_left, out IPWFormulaInput y_mech_left, out IPWFormulaInput torqueInst_left, out IPWFormulaInput speedInst_left, out IPWFormulaInput activePower_right, out IPWFormulaInput torque_right, out IPWFormulaInput speed_right, out IPWFormulaInput torqueRaw_right, out IPWFormulaInput y_mech_right, out IPWFormulaInput torqueInst_right, out IPWFormulaInput speedInst_right, out IPWFormulaInput activePower_left_mean, out IPWFormulaInput torque_left_mean, out IPWFormulaInput speed_left_mean, out IPWFormulaInput activePower_right_mean, out IPWFormulaInput torque_right_mean, out IPWFormulaInput speed_right_mean, out IPWFormulaInput activePower_left_stddev, out IPWFormulaInput torque_left_stddev, out IPWFormulaInput speed_left_stddev, out IPWFormulaInput activePower_right_stddev, out IPWFormulaInput torque_right_stddev, out IPWFormulaInput speed_right_stddev, out IPWFormulaInput activePower_left_fluctuation_mean, out IPWFormulaInput torque_left_fluctuation_mean, out IPWFormulaInput speed_left_fluctuation_mean, out IPWFormulaInput activePower_right_fluctuation_mean, out IPWFormulaInput torque_right_fluctuation_mean, out IPWFormulaInput speed_right_fluctuation_mean, out IPWFormulaInput activePower_left_fluctuation_stddev, out IPWFormulaInput torque_left_fluctuation_stddev, out IPWFormulaInput speed_left_fluctuation_stddev, out IPWFormulaInput activePower_right_fluctuation_stddev, out IPWFormulaInput torque_right_fluctuation_stddev, out IPWFormulaInput speed_right_fluctuation_stddev)
 		{
-			IPWFormulaInput instantaneousTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalTorque)[0];
-			IPWFormulaInput instantaneousSpeedA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalSpeed)[0];
+			IPWFormulaInput instantaneousTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque)[0];
+			IPWFormulaInput instantaneousSpeedA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed)[0];
 			
-			IPWFormulaInput instantaneousTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalTorque)[1];
-			IPWFormulaInput instantaneousSpeedB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalSpeed)[1];
+			IPWFormulaInput instantaneousTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque)[1];
+			IPWFormulaInput instantaneousSpeedB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed)[1];
 
 			#region Cycle
 
@@ -732,7 +732,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			// The instantaneous cycle comes from torque A alone. Both sides use it, so their
 			// instantaneous values follow the same cycles.
 			var cycle_Master_inst= formulaHelper.AddCycleInterval(Identifier + ".Cycle_Master_inst", Identifier, instantaneousTimeConstant_alias, instantaneousTorqueA);
-			cycle_Master_inst.SignalType = PWSignalType.mtCycleCounter;
+			cycle_Master_inst.SignalType = PWSignalType.Cycle_Master;
 
 			formulaHelper.AddComment("END of Computing the cycle based signals");
 			formulaHelper.AddRegionEnd("Instantaneous Cycle computation");
@@ -765,11 +765,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		private void CreateFormulasAllAnalog(GenericFormulaHelper formulaHelper, IPWFormulaInput cycle_index, out IPWFormulaInput activePower_left, out IPWFormulaInput torque_left, out IPWFormulaInput speed_left, out IPWFormulaInput torqueRaw_left, out IPWFormulaInput speedRaw_left, out IPWFormulaInput activePower_right, out IPWFormulaInput torque_right, out IPWFormulaInput speed_right, out IPWFormulaInput torqueRaw_right, out IPWFormulaInput speedRaw_right, out IPWFormulaInput activePower_left_mean, out IPWFormulaInput torque_left_mean, out IPWFormulaInput speed_left_mean, out IPWFormulaInput activePower_right_mean, out IPWFormulaInput torque_right_mean, out IPWFormulaInput speed_right_mean, out IPWFormulaInput activePower_left_stddev, out IPWFormulaInput torque_left_stddev, out IPWFormulaInput speed_left_stddev, out IPWFormulaInput activePower_right_stddev, out IPWFormulaInput torque_right_stddev, out IPWFormulaInput speed_right_stddev, out IPWFormulaInput activePower_left_fluctuation_mean, out IPWFormulaInput torque_left_fluctuation_mean, out IPWFormulaInput speed_left_fluctuation_mean, out IPWFormulaInput activePower_right_fluctuation_mean, out IPWFormulaInput torque_right_fluctuation_mean, out IPWFormulaInput speed_right_fluctuation_mean, out IPWFormulaInput activePower_left_fluctuation_stddev, out IPWFormulaInput torque_left_fluctuation_stddev, out IPWFormulaInput speed_left_fluctuation_stddev, out IPWFormulaInput activePower_right_fluctuation_stddev, out IPWFormulaInput torque_right_fluctuation_stddev, out IPWFormulaInput speed_right_fluctuation_stddev)
 		{
 			// Index 0 is side A (left) and index 1 is side B (right).
-			IPWFormulaInput instantaneousTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogTorque)[0];
-			IPWFormulaInput instantaneousSpeedA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogSpeed)[0];
+			IPWFormulaInput instantaneousTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque)[0];
+			IPWFormulaInput instantaneousSpeedA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed)[0];
 
-			IPWFormulaInput instantaneousTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogTorque)[1];
-			IPWFormulaInput instantaneousSpeedB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogSpeed)[1];
+			IPWFormulaInput instantaneousTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque)[1];
+			IPWFormulaInput instantaneousSpeedB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed)[1];
 
 			CreateFormulasAnalogTorqueAndSpeed_OneSide(	formulaHelper, FormulaVersionInformation, Identifier, "A_side", 
 														cycle_index, instantaneousTorqueA, instantaneousSpeedA,
@@ -788,11 +788,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		/// </summary>
 		private void CreateFormulasDigitalTorqueAnalogSpeed(GenericFormulaHelper formulaHelper, IPWFormulaInput cycleInput, out IPWFormulaInput activePower_left, out IPWFormulaInput torque_left, out IPWFormulaInput speed_left, out IPWFormulaInput torqueRaw_left, out IPWFormulaInput speedRaw_left, out IPWFormulaInput torqueInst_left, out IPWFormulaInput activePower_right, out IPWFormulaInput torque_right, out IPWFormulaInput speed_right, out IPWFormulaInput torqueRaw_right, out IPWFormulaInput speedRaw_right, out IPWFormulaInput torqueInst_right, out IPWFormulaInput activePower_left_mean, out IPWFormulaInput torque_left_mean, out IPWFormulaInput speed_left_mean, out IPWFormulaInput activePower_right_mean, out IPWFormulaInput torque_right_mean, out IPWFormulaInput speed_right_mean, out IPWFormulaInput activePower_left_stddev, out IPWFormulaInput torque_left_stddev, out IPWFormulaInput speed_left_stddev, out IPWFormulaInput activePower_right_stddev, out IPWFormulaInput torque_right_stddev, out IPWFormulaInput speed_right_stddev, out IPWFormulaInput activePower_left_fluctuation_mean, out IPWFormulaInput torque_left_fluctuation_mean, out IPWFormulaInput speed_left_fluctuation_mean, out IPWFormulaInput activePower_right_fluctuation_mean, out IPWFormulaInput torque_right_fluctuation_mean, out IPWFormulaInput speed_right_fluctuation_mean, out IPWFormulaInput activePower_left_fluctuation_stddev, out IPWFormulaInput torque_left_fluctuation_stddev, out IPWFormulaInput speed_left_fluctuation_stddev, out IPWFormulaInput activePower_right_fluctuation_stddev, out IPWFormulaInput torque_right_fluctuation_stddev, out IPWFormulaInput speed_right_fluctuation_stddev)
 		{
-			var digitalTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalTorque)[0];
-			var analogSpeedA  = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogSpeed)[0];
+			var digitalTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque)[0];
+			var analogSpeedA  = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed)[0];
 
-			var digitalTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalTorque)[1];
-			var analogSpeedB  = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogSpeed)[1];
+			var digitalTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque)[1];
+			var analogSpeedB  = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed)[1];
 
 			#region Cycle
 
@@ -802,7 +802,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			var instantaneousTimeConstant_alias = formulaHelper.AddAlias(Identifier + ".Instantaneous_time", Identifier, InstantaneousTimeConstant);
 			// Both sides share the cycle master from side A torque.
 			var cycle_Master_inst= formulaHelper.AddCycleInterval(Identifier + ".Cycle_Master_inst", Identifier, instantaneousTimeConstant_alias, digitalTorqueA);
-			cycle_Master_inst.SignalType = PWSignalType.mtCycleCounter;
+			cycle_Master_inst.SignalType = PWSignalType.Cycle_Master;
 
 			formulaHelper.AddComment("END of Computing the cycle based signals");
 			formulaHelper.AddRegionEnd("Instantaneous Cycle computation");
@@ -831,11 +831,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 		/// </summary>
 		private void CreateFormulasAnalogTorqueDigitalSpeed(GenericFormulaHelper formulaHelper, IPWFormulaInput cycleInput, out IPWFormulaInput activePower_left, out IPWFormulaInput torque_left, out IPWFormulaInput speed_left, out IPWFormulaInput torqueRaw_left, out IPWFormulaInput y_mech_left, out IPWFormulaInput speedInst_left, out IPWFormulaInput activePower_right, out IPWFormulaInput torque_right, out IPWFormulaInput speed_right, out IPWFormulaInput torqueRaw_right, out IPWFormulaInput y_mech_right, out IPWFormulaInput speedInst_right, out IPWFormulaInput activePower_left_mean, out IPWFormulaInput torque_left_mean, out IPWFormulaInput speed_left_mean, out IPWFormulaInput activePower_right_mean, out IPWFormulaInput torque_right_mean, out IPWFormulaInput speed_right_mean, out IPWFormulaInput activePower_left_stddev, out IPWFormulaInput torque_left_stddev, out IPWFormulaInput speed_left_stddev, out IPWFormulaInput activePower_right_stddev, out IPWFormulaInput torque_right_stddev, out IPWFormulaInput speed_right_stddev, out IPWFormulaInput activePower_left_fluctuation_mean, out IPWFormulaInput torque_left_fluctuation_mean, out IPWFormulaInput speed_left_fluctuation_mean, out IPWFormulaInput activePower_right_fluctuation_mean, out IPWFormulaInput torque_right_fluctuation_mean, out IPWFormulaInput speed_right_fluctuation_mean, out IPWFormulaInput activePower_left_fluctuation_stddev, out IPWFormulaInput torque_left_fluctuation_stddev, out IPWFormulaInput speed_left_fluctuation_stddev, out IPWFormulaInput activePower_right_fluctuation_stddev, out IPWFormulaInput torque_right_fluctuation_stddev, out IPWFormulaInput speed_right_fluctuation_stddev)
 		{
-			IPWFormulaInput analogTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogTorque)[0];
-			IPWFormulaInput digitalSpeedA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalSpeed)[0];
+			IPWFormulaInput analogTorqueA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque)[0];
+			IPWFormulaInput digitalSpeedA = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed)[0];
 
-			IPWFormulaInput analogTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctAnalogTorque)[1];
-			IPWFormulaInput digitalSpeedB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.ctDigitalSpeed)[1];
+			IPWFormulaInput analogTorqueB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque)[1];
+			IPWFormulaInput digitalSpeedB = ConfigSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed)[1];
 
 			#region Cycle
 
@@ -845,7 +845,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			var instantaneousTimeConstant_alias = formulaHelper.AddAlias(Identifier + ".Instantaneous_time", Identifier, InstantaneousTimeConstant);
 			// Both sides share the cycle master from side A torque.
 			var cycle_Master_inst= formulaHelper.AddCycleInterval(Identifier + ".Cycle_Master_inst", Identifier, instantaneousTimeConstant_alias, analogTorqueA);
-			cycle_Master_inst.SignalType = PWSignalType.mtCycleCounter;
+			cycle_Master_inst.SignalType = PWSignalType.Cycle_Master;
 
 			formulaHelper.AddComment("END of Computing the cycle based signals");
 			formulaHelper.AddRegionEnd("Instantaneous Cycle computation");
@@ -953,11 +953,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			formulaHelper.AddCommentSeperator(GenericFormulaHelper.Seperators.asterix);
 
 			// Signal types are set once all formulas of the side exist.
-			torque.SignalType = PWSignalType.mtTorque;
-			speed.SignalType = PWSignalType.mtRPM;
-			torqueRaw.SignalType = PWSignalType.mtAnalogTorque;
-			speedRaw.SignalType = PWSignalType.mtAnalog;
-			activePower.SignalType = PWSignalType.mtPower;
+			torque.SignalType = PWSignalType.CycleTorque;
+			speed.SignalType = PWSignalType.CycleSpeed;
+			torqueRaw.SignalType = PWSignalType.Torque;
+			speedRaw.SignalType = PWSignalType.Speed;
+			activePower.SignalType = PWSignalType.MechanicalPower;
 
 			// store the results, the formula helper fills up the target lists in its internal order, values may still be null!
 			StoreFormula(ref _intermediates, intermediates, formulaHelper);
@@ -1096,12 +1096,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			GenericFormulaHelper.SetOperationProperties(instantaneousSpeedChannelRef_alias, string.Empty, true, PowerWizardColors.RPM_1, 1d);
 			GenericFormulaHelper.SetOperationProperties(instantaneousTorqueChannelRaw_alias, string.Empty, true, PowerWizardColors.TORQUE_1, 1d);
 			
-			torque.SignalType = PWSignalType.mtTorque;
-			speed.SignalType = PWSignalType.mtRPM;
-			y_mech.SignalType = PWSignalType.mtPulses;
-			torqueInst.SignalType = PWSignalType.mtAnalogTorque;
-			speedInst.SignalType = PWSignalType.mtAnalog;
-			activePower.SignalType = PWSignalType.mtPower;
+			torque.SignalType = PWSignalType.CycleTorque;
+			speed.SignalType = PWSignalType.CycleSpeed;
+			y_mech.SignalType = PWSignalType.Angle;
+			torqueInst.SignalType = PWSignalType.Torque;
+			speedInst.SignalType = PWSignalType.Speed;
+			activePower.SignalType = PWSignalType.MechanicalPower;
 
 			// store the results, the formula helper fills up the target lists in its internal order, values may still be null!
 			StoreFormula(ref _intermediates, intermediates, formulaHelper);
@@ -1204,11 +1204,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 
 			GenericFormulaHelper.SetOperationProperties(instantaneousTorqueChannelRaw_alias, string.Empty, true, PowerWizardColors.TORQUE_1, 1d);
 
-			torque.SignalType = PWSignalType.mtTorque;
-			speed.SignalType = PWSignalType.mtRPM;
-			torqueInst.SignalType = PWSignalType.mtAnalogTorque;
-			speedRaw.SignalType = PWSignalType.mtAnalog;
-			activePower.SignalType = PWSignalType.mtPower;
+			torque.SignalType = PWSignalType.CycleTorque;
+			speed.SignalType = PWSignalType.CycleSpeed;
+			torqueInst.SignalType = PWSignalType.Torque;
+			speedRaw.SignalType = PWSignalType.Speed;
+			activePower.SignalType = PWSignalType.MechanicalPower;
 
 			// store the results, the formula helper fills up the target lists in its internal order, values may still be null!
 			StoreFormula(ref  _intermediates, intermediates, formulaHelper);
@@ -1328,14 +1328,14 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			GenericFormulaHelper.SetOperationProperties(instantaneousSpeedChannelB_alias, string.Empty, true, PowerWizardColors.RPM_1, 1d);
 			GenericFormulaHelper.SetOperationProperties(instantaneousSpeedChannelRef_alias, string.Empty, true, PowerWizardColors.RPM_1, 1d);
 
-			torque.SignalType = PWSignalType.mtTorque;
-			speed.SignalType = PWSignalType.mtRPM;
-			y_mech.SignalType = PWSignalType.mtPulses;
+			torque.SignalType = PWSignalType.CycleTorque;
+			speed.SignalType = PWSignalType.CycleSpeed;
+			y_mech.SignalType = PWSignalType.Angle;
 			// Raw torque is tagged as analog torque here, because no instantaneous torque exists
 			// in this layout.
-			torqueRaw.SignalType = PWSignalType.mtAnalogTorque;
-			speedInst.SignalType = PWSignalType.mtAnalog;
-			activePower.SignalType = PWSignalType.mtPower;
+			torqueRaw.SignalType = PWSignalType.Torque;
+			speedInst.SignalType = PWSignalType.Speed;
+			activePower.SignalType = PWSignalType.MechanicalPower;
 
 			// store the results, the formula helper fills up the target lists in its internal order, values may still be null!
 			StoreFormula(ref _intermediates, intermediates, formulaHelper);

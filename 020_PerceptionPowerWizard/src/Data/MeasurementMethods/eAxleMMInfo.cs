@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Data.Properties;
 using Perception.Controls;
-using Perception.PowerWizard.Data.Controls;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 

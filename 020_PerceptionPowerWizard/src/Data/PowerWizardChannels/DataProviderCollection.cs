@@ -97,8 +97,8 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels {
             if (!this.Contains(dataProvider)) {
                 switch (signalType) {
                     case PWSignalType.Torque:
-                    case PWSignalType.MechanicalVoltage:
-                    case PWSignalType.MechanicalCurrent:
+                    case PWSignalType.Voltage:
+                    case PWSignalType.Current:
                         Add(dataProvider);
                         break;
                     default:
@@ -133,8 +133,8 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels {
                 PWSignalType signalType = provider.SignalType;
                 switch (signalType) {
                     case PWSignalType.Torque:
-                    case PWSignalType.MechanicalVoltage:
-                    case PWSignalType.MechanicalCurrent:
+                    case PWSignalType.Voltage:
+                    case PWSignalType.Current:
                         AddInternal(provider, signalType);
                         break;
                     // A provider whose type leaves the accepted set is hidden but stays hooked, so

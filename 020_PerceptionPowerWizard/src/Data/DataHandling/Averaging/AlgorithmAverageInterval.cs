@@ -38,9 +38,9 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
         public override void GetData(IPWDataProvider src, double startTime, double endTime, 
             bool average, out double[] values, out double xStep, out double[] triggerTimes)
         {
-            // DC signals are returned exactly as the source delivers them, with no block averaging
-            // and no time snapping.
-            if (src.SignalType.HasFlag(PWSignalType.DC))
+            // Signals that are averaged already are returned exactly as the source delivers them,
+            // with no block averaging and no time snapping.
+            if (src.SignalType.HasFlag(PWSignalType.Averaged))
             {
                 src.GetData(startTime, endTime, average, out values, out xStep, out triggerTimes);
                 return;
@@ -94,7 +94,7 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
         public override void GetData(IPWDataProvider src, double startTime, double endTime,
             out double[] values, out double[] times, out double[] triggerTimes)
         {
-            if (src.SignalType.HasFlag(PWSignalType.DC))
+            if (src.SignalType.HasFlag(PWSignalType.Averaged))
             {
                 src.GetData(startTime, endTime, out values, out times, out triggerTimes);
                 return;
@@ -153,11 +153,11 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
         {
             averagingTime = _settings.Interval;
 
-            // Time adjustment
-            double tAdj = averagingTime * 0.001;
+            // Time adjustment, in blocks: the quotients below count blocks.
+            double tAdj = 0.001;
 
-            // A tolerance of a thousandth of the interval guards against rounding just below a
-            // boundary. For example, with interval 0.5 and start 1.4999: 2.9998 + 0.0005 floors to
+            // A tolerance of a thousandth of a block guards against rounding just below a
+            // boundary. For example, with interval 0.5 and start 1.4999: 2.9998 + 0.001 floors to
             // 3, giving 1.5.
             averagerStart = Math.Floor((startTime / averagingTime) + tAdj) * averagingTime;
             averagerEnd   = Math.Floor((endTime / averagingTime) + tAdj) * averagingTime;

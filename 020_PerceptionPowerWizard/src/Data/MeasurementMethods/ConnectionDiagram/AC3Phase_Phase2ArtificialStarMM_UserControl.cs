@@ -405,12 +405,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
                     // All six names are reset first, so a new setup never shows names left over
                     // from the previous one. A null setup leaves every label showing the invalid
                     // value.
-                    this.cmb_i_1_Channel.Text = Conversion.FloatingPoint.InvalidValue;
-                    this.cmb_i_2_Channel.Text = Conversion.FloatingPoint.InvalidValue;
-                    this.cmb_i_3_Channel.Text = Conversion.FloatingPoint.InvalidValue;
-                    this.cmb_u_1_Channel.Text = Conversion.FloatingPoint.InvalidValue;
-                    this.cmb_u_2_Channel.Text = Conversion.FloatingPoint.InvalidValue;
-                    this.cmb_u_3_Channel.Text = Conversion.FloatingPoint.InvalidValue;
+                    this.cmb_i_1_Channel.Text = Core.Conversion.FloatingPoint.InvalidValue;
+                    this.cmb_i_2_Channel.Text = Core.Conversion.FloatingPoint.InvalidValue;
+                    this.cmb_i_3_Channel.Text = Core.Conversion.FloatingPoint.InvalidValue;
+                    this.cmb_u_1_Channel.Text = Core.Conversion.FloatingPoint.InvalidValue;
+                    this.cmb_u_2_Channel.Text = Core.Conversion.FloatingPoint.InvalidValue;
+                    this.cmb_u_3_Channel.Text = Core.Conversion.FloatingPoint.InvalidValue;
 
                     if (configSetup == null)
                     {

@@ -127,10 +127,10 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         {
             this.InvokeOnUI(() =>
             {
-                FillChannelCombo(configSetup, cmb_i_1_Channel, 0, PWChannelType.CPType_Channel);
-                FillChannelCombo(configSetup, cmb_i_3_Channel, 1, PWChannelType.CPType_Channel);
-                FillChannelCombo(configSetup, cmb_u_12_Channel, 0, PWChannelType.PTType_Channel);
-                FillChannelCombo(configSetup, cmb_u_32_Channel, 1, PWChannelType.PTType_Channel);
+                FillChannelCombo(configSetup, cmb_i_1_Channel, 0, PWChannelType.Current);
+                FillChannelCombo(configSetup, cmb_i_3_Channel, 1, PWChannelType.Current);
+                FillChannelCombo(configSetup, cmb_u_12_Channel, 0, PWChannelType.Voltage);
+                FillChannelCombo(configSetup, cmb_u_32_Channel, 1, PWChannelType.Voltage);
             });
         }
 
@@ -144,8 +144,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         protected override PWChannelType GetTypeFromControl(object control)
         {
             if (control == cmb_i_1_Channel || control == cmb_i_3_Channel)
-                return PWChannelType.CPType_Channel;
-            return PWChannelType.PTType_Channel;
+                return PWChannelType.Current;
+            return PWChannelType.Voltage;
         }
 
         private void DrawMeasurementMethod(Graphics graphics)

@@ -1,8 +1,6 @@
 using Perception.Controls.Extended_Controls;
 using Perception.Core.ExtensionMethods;
-using Perception.Core.UIUtilities;
 using Perception.PowerWizard.Data.ConfigSetups;
-using Perception.PowerWizard.Data.Extensions;
 using Perception.PowerWizard.Data.Properties;
 using Perception.PowerWizard.Interfaces;
 using System;
@@ -155,13 +153,13 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             {
                 // Index 0 to 2 is the zero-based position inside the phase group;
                 // GetPhaseFromControl reports the same combos as phases 1 to 3.
-                FillChannelCombo(configSetup, cmb_i_1_Channel, 0, PWChannelType.Electric_Current);
-                FillChannelCombo(configSetup, cmb_i_2_Channel, 1, PWChannelType.Electric_Current);
-                FillChannelCombo(configSetup, cmb_i_3_Channel, 2, PWChannelType.Electric_Current);
+                FillChannelCombo(configSetup, cmb_i_1_Channel, 0, PWChannelType.Current);
+                FillChannelCombo(configSetup, cmb_i_2_Channel, 1, PWChannelType.Current);
+                FillChannelCombo(configSetup, cmb_i_3_Channel, 2, PWChannelType.Current);
 
-                FillChannelCombo(configSetup, cmb_u_1_Channel, 0, PWChannelType.Electric_Voltage);
-                FillChannelCombo(configSetup, cmb_u_2_Channel, 1, PWChannelType.Electric_Voltage);
-                FillChannelCombo(configSetup, cmb_u_3_Channel, 2, PWChannelType.Electric_Voltage);
+                FillChannelCombo(configSetup, cmb_u_1_Channel, 0, PWChannelType.Voltage);
+                FillChannelCombo(configSetup, cmb_u_2_Channel, 1, PWChannelType.Voltage);
+                FillChannelCombo(configSetup, cmb_u_3_Channel, 2, PWChannelType.Voltage);
             });
 
         /// <summary>
@@ -184,9 +182,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         protected override PWChannelType GetTypeFromControl(object control)
         {
             if (control == cmb_i_1_Channel || control == cmb_i_2_Channel || control == cmb_i_3_Channel)
-                return PWChannelType.Electric_Current;
+                return PWChannelType.Current;
 
-            return PWChannelType.Electric_Voltage;
+            return PWChannelType.Voltage;
         }
 
         /// <summary>

@@ -101,12 +101,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             // read.
             if (_measurementMethod.ConfigSetup == null)
             {
-                int NumberOfVoltageSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.CapsInt_VoltageSources);
-                int NumberOfCurrentSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.CapsInt_CurrentSources);
-                int NumberOfDigitalRpmSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.CapsInt_DigitalSpeedSources);
-                int NumberOfAnalogRpmSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.CapsInt_AnalogSpeedSources);
-                bool RequireSearchedChannelPerType = _measurementMethod.Requirements.GetCapability(PWCapsBool.CapsBool_EachSourceOnePerType);
-                bool AllowTwoInputsPerChannel = _measurementMethod.Requirements.GetCapability(PWCapsBool.CapsBool_MeasureWithTwoInputs);
+                int NumberOfVoltageSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.AnalogSpeedChannelCount);
+                int NumberOfCurrentSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.AnalogTorqueChannelCount);
+                int NumberOfDigitalRpmSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount);
+                int NumberOfAnalogRpmSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount);
+                bool RequireSearchedChannelPerType = _measurementMethod.Requirements.GetCapability(PWCapsBool.AllTuplesRelated);
+                bool AllowTwoInputsPerChannel = _measurementMethod.Requirements.GetCapability(PWCapsBool.UseDigitalSpeedPosition);
                 IPWConfigurationSetupRequirements configrequirements = null;
                 // T must have a public constructor matching one of the two argument lists used
                 // here (four counts and two flags, or one count and one flag), otherwise Activator
@@ -120,7 +120,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
                 }
                 else
                 {
-                    int NumberOfSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.CapsInt_Sources);
+                    int NumberOfSources = _measurementMethod.Requirements.GetCapability(PWCapsInt.VoltageChannelCount);
                     configrequirements = Activator.CreateInstance(typeof(T), NumberOfSources, RequireSearchedChannelPerType) as IPWConfigurationSetupRequirements;
                 }
                 var configsetupinfo = hardwareManager.CreateEmptyConfiguration(configrequirements, null);
@@ -159,7 +159,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             var phaseIndex = GetPhaseFromControl(sender);
             var channelType = GetTypeFromControl(sender);
             // Controls that a derived panel maps to Unknown keep their list unchanged.
-            if(channelType == PWChannelType.Unknown)
+            if(channelType == PWChannelType.None)
             {
                 return;
             }
@@ -201,24 +201,24 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
 
             switch (type)
             {
-                case PWChannelType.PTType_Channel:
+                case PWChannelType.Voltage:
                     // The "as" casts pass null when the chosen channel is not of the interface the
                     // type expects, which clears the slot instead of failing.
                     configInfo.SetChannel(selectedChannel as IPWVoltageChannel, nPhase);
                     break;
-                case PWChannelType.CPType_Channel:
+                case PWChannelType.Current:
                     configInfo.SetChannel(selectedChannel as IPWCurrentChannel, nPhase);
                     break;
-                case PWChannelType.DigitalSpeedType_Channel:
+                case PWChannelType.DigitalSpeed:
                     configInfo.SetChannel(selectedChannel as IPWDigitalSpeedChannel, nPhase);
                     break;
-                case PWChannelType.DigitalTorqueType_Channel:
+                case PWChannelType.DigitalTorque:
                     configInfo.SetChannel(selectedChannel as IPWDigitalTorqueChannel, nPhase);
                     break;
-                case PWChannelType.AnalogSpeedType_Channel:
+                case PWChannelType.AnalogSpeed:
                     configInfo.SetChannel(selectedChannel as IPWAnalogSpeedChannel, nPhase);
                     break;
-                case PWChannelType.AnalogTorqueType_Channel:
+                case PWChannelType.AnalogTorque:
                     configInfo.SetChannel(selectedChannel as IPWAnalogTorqueChannel, nPhase);
                     break;
                 default:
@@ -343,7 +343,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         }
         protected virtual PWChannelType GetTypeFromControl(object control)
         {
-            return PWChannelType.CPType_Channel;
+            return PWChannelType.Current;
         }
         protected virtual int GetPhaseFromControl(object callingControl)
         {

@@ -169,10 +169,10 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             {
                 // A positive torque capability switches the combo to cumulative AM channels
                 // instead of plain torque.
-                var torqueType = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.eCaps_Physicals_Torque_ID) > 0 ? PWChannelType.CumulativeAM : PWChannelType.Torque;
+                var torqueType = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0 ? PWChannelType.DigitalTorque : PWChannelType.AnalogTorque;
                 FillChannelCombo(configSetup, cmb_M_Channel, 0, torqueType);
 
-                var speedType = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.eCaps_Physicals_Speed_ID) > 0 ? PWChannelType.CumulativeFM : PWChannelType.Frequency;
+                var speedType = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0 ? PWChannelType.DigitalSpeed : PWChannelType.AnalogSpeed;
                 FillChannelCombo(configSetup, cmb_n_Channel, 0, speedType);
 
                 // User friendly init
@@ -203,15 +203,15 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         /// </summary>
         protected override PWChannelType GetTypeFromControl(object control)
         {
-            int speedFunc = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.eCaps_Physicals_Speed_ID);
+            int speedFunc = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount);
 
-            if (control == cmb_n_Channel && speedFunc > 0) return PWChannelType.CumulativeFM;
-            if (control == cmb_n_Channel)                   return PWChannelType.Frequency;
+            if (control == cmb_n_Channel && speedFunc > 0) return PWChannelType.DigitalSpeed;
+            if (control == cmb_n_Channel)                   return PWChannelType.AnalogSpeed;
 
-            int torqueFunc = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.eCaps_Physicals_Torque_ID);
+            int torqueFunc = this.MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount);
 
-            if (torqueFunc > 0) return PWChannelType.CumulativeAM;
-            return PWChannelType.Torque;
+            if (torqueFunc > 0) return PWChannelType.DigitalTorque;
+            return PWChannelType.AnalogTorque;
         }
 
         #endregion

@@ -99,11 +99,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             {
                 // Falls back to the second channel type only when the first fill reports failure,
                 // so M prefers magnetic and n prefers angular rotation.
-                if (!FillChannelCombo(configSetup, cmb_M_Channel, 0, PWChannelType.MagneticSignal))
-                    FillChannelCombo(configSetup, cmb_M_Channel, 0, PWChannelType.OptoMagneticSignal);
+                if (!FillChannelCombo(configSetup, cmb_M_Channel, 0, PWChannelType.DigitalTorque))
+                    FillChannelCombo(configSetup, cmb_M_Channel, 0, PWChannelType.AnalogTorque);
 
-                if (!FillChannelCombo(configSetup, cmb_n_Channel, 0, PWChannelType.AngularRotationSignal))
-                    FillChannelCombo(configSetup, cmb_n_Channel, 0, PWChannelType.AngularPositionSignal);
+                if (!FillChannelCombo(configSetup, cmb_n_Channel, 0, PWChannelType.DigitalSpeed))
+                    FillChannelCombo(configSetup, cmb_n_Channel, 0, PWChannelType.AnalogSpeed);
             });
         }
 
@@ -117,20 +117,20 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         {
             // Mirrors the fallback in SetConfigSetup: the n combo asks for rotation channels when
             // the capability count is positive, otherwise position channels.
-            int angularChannelCount = MeasurementMethod.Requirements.GetCapability(PWCapsInt.CAP_INT_NUMBER_MECH_RPM);
+            int angularChannelCount = MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount);
 
             if ((control == cmb_n_Channel) && (angularChannelCount > 0))
-                return PWChannelType.AngularRotationSignal;
+                return PWChannelType.DigitalSpeed;
             else if (control == cmb_n_Channel)
-                return PWChannelType.AngularPositionSignal;
+                return PWChannelType.AnalogSpeed;
 
 
             // Any control other than the n combo is treated as the M combo.
-            var magneticChannelCount = MeasurementMethod.Requirements.GetCapability(PWCapsInt.CAP_INT_NUMBER_MECH_MAGNETIC);
+            var magneticChannelCount = MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount);
             if (magneticChannelCount > 0)
-                return PWChannelType.MagneticSignal;
+                return PWChannelType.DigitalTorque;
             else
-                return PWChannelType.OptoMagneticSignal;
+                return PWChannelType.AnalogTorque;
         }
 
         private void DrawMeasurementMethod(Graphics graphics)

@@ -61,8 +61,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
 
                 // Channels are matched to phases by list position; a missing or null entry leaves
                 // that cell empty after clearing it.
-                IReadOnlyList<IPWChannel> currentChans = configSetup?.GetChannels(PWChannelType.CurrentSignal, true);
-                IReadOnlyList<IPWChannel> voltageChans = configSetup?.GetChannels(PWChannelType.VoltageSignal, true);
+                IReadOnlyList<IPWChannel> currentChans = configSetup?.GetChannels(PWChannelType.Current, true);
+                IReadOnlyList<IPWChannel> voltageChans = configSetup?.GetChannels(PWChannelType.Voltage, true);
 
                 for (int i = 0; i < _nPhaseCount; i++)
                 {
@@ -122,11 +122,11 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             {
                 // Column 1 holds current and column 2 voltage; the phase number column gives
                 // Unknown.
-                if (gridContainingComboBox.SelectedCells[0].ColumnIndex == 1) return PWChannelType.CurrentSignal;
-                else if (gridContainingComboBox.SelectedCells[0].ColumnIndex == 2) return PWChannelType.VoltageSignal;
-                return PWChannelType.Unknown;
+                if (gridContainingComboBox.SelectedCells[0].ColumnIndex == 1) return PWChannelType.Current;
+                else if (gridContainingComboBox.SelectedCells[0].ColumnIndex == 2) return PWChannelType.Voltage;
+                return PWChannelType.None;
             }
-            return PWChannelType.CurrentSignal;
+            return PWChannelType.Current;
         }
 
         private void HookUI()

@@ -64,9 +64,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         {
             // Every control other than the current combo is treated as the voltage channel.
             if (control == cmb_i_1_Channel)
-                return PWChannelType.CurrentMulti;
+                return PWChannelType.Current;
             else
-                return PWChannelType.VoltageMulti;
+                return PWChannelType.Voltage;
         }
 
         /// <summary>
@@ -166,8 +166,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             {
 
                 //Set comboboxes with respect to given setup
-                FillChannelCombo(configSetup, cmb_i_1_Channel, 0, PWChannelType.CurrentMulti);
-                FillChannelCombo(configSetup, cmb_u_1_Channel, 0, PWChannelType.VoltageMulti);
+                FillChannelCombo(configSetup, cmb_i_1_Channel, 0, PWChannelType.Current);
+                FillChannelCombo(configSetup, cmb_u_1_Channel, 0, PWChannelType.Voltage);
             });
         }
         #endregion Filling the comobo boxes

@@ -129,14 +129,14 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             {
                 // The channel type depends on sensor capabilities: any mountable sensor gives
                 // Journal_3P, otherwise Axle_3P. Index 0 fills side A and index 1 fills side B.
-                var theCapsM = MeasurementMethod.Requirements.GetCapability(PWCapsInt.MountableSensorCount);
-                var typeM = theCapsM > 0 ? PWChannelType.Journal_3P : PWChannelType.Axle_3P;
+                var theCapsM = MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount);
+                var typeM = theCapsM > 0 ? PWChannelType.DigitalTorque : PWChannelType.AnalogTorque;
                 this.FillChannelCombo(configSetup, this.cmb_M_Channel_A, 0, typeM);
                 this.FillChannelCombo(configSetup, this.cmb_M_Channel_B, 1, typeM);
 
                 // Any actuator sensor gives Yoke_3P for speed, otherwise Propshaft_3P.
-                var theCapsN = MeasurementMethod.Requirements.GetCapability(PWCapsInt.ActuatorSensorCount);
-                var typeN = theCapsN > 0 ? PWChannelType.Yoke_3P : PWChannelType.Propshaft_3P;
+                var theCapsN = MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount);
+                var typeN = theCapsN > 0 ? PWChannelType.DigitalSpeed : PWChannelType.AnalogSpeed;
                 this.FillChannelCombo(configSetup, this.cmb_n_Channel_A, 0, typeN);
                 this.FillChannelCombo(configSetup, this.cmb_n_Channel_B, 1, typeN);
             });
@@ -164,29 +164,29 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         /// </summary>
         protected override PWChannelType GetTypeFromControl(object control)
         {
-            var theCapsN = MeasurementMethod.Requirements.GetCapability(PWCapsInt.ActuatorSensorCount);
+            var theCapsN = MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount);
             if (control == this.cmb_n_Channel_A ||
                 control == this.cmb_n_Channel_B)
             {
                 if (theCapsN > 0)
                 {
-                    return PWChannelType.Yoke_3P;
+                    return PWChannelType.DigitalSpeed;
                 }
             }
 
             if (control == this.cmb_n_Channel_A ||
                 control == this.cmb_n_Channel_B)
             {
-                return PWChannelType.Propshaft_3P;
+                return PWChannelType.AnalogSpeed;
             }
 
-            var theCapsM = MeasurementMethod.Requirements.GetCapability(PWCapsInt.MountableSensorCount);
+            var theCapsM = MeasurementMethod.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount);
             if (theCapsM > 0)
             {
-                return PWChannelType.Journal_3P;
+                return PWChannelType.DigitalTorque;
             }
 
-            return PWChannelType.Axle_3P;
+            return PWChannelType.AnalogTorque;
         }
 
         /// <summary>

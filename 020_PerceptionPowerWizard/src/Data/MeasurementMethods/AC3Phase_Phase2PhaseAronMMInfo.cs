@@ -2,14 +2,14 @@ using System;
 using System.ComponentModel.Composition;
 using System.Runtime.Serialization;
 
-using Lantevio.Common;
+using Perception.Common;
 
 
 ////
 //// Namespaces
 ////
 
-namespace Lantevio.PowerWizard.Data.MeasurementMethods
+namespace Perception.PowerWizard.Data.MeasurementMethods
 {
 
   /// <summary>
@@ -18,8 +18,8 @@ namespace Lantevio.PowerWizard.Data.MeasurementMethods
   /// serialization stores nothing.
   /// </summary>
   [Serializable]
-  [Export(typeof(Lantevio.PowerWizard.Interfaces.IPWMeasurementMethodInfo))]
-  public sealed class AC3Phase_Phase2PhaseAronMMInfo : Lantevio.PowerWizard.Interfaces.IPWMeasurementMethodInfo, ISerializable
+  [Export(typeof(Perception.PowerWizard.Interfaces.IPWMeasurementMethodInfo))]
+  public sealed class AC3Phase_Phase2PhaseAronMMInfo : Perception.PowerWizard.Interfaces.IPWMeasurementMethodInfo, ISerializable
   {
 
     public AC3Phase_Phase2PhaseAronMMInfo()
@@ -32,25 +32,25 @@ namespace Lantevio.PowerWizard.Data.MeasurementMethods
 
     #region IPWMeasurementMethodInfo Members
 
-    string Lantevio.PowerWizard.Interfaces.IPWMeasurementMethodInfo.Name
+    string Perception.PowerWizard.Interfaces.IPWMeasurementMethodInfo.Name
     {
       get { return Properties.Resources.IDS_AC_3PHASE_PHASE2PHASE_ARON_NAME; }
     }
 
-    string Lantevio.PowerWizard.Interfaces.IPWMeasurementMethodInfo.Description
+    string Perception.PowerWizard.Interfaces.IPWMeasurementMethodInfo.Description
     {
       get { return Properties.Resources.IDS_AC_3PHASE_PHASE2PHASE_ARON_DESC; }
     }
 
-    Lantevio.PowerWizard.Interfaces.IPWMeasurementMethod
-      Lantevio.PowerWizard.Interfaces.IPWMeasurementMethodInfo.CreateMeasurementMethod(Lantevio.PowerWizard.Interfaces.IPWHardwareManager powerWizardChannelManager, Lantevio.PowerWizard.Interfaces.IPWMeasurementPoint parent)
+    Perception.PowerWizard.Interfaces.IPWMeasurementMethod
+      Perception.PowerWizard.Interfaces.IPWMeasurementMethodInfo.CreateMeasurementMethod(Perception.PowerWizard.Interfaces.IPWHardwareManager powerWizardChannelManager, Perception.PowerWizard.Interfaces.IPWMeasurementPoint parent)
     {
       // Passes this info object to every created method, so each method can reach its own name and
       // description. The hardware manager and parent point go through unchanged.
       return new AC3Phase_Phase2PhaseAronMM(this, powerWizardChannelManager, parent);
     }
 
-    Type Lantevio.PowerWizard.Interfaces.IPWMeasurementMethodInfo.MeasurementMethodType
+    Type Perception.PowerWizard.Interfaces.IPWMeasurementMethodInfo.MeasurementMethodType
     {
       get
       {

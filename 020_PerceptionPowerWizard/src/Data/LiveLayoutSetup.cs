@@ -1,9 +1,9 @@
-using Lantevio.PowerWizard.Interfaces;
+using Perception.PowerWizard.Interfaces;
 using System.Collections.Generic;
-using Lantevio.Core.Extensions;
-using Lantevio.Core.Serialization;
+using Perception.Core.Extensions;
+using Perception.Core.Serialization;
 
-namespace Lantevio.PowerWizard.Data
+namespace Perception.PowerWizard.Data
 {
     /// <summary>
     /// Settings of a live view: display sources with overlap and grid flags, meter sources with
@@ -34,9 +34,9 @@ namespace Lantevio.PowerWizard.Data
             Splitter1Distance = 50;
             Splitter2Distance = 50;
 
-            LiveLayoutSetupType = PWLiveLayoutSetupType.OverlappedCycle;
+            LiveLayoutSetupType = PWLiveLayoutSetupType.SCOPE | PWLiveLayoutSetupType.METER;
 
-            MeterStyle = PWMeterStyles.Digital0_ArrowBottom;
+            MeterStyle = PWMeterStyles.Large;
             NumberOfColumns = 4;
             ShowAllMeters = true;
 

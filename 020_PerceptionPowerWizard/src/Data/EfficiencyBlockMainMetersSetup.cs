@@ -1,11 +1,11 @@
-using Lantevio.Core.Extensions;
-using Lantevio.Core.Property;
-using Lantevio.Core.Serialization;
-using Lantevio.PowerWizard.Interfaces;
+using Perception.Core.Extensions;
+using Perception.Core.Property;
+using Perception.Core.Serialization;
+using Perception.PowerWizard.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Lantevio.PowerWizard.Data
+namespace Perception.PowerWizard.Data
 {
     /// <summary>
     /// Meter settings of an efficiency block. Column count, show-all and linked display are fixed
@@ -36,7 +36,7 @@ namespace Lantevio.PowerWizard.Data
             // MeterDataProvidersSetup without a null check.
             SetDataProvidersSource(source);
             
-            MeterStyle = PWMeterStyles.Circle;
+            MeterStyle = PWMeterStyles.Large;
         }
 
         #endregion Constructor
@@ -67,7 +67,7 @@ namespace Lantevio.PowerWizard.Data
 
             // A missing key yields NotAssigned, which InitMainMeterConfigSetup treats as a new
             // config.
-            _loadedCurrentMainMeterConfigSetupInfoId = SerializationHelper.GetValue(info, prefix + serMainMeterConfigSetupInfoId, PWConfigSetupInfoId.NotAssigned);
+            _loadedCurrentMainMeterConfigSetupInfoId = SerializationHelper.GetValue(info, prefix + serMainMeterConfigSetupInfoId, PWConfigSetupInfoId.Empty);
         }
 
         public void Serialize(string prefix, System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
@@ -162,7 +162,7 @@ namespace Lantevio.PowerWizard.Data
             var mainMeterConfigSetupInfos = efficiencyBlock?.PossibleMainMeterConfigSetups;
             if (mainMeterConfigSetupInfos != null && mainMeterConfigSetupInfos.Count > 0)
             {
-                if (_loadedCurrentMainMeterConfigSetupInfoId == PWConfigSetupInfoId.NotAssigned)
+                if (_loadedCurrentMainMeterConfigSetupInfoId == PWConfigSetupInfoId.Empty)
                 {
                     //New config.
                     List<IPWMainMeterConfigSetupInfo> mModels = new List<IPWMainMeterConfigSetupInfo>(mainMeterConfigSetupInfos);
@@ -190,7 +190,7 @@ namespace Lantevio.PowerWizard.Data
                                 mainMeterConfigSetupInfo = model;
                                 // Reset so the loaded id is used once only. A later call then
                                 // keeps the current preset instead of reloading from the file.
-                                _loadedCurrentMainMeterConfigSetupInfoId = PWConfigSetupInfoId.NotAssigned;
+                                _loadedCurrentMainMeterConfigSetupInfoId = PWConfigSetupInfoId.Empty;
                                 break;
                             }
                         }

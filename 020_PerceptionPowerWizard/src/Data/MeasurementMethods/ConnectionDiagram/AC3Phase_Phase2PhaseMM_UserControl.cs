@@ -1,10 +1,10 @@
-namespace Lantevio.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
+namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
 {
     using System;
     using System.Drawing;
     using System.Windows.Forms;
     using System.Diagnostics.CodeAnalysis;
-    using Lantevio.Core.ExtensionMethods;
+    using Perception.Core.ExtensionMethods;
     using PowerWizard.Interfaces;
     using PowerWizard.Data.Properties;
     using ConfigSetups;
@@ -314,17 +314,17 @@ namespace Lantevio.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         {
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AC3Phase_Phase2PhaseMM_UserControl));
-            this.cmb_u_31_Channel = new Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
+            this.cmb_u_31_Channel = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
             this.lbl_u_31 = new System.Windows.Forms.Label();
-            this.cmb_u_23_Channel = new Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
+            this.cmb_u_23_Channel = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
             this.lbl_u_23 = new System.Windows.Forms.Label();
-            this.cmb_i_3_Channel = new Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
+            this.cmb_i_3_Channel = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
             this.lbl_i_3 = new System.Windows.Forms.Label();
-            this.cmb_i_2_Channel = new Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
+            this.cmb_i_2_Channel = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
             this.lbl_i_2 = new System.Windows.Forms.Label();
-            this.cmb_i_1_Channel = new Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
+            this.cmb_i_1_Channel = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
             this.lbl_i_1 = new System.Windows.Forms.Label();
-            this.cmb_u_12_Channel = new Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
+            this.cmb_u_12_Channel = new Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth();
             this.lbl_u_12 = new System.Windows.Forms.Label();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
             this.SuspendLayout();
@@ -415,12 +415,12 @@ namespace Lantevio.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         #endregion
 
         private System.ComponentModel.IContainer components;
-        private Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_i_1_Channel;
-        private Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_u_12_Channel;
-        private Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_i_2_Channel;
-        private Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_i_3_Channel;
-        private Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_u_23_Channel;
-        private Lantevio.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_u_31_Channel;
+        private Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_i_1_Channel;
+        private Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_u_12_Channel;
+        private Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_i_2_Channel;
+        private Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_i_3_Channel;
+        private Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_u_23_Channel;
+        private Perception.Controls.Extended_Controls.ComboBox_AutoDropDownWidth cmb_u_31_Channel;
         private System.Windows.Forms.ToolTip toolTip1;
         private System.Windows.Forms.Label lbl_i_1;
         private System.Windows.Forms.Label lbl_u_12;
