@@ -197,7 +197,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 var currentNMissing_2 = _.AddSubtract(Identifier + ".i_2", Identifier, currentScaling, i_3);
                 _.AddComment("END of computing the missing current from the two currents measured");
 
-                _.AddRegionEnd("Voltage conversion n-1 to n");
+                _.AddRegionEnd("Voltage transformation conversion n-1 to n");
 
                 var possibleMainMeterConfigSetupInfosList = new List<IPWMainMeterConfigSetupInfo>();
                 #region 3x channel 3 phase powercalculation e.g. Active Power per Channel
