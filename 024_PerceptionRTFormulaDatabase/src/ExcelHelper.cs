@@ -65,7 +65,7 @@ namespace Perception.RTFormulaDatabase
 
             // Cells in a row are joined with tabs and rows with CRLF, matching the string format
             // that SaveFormulasToExcel takes.
-            for (int i = firstRow; i <= rowCount; i++)
+            for (int i = firstRow; i < firstRow + rowCount; i++)
             {
                 for (int j = firstCol; j < colCount; j++)
                 {

@@ -29,21 +29,21 @@ namespace Perception.RTFormulaDatabase
 			{
 				string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, itfInfo.Name, 1, 0);
 
-				result = new ErrorInfo(ErrorStatus.ERROR_CHECK_FAILED, ErrorType.RTFDB_FUNCTION, message);
+				result = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, message);
 			}
 			else if (operands.Length < itfInfo.MinimumParameterCount)
 			{
 				string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, itfInfo.Name,
 					itfInfo.MinimumParameterCount, operands.Length);
 
-				result = new ErrorInfo(ErrorStatus.ERROR_CHECK_FAILED, ErrorType.RTFDB_FUNCTION, message);
+				result = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, message);
 			}
 			else if (operands.Length > allowedParameterNames.Length)
 			{
 				string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, itfInfo.Name,
 					allowedParameterNames.Length, operands.Length);
 
-				result = new ErrorInfo(ErrorStatus.ERROR_CHECK_FAILED, ErrorType.RTFDB_FUNCTION, message);
+				result = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, message);
 			}
 			else
 			{
@@ -71,7 +71,7 @@ namespace Perception.RTFormulaDatabase
 				return null;
 
 			// Undefined parameter is just to say I accept anything 
-			if (functionParameterType == RTFunctionInputParameterType.Undefined && parameter != null)
+			if (functionParameterType == RTFunctionInputParameterType.Unknown && parameter != null)
 				return null;
 
 			// Each flag is tested on its own, so a type with several flags accepts the union of
@@ -124,7 +124,7 @@ namespace Perception.RTFormulaDatabase
 			string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_PARAMETER_TYPE, functionName, ConvertToString(functionParameterType),
 				functionParameterName?.ToLower());
 
-			return new ErrorInfo(ErrorStatus.ERROR_CHECK_FAILED, ErrorType.RTFDB_FUNCTION, message);
+			return new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, message);
 		}
 
 		/// <summary>
@@ -137,7 +137,7 @@ namespace Perception.RTFormulaDatabase
 		{
 			string result = string.Empty;
 
-			if (functionParameterType == RTFunctionInputParameterType.Undefined)
+			if (functionParameterType == RTFunctionInputParameterType.Unknown)
 			{
 				result = EngineCommon.Settings.Strings.IDS_RTFDB_TYPE_UNKNOWN;
 				return result;

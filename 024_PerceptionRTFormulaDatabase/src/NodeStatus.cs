@@ -1,9 +1,6 @@
 using Perception.Common;
 using Perception.ILO.Engine;
-using Perception.Common.Definitions;
-using Perception.Common.Definitions.Classes;
 using Perception.FormulaDatabase.Support;
-using Perception.RTFormulaDatabase.Support;
 using Perception.RTFormulaDatabase.ParseStackItems;
 using Perception.RTFormulaDatabase.Properties;
 

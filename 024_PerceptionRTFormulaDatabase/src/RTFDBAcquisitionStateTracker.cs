@@ -14,7 +14,7 @@ namespace Perception.RTFormulaDatabase
         /// </summary>
         private IRTFormulaDBWrapper m_wrapper = null;
         private CtrlGroup m_grpAll = null;
-        private AcquisitionState m_acqState = AcquisitionState.None;
+        private AcquisitionState m_acqState = AcquisitionState.Uninitialized;
 
         #region Constructor
         /// <summary>

@@ -8,7 +8,7 @@ namespace Perception.RTFormulaDatabase
     //-- The RTFSourceEntryManaged represents the sourceentry properties independent of the interop com layer
     internal class RTFSourceEntryManaged : IRTFSourceEntryManaged, IDisposable
     {
-        public event SourceChangedDelegate SourceChanged;
+        public event Interfaces.RTFormulas.SourceChangedDelegate SourceChanged;
         public event EntryRenamedDelegate EntryRenamed;
 
         RTFSourceEntry    m_SourceEntry;

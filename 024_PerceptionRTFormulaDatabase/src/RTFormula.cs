@@ -890,7 +890,7 @@ namespace Perception.RTFormulaDatabase
         /// </summary>
         private void DisposeFormulaChannel()
         {
-            m_FormulaChannel?.Dispose();
+            ((IDisposable)m_FormulaChannel)?.Dispose();
 
             if (m_FormulaChannel != null)
             {

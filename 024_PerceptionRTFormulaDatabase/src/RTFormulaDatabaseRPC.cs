@@ -194,7 +194,7 @@ namespace Perception.RTFormulaDatabase
 					continue;
 				}
 				string parentRecorderFormulaRecorderName = RTFormulasManager.Instance.GetMainframe(rtfsetIter)?.FormulaRecorderName;
-				List<RTFormula> rtFormulas = rtfsetIter.GetRTFormulas();
+				var rtFormulas = rtfsetIter.GetRTFormulas();
 				foreach (RTFormula rtFormula in rtFormulas)
 				{
 					// Only formulas that are enabled and have storage enabled are synchronized.

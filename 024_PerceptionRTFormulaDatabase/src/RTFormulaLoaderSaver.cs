@@ -762,7 +762,7 @@ namespace Perception.RTFormulaDatabase
             try
             {
                 int total_number_of_fields = IDX_TOTAL_NUMBER_OF_ALL_FIELDS;
-                if (rtFormulasFlag == enumRTFormulasFlag.Formulas)
+                if (rtFormulasFlag == enumRTFormulasFlag.OnlyFormulas)
                 {
                     total_number_of_fields = IDX_TOTAL_NUMBER_OF_FORMULA_FIELDS;
                 }
@@ -836,29 +836,27 @@ namespace Perception.RTFormulaDatabase
            
                 int size = formulaSplitted.Length;
 
-                // A column map entry of -1 passes this test, which makes the indexer throw and
-                // ends deserialization there.
-                if (size > _IndexArray[IDX_NAME])
+                if (_IndexArray[IDX_NAME] >= 0 && size > _IndexArray[IDX_NAME])
                 {
                     formula.Name = formulaSplitted[_IndexArray[IDX_NAME]];
                 }
 
-                if (size > _IndexArray[IDX_FORMULA])
+                if (_IndexArray[IDX_FORMULA] >= 0 && size > _IndexArray[IDX_FORMULA])
                 {
                     formula.Expression = formulaSplitted[_IndexArray[IDX_FORMULA]];
                 }
 
-                if (size > _IndexArray[IDX_UNITS])
+                if (_IndexArray[IDX_UNITS] >= 0 && size > _IndexArray[IDX_UNITS])
                 {
                     formula.Units = formulaSplitted[_IndexArray[IDX_UNITS]];
                 }
 
-                if (size > _IndexArray[IDX_STORAGE_ENABLED])
+                if (_IndexArray[IDX_STORAGE_ENABLED] >= 0 && size > _IndexArray[IDX_STORAGE_ENABLED])
                 {
                     formula.StorageEnabled = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_STORAGE_ENABLED]]);
                 }
 
-                if (size > _IndexArray[IDX_PRIMARYCOLOR])
+                if (_IndexArray[IDX_PRIMARYCOLOR] >= 0 && size > _IndexArray[IDX_PRIMARYCOLOR])
                 {
                     formula.PrimaryColor = ColorTranslator.FromHtml(formulaSplitted[_IndexArray[IDX_PRIMARYCOLOR]]);
                 }
@@ -869,18 +867,18 @@ namespace Perception.RTFormulaDatabase
                 
                 }
 
-                if (size > _IndexArray[IDX_RANGE_OFFSET])
+                if (_IndexArray[IDX_RANGE_OFFSET] >= 0 && size > _IndexArray[IDX_RANGE_OFFSET])
                 {
                      formula.RangeOffset = XmlConvert.ToDouble(formulaSplitted[_IndexArray[IDX_RANGE_OFFSET]]);
                 
                 }
 
-                if (size > _IndexArray[IDX_NUMBER_FORMATTING])
+                if (_IndexArray[IDX_NUMBER_FORMATTING] >= 0 && size > _IndexArray[IDX_NUMBER_FORMATTING])
                 {
                     formula.NumberFormatting = formulaSplitted[_IndexArray[IDX_NUMBER_FORMATTING]];
                 }
                     
-                if (size > _IndexArray[IDX_PUBLISH_TO_ETHERCAT])
+                if (_IndexArray[IDX_PUBLISH_TO_ETHERCAT] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_ETHERCAT])
                 {
                     formula.PublishToEtherCAT = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_ETHERCAT]]);
                 }
@@ -889,12 +887,12 @@ namespace Perception.RTFormulaDatabase
                     formula.PublishToEtherCAT = false;
                 }
 
-                if (size > _IndexArray[IDX_ETHERCAT_OBJECTID] && !string.IsNullOrEmpty(formulaSplitted[_IndexArray[IDX_ETHERCAT_OBJECTID]]))
+                if (_IndexArray[IDX_ETHERCAT_OBJECTID] >= 0 && size > _IndexArray[IDX_ETHERCAT_OBJECTID] && !string.IsNullOrEmpty(formulaSplitted[_IndexArray[IDX_ETHERCAT_OBJECTID]]))
                 {
                     formula.EtherCATOneBasedObjectID = XmlConvert.ToInt32(formulaSplitted[_IndexArray[IDX_ETHERCAT_OBJECTID]]);
                 }
                 
-                if (size > _IndexArray[IDX_PUBLISH_TO_CAN])
+                if (_IndexArray[IDX_PUBLISH_TO_CAN] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_CAN])
                 {
                     formula.PublishToCAN = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_CAN]]);
                 }
@@ -903,17 +901,17 @@ namespace Perception.RTFormulaDatabase
                     formula.PublishToCAN = false;
                 }
 
-                if (size > _IndexArray[IDX_CAN_MESSAGE_ID] && !string.IsNullOrEmpty(formulaSplitted[_IndexArray[IDX_CAN_MESSAGE_ID]]))
+                if (_IndexArray[IDX_CAN_MESSAGE_ID] >= 0 && size > _IndexArray[IDX_CAN_MESSAGE_ID] && !string.IsNullOrEmpty(formulaSplitted[_IndexArray[IDX_CAN_MESSAGE_ID]]))
                 {
                     formula.CANMessageID = XmlConvert.ToInt32(formulaSplitted[_IndexArray[IDX_CAN_MESSAGE_ID]]);
                 }
 
-                if ((size > _IndexArray[IDX_CAN_MESSAGE_START_BIT]) && !string.IsNullOrEmpty(formulaSplitted[_IndexArray[IDX_CAN_MESSAGE_START_BIT]]))
+                if ((_IndexArray[IDX_CAN_MESSAGE_START_BIT] >= 0 && size > _IndexArray[IDX_CAN_MESSAGE_START_BIT]) && !string.IsNullOrEmpty(formulaSplitted[_IndexArray[IDX_CAN_MESSAGE_START_BIT]]))
                {
                     formula.CANMessageStartBit = XmlConvert.ToInt32(formulaSplitted[_IndexArray[IDX_CAN_MESSAGE_START_BIT]]);
                 }
                     
-                if (size > _IndexArray[IDX_PUBLISH_TO_GENDAQAPI])
+                if (_IndexArray[IDX_PUBLISH_TO_GENDAQAPI] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_GENDAQAPI])
                 {
                     formula.PublishToGENDAQAPI = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_GENDAQAPI]]);
                 }
@@ -922,12 +920,12 @@ namespace Perception.RTFormulaDatabase
                     formula.PublishToGENDAQAPI = false;
                 }
 
-                if (size > _IndexArray[IDX_FIELDBUSNAME])
+                if (_IndexArray[IDX_FIELDBUSNAME] >= 0 && size > _IndexArray[IDX_FIELDBUSNAME])
                 {
                     formula.FieldBusName = formulaSplitted[_IndexArray[IDX_FIELDBUSNAME]];
                 }
                     
-                if (size > _IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH])
+                if (_IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH])
                 {
                     formula.PublishToXCPonEthernet = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH]]);
                 }
@@ -946,7 +944,7 @@ namespace Perception.RTFormulaDatabase
             try
             {
                 int total_number_of_fields = IDX_TOTAL_NUMBER_OF_ALL_FIELDS;
-                if (rtFormulasFlag == enumRTFormulasFlag.Formulas)
+                if (rtFormulasFlag == enumRTFormulasFlag.OnlyFormulas)
                 {
                     total_number_of_fields = IDX_TOTAL_NUMBER_OF_FORMULA_FIELDS;
                 }

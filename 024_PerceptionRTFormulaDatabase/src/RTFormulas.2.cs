@@ -1,10 +1,7 @@
 using System;
 
 using Perception.Common;
-using Perception.Common.Definitions;
-using Perception.Common.Definitions.Classes;
 using Perception.FormulaDatabase.Support;
-using Perception.RTFormulaDatabase.Support;
 using Perception.ILO.Engine;
 using Perception.RTFormulaDatabase.StandardFunctions;
 

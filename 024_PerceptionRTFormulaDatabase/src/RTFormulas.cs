@@ -1543,6 +1543,7 @@ namespace Perception.RTFormulaDatabase
             if (disposing)
             {
                 UnhookFormulas();
+                Perception.Controls.RTFDB.RTFDBResourceInformationProvider.Instance.Remove(this);
                 UpdatePerformanceManager.EndDeferUpdates -= UpdatePerformanceManager_EndDeferUpdates;
                 if (m_ProblemContainer != null)
                     m_ProblemContainer.RemoveProblem(this, ProblemType.RtfdbFailed);
@@ -1799,6 +1800,7 @@ namespace Perception.RTFormulaDatabase
         {
             try
             {
+                Perception.Controls.RTFDB.RTFDBResourceInformationProvider.Instance.SetNodeLoad(this, nodeId, nodeStatus.DeploymentLocation, nodeStatus.CPULoad);
                 var formulas = GetRTFormulas();
                 foreach (var formula in formulas)
                 {

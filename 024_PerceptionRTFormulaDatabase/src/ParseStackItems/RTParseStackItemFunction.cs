@@ -195,7 +195,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                     IRTFunctionInfo rftInfo = RTFunctionInfos.Instance[m_FunctionName.FunctionName];
                     if (rftInfo == null)
                     {
-                        string s = String.Format(Resources.IDS_ERR_FUNCTION_DOESNT_EXIST, m_FunctionName.FunctionName);
+                        string s = String.Format(Resources.IDS_ERR_FUNCTION_DOESNT_EXIST, m_FunctionName.FunctionName, Name, Expression);
                         errInfos.SetError(ErrorStatus.Error, ErrorType.UnknownFunction, s);
                     }
                     else
@@ -217,7 +217,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                         else if (nActualArgs < nMinSize)
                         {
                             string s = String.Format(Resources.IDS_ERR_FUNCTION_ARGUMENT_COUNT, nActualArgs, m_FunctionName.FunctionName, nMinSize);
-                            errInfos.SetError(ErrorStatus.Error, ErrorType.MalformedStatement, s);
+                            errInfos.SetError(ErrorStatus.Error, ErrorType.WrongArgument, s);
                         }
                     }
                 }

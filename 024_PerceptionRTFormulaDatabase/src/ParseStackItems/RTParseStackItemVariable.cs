@@ -239,7 +239,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                 {
                     // Both the entry and its source must exist; an entry whose source is null is
                     // still reported as undefined.
-                    string strMessage = string.Format(Resources.IDS_ERR_UNDEFINED_ARGUMENT, m_Token.TokenText);
+                    string strMessage = string.Format(Resources.IDS_ERR_UNDEFINED_ARGUMENT, m_Token.TokenText, Name);
 
                     ErrorInfos.SetError(ErrorStatus.Error, ErrorType.InvalidParameter, strMessage);
                     return;

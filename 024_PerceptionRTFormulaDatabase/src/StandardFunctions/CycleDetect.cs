@@ -175,17 +175,17 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             if (operands == null)
             {
                 string msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else
             {
@@ -354,17 +354,17 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             if (operands == null)
             {
                 String msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 String msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 String msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else
             {
@@ -514,17 +514,17 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             if (operands == null)
             {
                 String msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 String msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 String msg = String.Format(Perception.RTFormulaDatabase.Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.Syntax, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, msg);
             }
             else
             {

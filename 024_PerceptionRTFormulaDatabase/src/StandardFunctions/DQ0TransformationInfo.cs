@@ -146,8 +146,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                        DQ0TransformationInfo.Name,
                                        this.MinimumParameterCount,
                                        0);
-        errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                  ErrorType.GeneralError,
+        errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                  ErrorType.WrongArgument,
                                   summary);
       }
       else
@@ -158,8 +158,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                          DQ0TransformationInfo.Name,
                                          this.MinimumParameterCount,
                                          operands.Length);
-          errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                    ErrorType.GeneralError,
+          errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                    ErrorType.WrongArgument,
                                     summary);
         }
         else
@@ -171,8 +171,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                            DQ0TransformationInfo.Name,
                                            this.ParameterNames.Length,
                                            operands.Length);
-            errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                      ErrorType.GeneralError,
+            errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                      ErrorType.WrongArgument,
                                       summary);
           }
           else

@@ -120,19 +120,19 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             if( operands == null )
             {
                 string s = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 2, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR_UNRECOV, ErrorType.STATUS_ERR_TYPE_FD, s);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.WrongArgument, s);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string s = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 
                     MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR_UNRECOV, ErrorType.STATUS_ERR_TYPE_FD, s);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.WrongArgument, s);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string s = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, 
                     ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR_UNRECOV, ErrorType.STATUS_ERR_TYPE_FD, s);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.WrongArgument, s);
             }
             // The loop runs only after the count checks, so operands is non-null and its length is
             // exactly 2.

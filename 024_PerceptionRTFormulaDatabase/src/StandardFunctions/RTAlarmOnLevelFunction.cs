@@ -82,20 +82,18 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             errorInfo = null;
             if (operands == null)
             {
-                // The expected count in this message is always 2, even though this function needs
-                // at least three parameters.
-                string strError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 2, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Function, strError);
+                string strError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, 0);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, strError);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string strError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Function, strError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, strError);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string strError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Function, strError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, strError);
             }
             else
             {

@@ -67,17 +67,17 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 // A null operand array is reported as two expected and zero given.
                 string strError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 2, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Function, strError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, strError);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string strError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Function, strError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, strError);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string strError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Function, strError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, strError);
             }
             else
             {

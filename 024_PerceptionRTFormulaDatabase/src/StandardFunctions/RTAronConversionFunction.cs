@@ -121,19 +121,19 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                 // Unlike Abs and Add, the expected count here comes from MinimumParameterCount, so
                 // it follows any change to that value.
                 string s = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR_UNRECOV, ErrorType.STATUS_ERR_TYPE_FD, s);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.WrongArgument, s);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string s = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 
                     MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR_UNRECOV, ErrorType.STATUS_ERR_TYPE_FD, s);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.WrongArgument, s);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string s = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, 
                     ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR_UNRECOV, ErrorType.STATUS_ERR_TYPE_FD, s);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.WrongArgument, s);
             }
             if( errorInfo == null)
             {

@@ -132,8 +132,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                        RTAtanFunctionInfo.Name,
                                        1,
                                        0);
-        errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                  ErrorType.GeneralError,
+        errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                  ErrorType.WrongArgument,
                                   summary);
       }
       else
@@ -144,8 +144,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                          RTAtanFunctionInfo.Name,
                                          this.MinimumParameterCount,
                                          operands.Length);
-          errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                    ErrorType.GeneralError,
+          errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                    ErrorType.WrongArgument,
                                     summary);
         }
         else
@@ -158,8 +158,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                            RTAtanFunctionInfo.Name,
                                            this.ParameterNames.Length,
                                            operands.Length);
-            errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                      ErrorType.GeneralError,
+            errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                      ErrorType.WrongArgument,
                                       summary);
           }
           else

@@ -140,8 +140,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                        RTAtan2FunctionInfo.Name,
                                        2,
                                        0);
-        errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                  ErrorType.GeneralError,
+        errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                  ErrorType.WrongArgument,
                                   summary);
       }
       else
@@ -154,8 +154,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                          RTAtan2FunctionInfo.Name,
                                          this.MinimumParameterCount,
                                          operands.Length);
-          errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                    ErrorType.GeneralError,
+          errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                    ErrorType.WrongArgument,
                                     summary);
         }
         else
@@ -169,8 +169,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                            RTAtan2FunctionInfo.Name,
                                            this.ParameterNames.Length,
                                            operands.Length);
-            errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                      ErrorType.GeneralError,
+            errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                      ErrorType.WrongArgument,
                                       summary);
           }
           else

@@ -81,13 +81,13 @@ namespace Perception.RTFormulaDatabase.StandardFunctions {
 			// A null operand array is treated as zero arguments against one required.
 			if (operands == null) {
 				string	msg = string.Format (Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, RTCycleDetectInfo.Name, 1, 0);
-				errorInfo = new ErrorInfo (ErrorStatus.Error, ErrorType.Formula, msg);
+				errorInfo = new ErrorInfo (ErrorStatus.Error, ErrorType.WrongArgument, msg);
 			} else if (operands.Length < MinimumParameterCount) {
 				string	msg = string.Format (Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, RTCycleDetectInfo.Name, MinimumParameterCount, operands.Length);
-				errorInfo = new ErrorInfo (ErrorStatus.Error, ErrorType.Formula, msg);
+				errorInfo = new ErrorInfo (ErrorStatus.Error, ErrorType.WrongArgument, msg);
 			} else if (operands.Length > ParameterNames.Length) {
 				string	msg = string.Format (Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, RTCycleDetectInfo.Name, ParameterNames.Length, operands.Length);
-				errorInfo = new ErrorInfo (ErrorStatus.Error, ErrorType.Formula, msg);
+				errorInfo = new ErrorInfo (ErrorStatus.Error, ErrorType.WrongArgument, msg);
 			} else {
 				for (var ii = 0; ii < operands.Length; ii++) {
 					// Operand zero is always validated; later operands only when present. For

@@ -1,6 +1,5 @@
 namespace Perception.RTFormulaDatabase.StandardFunctions
 {
-	using Perception.FormulaDatabase.Common;
 	using Perception.ILO.Engine;
 	using Perception.RTFormulaDatabase.Functions;
 	using Perception.RTFormulaDatabase.ParseStackItems;
@@ -140,7 +139,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
 
 				errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(
 					Perception.FormulaDatabase.Support.ErrorStatus.Error,
-					Perception.FormulaDatabase.Support.ErrorType.FunctionAPIParameterError,
+					Perception.FormulaDatabase.Support.ErrorType.WrongArgument,
 					msg);
 			}
 			else if (operands.Length < this.MinimumParameterCount)
@@ -153,7 +152,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
 
 				errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(
 					Perception.FormulaDatabase.Support.ErrorStatus.Error,
-					Perception.FormulaDatabase.Support.ErrorType.FunctionAPIParameterError,
+					Perception.FormulaDatabase.Support.ErrorType.WrongArgument,
 					msg);
 			}
 			else if (operands.Length > this.ParameterNames.Length)
@@ -166,7 +165,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
 
 				errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(
 					Perception.FormulaDatabase.Support.ErrorStatus.Error,
-					Perception.FormulaDatabase.Support.ErrorType.FunctionAPIParameterError,
+					Perception.FormulaDatabase.Support.ErrorType.WrongArgument,
 					msg);
 			}
 			else

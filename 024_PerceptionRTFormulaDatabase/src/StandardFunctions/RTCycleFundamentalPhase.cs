@@ -1,6 +1,5 @@
 namespace Perception.RTFormulaDatabase.StandardFunctions
 {
-	using Perception.FormulaDatabase.Common;
 	using Perception.ILO.Engine;
 	using Perception.RTFormulaDatabase.Functions;
 	using Perception.RTFormulaDatabase.ParseStackItems;
@@ -119,18 +118,17 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
 			RTFDBChannelBase obj = null;
 			errorInfo = null;
 
-			// A null operand list is reported as 0 of 1 arguments, even though 4 are required.
 			if (operands == null)
 			{
 				string msg = string.Format(
 					Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT,
 					RTCycleFundamentalPhaseInfo.Name,
-					1,
+					this.MinimumParameterCount,
 					0);
 
 				errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(
 					Perception.FormulaDatabase.Support.ErrorStatus.Error,
-					Perception.FormulaDatabase.Support.ErrorType.FunctionAPIParameterError,
+					Perception.FormulaDatabase.Support.ErrorType.WrongArgument,
 					msg);
 			}
 			else if (operands.Length < this.MinimumParameterCount)
@@ -143,7 +141,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
 
 				errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(
 					Perception.FormulaDatabase.Support.ErrorStatus.Error,
-					Perception.FormulaDatabase.Support.ErrorType.FunctionAPIParameterError,
+					Perception.FormulaDatabase.Support.ErrorType.WrongArgument,
 					msg);
 			}
 			else if (operands.Length > this.ParameterNames.Length)
@@ -156,7 +154,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
 
 				errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(
 					Perception.FormulaDatabase.Support.ErrorStatus.Error,
-					Perception.FormulaDatabase.Support.ErrorType.FunctionAPIParameterError,
+					Perception.FormulaDatabase.Support.ErrorType.WrongArgument,
 					msg);
 			}
 			else

@@ -74,21 +74,21 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 string msg = string.Format(Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1, 0);
                 errorInfo = new FormulaDatabase.Support.ErrorInfo(FormulaDatabase.Support.ErrorStatus.Error,
-                    FormulaDatabase.Support.ErrorType.ParameterChecking, msg);
+                    FormulaDatabase.Support.ErrorType.WrongArgument, msg);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string msg = string.Format(Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 
                     MinimumParameterCount, operands.Length);
                 errorInfo = new FormulaDatabase.Support.ErrorInfo(FormulaDatabase.Support.ErrorStatus.Error,
-                    FormulaDatabase.Support.ErrorType.ParameterChecking, msg);
+                    FormulaDatabase.Support.ErrorType.WrongArgument, msg);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string msg = string.Format(Properties.Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name,
                     ParameterNames.Length, operands.Length);
                 errorInfo = new FormulaDatabase.Support.ErrorInfo(FormulaDatabase.Support.ErrorStatus.Error,
-                    FormulaDatabase.Support.ErrorType.ParameterChecking, msg);
+                    FormulaDatabase.Support.ErrorType.WrongArgument, msg);
             }
             else
             {

@@ -155,8 +155,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                        RTDivideFunctionInfo.Name,
                                        2,
                                        0);
-        errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                  ErrorType.GeneralError,
+        errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                  ErrorType.WrongArgument,
                                   summary);
       }
       else
@@ -167,8 +167,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                          RTDivideFunctionInfo.Name,
                                          this.MinimumParameterCount,
                                          operands.Length);
-          errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                    ErrorType.GeneralError,
+          errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                    ErrorType.WrongArgument,
                                     summary);
         }
         else
@@ -181,8 +181,8 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                                            RTDivideFunctionInfo.Name,
                                            this.ParameterNames.Length,
                                            operands.Length);
-            errorInfo = new ErrorInfo(ErrorStatus.ProcessingError,
-                                      ErrorType.GeneralError,
+            errorInfo = new ErrorInfo(ErrorStatus.Error,
+                                      ErrorType.WrongArgument,
                                       summary);
           }
           else

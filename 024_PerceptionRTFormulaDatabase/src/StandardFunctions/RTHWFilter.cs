@@ -125,19 +125,19 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             if (operands == null)
             {
                 string msg = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1, 0);
-                errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.ERROR, ErrorType.RT, msg);
+                errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
             }
             else if (operands.Length < this.MinimumParameterCount)
              {
             // Example: one operand gives a message with expected 2 and actual 1.
             string msg = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, this.MinimumParameterCount, operands.Length);
-             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.ERROR, ErrorType.RT, msg);
+             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
              }
              else if (operands.Length > this.ParameterNames.Length)
              {
              // There are too many operands.
              string msg = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, this.ParameterNames.Length, operands.Length);
-             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.ERROR, ErrorType.RT, msg);
+             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
              }
              else
             {

@@ -138,18 +138,18 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             if (operands == null)
             {
                 string msg = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 2, 0);
-                errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.ERROR, ErrorType.RT, msg);
+                errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
             }
             else if (operands.Length < this.MinimumParameterCount)
              {
             string msg = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, this.MinimumParameterCount, operands.Length);
-             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.ERROR, ErrorType.RT, msg);
+             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
              }
              else if (operands.Length > this.ParameterNames.Length)
              {
              // There are too many operands.
              string msg = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, this.ParameterNames.Length, operands.Length);
-             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.ERROR, ErrorType.RT, msg);
+             errorInfo = new Perception.FormulaDatabase.Support.ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
              }
              else
             {

@@ -111,18 +111,18 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 // A null operand array is reported as zero arguments against the two required.
                 String msg = String.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 2, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR, ErrorType.InvalidOperation, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 String msg = String.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR, ErrorType.InvalidOperation, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 String msg = String.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH,
                     Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.ERROR, ErrorType.InvalidOperation, msg);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
             }
             else
             {

@@ -171,19 +171,19 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 string text = String.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT,
                     RTNotFunctionInfo.Name, MinimumParameterCount, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.FATAL, ErrorType.SYNTAX_ERROR, text);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, text);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string text = String.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT,
                     RTNotFunctionInfo.Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.FATAL, ErrorType.SYNTAX_ERROR, text);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, text);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string text = String.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH,
                     RTNotFunctionInfo.Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.FATAL, ErrorType.SYNTAX_ERROR, text);
+                errorInfo = new ErrorInfo(ErrorStatus.Fatal, ErrorType.SyntaxError, text);
             }
             else
             {

@@ -81,14 +81,14 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                 // A missing operand array is reported as zero arguments, and the expected count is
                 // written out as a literal that must follow MinimumParameterCount.
                 string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1/*MinimumParameterCount*/, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
             }
             else
             {
                 if (operands.Length < MinimumParameterCount)
                 {
                     string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                 }
                 else
                 {
@@ -97,7 +97,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                     if (operands.Length > ParameterNames.Length)
                     {
                         string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                     }
                     else
                     {

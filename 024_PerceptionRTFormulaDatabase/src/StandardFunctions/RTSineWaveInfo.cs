@@ -64,13 +64,13 @@ namespace Perception.RTFormulaDatabase.StandardFunctions {
 			// A null operand array counts as zero arguments supplied against one required.
 			if (operands == null) {
 				string	msg = string.Format (Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, RTSineWaveInfo.Name, 1, 0);
-				errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Formula, msg);
+				errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
 			} else if (operands.Length < MinimumParameterCount) {
 				string	msg = string.Format (Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, RTSineWaveInfo.Name, MinimumParameterCount, operands.Length);
-				errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Formula, msg);
+				errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
 			} else if (operands.Length > ParameterNames.Length) {
 				string	msg = string.Format (Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, RTSineWaveInfo.Name, ParameterNames.Length, operands.Length);
-				errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Formula, msg);
+				errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, msg);
 			} else {
 				for (var ii = 0; ii < operands.Length; ii++) {
 					// The first argument is always validated; later ones only when not null. For

@@ -88,14 +88,14 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                 // MinimumParameterCount, so a missing operand array reports a different minimum
                 // than a short one.
                 string                      sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1/*MinimumParameterCount*/, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
             }
             else
             {
                 if (operands.Length < MinimumParameterCount)
                 {
                     string                  sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                 }
                 else
                 {
@@ -104,7 +104,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                     if (operands.Length > ParameterNames.Length)
                     {
                         string                  sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                     }
                     else
                     {
@@ -273,21 +273,21 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 // This hard-coded 1 differs from MinimumParameterCount, which is 4.
                 string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 1/*MinimumParameterCount*/, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
             }
             else
             {
                 if (operands.Length < MinimumParameterCount)
                 {
                     string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                 }
                 else
                 {
                     if (operands.Length > ParameterNames.Length)
                     {
                         string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                     }
                     else
                     {

@@ -94,14 +94,14 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 // The expected count of 2 is written out and must follow MinimumParameterCount.
                 string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, 2/*MinimumParameterCount*/, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
             }
             else
             {
                 if (operands.Length < MinimumParameterCount)
                 {
                     string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT, Name, MinimumParameterCount, operands.Length);
-                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                    errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                 }
                 else
                 {
@@ -110,7 +110,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
                     if (operands.Length > ParameterNames.Length)
                     {
                         string sError = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH, Name, ParameterNames.Length, operands.Length);
-                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.Phase_5_Inferencing, sError);
+                        errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, sError);
                     }
                     else
                     {

@@ -54,19 +54,19 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
             {
                 string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT,
                     Name, 1, 0);
-                errorInfo = new ErrorInfo(ErrorStatus.Formula, ErrorType.Structure, message);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, message);
             }
             else if (operands.Length < MinimumParameterCount)
             {
                 string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT,
                     Name, MinimumParameterCount, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Formula, ErrorType.Structure, message);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, message);
             }
             else if (operands.Length > ParameterNames.Length)
             {
                 string message = string.Format(Resources.IDS_ERR_FUNCTION_WRONG_ARGUMENT_COUNT_TOO_MUCH,
                     Name, ParameterNames.Length, operands.Length);
-                errorInfo = new ErrorInfo(ErrorStatus.Formula, ErrorType.Structure, message);
+                errorInfo = new ErrorInfo(ErrorStatus.Error, ErrorType.WrongArgument, message);
             }
             else
             {

@@ -97,13 +97,13 @@ namespace Perception.RTFormulaDatabase.StandardFunctions
         /// <sum>
         /// Creates an object of type IRTFormulaDBChannel, which is the representation of a formula channel in RTFormulaDB.
         /// </sum>
-        public RTFDB.Functions.RTFDBChannelBase CreateRTFunction(ILO.Engine.IRTFormulaDBWrapper mf,
-            RTFDB.Functions.RTFormulaChannel channel, int lineNr, string name,
+        public RTFDB.RTFDBChannelBase CreateRTFunction(ILO.Engine.IRTFormulaDBWrapper mf,
+            RTFDB.RTFormulaChannel channel, int lineNr, string name,
             RTFDB.ParseStackItems.RTParseStackItem[] operands, out ErrorInfo errorInfo)
         {
             // Stays null on any validation error, so callers must check errorInfo rather than
             // expect a channel.
-            RTFDB.Functions.RTFDBChannelBase function = null;
+            RTFDB.RTFDBChannelBase function = null;
             errorInfo = null;
 
             if (operands == null)

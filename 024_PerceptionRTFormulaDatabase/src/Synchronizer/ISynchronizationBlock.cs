@@ -1,5 +1,4 @@
 using Perception.Common;
-using Perception.Common.Notification;
 using System.Collections.Generic;
 using System.Linq;
 using RecordingInterface;
@@ -49,8 +48,9 @@ namespace Perception.RTFormulaDatabase.Synchronizer
         event EntryRenamedEventHandler EntryRenamed;
     }
 
-    public interface ISubscriptionBase : IAvailableData, ISubscriptionEvents
+    public interface ISubscriptionBase : IAvailableData, ISubscriptionEvents, System.IDisposable
     {
+        double SampleRate { get; set; }
         /// <summary>
         /// Reference counting: every AddRef should be matched by a Release. The boolean return
         /// reports the outcome of that release.

@@ -11,17 +11,6 @@ using IDataSrc = RecordingInterface.IDataSrc;
 
 namespace Perception.RTFormulaDatabase.Synchronizer
 {
-    internal interface ISubscriptionEvents
-    {
-        event DataAddedEventHandler DataAdded;
-        event EntryRenamedEventHandler EntryRenamed;
-    }
-
-    internal interface ISubscriptionBase : ISubscriptionEvents, IAvailableData, IDisposable
-    {
-        double SampleRate { get; set; }
-    }
-    
     internal abstract partial class SubscriptionBase : ISubscriptionBase
     {
         private object m_DatasourceLock = new object();
@@ -453,13 +442,6 @@ namespace Perception.RTFormulaDatabase.Synchronizer
         }
     }
 
-    internal interface IMinMaxSubscription: ISubscriptionBase
-    {
-        IDataSegment Segment(Section section);
-        DataSegment Data(Section section);
-        AsyncDataSegment DataWithTimes(Section section);
-    }
-    
     /// <summary>
     /// Reads min/max pairs. Data reads at reduction factor 2 and flattens them into one alternating
     /// array; DataWithTimes reads at full resolution with a time for every value.

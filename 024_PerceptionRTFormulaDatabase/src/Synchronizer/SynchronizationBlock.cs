@@ -246,7 +246,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
                 names = new List<String>();
                 return;
             }
-            percLib32.PERC_LOG("GetAsyncRTFDBValues: Sink request");
+            percLib32.PERC_LOG("GetAsyncRTFDBValues: Sink request", percLib32.PercLogCategory.ePerfDiag);
             this.m_Synchronizer.GetOutput(out timeStamp, out values, out names);
         }
 

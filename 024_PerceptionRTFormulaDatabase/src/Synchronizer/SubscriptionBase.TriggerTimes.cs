@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+using RecordingInterface;
+
+namespace Perception.RTFormulaDatabase.Synchronizer
+{
+    internal abstract partial class SubscriptionBase
+    {
+        /// <summary>
+        /// The trigger marks of the time-marks source between xStart and xEnd, in order; none
+        /// when there is no such source.
+        /// </summary>
+        internal static double[] GetTriggerTimes(double xStart, double xEnd, IDataSrc triggerDs)
+        {
+            var times = new List<double>();
+            if (triggerDs == null)
+                return times.ToArray();
+            object data;
+            triggerDs.Data(xStart, xEnd, out data);
+            var marks = data as ITimeMarks;
+            if (marks == null)
+                return times.ToArray();
+            Array t, k;
+            marks.TimesAndTypes(out t, out k);
+            for (int i = 0; i < t.Length && i < k.Length; i++)
+            {
+                double time = Convert.ToDouble(t.GetValue(i));
+                if ((((TimeMarkType)Convert.ToInt32(k.GetValue(i))) & TimeMarkType.kTimeMarkTrigger) != 0 && time >= xStart && time <= xEnd)
+                    times.Add(time);
+            }
+            times.Sort();
+            return times.ToArray();
+        }
+    }
+}

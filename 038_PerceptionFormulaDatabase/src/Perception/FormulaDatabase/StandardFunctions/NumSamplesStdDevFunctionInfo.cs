@@ -1,0 +1,13 @@
+namespace Perception.FormulaDatabase.StandardFunctions
+{
+    /// <summary>
+    /// The post-processing function NumSamplesStdDev: its name in formulas.
+    /// </summary>
+    public static class NumSamplesStdDevFunctionInfo
+    {
+        public static string Name
+        {
+            get { return "NumSamplesStdDev"; }
+        }
+    }
+}
