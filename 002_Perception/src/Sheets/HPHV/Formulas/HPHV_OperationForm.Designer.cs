@@ -148,9 +148,6 @@ namespace Perception.Sheets.HPHV.Formulas
 
 			switch (hPHVSetup.CommonSetup.TestType)
 			{
-				case HPHV_MeasurementType.None:
-					break;
-
 				case HPHV_MeasurementType.OCO:
 					ConfigureDisplayOCO(hPHVSetup);
 					break;
@@ -272,7 +269,7 @@ namespace Perception.Sheets.HPHV.Formulas
 
 		internal void SaveToXml(System.Xml.XmlDocument xmlDoc, System.Xml.XmlNode xmlNode)
 		{
-			System.Xml.XmlNode xmlDisplayNode = Perception.UserKeys.PersistencyHelperFunctions.AddDisplayToXmlDoc("DISPLAY1", this.HPHV_Display.pDisplay, xmlDoc, xmlNode);
+			Perception.UserKeys.PersistencyHelperFunctions.AddDisplayToXmlDoc("DISPLAY1", this.HPHV_Display.pDisplay, xmlDoc, xmlNode);
 
 			mainMenu1.SaveToXml(xmlDoc, xmlNode);
 
@@ -284,7 +281,7 @@ namespace Perception.Sheets.HPHV.Formulas
 
 		private bool SaveSplitContainerToXml(System.Xml.XmlDocument xmlDoc, System.Xml.XmlNode xmlParent)
 		{
-			System.Xml.XmlNode nd = Perception.XmlTools.XmlHelper.CreateAndFillElement(xmlDoc, xmlParent, "SplitterPanel2Width", this.splitContainer1.Panel2.Width);
+			Perception.XmlTools.XmlHelper.CreateAndFillElement(xmlDoc, xmlParent, "SplitterPanel2Width", this.splitContainer1.Panel2.Width);
 			return true;
 		}
 
@@ -337,6 +334,8 @@ namespace Perception.Sheets.HPHV.Formulas
 		{
 			if (_bDistroyed)
 				return;
+			// Set first: disposing the parent below comes back here through the parent's child controls.
+			_bDistroyed = true;
 
 			try
 			{
@@ -358,8 +357,6 @@ namespace Perception.Sheets.HPHV.Formulas
 				}
 			}
 			catch { }
-
-			_bDistroyed = true;
 		}
 
 		/// <summary>

@@ -1,6 +1,4 @@
-using Perception.Common.Formulas;
 using Perception.Common.Helpers;
-using Perception.Common.ResourceManagement;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

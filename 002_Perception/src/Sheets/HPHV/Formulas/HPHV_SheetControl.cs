@@ -645,7 +645,7 @@ namespace Perception.Sheets.HPHV.Formulas
       this.hphV_SetupForm1.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(154)))), ((int)(((byte)(170)))), ((int)(((byte)(183)))));
       resources.ApplyResources(this.hphV_SetupForm1, "hphV_SetupForm1");
       this.hphV_SetupForm1.Name = "hphV_SetupForm1";
-      this.hphV_SetupForm1.OnExitEditModeRequest += new Perception.Controls.OnBooleanValueChangedEventHandler(this.ExitEditModeRequest);
+      this.hphV_SetupForm1.OnExitEditModeRequest += new OnBooleanValueChangedEventHandler(this.ExitEditModeRequest);
       // 
       // HPHV_SheetControl
       // 

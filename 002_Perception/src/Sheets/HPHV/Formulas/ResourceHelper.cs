@@ -175,7 +175,7 @@ namespace Perception.Sheets.HPHV.Formulas
     internal static string GetResourceNameOCO(HPHVSetup hphvSetup, ResourceType resourceType, int id)
     {
       string strResourceName = "";
-      if (hphvSetup.HPHVSwitchGearOCO.SwitchingSequence == HPHV_OCO_SwitchingSequence.OC)
+      if (hphvSetup.HPHVSwitchGearOCO.SwitchingSequence == HPHV_SwitchingSequence.OC)
       {
         strResourceName = "OC";
       }
@@ -197,12 +197,12 @@ namespace Perception.Sheets.HPHV.Formulas
       {
         strResourceName += "Trigger";
       }
-      else if (hphvSetup.HPHVSwitchGearOCO.TimeControlMethod == HPHV_TimeControlMethod.ContinuousPositions)
+      else if (hphvSetup.HPHVSwitchGearOCO.TimeControlMethod == HPHV_TimeControlMethod.Travel)
       {
 
-        // With continuous positions the user key table shares the open/close template, while other
-        // resource types use the travel template.
-        if (resourceType == ResourceType.UserKeyTable)
+        // With travel the user keys share the open/close template (there are no travel user keys),
+        // while the user table uses the travel template.
+        if (resourceType == ResourceType.Userkeys)
         {
           strResourceName += "OpenClose";
         }

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Perception.Sheets.HPHV.Formulas.Properties;
 using Perception.Win32;
-using Perception.Win32.Win32;
-using Perception.Sheets.FormulaDatabase;
 
 namespace Perception.Sheets.HPHV.Formulas
 {

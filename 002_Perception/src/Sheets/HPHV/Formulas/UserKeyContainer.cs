@@ -1,5 +1,4 @@
 using Perception.Common;
-using Perception.EngineCommon.Common;
 using Perception.UserKeys;
 using Perception.UserKeys.Usercontrols;
 using System;
