@@ -5,7 +5,6 @@ using System.Globalization;
 using Perception.Win32;
 
 
-using Perception.Interops;
 
 namespace Perception.Driver.CommonAPI
 {

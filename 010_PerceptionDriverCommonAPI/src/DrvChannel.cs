@@ -493,21 +493,21 @@ namespace Perception.Driver.CommonAPI
                 case AnalogChannel_IntCaps.avChCalibratorSource:
                 case AnalogChannel_IntCaps.avChExchangeCalibValue:
                 case AnalogChannel_IntCaps.avChExcitationLowerLimit:
-                case AnalogChannel_IntCaps.avChExcitationType:
+                case AnalogChannel_IntCaps.ExcitationType:
                 case AnalogChannel_IntCaps.avChExcitationUpperLimit:
-                case AnalogChannel_IntCaps.avChFilter:
+                case AnalogChannel_IntCaps.FilterType:
                 case AnalogChannel_IntCaps.avChFilterOrder:
-                case AnalogChannel_IntCaps.avChInputCoupling:
+                case AnalogChannel_IntCaps.CouplingInput:
                 case AnalogChannel_IntCaps.avChPulseDetectorMode:
                 case AnalogChannel_IntCaps.avChRepeatTimerMode:
                 case AnalogChannel_IntCaps.avChResistorType:
                 case AnalogChannel_IntCaps.avChSensorCalRetries:
                 case AnalogChannel_IntCaps.avChSensorType:
-                case AnalogChannel_IntCaps.avChSignalCoupling:
-                case AnalogChannel_IntCaps.avChThermCoupleScale:
-                case AnalogChannel_IntCaps.avChThermCoupleType:
+                case AnalogChannel_IntCaps.CouplingSignal:
+                case AnalogChannel_IntCaps.ThermoCoupleScale:
+                case AnalogChannel_IntCaps.ThermoCoupleType:
                 case AnalogChannel_IntCaps.avChTriggerDirection:
-                case AnalogChannel_IntCaps.avChTriggerMode:
+                case AnalogChannel_IntCaps.TriggerMode:
                     Usage = PerceptionDriver.PlazaSettingUsage.suAppOptional;
                     iLower = int.MinValue; iUpper = int.MaxValue; iStepSize = 1; iValueList = null; iValueUsageList = null;
                     break;

@@ -227,12 +227,12 @@ namespace Perception.Driver.CommonAPI
                bVersionsCompatible = false;
                Win32.percLib32.PERC_LOG("QX Firmware Compatible Versions", string.Format("PC major version {0} doesn't match firmware major version {1}", nPcFwMajor, nMfMajor), Win32.percLib32.PercLogCategory.PERC_CATEGORY_WARNING);
             }
-            else if (nPcFwMinor > nMfMinor)
+            else if (nPcFwMajor == nMfMajor && nPcFwMinor > nMfMinor)
             {
                bVersionsCompatible = false;
                Win32.percLib32.PERC_LOG("QX Firmware Compatible Versions", string.Format("PC minor version {0} firmware minor version {1}", nPcFwMinor, nMfMinor), Win32.percLib32.PercLogCategory.PERC_CATEGORY_WARNING);
             }
-            else if (nPcFwMinor == nMfMinor && nPcFwBuidNumber > nMfBuidNumber)
+            else if (nPcFwMajor == nMfMajor && nPcFwMinor == nMfMinor && nPcFwBuidNumber > nMfBuidNumber)
             {
                bVersionsCompatible = false;
                Win32.percLib32.PERC_LOG("QX Firmware Compatible Versions", string.Format("PC build number {0} firmware build number {1}", nPcFwBuidNumber, nMfBuidNumber), Win32.percLib32.PercLogCategory.PERC_CATEGORY_WARNING);
@@ -347,15 +347,18 @@ namespace Perception.Driver.CommonAPI
 
       public override void PollForMainframes()
       {
-         if (m_bOfflineMode)
+         if (m_bOfflineMode || !ReadyForFirstScanForQXDevices)
          {
             return;
          }
 
          // The scan runs on a worker task. The cache is copied under the lock and scanned outside
-         // it, so readers are never blocked for the length of a network scan.
+         // it, so readers are never blocked for the length of a network scan. One scan runs at a
+         // time, so the events of two scans do not interleave.
          Task.Factory.StartNew(() =>
          {
+            lock (m_scanLock)
+            {
             List<DrvScannedMF> lstOldMainframes = new List<DrvScannedMF>();
             lock (m_Lock)
             {
@@ -386,6 +389,7 @@ namespace Perception.Driver.CommonAPI
             foreach (DrvScannedMF scannedMF in RemoveDuplicateMainframesWithSameName(lstNewMainframes))
             {
                FireNewMainframe(scannedMF.GetConnectionXML(DriverID), scannedMF.Name);
+            }
             }
          });
       }
@@ -1210,7 +1214,7 @@ namespace Perception.Driver.CommonAPI
                      catch
                      {
                         SetMainframesRecordingTime(DateTime.Now);
-                        NotificationManager.NotifyUser(NotificationType.SHORT_TIME, NotifyType.MSGBOX, Resource.IDS_START_ACQUISITION_ERROR_CAPTION, Resource.IDS_START_ACQUISITION_ERROR_MSG, Resource.IDS_START_ACQUISITION_ERROR_MSG);
+                        NotificationManager.NotifyUser(NotificationType.SHORT_TIME, NotifyType.MsgBox, Resource.IDS_START_ACQUISITION_ERROR_CAPTION, Resource.IDS_START_ACQUISITION_ERROR_MSG, Resource.IDS_START_ACQUISITION_ERROR_MSG);
                         Win32.percLib32.PERC_ASSERT_FAILURE_MSG("Number of signals subscribed is: " + s_nSignalsAddedToMeasurement);
                      }
                   }
@@ -1375,7 +1379,7 @@ namespace Perception.Driver.CommonAPI
       protected virtual string GetFirmwarePath(string NameOrAddress)
       {
          string path = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-         return Path.Combine(path, @"..\Firmware\QuantumX.pEsw"); 
+         return Path.Combine(path, "..", "Firmware", "QuantumX.pEsw");
       }
       protected virtual string GetHardwareVersionString(string nameOrAddress, out int majorVersion, out int minorVersion)
       {

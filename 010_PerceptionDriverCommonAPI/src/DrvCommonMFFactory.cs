@@ -2,7 +2,6 @@ using Perception.CommonApi.APIWrapper.Interfaces;
 using Perception.Common;
 using Perception.Driver.Base;
 using PerceptionDriver;
-using Perception.Interops;
 
 namespace Perception.Driver.CommonAPI
 {

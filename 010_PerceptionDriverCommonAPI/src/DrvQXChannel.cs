@@ -85,7 +85,7 @@ namespace Perception.Driver.CommonAPI
                     {
                         // Port 0 is used for the name, both here and in the getter, so this layer
                         // treats each connector as carrying a single analog input port.
-                        Perception.CommonApi.APIWrapper.Interfaces.IAnalogInPort IAIport = con.GetAnalogInChannel(0);
+                        Perception.CommonApi.APIWrapper.Interfaces.IAnalogInChannel IAIport = con.GetAnalogInChannel(0);
                         IAIport.Name = value;
                     }
                     UpdateChannelInCommonAPI();
@@ -107,7 +107,7 @@ namespace Perception.Driver.CommonAPI
                     Perception.CommonApi.APIWrapper.Interfaces.IConnector con = m_drvQXRecorder.GetConnector();
                     if (con != null)
                     {
-                        Perception.CommonApi.APIWrapper.Interfaces.IAnalogInPort IAIport = con.GetAnalogInChannel(0);
+                        Perception.CommonApi.APIWrapper.Interfaces.IAnalogInChannel IAIport = con.GetAnalogInChannel(0);
                         Name = IAIport.Name;
                     }
                 }
@@ -323,7 +323,7 @@ namespace Perception.Driver.CommonAPI
             // left as the caller passed them.
             if (con.isAnalogInConnector())
             {
-                Perception.CommonApi.APIWrapper.Interfaces.IAnalogInPort analogInPort = (Perception.CommonApi.APIWrapper.Interfaces.IAnalogInPort)con.GetAnalogInChannel(0);
+                Perception.CommonApi.APIWrapper.Interfaces.IAnalogInChannel analogInPort = (Perception.CommonApi.APIWrapper.Interfaces.IAnalogInChannel)con.GetAnalogInChannel(0);
                 sensor = analogInPort.AnalogInSensor;
             }
             else
@@ -364,12 +364,12 @@ namespace Perception.Driver.CommonAPI
             // device for this channel's m_Channel.
             Perception.CommonApi.APIWrapper.Interfaces.Enums.EChannelOverflowValueType overflowValueType = ((Perception.CommonApi.APIWrapper.Interfaces.IDevice)m_drvQXRecorder.Mainframe.QXDevice).getOverFlowStatus(m_Channel);
             if(((Perception.CommonApi.APIWrapper.Interfaces.IDevice)m_drvQXRecorder.Mainframe.QXDevice).getChannelConnectedStatus(m_Channel) ==
-                Perception.CommonApi.APIWrapper.Interfaces.Enums.EChannelConnectedValueType.Disconnected)
+                Perception.CommonApi.APIWrapper.Interfaces.Enums.EChannelConnectedValueType.NotConnected)
             {
                 channelConnected = false;
             }
 
-            if(overflowValueType == Perception.CommonApi.APIWrapper.Interfaces.Enums.EChannelOverflowValueType.OverFlow)
+            if(overflowValueType == Perception.CommonApi.APIWrapper.Interfaces.Enums.EChannelOverflowValueType.MeasValOverflow)
             {
                 overFlow = true;
             }
@@ -555,11 +555,11 @@ namespace Perception.Driver.CommonAPI
             // characteristics this layer writes back.
             switch (filter.Type)
             {
-                case Perception.Driver.CommonAPI.Enums.FilterTypes.None:
+                case Perception.Driver.CommonAPI.Enums.FilterTypes.OFF:
                     return PerceptionDriver.PlazaFilterType.Butterworth;
-                case Perception.Driver.CommonAPI.Enums.FilterTypes.AntiAliasing:
+                case Perception.Driver.CommonAPI.Enums.FilterTypes.ANTIALIASING:
                     return PerceptionDriver.PlazaFilterType.Butterworth;
-                case Perception.Driver.CommonAPI.Enums.FilterTypes.LowPass:
+                case Perception.Driver.CommonAPI.Enums.FilterTypes.LOWPASS:
                     if (filter.Characteristic == Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic.Bessel)
                         return PerceptionDriver.PlazaFilterType.Bessel;
                     else if (filter.Characteristic == Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic.Butterworth)
@@ -567,7 +567,7 @@ namespace Perception.Driver.CommonAPI
                     else
                         return PerceptionDriver.PlazaFilterType.Butterworth;
 
-                case Perception.Driver.CommonAPI.Enums.FilterTypes.HighPass:
+                case Perception.Driver.CommonAPI.Enums.FilterTypes.HIGHPASS:
                     // High-pass is reported as Bessel. On the way back,
                     // ConvertPlazaToQuantumXFilterCharacteristics turns this into a Bessel
                     // low-pass characteristic.
@@ -581,7 +581,7 @@ namespace Perception.Driver.CommonAPI
 
         protected Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic ConvertPlazaToQuantumXFilterCharacteristics(PerceptionDriver.PlazaFilterType type)
         {
-            Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic Characteristic = Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic.None;
+            Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic Characteristic = Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic.No;
             // Each "Off" variant maps to the same characteristic as its "On" variant; the
             // filter-list lookup keys only on the characteristic.
             switch (type)
@@ -599,7 +599,7 @@ namespace Perception.Driver.CommonAPI
                     Characteristic = Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic.Diff;
                     break;
                 default:
-                    Characteristic = Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic.None;
+                    Characteristic = Perception.Driver.CommonAPI.Enums.LowpassFilterCharacteristic.No;
                     break;
             }
             return Characteristic;
@@ -662,7 +662,7 @@ namespace Perception.Driver.CommonAPI
                         OldRate = GetSampleRate(true);
                         // The lookup uses the type requested in this call, not the stored
                         // m_FilterType, so the clip matches the characteristic just set.
-                        DrvQuantumXFilterList currentList = m_FilterFrequencies.GetListForSampleRate(ConvertPlazaToQuantumXFilterCharacteristics(Type), Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Static, OldRate);
+                        DrvQuantumXFilterList currentList = m_FilterFrequencies.GetListForSampleRate(ConvertPlazaToQuantumXFilterCharacteristics(Type), Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal, OldRate);
                         if (currentList != null)
                         {
                             // With no list found for this rate, the frequency is sent unclipped.
@@ -767,9 +767,9 @@ namespace Perception.Driver.CommonAPI
 
         private void UpdateFilterSettingsToSampleRate(double oldRate, double NewRate, bool FireEvent = true)
         {
-            DrvQuantumXFilterList oldList = m_FilterFrequencies.GetListForSampleRate(ConvertPlazaToQuantumXFilterCharacteristics(this.m_FilterType.Value), Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Static, oldRate);
+            DrvQuantumXFilterList oldList = m_FilterFrequencies.GetListForSampleRate(ConvertPlazaToQuantumXFilterCharacteristics(this.m_FilterType.Value), Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal, oldRate);
 
-            DrvQuantumXFilterList theNewList = m_FilterFrequencies.GetListForSampleRate(ConvertPlazaToQuantumXFilterCharacteristics(this.m_FilterType.Value), Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Static, NewRate);
+            DrvQuantumXFilterList theNewList = m_FilterFrequencies.GetListForSampleRate(ConvertPlazaToQuantumXFilterCharacteristics(this.m_FilterType.Value), Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal, NewRate);
 
             // Same list for both rates means the allowed cut-off frequencies are unchanged, so the
             // current filter setting stays valid and no event is needed.
@@ -1254,7 +1254,7 @@ namespace Perception.Driver.CommonAPI
             Usage = PerceptionDriver.PlazaSettingUsage.PlazaUsageRW;
             DrvQuantumXFilterList currentList = m_FilterFrequencies.GetListForSampleRate(
                 ConvertPlazaToQuantumXFilterCharacteristics(this.m_FilterType.Value),
-                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Static, SampleRate);
+                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal, SampleRate);
             dLower = 0;
             dUpper = 0;
             dStepSize = 0.01;

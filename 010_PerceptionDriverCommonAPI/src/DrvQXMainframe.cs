@@ -7,10 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PerceptionDriver;
 using Perception.Driver;
-using Perception.Driver.CommonConfigMonitor;
-using Perception.Driver.Common;
 using Perception.Driver.Base;
-using Perception.Driver.CommonAPI.Common;
 using Perception.CommonApi.APIWrapper;
 using Perception.CommonApi.APIWrapper.Interfaces;
 using Perception.CommonApi.APIWrapper.Interfaces.Enums;
@@ -139,7 +136,7 @@ namespace Perception.Driver.CommonAPI
                 }
 
                 percLib32.PERC_ASSERT_ERROR(qxPtpTimeSource != null, "");
-                IPV6 = (qxPtpTimeSource.TransportMode == ETransportMode.eUDP_IPV6);
+                IPV6 = (qxPtpTimeSource.TransportMode == ETransportMode.UdpIpV6);
                 // Unknown delay mechanisms map to PlazaPtpMethodError.
                 ptpMethod = ConvertQxPTPDelayMechanismToPlazaPtpMethod(qxPtpTimeSource.DelayMechanism);
 
@@ -154,11 +151,11 @@ namespace Perception.Driver.CommonAPI
                     MacAddress = ConvertGrandMasterIdToMacAddress(qxPtpTimeSourceQuality.GrandmasterID);
                     // Local sync mode is reported as slave and multi-device sync as master. Any
                     // other mode is reported as internal.
-                    if (qxPtpTimeSourceQuality.PtpSyncMode == EPtpSyncModeType.eLocal)
+                    if (qxPtpTimeSourceQuality.PtpSyncMode == EPtpSyncModeType.Slave)
                     {
                         ptpRole = PlazaPtpRole.PlazaPtpRoleSlave;
                     }
-                    else if (qxPtpTimeSourceQuality.PtpSyncMode == EPtpSyncModeType.eMultiDeviceSync)
+                    else if (qxPtpTimeSourceQuality.PtpSyncMode == EPtpSyncModeType.MultiDeviceSync)
                     {
                         ptpRole = PlazaPtpRole.PlazaPtpRoleMaster;
                     }
@@ -180,11 +177,11 @@ namespace Perception.Driver.CommonAPI
         {
             switch (delayMechanism)
             {
-                case EDelayMechanism.eP2P:
+                case EDelayMechanism.P2P:
                     return PlazaPtpMethod.PlazaPtpMethodPeerDelayMechanism;
-                case EDelayMechanism.eE2E:
+                case EDelayMechanism.E2E:
                     return PlazaPtpMethod.PlazaPtpMethodMultiCastMode;
-                case EDelayMechanism.eIEEE_AS:
+                case EDelayMechanism.IEEE_AS:
                     return PlazaPtpMethod.PlazaPtpMethodAsymmetricMode;
             }
             return PlazaPtpMethod.PlazaPtpMethodError;
@@ -353,8 +350,8 @@ namespace Perception.Driver.CommonAPI
                 // PTP is always requested as IPv4/UDP with the E2E delay mechanism. These are the
                 // only values IsPtpTransportValid and IsPtpDelayValid accept.
                 IPtpTimeSource ptpTimeSource = new WPtpTimeSource();
-                ptpTimeSource.TransportMode = ETransportMode.eUDP_IPV4;
-                ptpTimeSource.DelayMechanism = EDelayMechanism.eE2E;
+                ptpTimeSource.TransportMode = ETransportMode.UdpIpV4;
+                ptpTimeSource.DelayMechanism = EDelayMechanism.E2E;
                 Device.TimeSource = ptpTimeSource;
                 Device.assignTimeSource();
                 // The time source is read back after assignTimeSource so the checks below test
@@ -752,7 +749,7 @@ namespace Perception.Driver.CommonAPI
                 IPtpTimeSourceQuality ptpQuality;
                 double offset;
                 Device.getPtpTimeSourceQuality(out offset, out ptpQuality);
-                if (QXDevice.SyncMode == ESyncModeType.eMultiDeviceSync)
+                if (QXDevice.SyncMode == ESyncModeType.MultiDeviceSync)
                 {
                     return (int)PlazaMfMasterTmbSettingsItem.PlazaMasterTmbSyncRole;
                 }
@@ -865,8 +862,7 @@ namespace Perception.Driver.CommonAPI
                 catch (Exception ex)
                 {
                     percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
-                    // On failure this restores IpAddress, not UseDHCP.
-                    IpAddress = Device.IpAddress;
+                    UseDHCP = Device.UsesDHCP;
                 }
             }
 
@@ -1129,12 +1125,12 @@ namespace Perception.Driver.CommonAPI
 
         private bool IsPtpTransportValid(ETransportMode currentTransportMode)
         {
-            return (currentTransportMode == ETransportMode.eUDP_IPV4);
+            return (currentTransportMode == ETransportMode.UdpIpV4);
         }
 
         private bool IsPtpDelayValid(EDelayMechanism currentDelayMechanism)
         {
-            return (currentDelayMechanism == EDelayMechanism.eE2E);
+            return (currentDelayMechanism == EDelayMechanism.E2E);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using Perception.Win32;
-using Perception.StructuredStorage;
 
 using PerceptionDriver;
 using Perception.Driver.Base;
@@ -288,7 +287,7 @@ namespace Perception.Driver.CommonAPI
                 return;
             }
 
-            m_scanResult.FlashLed(ELedFlashMode.ELed_FastFlash);
+            m_scanResult.FlashLed(ELedFlashMode.FastFlash);
 
             // Every connector is flashed as well as the mainframe itself. A null connector list
             // just skips that step.
@@ -296,7 +295,7 @@ namespace Perception.Driver.CommonAPI
             {
                 for (int i = 0; i < m_scanResult.Connectors.Count; i++)
                 {
-                    m_scanResult.FlashLed(ELedFlashMode.ELed_FastFlash, m_scanResult.Connectors[i]);
+                    m_scanResult.FlashLed(ELedFlashMode.FastFlash, m_scanResult.Connectors[i]);
                 }
             }
         }
@@ -313,13 +312,13 @@ namespace Perception.Driver.CommonAPI
                 return;
             }
 
-            m_scanResult.FlashLed(ELedFlashMode.ELed_Off);
+            m_scanResult.FlashLed(ELedFlashMode.Off);
 
             if (m_scanResult.Connectors != null)
             {
                 for (int i = 0; i < m_scanResult.Connectors.Count; i++)
                 {
-                    m_scanResult.FlashLed(ELedFlashMode.ELed_Off, m_scanResult.Connectors[i]);
+                    m_scanResult.FlashLed(ELedFlashMode.Off, m_scanResult.Connectors[i]);
                 }
             }
         }
@@ -370,7 +369,7 @@ namespace Perception.Driver.CommonAPI
 
                 lock (m_bSettingsLock)
                 {
-                    EDataRateDomainType changeToDomainType = EDataRateDomainType.ETimeDomainFrequency;
+                    EDataRateDomainType changeToDomainType = EDataRateDomainType.Decimal;
                     if (QXDevice.DataRateDomain == changeToDomainType)
                     {
                         supported = SupportedFlag.Supported;
@@ -483,7 +482,7 @@ namespace Perception.Driver.CommonAPI
 
                 Thread.Sleep(SLEEP_TIME_BETWEEN_SCANS_MSEC);
 
-                IDevice[] m_Devices = WCommonApiFactory.Instance.CommonApiEnvironment.Scan();
+                var m_Devices = WCommonApiFactory.Instance.CommonApiEnvironment.Scan();
                 foreach (var d in m_Devices)
                 {
                     Perception.CommonApi.APIWrapper.Interfaces.IQXDevice qxDevice = d as Perception.CommonApi.APIWrapper.Interfaces.IQXDevice;

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Perception.CommonAPI;
 using Perception.Driver.Base;
 using Perception.Driver.CommonAPI.Enums;
 using Perception.CommonApi.APIWrapper.Interfaces;
@@ -53,7 +52,7 @@ namespace Perception.Driver.CommonAPI
                 m_Channel = m_AnalogInChannel;
                 // TEDS handling is switched off so that the range and scale set by this driver are
                 // not replaced by sensor-supplied data.
-                m_Channel.TEDSUsageMode = Perception.CommonApi.APIWrapper.Interfaces.Enums.ETedsUsageMode.TedsNoOperation;
+                m_Channel.TEDSUsageMode = Perception.CommonApi.APIWrapper.Interfaces.Enums.ETedsUsageMode.Ignore;
             }
             else
             {
@@ -73,26 +72,26 @@ namespace Perception.Driver.CommonAPI
 
             m_FilterFrequencies.AddFrequencyList(
                 LowpassFilterCharacteristic.Chebyshev,
-                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.eDataRateHz,
+                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal,
                 0.1, 20,
                 new double[] { 0.01, 0.02, 0.05, 0.1, 0.2, 0.5, 1.0, 2.0, 5.0, 10.0, 20.0 });
             // A filter list over the same frequency span is added again with a wider upper bound
             // (600 instead of 20) and with fewer cutoff values.
             m_FilterFrequencies.AddFrequencyList(
                 LowpassFilterCharacteristic.Chebyshev,
-                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.eDataRateHz,
+                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal,
                 0.1, 600,
                 new double[] { 0.2, 0.5, 1.0, 2.0, 5.0, 10.0, 20.0 });
 
             //These are some test frequencies, as we are not sure about the anti aliasing filter in the MX699 module used in the test setup
             m_FilterFrequencies.AddFrequencyList(
                 LowpassFilterCharacteristic.Butterworth,
-                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.eDataRateHz,
+                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal,
                 0.1, 20,
                 new double[] { 0.01, 0.02, 0.05, 0.1, 0.2, 0.5, 1.0, 2.0, 5.0, 10.0, 20.0 });
             m_FilterFrequencies.AddFrequencyList(
                 LowpassFilterCharacteristic.Butterworth,
-                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.eDataRateHz,
+                Perception.CommonApi.APIWrapper.Interfaces.Enums.EDataRateDomainType.Decimal,
                 0.1, 600,
                 new double[] { 0.1, 0.2, 0.5, 1.0, 2.0, 5.0, 10.0, 20.0 });
 
@@ -117,27 +116,27 @@ namespace Perception.Driver.CommonAPI
             switch (intCaps)
             {
                 // Only the normal mode is offered, and it is read-only.
-                case AnalogChannel_IntCaps.chanModeCaps:
+                case AnalogChannel_IntCaps.ChannelMode:
                     GetCommonChannelModeCapabilities(out Usage, out iLower, out iUpper,
                         out iValueList, out iValueUsageList);
                     break;
 
-                case AnalogChannel_IntCaps.filterMode:
+                case AnalogChannel_IntCaps.FilterMode:
                     GetFilterModeCapabilities(out Usage, out iLower, out iUpper,
                         out iValueList, out iValueUsageList);
                     break;
-                case AnalogChannel_IntCaps.filterTypeCaps:
+                case AnalogChannel_IntCaps.FilterType:
                     GetFilterTypeCapabilities(out Usage, out iLower, out iUpper,
                         out iValueList, out iValueUsageList);
                     break;
                 // The scale is selectable between Celsius, Kelvin and Fahrenheit. The type is
                 // fixed by the subclass.
-                case AnalogChannel_IntCaps.thermoCoupleScale:
+                case AnalogChannel_IntCaps.ThermoCoupleScale:
                     GetThermoCoupleScaleCapabilities(out Usage, out iLower, out iUpper,
                         out iValueList, out iValueUsageList);
                     break;
 
-                case AnalogChannel_IntCaps.thermoCoupleType:
+                case AnalogChannel_IntCaps.ThermoCoupleType:
                     GetThermoCoupleTypeCapabilities(out Usage, out iLower, out iUpper,
                         out iValueList, out iValueUsageList);
                     break;
@@ -162,32 +161,32 @@ namespace Perception.Driver.CommonAPI
 
             switch (dblCaps)
             {
-                case AnalogChannel_DoubleCaps.filterFrequency:
+                case AnalogChannel_DoubleCaps.FilterFrequency:
                     GetFilterFrequencyCapabilities(out Usage, out dLower, out dUpper,
                         out dStepSize, out dValueList, out dValueUsageList);
                     break;
 
-                case AnalogChannel_DoubleCaps.inputRangeUpper:
+                case AnalogChannel_DoubleCaps.InputRangeUpper:
                     GetInputRangeUpperCapabilities(out Usage, out dLower, out dUpper,
                         out dStepSize, out dValueList, out dValueUsageList);
                     break;
-                case AnalogChannel_DoubleCaps.inputRangeLower:
+                case AnalogChannel_DoubleCaps.InputRangeLower:
                     GetInputRangeLowerCapabilities(out Usage, out dLower, out dUpper,
                         out dStepSize, out dValueList, out dValueUsageList);
                     break;
-                case AnalogChannel_DoubleCaps.inputRangeActualUpper:
+                case AnalogChannel_DoubleCaps.InputRangeActualUpper:
                     GetInputRangeActualUpperCapabilities(out Usage, out dLower, out dUpper,
                         out dStepSize, out dValueList, out dValueUsageList);
                     break;
-                case AnalogChannel_DoubleCaps.inputRangeActualLower:
+                case AnalogChannel_DoubleCaps.InputRangeActualLower:
                     GetInputRangeActualLowerCapabilities(out Usage, out dLower, out dUpper,
                         out dStepSize, out dValueList, out dValueUsageList);
                     break;
-                case AnalogChannel_DoubleCaps.inputRangeSpan:
+                case AnalogChannel_DoubleCaps.InputRangeSpan:
                     GetInputRangeSpanCapabilities(out Usage, out dLower, out dUpper,
                         out dStepSize, out dValueList, out dValueUsageList);
                     break;
-                case AnalogChannel_DoubleCaps.inputRangeOffset:
+                case AnalogChannel_DoubleCaps.InputRangeOffset:
                     GetInputRangeOffsetCapabilities(out Usage, out dLower, out dUpper,
                         out dStepSize, out dValueList, out dValueUsageList);
                     break;
@@ -227,7 +226,7 @@ namespace Perception.Driver.CommonAPI
             // The usage list matches this value list entry by entry, not the order of the enum.
             // Only anti-aliasing and Butterworth can be chosen.
             iValueList = new int[] { (int)LowpassFilterCharacteristic.Bessel, (int)LowpassFilterCharacteristic.AntiAliasing,
-                                    (int)LowpassFilterCharacteristic.Butterworth, (int)LowpassFilterCharacteristic.NoFilter};
+                                    (int)LowpassFilterCharacteristic.Butterworth, (int)LowpassFilterCharacteristic.No};
             iValueUsageList = new PlazaEntryEnabled[] {
                PlazaEntryEnabled.PlazaEntryDisabled, // Bessel
                PlazaEntryEnabled.PlazaEntryEnabled, // Antialiasing
@@ -472,9 +471,7 @@ namespace Perception.Driver.CommonAPI
             //override them with our own settings now
 
             Gain = 1;
-            // This assigns the base member OffsetInVolt rather than the Offset parameter, so the
-            // Offset argument is returned unchanged.
-            OffsetInVolt = 0;
+            Offset = 0;
             SpanInVolt = 2;
             VariableGain = false;
             autoRangeEnabled = false;

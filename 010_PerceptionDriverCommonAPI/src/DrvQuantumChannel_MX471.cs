@@ -582,7 +582,7 @@ namespace Perception.Driver.CommonAPI
 
             switch (intCaps)
             {
-                case AnalogChannel_IntCaps.ACChannelIntCaps_SCMode:
+                case AnalogChannel_IntCaps.ChannelMode:
                     GetCommonChannelModeCapabilities(ref Usage, ref iLower, ref iUpper, ref iValueList, ref iValueUsageList);
                     break;
                 // The filter frequency entries stay unsupported because this channel has no filter
@@ -604,10 +604,10 @@ namespace Perception.Driver.CommonAPI
 
             switch (dblCaps)
             {
-                case AnalogChannel_DoubleCaps.ACChannelDblCaps_InputRangeUpper:
+                case AnalogChannel_DoubleCaps.InputRangeUpper:
                     GetInputRangeUpperCapabilities(out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList);
                     break;
-                case AnalogChannel_DoubleCaps.ACChannelDblCaps_InputRangeLower:
+                case AnalogChannel_DoubleCaps.InputRangeLower:
                     GetInputRangeLowerCapabilities(out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList);
                     break;
                 default:

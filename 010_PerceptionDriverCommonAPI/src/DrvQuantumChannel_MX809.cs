@@ -54,7 +54,7 @@ namespace Perception.Driver.CommonAPI {
 				m_AnalogInChannel = recorder.GetConnector().GetAnalogInChannel( Index );
 				m_Channel = m_AnalogInChannel;
 				// Template-only TEDS use keeps the sensor settings under driver control.
-				m_Channel.TEDSUsageMode = ETedsUsageMode.eTU_USE_TEMPLATE_ONLY;
+				m_Channel.TEDSUsageMode = ETedsUsageMode.UseTemplateOnly;
 			} else {
 				throw new Exception( "A recorder containing a connector that is not an analog in channel is passed to the MX809 constructor. This should not happen." );
 			}
@@ -95,18 +95,18 @@ namespace Perception.Driver.CommonAPI {
 			//
 			// Fill in the table of supported lowpass filter frequencies for Analog In channels
 			//  
-			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.eLPFC_2ND_ORDER, EDataRateDomainType.eEDTSpeed,
+			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.SecondOrder, EDataRateDomainType.Decimal,
 				0.1, 20, new double[] { 0.01, 0.02, 0.05, 0.1, 0.2, 0.5, 1, 2, 5, 10, 20 } );
 			// A second 2nd-order list covers speeds up to 600, where the lowest offered corner is
 			// 0.2.
-			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.eLPFC_2ND_ORDER, EDataRateDomainType.eEDTSpeed,
+			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.SecondOrder, EDataRateDomainType.Decimal,
 				0.1, 600, new double[] { 0.2, 0.5, 1, 2, 5, 10, 20 } );
 
-			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.eLPFC_BESSEL, EDataRateDomainType.eEDTSpeed,
+			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.Bessel, EDataRateDomainType.Decimal,
 				0.1, 20, new double[] { 0.01, 0.02, 0.05, 0.1, 0.2, 0.5, 1, 2, 5, 10, 20 } );
 			// The Bessel list for speeds up to 600 still starts at 0.1, unlike the 2nd-order list
 			// for the same speeds.
-			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.eLPFC_BESSEL, EDataRateDomainType.eEDTSpeed,
+			m_FilterFrequencies.AddFrequencyList( LowpassFilterCharacteristic.Bessel, EDataRateDomainType.Decimal,
 				0.1, 600, new double[] { 0.1, 0.2, 0.5, 1, 2, 5, 10, 20 } );
 		}
 
@@ -118,22 +118,22 @@ namespace Perception.Driver.CommonAPI {
 		out PlazaSettingUsage Usage, out int iLower, out int iUpper, out int iStepSize, out int[] iValueList, out PlazaEntryEnabled[] iValueUsageList ) {
 
 			// Default to unsupported!
-			GetUnsupportedIntegerCapabilities( ref Usage, ref iLower, ref iUpper, ref iStepSize, ref iValueList, ref iValueUsageList );
+			GetUnsupportedIntegerCapabilities( out Usage, out iLower, out iUpper, out iStepSize, out iValueList, out iValueUsageList );
 
 			switch( intCaps ) {
-			case AnalogChannel_IntCaps.e_ANALOGCHANNEL_CHANNELMODE:
+			case AnalogChannel_IntCaps.ChannelMode:
 				GetCommonChannelModeCapabilities( ref Usage, ref iLower, ref iUpper, ref iValueList, ref iValueUsageList );
 				break;
-			case AnalogChannel_IntCaps.e_ANALOGCHANNEL_FILTERTYPE:
+			case AnalogChannel_IntCaps.FilterType:
 				GetFilterTypeCapabilities( ref Usage, ref iLower, ref iUpper, ref iValueList, ref iValueUsageList );
 				break;
-			case AnalogChannel_IntCaps.e_ANALOGCHANNEL_FILTERMODE:
+			case AnalogChannel_IntCaps.FilterMode:
 				GetFilterModeCapabilities( ref Usage, ref iLower, ref iUpper, ref iValueList, ref iValueUsageList );
 				break;
-			case AnalogChannel_IntCaps.e_ANALOGCHANNEL_THERMOCOUPLE_SCALE:
+			case AnalogChannel_IntCaps.ThermoCoupleScale:
 				GetThermoCoupleScaleCapabilities( ref Usage, ref iLower, ref iUpper, ref iValueList, ref iValueUsageList );
 				break;
-			case AnalogChannel_IntCaps.e_ANALOGCHANNEL_THERMOCOUPLE_TYPE:
+			case AnalogChannel_IntCaps.ThermoCoupleType:
 				GetThermoCoupleTypeCapabilities( ref Usage, ref iLower, ref iUpper, ref iValueList, ref iValueUsageList );
 				break;
 			default:
@@ -212,29 +212,29 @@ namespace Perception.Driver.CommonAPI {
 			out PlazaSettingUsage Usage, out double dLower, out double dUpper, out double dStepSize, out double[] dValueList, out PlazaEntryEnabled[] dValueUsageList ) {
 
 			// Default to unsupported!
-			GetUnsupportedDoubleCapabilities( ref Usage, ref dLower, ref dUpper, ref dStepSize, ref dValueList, ref dValueUsageList );
+			GetUnsupportedDoubleCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 
 			switch( dblCaps ) {
 
-			case AnalogChannel_DoubleCaps.e_ANALOGCHANNEL_FILTERFREQ:
+			case AnalogChannel_DoubleCaps.FilterFrequency:
 				GetFilterFrequencyCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 				break;
-			case AnalogChannel_DoubleCaps.e_ANALOGCHANNEL_RANGEUPPER:
+			case AnalogChannel_DoubleCaps.InputRangeUpper:
 				GetInputRangeUpperCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 				break;
-			case AnalogChannel_DoubleCaps.e_ANALOGCHANNEL_RANGELOWER:
+			case AnalogChannel_DoubleCaps.InputRangeLower:
 				GetInputRangeLowerCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 				break;
-			case AnalogChannel_DoubleCaps.e_ANALOGCHANNEL_RANGEACTUALUPPER:
+			case AnalogChannel_DoubleCaps.InputRangeActualUpper:
 				GetInputRangeActualUpperCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 				break;
-			case AnalogChannel_DoubleCaps.e_ANALOGCHANNEL_RANGEACTUALLOWER:
+			case AnalogChannel_DoubleCaps.InputRangeActualLower:
 				GetInputRangeActualLowerCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 				break;
-			case AnalogChannel_DoubleCaps.e_ANALOGCHANNEL_RANGESPAN:
+			case AnalogChannel_DoubleCaps.InputRangeSpan:
 				GetInputRangeSpanCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 				break;
-			case AnalogChannel_DoubleCaps.e_ANALOGCHANNEL_RANGEOFFSET:
+			case AnalogChannel_DoubleCaps.InputRangeOffset:
 				GetInputRangeOffsetCapabilities( out Usage, out dLower, out dUpper, out dStepSize, out dValueList, out dValueUsageList );
 				break;
 
@@ -584,7 +584,7 @@ namespace Perception.Driver.CommonAPI {
 			// Initialize these, as they don't exist in this WriteScInputRangeSettings
 			Gain = 1;
 			// Span is set to 2 here and then to 0 further down, so 0 is what the caller gets.
-			OffsetInVolt = 0;
+			Offset = 0;
 			SpanInVolt = 2;
 			VariableGain = false;
 			autoRangeEnabled = false;
@@ -769,7 +769,7 @@ namespace Perception.Driver.CommonAPI {
 			// A single conflict variable serves both outputs, since only the scale is read.
 			int conflict = default;
 
-			GetScThermoCoupleSettings( PlazaScMode.ThermoCouple, (int)PlazaScThermoCoupleItem.ePlazaScThermoCoupleItem_Scale, ref type, ref conflict, ref scale, ref conflict );
+			GetScThermoCoupleSettings( PlazaScMode.ThermoCouple, (int)PlazaScThermoCoupleItem.ePlazaScThermoCoupleItem_Scale, out type, out conflict, out scale, out conflict );
 
 			// Any scale other than F or K reads as degrees C.
 			if( scale == PlazaThermoCoupleScale.Fahrenheit )

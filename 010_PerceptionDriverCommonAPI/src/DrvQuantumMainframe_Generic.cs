@@ -1,7 +1,5 @@
 using System.Runtime.InteropServices;
 using Perception.Win32;
-using Perception.Interops;
-using Perception.StructuredStorage;
 using Perception.CommonApi.APIWrapper;
 using Perception.Common;
 using Perception.CommonApi.APIWrapper.Interfaces;

@@ -1,7 +1,5 @@
 using System.Runtime.InteropServices;
 using Perception.Win32;
-using Perception.Interops;
-using Perception.StructuredStorage;
 using PerceptionDriver;
 using Perception.Driver.Base;
 using Perception.Driver.CommonAPI;

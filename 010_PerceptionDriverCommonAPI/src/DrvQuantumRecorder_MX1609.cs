@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using PerceptionDriver;
-using Perception.Win32.Devices;
 using Perception.Driver.Base;
 using Perception.Common;
 

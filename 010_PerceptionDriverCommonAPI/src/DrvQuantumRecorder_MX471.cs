@@ -21,7 +21,7 @@ namespace Perception.Driver.CommonAPI
     {
       // Set after the base constructor, so channel creation has already run with the connector's
       // previous type.
-      m_Connector.ActiveType = EAdditionalConnectorTypes.AsyncReadBank;
+      m_Connector.ActiveType = EAdditionalConnectorTypes.CANBUS;
     }
 
     #endregion constructor and destructor

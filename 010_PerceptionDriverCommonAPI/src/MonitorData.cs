@@ -1,5 +1,4 @@
 using PerceptionDriver;
-using Perception.Interops;
 using Perception.Driver.Base;
 
 namespace Perception.Driver.CommonAPI

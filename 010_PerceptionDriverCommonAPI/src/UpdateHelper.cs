@@ -328,12 +328,12 @@ namespace Perception.Driver.CommonAPI
                 {
                     prescanResult.Services = services;
                 }
-                if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
+                if (result != EQXUpdateResult.HBM_UPDATE_SUCCESS)
                 {
                     prescanResult.ErrorText = string.Format("Error connecting device {0:X12} ({1})", prescanResult.Uuid, result);
                     // A GETPORTFAILED result still counts as connected and options are set; any
                     // other failure skips the module, leaving ErrorText set.
-                    if (result != EQXUpdateResult.QX_UPDATE_E_GETPORTFAILED)
+                    if (result != EQXUpdateResult.HBM_UPDATE_GETPORT_FAILED)
                     {
                         continue; // could not connect
                     }
@@ -342,29 +342,29 @@ namespace Perception.Driver.CommonAPI
 
                 // Set the update options to use.
 
-                var options = QXUpdateOptions.QX_UPDATE_OPT_NONE;
+                var options = QXUpdateOptions.HBM_UPDATE_OPT_NONE;
                 // Force can come from the version boundary rule or from the caller's flags for
                 // same or different versions; downgrade is added on its own whenever the package
                 // is older.
                 if (prescanResult.IsForceForceFlag)
                 {
-                    options |= QXUpdateOptions.QX_UPDATE_OPT_FORCE;
+                    options |= QXUpdateOptions.HBM_UPDATE_OPT_FORCE;
                 }
                 if (isForceUpdateOnSame && prescanResult.UpdatabilityState == UpdateInfo.eUpdatabilityState.MostRecent)
                 {
-                    options |= QXUpdateOptions.QX_UPDATE_OPT_FORCE;
+                    options |= QXUpdateOptions.HBM_UPDATE_OPT_FORCE;
                 }
                 if (isForceUpdateOnDifferent && prescanResult.UpdatabilityState != UpdateInfo.eUpdatabilityState.MostRecent)
                 {
-                    options |= QXUpdateOptions.QX_UPDATE_OPT_FORCE;
+                    options |= QXUpdateOptions.HBM_UPDATE_OPT_FORCE;
                 }
                 if (prescanResult.UpdatabilityState == UpdateInfo.eUpdatabilityState.Downgradable)
                 {
-                    options |= QXUpdateOptions.QX_UPDATE_OPT_DOWNGRADE;
+                    options |= QXUpdateOptions.HBM_UPDATE_OPT_DOWNGRADE;
                 }
 
                 result = IHBMUpdateDll.SetOptions(devId, (uint)options);
-                if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
+                if (result != EQXUpdateResult.HBM_UPDATE_SUCCESS)
                 {
                     prescanResult.ErrorText = string.Format("Error setting device options {0:X12} ({1})", prescanResult.Uuid, result);
                 }
@@ -390,7 +390,7 @@ namespace Perception.Driver.CommonAPI
 
                     percLib32.PERC_LOG(string.Format("IHBMUpdateDll.DisconnectDevice {0:X12}", prescanResult.Uuid), percLib32.PercLogCategory.Information);
                     result = IHBMUpdateDll.DisconnectDevice(GetDevIdFromUuid(prescanResult.Uuid));
-                    if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
+                    if (result != EQXUpdateResult.HBM_UPDATE_SUCCESS)
                     {
                         prescanResult.ErrorText = string.Format("Error disconnecting from device {0:X12} ({1})", prescanResult.Uuid, result);
                     }
@@ -437,7 +437,7 @@ namespace Perception.Driver.CommonAPI
 
             percLib32.PERC_LOG(string.Format("IHBMUpdateDll.LoadCollection() '{0}'", fileName), percLib32.PercLogCategory.Information);
             EQXUpdateResult result = IHBMUpdateDll.LoadCollection(fileName);
-            if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
+            if (result != EQXUpdateResult.HBM_UPDATE_SUCCESS)
             {
                 // The finish callback runs before the throw, so the caller is notified even though
                 // the exception propagates.
@@ -455,7 +455,7 @@ namespace Perception.Driver.CommonAPI
                 // Any failure after loading routes through the stop method, which disconnects and
                 // finishes instead of throwing.
                 result = IHBMUpdateDll.RequestCollectionImageVersion(m_CollectImageVersionCallbackSink.Callback, 10);
-                if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
+                if (result != EQXUpdateResult.HBM_UPDATE_SUCCESS)
                 {
                     throw new ApplicationException(string.Format("Error requesting image versions ({0})", result));
                 }
@@ -485,7 +485,7 @@ namespace Perception.Driver.CommonAPI
 
                 percLib32.PERC_LOG(string.Format("IHBMUpdateDll.Initiate()", new object[] { }), percLib32.PercLogCategory.Information);
                 var result = IHBMUpdateDll.Initiate(m_StatusCallbackSink.Callback, 10);
-                if (result != EQXUpdateResult.QX_UPDATE_SUCCESSFULL)
+                if (result != EQXUpdateResult.HBM_UPDATE_SUCCESS)
                 {
                     throw new ApplicationException(string.Format("Error initiating update process ({0})", result));
                 }

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Perception.Common;
 using System.IO;
 using Win32 = Perception.Win32;
-using Interops = Perception.Interops;
 using System.Diagnostics;
 using APIWrapper = Perception.CommonApi.APIWrapper;
 using System.Reflection;

@@ -95,6 +95,19 @@ namespace Perception.Driver.CommonAPI
         }
 
         /// <summary>
+        /// A MAC address such as 00-09-E5-00-00-04 (or 00:09:e5:00:00:04) as the UUID 0009E5000004.
+        /// </summary>
+        internal static bool ConvertMACtoUUID(string MAC, out string UUID)
+        {
+            UUID = string.Empty;
+            string digits = (MAC ?? string.Empty).Replace("-", string.Empty).Replace(":", string.Empty).ToUpperInvariant();
+            if (digits.Length != 12 || !System.Text.RegularExpressions.Regex.IsMatch(digits, "^[0-9A-F]{12}$"))
+                return false;
+            UUID = digits;
+            return true;
+        }
+
+        /// <summary>
         /// Returns a bool indicating if we successfully parsed the ip address and and the UUID from the provided XML.
         /// This method will return failure immediately if not provided valid XML.
         /// </summary>

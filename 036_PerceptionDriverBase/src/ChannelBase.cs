@@ -251,7 +251,7 @@ namespace Perception.Driver.Base
             int c1 = 0, c2 = 0, c3 = 0, c4 = 0, c5 = 0, c6 = 0, c7 = 0, c8 = 0;
             WriteInputRangeSettings((PlazaScInputRangeItem)Mask, ref UpperValue, ref c1, ref LowerValue, ref c2, ref ActualUpperValue, ref c3, ref ActualLowerValue, ref c4,
                 ref Span, ref c5, ref Offset, ref c6, ref Gain, ref c7, ref VariableGain, ref c8);
-            StoreInputRange(Mask | (int)PlazaScInputRangeItem.AllItems, UpperValue, c1, LowerValue, c2, ActualUpperValue, c3, ActualLowerValue, c4, Span, c5, Offset, c6, Gain, c7, VariableGain, c8);
+            StoreInputRange((int)PlazaScInputRangeItem.AllItems, UpperValue, c1, LowerValue, c2, ActualUpperValue, c3, ActualLowerValue, c4, Span, c5, Offset, c6, Gain, c7, VariableGain, c8);
         }
 
         /// <summary>
