@@ -248,13 +248,15 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         internal IPWChannel GetFirstChannel(PWChannelType channelType) => GetChannels(channelType, false).FirstOrDefault();
 
         /// <summary>
-        /// The formula inputs of the channels of a type, by phase: the input a channel
-        /// configuration gives for the channel (post-processing), else the channel itself.
+        /// The formula inputs of the assigned channels of a type, in phase order: the input a
+        /// channel configuration gives for the channel (post-processing), else the channel itself.
+        /// Empty slots give none, so the count equals the slot count only when every slot is
+        /// filled (the methods' check before they generate).
         /// </summary>
         internal IReadOnlyList<IPWFormulaInput> GetChannelFormulaInputs(PWChannelType channelType)
         {
             List<IPWFormulaInput> inputs = new List<IPWFormulaInput>();
-            foreach (IPWChannel channel in GetChannels(channelType, true))
+            foreach (IPWChannel channel in GetChannels(channelType, false))
             {
                 IPWChannelFormulaInput configured = null;
                 string id = channel?.Identification?.Identifier;

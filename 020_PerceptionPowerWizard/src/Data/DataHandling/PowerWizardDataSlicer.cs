@@ -9,8 +9,9 @@ namespace Perception.PowerWizard.Data.DataHandling
 {
     /// <summary>
     /// Cuts the data of its notifiers into slices. Each notifier reports, through DataAdded, up to
-    /// which time it has data; once every notifier that takes part (SlicerRelevance other than
-    /// None) has reached a time past the last slice, the consumers get the new slice (NewData)
+    /// which time it has data; once every notifier that takes part (those of the most relevant
+    /// SlicerRelevance registered, a lower value being more relevant; a notifier that is no
+    /// provider counts as High) has reached a time past the last slice, the consumers get the new slice (NewData)
     /// and the slicer reports it as its own DataAdded, so a slicer can be the notifier of
     /// another. While running, a slice that waits longer than TimeoutSeconds for a notifier is
     /// given with what is there (Timeout) and the name of the first notifier missing.
@@ -190,9 +191,24 @@ namespace Perception.PowerWizard.Data.DataHandling
             }
         }
 
-        private static bool TakesPart(IPWDataNotifier notifier)
+        private static PWSlicerRelevanceType Relevance(IPWDataNotifier notifier)
         {
-            return !(notifier is IPWDataProvider provider) || provider.SlicerRelevance != PWSlicerRelevanceType.None;
+            return (notifier as IPWDataProvider)?.SlicerRelevance ?? PWSlicerRelevanceType.High;
+        }
+
+        /// <summary>
+        /// The notifiers a slice waits for: those of the most relevant kind registered, so
+        /// notifiers of lesser relevance never hold a slice back, and notifiers all of one kind
+        /// (the formula items of a block, say) all take part. Called under the lock.
+        /// </summary>
+        private List<IPWDataNotifier> Participants()
+        {
+            if (_notifiers.Count == 0)
+            {
+                return new List<IPWDataNotifier>();
+            }
+            PWSlicerRelevanceType mostRelevant = _notifiers.Min(Relevance);
+            return _notifiers.Where(n => Relevance(n) == mostRelevant).ToList();
         }
 
         private void OnDataAdded(IPWDataNotifier sender, double startTime, double endTime)
@@ -205,12 +221,12 @@ namespace Perception.PowerWizard.Data.DataHandling
                 {
                     _ends[sender] = endTime;
                 }
-                if (!TakesPart(sender))
+                // The slice ends where the slowest notifier taking part has got to.
+                List<IPWDataNotifier> participants = Participants();
+                if (!participants.Contains(sender))
                 {
                     return;
                 }
-                // The slice ends where the slowest notifier taking part has got to.
-                List<IPWDataNotifier> participants = _notifiers.Where(TakesPart).ToList();
                 if (participants.Any(n => !_ends.ContainsKey(n)))
                 {
                     return;
@@ -238,7 +254,7 @@ namespace Perception.PowerWizard.Data.DataHandling
                 {
                     return;
                 }
-                List<IPWDataNotifier> participants = _notifiers.Where(TakesPart).ToList();
+                List<IPWDataNotifier> participants = Participants();
                 if (_ends.Count == 0 || participants.Count == 0)
                 {
                     return;

@@ -1064,12 +1064,13 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 			var digitalTorqueCaps = _setupRequirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount);
 			var analogTorqueCaps = _setupRequirements.GetCapability(PWCapsInt.AnalogTorqueChannelCount);
 
-			var currentChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.Voltage);
-			var voltageChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.Current);
-			var digitalSpeedChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque);
-			var analogSpeedChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed);
-			var digitalTorqueChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque);
-			var analogTorqueChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed);
+			// Each count is compared with the inputs of its own channel type.
+			var currentChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.Current);
+			var voltageChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.Voltage);
+			var digitalSpeedChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.DigitalSpeed);
+			var analogSpeedChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.AnalogSpeed);
+			var digitalTorqueChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.DigitalTorque);
+			var analogTorqueChannels = _configSetup.GetChannelFormulaInputs(PWChannelType.AnalogTorque);
 
 			if (currentChannels == null || currentChannels.Count != currentCaps)
 			{

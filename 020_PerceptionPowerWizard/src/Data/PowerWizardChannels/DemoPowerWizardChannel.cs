@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Perception.Core.Property;
 using Perception.PowerWizard.Interfaces;
 
@@ -9,13 +10,15 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
 {
     /// <summary>
     /// Base of the demo channels ("manualscreenshots" on the command line): a channel that holds
-    /// its settings in memory, named Demo_1, Demo_2, ... in the order of creation. Its name is its
+    /// its settings in memory, named Demo_1, Demo_2, ... in the order of creation within its owner (one owner per
+    /// channel set), so every set a provider generates, also after loading, has the same names
+    /// and the identifiers of a saved setup find their channels again. Its name is its
     /// formula expression, so the formulas of a diagram on demo channels refer to them by name.
     /// </summary>
     [ExcludeFromCodeCoverage]
     internal abstract class DemoPowerWizardChannel : PropertyChanged, IPWChannel, IPWFormulaInput
     {
-        private static int s_channelCounter = 1;
+        private static readonly ConditionalWeakTable<DemoPowerWizardChannelOwner, StrongBox<int>> s_channelCounters = new ConditionalWeakTable<DemoPowerWizardChannelOwner, StrongBox<int>>();
         private static readonly List<PWFilterTypes> s_filterTypes = new List<PWFilterTypes> { PWFilterTypes.Off, PWFilterTypes.Bessel, PWFilterTypes.Butterworth };
         private static readonly List<double> s_filterFrequencies = new List<double> { 100, 1000, 10000 };
 
@@ -32,7 +35,11 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
         {
             _owner = owner;
             _provider = provider;
-            _name = "Demo_" + s_channelCounter++;
+            StrongBox<int> counter = s_channelCounters.GetValue(owner ?? new DemoPowerWizardChannelOwner(), o => new StrongBox<int>(0));
+            lock (counter)
+            {
+                _name = "Demo_" + ++counter.Value;
+            }
             _identification = new DemoChannelID(this);
         }
 

@@ -59,9 +59,14 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
             double x = intStart;
             int i = 0;
 
+            // The rebuilt times gather rounding (ten steps of 0.1 give 0.9999999999999999), so a
+            // sample within a thousandth of a step of a block end already belongs to the next
+            // block.
+            double tolerance = Math.Abs(xStep) * 0.001;
+
             List<double>  accList = new List<double>(values.Length);
 
-            while(x < intEnd && i < values.Length)
+            while(x < intEnd - tolerance && i < values.Length)
             {
                 // Each block ends at the next interval boundary, clamped to intEnd.
                 double subEnd = Math.Min(intStart + interval, intEnd);
@@ -69,7 +74,7 @@ namespace Perception.PowerWizard.Data.DataHandling.Averaging
                 // Average block
                 double block = 0;
                 int count = 0;
-                while(x < subEnd && i < values.Length)
+                while(x < subEnd - tolerance && i < values.Length)
                 {
                     // x is advanced before the value is added, so a sample counts toward the block
                     // it begins in.
