@@ -17,13 +17,13 @@ namespace Perception.RTFormulaDatabase.Tests
             E = engine;
         }
 
-        /// <summary>Formulas whose name starts with L are locked (read-only name and expression), the others free.</summary>
+        /// <summary>Formulas whose name starts with L are locked (read-only name and expression), the others keep their default usage (free while idle).</summary>
         class Locker : ICapabilitiesUpdater<RTFormulaCapabilities>
         {
             public void Update(RTFormulaCapabilities item, object sender, ref Capabilities args)
             {
-                if (item == RTFormulaCapabilities.RTFormulaCapabilities_Name || item == RTFormulaCapabilities.RTFormulaCapabilities_Expression)
-                    args.SettingUsage = ((RTFormula)sender).Name.StartsWith("L") ? CtrlSettingUsage.aquReadOnly : CtrlSettingUsage.aquUndefined;
+                if ((item == RTFormulaCapabilities.RTFormulaCapabilities_Name || item == RTFormulaCapabilities.RTFormulaCapabilities_Expression) && ((RTFormula)sender).Name.StartsWith("L"))
+                    args.SettingUsage = CtrlSettingUsage.aquReadOnly;
             }
         }
 

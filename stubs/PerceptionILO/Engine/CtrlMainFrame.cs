@@ -1,8 +1,8 @@
 // Stand-in for the acquisition engine (Perception.ILO): a connected mainframe: its recorders, storage state,
 // field-bus and timebase settings, and the real-time formula database the engine runs on it. The formula
 // database is reached, as on the real engine, through the non-public properties RTFormulaDBWrapper and
-// ComInterface. It owns the formula database's problem provider and passes its problems up to the acquisition
-// system (IProblemProviderOwner).
+// ComInterface. It owns the formula database's problem provider, is the parent problem provider under the
+// mainframe's name (IProblemProvider) and passes its problems up to the acquisition system (IProblemProviderOwner).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -16,7 +16,7 @@ using Perception.Interfaces;
 
 namespace Perception.ILO.Engine
 {
-    public class CtrlMainFrame : IDisposable, IProblemProviderOwner
+    public class CtrlMainFrame : IDisposable, IProblemProvider, IProblemProviderOwner
     {
         public delegate void FieldBusSettingsChangedDelegate(object sender, CtrlFieldBusSettingItem Mask, CtrlFieldBusConfigurationMode ConfigMode,
             double MinimumLatency, bool OverrideLatency, double UserDefinedLatency, bool OverrideNaN, double UserDefinedNaN);
@@ -48,6 +48,7 @@ namespace Perception.ILO.Engine
             RTFSources = new RTFSources(this);
             RTFormulaDBWrapper = new RTFormulaDBWrapper(this);
             ComInterface = new CtrlMainFrameComInterface(RTFormulaDBWrapper);
+            m_Problems = new ProblemContainer(this, Name);
         }
 
         public string Name { get; }
@@ -155,6 +156,17 @@ namespace Perception.ILO.Engine
         #region Problem providers (the formula database) below the mainframe
 
         readonly List<IProblemProvider> m_ProblemProviders = new List<IProblemProvider>();
+        readonly ProblemContainer m_Problems;
+
+        public event ProblemDelegate ProblemAdded, ProblemRemoved, AggregateProblemAdded, AggregateProblemRemoved;
+        public event ProblemProviderNameDelegate ProviderNameChanged;
+
+        /// <summary>The mainframe's problems are those of its formula database.</summary>
+        public ProblemProviderType ProviderType => ProblemProviderType.Formulas;
+        public int ProblemCount => m_Problems.ProblemCount;
+        public int AggregateProblemCount => m_Problems.AggregateProblemCount;
+        public IProblem Problem(int Index) => m_Problems.GetProblem(Index);
+        public IProblem AggregateProblem(int Index) => m_Problems.GetAggregateProblem(Index);
 
         public void AddChildProblemProvider(IProblemProvider provider)
         {
@@ -177,11 +189,19 @@ namespace Perception.ILO.Engine
 
         public IProblemProviderOwner GetProblemProviderParent() => AcquisitionSystem;
 
-        public void FireAggregateProblemAdded(IProblemProvider provider, IProblem problem) =>
+        public void FireAggregateProblemAdded(IProblemProvider provider, IProblem problem)
+        {
+            m_Problems.AddAggregate(problem);
+            AggregateProblemAdded?.Invoke(provider, problem);
             AcquisitionSystem.FireAggregateProblemAdded(provider, problem);
+        }
 
-        public void FireAggregateProblemRemoved(IProblemProvider provider, IProblem problem) =>
+        public void FireAggregateProblemRemoved(IProblemProvider provider, IProblem problem)
+        {
+            m_Problems.RemoveAggregate(problem);
+            AggregateProblemRemoved?.Invoke(provider, problem);
             AcquisitionSystem.FireAggregateProblemRemoved(provider, problem);
+        }
 
         #endregion
 

@@ -84,12 +84,12 @@ namespace Perception.ILO.Engine
             return CtrlRTFormulaDBResult.ok;
         }
 
+        /// <summary>Drops every formula's nodes and statuses; the text lines stay.</summary>
         public CtrlRTFormulaDBResult ClearAll()
         {
             List<string> names;
             lock (m_Lock)
             {
-                m_Lines.Clear();
                 m_Nodes.Clear();
                 m_Statuses.Clear();
                 names = m_Formulas.Values.Select(f => f.Name).ToList();
@@ -97,7 +97,6 @@ namespace Perception.ILO.Engine
             }
             foreach (var name in names)
                 m_MainFrame.RTFSources.RemoveFormula(name);
-            Fire(s => s.TextLinesCleared());
             return CtrlRTFormulaDBResult.ok;
         }
 
@@ -175,15 +174,16 @@ namespace Perception.ILO.Engine
             return CtrlRTFormulaDBResult.ok;
         }
 
-        /// <summary>Marks a formula's nodes as changed; the next deployment checks them again.</summary>
+        /// <summary>Readies a formula (new or not) for its new nodes: its old nodes and their statuses go.</summary>
         public CtrlRTFormulaDBResult UpdateNodes(int FormulaId)
         {
             lock (m_Lock)
             {
-                if (!m_Nodes.Values.Any(n => n.FormulaId == FormulaId))
-                    return CtrlRTFormulaDBResult.noSuchEntry;
-                foreach (var node in m_Nodes.Values.Where(n => n.FormulaId == FormulaId))
-                    m_Statuses.Remove(node.Id);
+                foreach (var id in m_Nodes.Values.Where(n => n.FormulaId == FormulaId).Select(n => n.Id).ToList())
+                {
+                    m_Nodes.Remove(id);
+                    m_Statuses.Remove(id);
+                }
             }
             return CtrlRTFormulaDBResult.ok;
         }
