@@ -72,8 +72,8 @@ namespace Perception.Sheets.MU
             if (inputSignalsGraph1 is not null)
                 inputSignalsGraph1.DataContext = null;
 
-            _vm.Dispose();
-            _model.Dispose();
+            _vm?.Dispose();
+            _model?.Dispose();
 
             UnhookFromCalculator();
         }
@@ -1089,9 +1089,9 @@ namespace Perception.Sheets.MU
                 // CSel counts the SELECT placeholder at index 0, so the shunt factor for a range
                 // is found at CSel - 1. If no usable factor exists, the range is zeroed and
                 // marked, and the method returns early.
-                if (SelectedRecorderModel == RecorderModel.GN310B)
+                if (SelectedRecorderModel == RecorderModel.GN310)
                 {
-                    if (recorder.CurrentShuntFactors != null && CSel > 0 && CSel < recorder.CurrentShuntFactors.Length)
+                    if (recorder.CurrentShuntFactors != null && CSel > 0 && CSel <= recorder.CurrentShuntFactors.Length)
                     {
                         // The primary range is the card range multiplied by the CT factor.
                         // _I_rangeCard keeps the card-side value that the calculator receives

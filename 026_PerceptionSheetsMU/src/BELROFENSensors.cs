@@ -21,7 +21,7 @@ namespace Perception.Sheets.MU
 
         private bool InitBELROFENSensorsFromSetupFiles()
         {
-            string directory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets\\MUSetup");
+            string directory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets", "MUSetup");
             if (!string.IsNullOrEmpty(directory))
             {
                 directory = Path.Combine(directory, "BELROFENSensors");

@@ -89,7 +89,7 @@ namespace Perception.Sheets.MU
                 // empty string when no data sheet is set.
                 return Path.Combine(Path.Combine(Path.Combine(
                     Path.GetDirectoryName(Application.ExecutablePath),
-                    "Sheets\\MUSetup"), 
+                    "Sheets", "MUSetup"), 
                     _subFolder, "Documentation"), _dataSheet);
             }
         }

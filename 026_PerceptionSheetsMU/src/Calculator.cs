@@ -1,9 +1,7 @@
 using System;
-using Perception.Interops.PMIAC;
 
 //Namespaces for 'Team' System
 using Perception;
-using Perception.Interops.GN;
 using Perception.Interfaces;
 
 

@@ -8,7 +8,6 @@ using Perception.Core.Conversion;
 using Perception.Interfaces;
 using Perception.Sheets.MU.Properties;
 using Perception.UserKeys;
-using Perception.WinUserKey;
 
 namespace Perception.Sheets.MU
 {
@@ -696,11 +695,11 @@ namespace Perception.Sheets.MU
                     value = rangeCurrent.GetValue();
                 int range = -1;
                 _I_DC_RangeCard = rangeCurrent.UpdateRange(muCurrentRangeSelection.Selection, value, ref range);
-                if (SelectedRecorderModel == RecorderModel.GEN310)
+                if (SelectedRecorderModel == RecorderModel.GN310)
                 {
-                    // The shunt factor is read at range - 1, so range must be at least 1 and below
-                    // the array length. Otherwise the GEN310 range falls back to 0.
-                    if (rec.CurrentShuntFactors != null && range > 0 && range < rec.CurrentShuntFactors.Length)
+                    // The shunt factor is read at range - 1, so range must be at least 1 and at
+                    // most the array length. Otherwise the GN310 range falls back to 0.
+                    if (rec.CurrentShuntFactors != null && range > 0 && range <= rec.CurrentShuntFactors.Length)
                     {
                         _I_DC_Range = _I_DC_RangeCard * _DC_factor_I_CT;
                         _I_DC_Amplifier_Shunt = rec.CurrentShuntFactors[range - 1];

@@ -1,5 +1,4 @@
 using System;
-using Perception.Interops.PMIAC;
 
 //Namespaces for 'Team' System
 

@@ -37,7 +37,7 @@ namespace Perception.Sheets.MU
             // 
             this.eff_DC_MECH.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top)));
             this.eff_DC_MECH.BackColor = System.Drawing.SystemColors.Control;
-            this.eff_DC_MECH.EfficiencyType = Perception.EfficiencyType.DCACMech;
+            this.eff_DC_MECH.EfficiencyType = Perception.EfficiencyType.DCinMechanicalOut;
             this.eff_DC_MECH.EnergyFlowDirection = Perception.EnergyFlow.Right;
             this.eff_DC_MECH.Location = new System.Drawing.Point(250, 210);
             this.eff_DC_MECH.Name = "eff_DC_MECH";
@@ -48,7 +48,7 @@ namespace Perception.Sheets.MU
             // 
             this.eff_AC_MECH.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.eff_AC_MECH.BackColor = System.Drawing.SystemColors.Control;
-            this.eff_AC_MECH.EfficiencyType = Perception.EfficiencyType.ACMech;
+            this.eff_AC_MECH.EfficiencyType = Perception.EfficiencyType.ACinMechanicalOut;
             this.eff_AC_MECH.EnergyFlowDirection = Perception.EnergyFlow.Unknown;
             this.eff_AC_MECH.Location = new System.Drawing.Point(512, 10);
             this.eff_AC_MECH.Name = "eff_AC_MECH";
@@ -58,7 +58,7 @@ namespace Perception.Sheets.MU
             // eff_DC_AC
             // 
             this.eff_DC_AC.BackColor = System.Drawing.SystemColors.Control;
-            this.eff_DC_AC.EfficiencyType = Perception.EfficiencyType.DCAC;
+            this.eff_DC_AC.EfficiencyType = Perception.EfficiencyType.DCinACout;
             this.eff_DC_AC.EnergyFlowDirection = Perception.EnergyFlow.Right;
             this.eff_DC_AC.Location = new System.Drawing.Point(3, 10);
             this.eff_DC_AC.Name = "eff_DC_AC";

@@ -94,8 +94,8 @@ namespace Perception.Sheets.MU
                 // string when no data sheet is set.
                 return Path.Combine(Path.Combine(
                     Path.GetDirectoryName(Application.ExecutablePath),
-                    "Sheets\\MUSetup"),
-                    "Recorders\\Documentation", _dataSheet);
+                    "Sheets", "MUSetup"),
+                    "Recorders", "Documentation", _dataSheet);
             }
         }
 

@@ -33,7 +33,7 @@ namespace Perception.Sheets.MU
             bool res = this.InitRecordersFromSetupFiles();
             if (res == false)
             {
-                string directory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets\\MUSetup");
+                string directory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets", "MUSetup");
                 string text = "No acquisition card information found at the location: '" + directory + "'.";
                 text = text + Environment.NewLine + Environment.NewLine + "Therefore you can not use this application";
                 PerceptionMessageBox.Show(null, text, "Registering", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -42,7 +42,7 @@ namespace Perception.Sheets.MU
 
         private bool InitRecordersFromSetupFiles()
         {
-            string directory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets\\MUSetup");
+            string directory = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets", "MUSetup");
             if (!string.IsNullOrEmpty(directory))
             {
                 directory = Path.Combine(directory, "Recorders");

@@ -20,7 +20,7 @@ namespace Perception.Sheets.MU
         private bool InitLemsFromSetupFiles()
         {
             string appPath = Path.GetDirectoryName(Application.ExecutablePath);
-            string path = Path.Combine(appPath, @"Sheets\MUSetup");
+            string path = Path.Combine(appPath, "Sheets", "MUSetup");
 
             if (!string.IsNullOrEmpty(path))
             {

@@ -456,7 +456,7 @@ namespace Perception.Sheets.MU
         {
             msg = string.Empty;
             // Setup guides are looked up in Sheets\MUSetup next to the executable.
-            string pdfPath = Path.Combine(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets\\MUSetup"), pdfName);
+            string pdfPath = Path.Combine(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Sheets", "MUSetup"), pdfName);
             if (File.Exists(pdfPath))
             {
                 return OpenPDF(pdfPath, out msg);

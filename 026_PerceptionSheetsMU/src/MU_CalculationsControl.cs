@@ -1,23 +1,11 @@
 using Perception.Common;
-using Perception.Exports.Export;
-using Perception.Interops.Perception.Font;
 using Perception.Sheets.MU.Properties;
 using System;
 using System.ComponentModel;
 
 using System.Windows.Forms;
 using System.Drawing;
-using Perception.Common.Exports;
-using Perception.Common.Win;
-using Perception.Interops.Perception.Dll;
-using Perception.Interops;
-using Perception.Common.Tools;
 
-using Perception.Common.Local;
-using Perception.Exports.Export.JSON;
-using Perception.Sheets.MU.Calculator;
-using Perception.Sheets.MU.JSON;
-using static Perception.Interops.Osi;
 
 namespace Perception.Sheets.MU
 {
@@ -148,21 +136,21 @@ namespace Perception.Sheets.MU
         {
             switch (efficiencyType)
             {
-                case EfficiencyType.DC_AC:
+                case EfficiencyType.DCinACout:
                     P1 = this.efficiencyOverallControl1.CalculatorDC_AC.Pin;
                     P2 = this.efficiencyOverallControl1.CalculatorDC_AC.Pout;
                     efficiency = this.efficiencyOverallControl1.CalculatorDC_AC.Efficiency;
                     u = this.efficiencyOverallControl1.CalculatorDC_AC.Efficiency_Uncertainty_Abs;
                     w = this.efficiencyOverallControl1.CalculatorDC_AC.Efficiency_Uncertainty_Rel;
                     return true;
-                case EfficiencyType.AC_Mech:
+                case EfficiencyType.ACinMechanicalOut:
                     P1 = this.efficiencyOverallControl1.CalculatorAC_Mech.Pin;
                     P2 = this.efficiencyOverallControl1.CalculatorAC_Mech.Pout;
                     efficiency = this.efficiencyOverallControl1.CalculatorAC_Mech.Efficiency;
                     u = this.efficiencyOverallControl1.CalculatorAC_Mech.Efficiency_Uncertainty_Abs;
                     w = this.efficiencyOverallControl1.CalculatorAC_Mech.Efficiency_Uncertainty_Rel;
                     return true;
-                case EfficiencyType.DC_Mech:
+                case EfficiencyType.DCinMechanicalOut:
                     P1 = this.efficiencyOverallControl1.CalculatorDC_Mech.Pin;
                     P2 = this.efficiencyOverallControl1.CalculatorDC_Mech.Pout;
                     efficiency = this.efficiencyOverallControl1.CalculatorDC_Mech.Efficiency;
@@ -345,14 +333,14 @@ namespace Perception.Sheets.MU
         /// A single power result feeds two efficiency pairs. All three pairs are therefore pushed
         /// to the data source, whichever calculation changed.
         /// </summary>
-        internal void ShowResults(CalculationType calculationType, Calculator.Calculator calculator)
+        internal void ShowResults(CalculationType calculationType, Calculator calculator)
         {
             DataSourceMan.ShowResults(calculationType, calculator);
             efficiencyOverallControl1.ShowEfficiencyResults();
 
-            DataSourceMan.ShowEffResults(EfficiencyType.DC_AC, efficiencyOverallControl1.CalculatorDC_AC);
-            DataSourceMan.ShowEffResults(EfficiencyType.AC_Mech, efficiencyOverallControl1.CalculatorAC_Mech);
-            DataSourceMan.ShowEffResults(EfficiencyType.DC_Mech, efficiencyOverallControl1.CalculatorDC_Mech);
+            DataSourceMan.ShowEffResults(EfficiencyType.DCinACout, efficiencyOverallControl1.CalculatorDC_AC);
+            DataSourceMan.ShowEffResults(EfficiencyType.ACinMechanicalOut, efficiencyOverallControl1.CalculatorAC_Mech);
+            DataSourceMan.ShowEffResults(EfficiencyType.DCinMechanicalOut, efficiencyOverallControl1.CalculatorDC_Mech);
         }
 
         internal void ResetEfficiencyResults(CalculationType calculationType)

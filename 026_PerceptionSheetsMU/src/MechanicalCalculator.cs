@@ -1,9 +1,7 @@
 using System;
-using Perception.Interops.PMIAC;
 
 //Namespaces for 'Team' System
 using Perception.Interfaces;
-using Perception.Interops.GN;
 
 
 using Perception;

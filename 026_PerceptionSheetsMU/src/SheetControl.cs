@@ -168,7 +168,7 @@ namespace Perception.Sheets.MU
 
         private void ClearAll_toolStripMenuItem_Click(object sender, EventArgs e)
         {
-            muCalculationsControl1.Main_Reset(PageSelect.All);
+            muCalculationsControl1.Main_Reset(PageSelect.NoSelection);
         }
 
         private void ClearDC_toolStripMenuItem_Click(object sender, EventArgs e)

@@ -21,7 +21,7 @@ namespace Perception.Sheets.MU
 		private bool InitTorqueSensorsFromSetupFiles()
 		{
 			string appPath = Path.GetDirectoryName(Application.ExecutablePath);
-			string path = Path.Combine(appPath, @"Sheets\MUSetup");
+			string path = Path.Combine(appPath, "Sheets", "MUSetup");
 			if (!string.IsNullOrEmpty(path))
 			{
 				path = Path.Combine(path, "TorqueSensors");

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
-using Perception.Interfaces.Common;
 
 namespace Perception.Sheets.MU
 {

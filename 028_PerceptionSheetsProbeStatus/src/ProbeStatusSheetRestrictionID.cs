@@ -1,5 +1,3 @@
-using Perception.Adapters;
-
 namespace Perception.Sheets.ProbeStatus
 {
     /// <summary>

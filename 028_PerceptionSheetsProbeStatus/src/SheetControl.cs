@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Perception;
 using Perception.Common;
 using Perception.Common.EventArgs;
-using Perception.Library.Sheet.Proxy;
 using Perception.ILO.Engine;
 using Perception.Interfaces.EngineCommon;
 using Perception.Sheets.ProbeStatus.Status_Control;
@@ -168,6 +167,7 @@ namespace Perception.Sheets.ProbeStatus
 
             CtrlAcquisitionSystem system = CtrlAcquisitionSystemFactory.Create();
             ExtendedStatusCtrl.SetLinkedGroup(system.Groups.GroupAll);
+            InitializeState = Sheets.InitializeState.Initialized;
             return InitializeState;
         }
         private bool SecurityCheck()
@@ -240,10 +240,10 @@ namespace Perception.Sheets.ProbeStatus
             ProgressNotifier.Notify("LoadVwb", new ProgressNotifierEventArgs(0, 
                     string.Format(CultureInfo.InvariantCulture, 
                         Tools.GetInvariantResourceString(Sheets.ProbeStatus.Properties.Resources.ResourceManager, "IDS_LOAD_SHEET"), 
-                        SheetName),
+                        SheetName, Environment.MachineName, string.Empty),
                     string.Format(CultureInfo.InvariantCulture, 
                         Sheets.ProbeStatus.Properties.Resources.IDS_LOAD_SHEET, 
-                        SheetName), "Sheet", EntryType.Information));
+                        SheetName, Environment.MachineName, string.Empty), "Sheet", EntryType.Information));
             // These keys must match the names written in GetObjectData.
             m_bShowAdvancedStatus = Tools.GetValue(info, "ShowAdvancedStatus", m_bShowAdvancedStatus);
             m_TempUnit = Tools.GetValue(info, "TemperatureUnit", m_TempUnit);
@@ -251,10 +251,10 @@ namespace Perception.Sheets.ProbeStatus
             ProgressNotifier.Notify("LoadVwb", new ProgressNotifierEventArgs(100, 
                     string.Format(CultureInfo.InvariantCulture, 
                         Tools.GetInvariantResourceString(Sheets.ProbeStatus.Properties.Resources.ResourceManager, "IDS_LOAD_SHEET_END"), 
-                        SheetName),
+                        SheetName, Environment.MachineName, string.Empty),
                     string.Format(CultureInfo.InvariantCulture, 
                         Sheets.ProbeStatus.Properties.Resources.IDS_LOAD_SHEET_END, 
-                        SheetName), 
+                        SheetName, Environment.MachineName, string.Empty), 
                         "Sheet", EntryType.Information));
             // This must come after the fields are read, or the UI would show the defaults instead
             // of the loaded settings.

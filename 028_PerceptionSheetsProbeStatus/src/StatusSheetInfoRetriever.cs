@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Perception.Library.Common.SheetInformationItem;
 using Perception.Sheets.ProbeStatus.Properties;
 using Perception.Sheets.ProbeStatus.Status_Control;
 using System.ComponentModel;
