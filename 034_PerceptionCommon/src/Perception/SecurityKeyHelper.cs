@@ -183,6 +183,11 @@ namespace Perception
             return OptionAllowed((int)option);
         }
 
+        public bool OptionAllowed(SecurityKeyOption option)
+        {
+            return OptionAllowed((int)option);
+        }
+
         public bool IsDemo()
         {
             return OptionAllowed(PerceptionOptions.Demo);
