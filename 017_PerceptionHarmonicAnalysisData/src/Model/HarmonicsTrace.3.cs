@@ -10,7 +10,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
   /// A trace names its data source; only the path is saved. Name, units, colour and data are
   /// restored at their defaults.
   /// </summary>
-  internal class HarmonicsTrace : PropertyChanged, IHATrace, ISerializable
+  internal partial class HarmonicsTrace : PropertyChanged, IHATrace, ISerializable
     {
     #region private
     private IHAData _data;

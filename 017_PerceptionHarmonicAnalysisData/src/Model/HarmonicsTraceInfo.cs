@@ -8,42 +8,6 @@ using Color = System.Windows.Media.Color;
 
 namespace Perception.HarmonicAnalysis.Data.Model
 {
-	#region HarmonicsTrace
-
-	internal sealed partial class HarmonicsTrace : PropertyChanged, IHATrace, ISerializable
-	{
-		#region ISerializable implementation
-
-		/// <summary>
-		/// Name and units are not stored; they are filled in again from the data source once a link
-		/// is made.
-		/// </summary>
-		public HarmonicsTrace(SerializationInfo info, StreamingContext context)
-		{
-			_dataSource = info.GetValue(c_dataSource, _dataSource);
-			_frequencyDisplayMode = (Core.Math.MeasurementSystem)info.GetValue(c_frequencyDisplayMode, _frequencyDisplayMode);
-			_yAxisDisplayMode = (DisplayMode)info.GetValue(c_yAxisDisplayMode, _yAxisDisplayMode);
-			_barDisplayMode = (DisplayMode)info.GetValue(c_barDisplayMode, _barDisplayMode);
-			_color = info.GetValue(c_Color, _color);
-			IsVisible = info.GetValue(c_IsVisible, IsVisible);
-		}
-
-		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
-		{
-			info.AddValue(c_dataSource, _dataSource);
-			// Enums are written as int and cast back on read, so their numeric values must stay
-			// stable.
-			info.AddValue(c_frequencyDisplayMode, (int)_frequencyDisplayMode);
-			info.AddValue(c_yAxisDisplayMode, (int)_yAxisDisplayMode);
-			info.AddValue(c_barDisplayMode, (int)_barDisplayMode);
-			info.AddValue(c_Color, _color);
-			info.AddValue(c_IsVisible, IsVisible);
-		}
-
-		#endregion ISerializable implementation
-	}
-	#endregion HarmonicsTrace
-
 	#region Copy
 	internal partial class HarmonicsTrace
 	{
@@ -56,7 +20,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
 			// While Cloning is set, the IsVisible setter returns early, so visibility is not
 			// copied by this line.
 			Cloning = true;
-			_dataSource = source._dataSource;
+			_datasourcePath = source._datasourcePath;
 			_frequencyDisplayMode = source._frequencyDisplayMode;
 			_yAxisDisplayMode = source._yAxisDisplayMode;
 			_barDisplayMode = source._barDisplayMode;

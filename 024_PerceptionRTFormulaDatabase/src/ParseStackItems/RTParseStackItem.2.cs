@@ -13,7 +13,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
     /// <summary>
     /// Realtime formula parse stack item.
     /// </summary>
-    internal partial class RTParseStackItem : IParseStackItem
+    public partial class RTParseStackItem : RTFDBChannelBase, IParseStackItem
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="RTParseStackItem"/> class.
@@ -26,66 +26,17 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         internal RTParseStackItem(IRTFormulaDBWrapper mf,
                                         IRTFSourcesManaged sources,
                                         RTFormulaChannel channel,
-                                        IParseStackItem left,
-                                        IParseStackItem right)
+                                        RTParseStackItem left,
+                                        RTParseStackItem right)
+            : this(mf, sources, channel, null)
         {
             LeftHandItem   = left;
             RightHandItem  = right;
-            FormulaChannel = channel;
-            MainFrame      = mf;
 
             m_bdisposed = false;
         }
 
         #region Public methods
-
-        #region Method AddNodesToMainframe
-
-        /// <summary>
-        /// Adds all needed physical input channels in DB to make this stack item
-        /// item calculateble if it is needed.
-        /// </summary>
-        /// <returns>Result code.</returns>
-        public virtual CtrlRTFormulaDBResult AddNodesToMainframe(bool topOfStack)
-        {
-            return CtrlRTFormulaDBResult.RTFORMULADB_OPERATION_FAILED;
-        }
-
-        #endregion
-
-        #region Method CanDeployToMainframe
-
-        /// <summary>
-        /// Determines whether this instance can deploy to mainframe.
-        /// </summary>
-        /// <returns>
-        /// 	<c>true</c> if this instance can deploy to mainframe; otherwise, <c>false</c>.
-        /// </returns>
-        public virtual bool CanDeployToMainframe()
-        {
-            return false;
-        }
-
-        #endregion
-
-        #region Method ContainsNode
-
-        /// <summary>
-        /// Tries to find a sourceManaged based on FormulaID
-        /// </summary>
-        /// <param name="nodeId">Node id</param>
-        /// <returns>
-        /// true when the nodeID is present
-        /// </returns>
-        public virtual bool ContainsNode(int nodeId)
-        {
-            // A node id belongs to this subtree if either child contains it; the base item owns no
-            // node itself.
-            return ((LeftHandItem != null && LeftHandItem.ContainsNode(nodeId))
-                || (RightHandItem != null && RightHandItem.ContainsNode(nodeId)));
-        }
-
-        #endregion
 
         #region Method DoParseChecks
 
@@ -97,7 +48,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                 // that it needs brackets.
                 if (Perception.Common.StrChr.ContainsFlag(OperationFlags, OperationFlag.CannotBeJoined))
                 {
-                    ErrorInfos.SetError(ErrorStatus.Error, ErrorType.OperatorMustUseBrackets, OperationName);
+                    ErrorInfos.SetError(ErrorStatus.Error, ErrorType.SyntaxError, OperationName);
                     return false;
                 }
             }
@@ -114,70 +65,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
                                                 int index)
         {
             return true;
-        }
-
-        #endregion
-
-        #region Method ParseItemFromNode
-
-        /// <summary>
-        /// Gets the Parse item from node.
-        /// </summary>
-        /// <param name="nFormulaID">The node ID.</param>
-        /// <returns></returns>
-        internal virtual RTParseStackItem ParseItemFromNode(int nFormulaID)
-        {
-            RTParseStackItem parseStackItem;
-            if (LeftHandItem != null)
-            {
-                parseStackItem = LeftHandItem.ParseItemFromNode(nFormulaID);
-                if (parseStackItem != null)
-                {
-                    return parseStackItem;
-                }
-            }
-            if (RightHandItem != null)
-            {
-                parseStackItem = RightHandItem.ParseItemFromNode(nFormulaID);
-                if (parseStackItem != null)
-                {
-                    return parseStackItem;
-                }
-            }
-            return null;
-        }
-
-        #endregion
-
-        #region Method GetInputSourceInfo
-
-        /// <summary>
-        /// Gets source information on where the formula will read it's input data.
-        /// the node will read information from
-        /// </summary>
-        /// <param name="sourceTypeIn">Type of data source ie: internal formula data</param>
-        /// <param name="recorderIdIn">Recorder if "sourceTypeIn = RTFORMULADB_SOURCE_PHYSICAL"
-        /// or set to 0 if "sourceTypeIn is other value"</param>
-        /// <param name="channelIdIn">Input channel of formula to be calculated</param>
-        /// <param name="bitIdIn">Bit (for digital input) of formula to be calculated</param>
-        /// <param name="constVal">Constance value of node required by formula (set NaN if type is not Constance)</param>
-        /// <returns></returns>
-        public virtual CtrlRTFormulaDBResult GetInputSourceInfo(
-            out CtrlRTFormulaDBSourceType sourceTypeIn,
-            out Int32 recorderIdIn,
-            out Int32 channelIdIn,
-            out Int32 bitIdIn,
-            out double constVal)
-        {
-            CtrlRTFormulaDBResult nResult = CtrlRTFormulaDBResult.RTFORMULADB_OPERATION_FAILED;
-
-            sourceTypeIn = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_INVALID;
-            recorderIdIn = -1;
-            channelIdIn = -1;
-            bitIdIn = -1;
-            constVal = double.NaN;
-
-            return nResult;
         }
 
         #endregion
@@ -202,15 +89,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
 
         #region SourceEntry_SourceChanged()
 
-        protected void FireSourceChanged()
-        {
-            SourceChanged?.Invoke(this);
-        }
-
-        #endregion
-
-        #region SourceEntry_SourceChanged()
-
         /// <summary>
         /// Invokes the SourceChanged event.
         /// </summary>
@@ -231,11 +109,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         #region Events
 
         /// <summary>
-        /// The source sourceManaged for this row changed.
-        /// </summary>
-        public event SourceChangedDelegate SourceChanged;
-
-        /// <summary>
         /// The node values of the sourceManaged changed
         /// </summary>
         public event NodeChangedDelegate NodeChanged;
@@ -244,15 +117,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         /// Occurs when signal corelation changed.
         /// </summary>
         internal event CorelationFactorChangedDelegate CorelationFactorChanged;
-
-        #endregion
-
-        #region SourceName
-
-        /// <summary>
-        /// Sourcename containing formula/scalar.
-        /// </summary>
-        internal virtual string NodeName { get { return string.Empty; } }
 
         #endregion
 
@@ -273,12 +137,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         }
         
         /// <summary>
-        /// Gets units.
-        /// </summary>
-        /// <value>Units.</value>
-        internal virtual string Units { get { return string.Empty; } }
-
-        /// <summary>
         /// Gets the additional units of scalar.
         /// </summary>
         /// <value>Additional units.</value>
@@ -295,28 +153,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         /// </summary>
         /// <value>Map.</value>
         internal virtual Map Map { get { return null; } }
-
-        /// <summary>
-        /// Gets the primary color for the node.
-        /// </summary>
-        /// <value>The primary color.</value>
-        internal virtual Color PrimaryColor
-        {
-            get
-            {
-                Color clrRtn = Color.Empty;
-
-                // The colour comes from the left child when present, otherwise the right; other
-                // leaves yield Color.Empty.
-                IParseStackItem parseStackItem = (LeftHandItem ?? RightHandItem);
-                RTParseStackItem child = parseStackItem as RTParseStackItem;
-
-                if (child != null)
-                    return child.PrimaryColor;
-
-                return clrRtn;
-            }
-        }
 
         /// <summary>
         /// Gets the color of the node.
@@ -401,46 +237,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         #endregion
 
         #region IParseStackItem Members
-
-        #region Method Dispose
-
-        /// <summary>
-        /// IDisposable implementation
-        /// </summary>
-        public virtual void Dispose()
-        {
-            // Do not dispose twice or more.
-            if (m_bdisposed)
-                return;
-
-            // Remove hooking from dbData
-            SourceChanged = null;
-            // Event lists are cleared before children are disposed so no listener is called on a
-            // half-torn-down tree.
-            NodeChanged = null;
-            CorelationFactorChanged = null;
-
-            // Clean up
-            if (LeftHandItem != null)
-            {
-                LeftHandItem.Dispose();
-                LeftHandItem = null;
-            }
-
-
-            if (RightHandItem != null)
-            {
-                RightHandItem.Dispose();
-                RightHandItem = null;
-            }
-
-            FormulaChannel = null;
-            MainFrame      = null;
-
-            m_bdisposed = true;
-        }
-
-        #endregion
 
         #region Method DoErrorCheck
 
@@ -618,7 +414,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         /// <summary>
         /// Left-hand item in stackItem.
         /// </summary>
-        public IParseStackItem LeftHandItem { get; private set; }
+        public RTParseStackItem LeftHandItem { get; private set; }
 
         #endregion
 
@@ -627,15 +423,9 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         /// <summary>
         /// Right-hand item in stackItem.
         /// </summary>
-        public IParseStackItem RightHandItem { get; private set; }
+        public RTParseStackItem RightHandItem { get; private set; }
 
         #endregion
-
-        public IRTFormulaDBWrapper MainFrame { get; private set; }
-
-        public RTFormulaChannel FormulaChannel { get; private set; }
-
-        public int FormulaID { get { return FormulaChannel.FormulaID; } }
 
         #endregion
 
@@ -654,42 +444,6 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         /// </summary>
         /// <value>The identifier.</value>
         protected MapDirect Identifier { get; set; }
-
-        protected int NodeId
-        {
-            // Node ids pack the mapping target into the upper part: ID 10, MapIndex 2, MappedTo 1
-            // gives 12 + 65536 = 65548.
-            get { return Identifier.ID + Identifier.MapIndex + 65536 * (int)Identifier.MappedTo; }
-        }
-
-        /// <summary>
-        /// Converts a IRTFSourceManaged type into valid CtrlRTFormulaDBSourceType.
-        /// </summary>
-        /// <param name="sourceType">Type of the source type.</param>
-        /// <returns>IRTFSourceManaged type converted</returns>
-        internal static CtrlRTFormulaDBSourceType ConvertSourceTypeTypeToSourceType(RTFSourceType sourceType)
-        {
-            // Unmapped source types become RTFORMULADB_SOURCE_INVALID, which deploys nothing.
-            CtrlRTFormulaDBSourceType rtFormulaDBSourceType = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_INVALID;
-
-            switch (sourceType)
-            {
-                case RTFSourceType.InstrumentChannel:
-                    rtFormulaDBSourceType = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_PHYSICAL;
-                    break;
-
-                case RTFSourceType.Formula:
-                    rtFormulaDBSourceType = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_ANALOG;
-                    break;
-
-                case RTFSourceType.Constant:
-                    rtFormulaDBSourceType = CtrlRTFormulaDBSourceType.RTFORMULADB_SOURCE_CONSTANT;
-                    break;
-            }
-
-
-            return rtFormulaDBSourceType;
-        }
 
         /// <summary>
         /// Converts a CtrlRTFormulaDBSourceType into valid IRTFSourceManaged type.

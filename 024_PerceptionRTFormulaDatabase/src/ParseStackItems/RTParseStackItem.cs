@@ -12,7 +12,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
     /// Base item for every node on the parse stack. Plain items cannot be sent to the mainframe;
     /// subclasses that map to a calculation node override deployment and lookup.
     /// </summary>
-    public class RTParseStackItem : RTFDBChannelBase, IParseStackItem
+    public partial class RTParseStackItem : RTFDBChannelBase, IParseStackItem
     {
         private ErrorInfos m_ErrorInfos;
         public RTParseStackItem(IRTFormulaDBWrapper mf, IRTFSourcesManaged sources, RTFormulaChannel channel, IRTFunctionInfo functionInfo)

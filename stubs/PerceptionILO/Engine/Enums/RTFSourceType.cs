@@ -8,6 +8,7 @@ namespace Perception.ILO.Engine
     {
         SOURCE_TYPE_UNKNOWN = 0,
         InstrumentChannel = 1,
-        Formula = 2
+        Formula = 2,
+        Constant = 4
     }
 }
