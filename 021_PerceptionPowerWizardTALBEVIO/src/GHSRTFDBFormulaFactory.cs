@@ -104,52 +104,52 @@ namespace Perception.PowerWizard.TALBEVIO
         private Dictionary<PWFormulas, Type> _supportedOperations = new Dictionary<PWFormulas, Type>()
                         {
                               //PowerWorX inegration                              
-                              { PWFormulas.RTFDBPi, typeof(RTFDBPi) },
+                              { PWFormulas.PI, typeof(RTFDBPi) },
 
                               // Integrated MotorAnalysis valueset and channel set
-                              { PWFormulas.RTFDBComment, typeof(RTFDBComment) },
-                              { PWFormulas.RTFDBStartRegionTag, typeof(RTFDBRegionStart) },
-                              { PWFormulas.RTFDBEndRegionTag, typeof(RTFDBRegionEnd) },
+                              { PWFormulas.Comment, typeof(RTFDBComment) },
+                              { PWFormulas.RegionStart, typeof(RTFDBRegionStart) },
+                              { PWFormulas.RegionEnd, typeof(RTFDBRegionEnd) },
 
                               // PowerWizard Config database
-                              { PWFormulas.RTFDBAddValue, typeof(RTFDBAdd) },
-                              { PWFormulas.RTFDBMultiplyValue, typeof(RTFDBMultiply) },
-                              { PWFormulas.RTFDBSubtractValue, typeof(RTFDBSubtract) },
-                              { PWFormulas.RTFDBDivideValue, typeof(RTFDBDivide) },
-                              { PWFormulas.RTFDBSqrtValue, typeof(RTFDBSqrt) },
-                              { PWFormulas.RTFDBCosine, typeof(RTFDBCosine) },
-                              { PWFormulas.RTFDBRadiansToDegrees, typeof(RTFDBRadiansToDegrees) },
+                              { PWFormulas.Add, typeof(RTFDBAdd) },
+                              { PWFormulas.Multiply, typeof(RTFDBMultiply) },
+                              { PWFormulas.Subtract, typeof(RTFDBSubtract) },
+                              { PWFormulas.Divide, typeof(RTFDBDivide) },
+                              { PWFormulas.Sqrt, typeof(RTFDBSqrt) },
+                              { PWFormulas.Cosine, typeof(RTFDBCosine) },
+                              { PWFormulas.RadiansToDegrees, typeof(RTFDBRadiansToDegrees) },
 
-                              { PWFormulas.RTFDBAlias, typeof(RTFDBAlias) },
+                              { PWFormulas.Alias, typeof(RTFDBAlias) },
 
                               // Orion cycle analysis
-                              { PWFormulas.RTFDBRPM, typeof(RTFDBCycleRPM) },
-                              { PWFormulas.RTFDBRMSR1Phase, typeof(RTFDBCycleRMS) },
-                              { PWFormulas.RTFDBMean1Phase, typeof(RTFDBCycleMean) },
-                              { PWFormulas.RTFDBFrequency, typeof(RTFDBCycleFrequency) },
-                              { PWFormulas.RTFDBFundamentalPhaseAngle, typeof(RTFDBCycleFundamentalPhase) },
-                              { PWFormulas.RTFDBRMSFundamental, typeof(RTFDBCycleFundamentalRMS) },
-                              { PWFormulas.RTFDBHarmonicsIEC, typeof(RTFDBCycleHarmonicsIEC61000) },
-                              { PWFormulas.RTFDBComputePower1Phase, typeof(RTFDBPower1Phase) },
-                              { PWFormulas.RTFDBComputeCycleEvent, typeof(RTFDBCycleEvent) },
-                              { PWFormulas.RTFDBComputeCycleDetector, typeof(RTFDBCycleDetector) },
-                              { PWFormulas.RTFDBComputeCycleInterval, typeof(RTFDBCycleInterval) },
+                              { PWFormulas.CycleRPM, typeof(RTFDBCycleRPM) },
+                              { PWFormulas.CycleRMS, typeof(RTFDBCycleRMS) },
+                              { PWFormulas.CycleMean, typeof(RTFDBCycleMean) },
+                              { PWFormulas.CycleFrequency, typeof(RTFDBCycleFrequency) },
+                              { PWFormulas.CycleFundamentalPhase, typeof(RTFDBCycleFundamentalPhase) },
+                              { PWFormulas.CycleFundamentalRMS, typeof(RTFDBCycleFundamentalRMS) },
+                              { PWFormulas.CycleHarmonicsIEC61000, typeof(RTFDBCycleHarmonicsIEC61000) },
+                              { PWFormulas.Power1Phase, typeof(RTFDBPower1Phase) },
+                              { PWFormulas.CycleEvent, typeof(RTFDBCycleEvent) },
+                              { PWFormulas.CycleDetector, typeof(RTFDBCycleDetector) },
+                              { PWFormulas.CycleInterval, typeof(RTFDBCycleInterval) },
 
   							  // Generic calculations
-                              { PWFormulas.RTFDBHWFilter, typeof(RTFDBHWFilter) },
-                              { PWFormulas.RTFDBSpaceVector, typeof(RTFDBSpaceVectorTransformation) },
-                              { PWFormulas.RTFDBUnaryMinus, typeof(RTFDBUnaryMinus) },
-                              { PWFormulas.RTFDBAsyncBool, typeof(RTFDBAsyncBool) },
-                              { PWFormulas.RTFDBStartStopTriggerOnBooleanChange, typeof(RTFDBStartStopTriggerOnBooleanChange) },
-                              { PWFormulas.RTFDBTimedMean, typeof(RTFDBTimedMean) },
-                              { PWFormulas.RTFDBTimedStdDev, typeof(RTFDBTimedStdDev) },
-                              { PWFormulas.RTFDBNumSamplesMean, typeof(RTFDBNumSamplesMean) },
-                              { PWFormulas.RTFDBNumSamplesStdDev, typeof(RTFDBNumSamplesStdDev) },
+                              { PWFormulas.HWFilter, typeof(RTFDBHWFilter) },
+                              { PWFormulas.SpaceVectorTransformation, typeof(RTFDBSpaceVectorTransformation) },
+                              { PWFormulas.UnaryMinus, typeof(RTFDBUnaryMinus) },
+                              { PWFormulas.AsyncBool, typeof(RTFDBAsyncBool) },
+                              { PWFormulas.StartStopTriggerOnBooleanChange, typeof(RTFDBStartStopTriggerOnBooleanChange) },
+                              { PWFormulas.TimedMean, typeof(RTFDBTimedMean) },
+                              { PWFormulas.TimedStdDev, typeof(RTFDBTimedStdDev) },
+                              { PWFormulas.NumSamplesMean, typeof(RTFDBNumSamplesMean) },
+                              { PWFormulas.NumSamplesStdDev, typeof(RTFDBNumSamplesStdDev) },
 
                               // Efficiency calculactions
-                              { PWFormulas.RTFDBEfficiencyMode, typeof(RTFDBEfficiencyMode) },
-                              { PWFormulas.RTFDBEfficiencyValue, typeof(RTFDBEfficiencyValue) },
-                              { PWFormulas.RTFDBPowerLoss, typeof(RTFDBPowerLoss) }
+                              { PWFormulas.EfficiencyMode, typeof(RTFDBEfficiencyMode) },
+                              { PWFormulas.EfficiencyValue, typeof(RTFDBEfficiencyValue) },
+                              { PWFormulas.PowerLoss, typeof(RTFDBPowerLoss) }
                         };
 
         // The objects, allowing to synchronize around the main engine formula database

@@ -34,7 +34,7 @@ namespace Perception.PowerWizard.TALBEVIO
             _dataAdded?.Invoke(this, startTime, endTime);
         }
 
-        event DataAddedEventHandler IPWDataNotifier.DataAdded
+        event Interfaces.DataAddedEventHandler IPWDataNotifier.DataAdded
         {
             add
             {
@@ -100,9 +100,9 @@ namespace Perception.PowerWizard.TALBEVIO
         {
             get
             {
-                PWSignalType signalType = this.SignalType;
+                CtrlRTFormulaDBResultType? resultType = Formula?.ResultType;
 
-                return (signalType != PWSignalType.XStringData && signalType != PWSignalType.StringData);
+                return (resultType != CtrlRTFormulaDBResultType.XValueString && resultType != CtrlRTFormulaDBResultType.String);
             }
         }
 
@@ -317,20 +317,14 @@ namespace Perception.PowerWizard.TALBEVIO
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_InstantaneousBooleanValue:
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_BooleanTimeOut:
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_IntegrableBooleanValue: case CtrlRTFormulaDBResultType.RTFormulaDBResultType_ConstantLogicScalar:
-                    return PWDataType.Boolean;
+                    return PWDataType.Calculated_sync;
 
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_InstantaneousFloatingPointValue: case CtrlRTFormulaDBResultType.RTFormulaDBResultType_ConstantFloatingPointScalar:
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_AccumulatedFloatingPointValue:
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_IntegrableFloatingPointValue:
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_DifferentiableFloatingPointValue:
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_MaximumFloatingPointValue: case CtrlRTFormulaDBResultType.RTFormulaDBResultType_MinimumFloatingPointValue:
-                    return PWDataType.Double;
-
-                case CtrlRTFormulaDBResultType.String:
-                    return PWDataType.String;
-
-                case CtrlRTFormulaDBResultType.XValueString:
-                    return PWDataType.Xstring;
+                    return PWDataType.Calculated_async;
 
                 case CtrlRTFormulaDBResultType.RTFormulaDBResultType_Unknown:
                 default:
@@ -434,7 +428,7 @@ namespace Perception.PowerWizard.TALBEVIO
             get
             {
                 var f = this.Formula;
-                return f != null ? f.UpperValue : Double.MinValue;
+                return f != null ? f.LowerValue : Double.MinValue;
             }
         }
 
@@ -443,7 +437,7 @@ namespace Perception.PowerWizard.TALBEVIO
             get 
             {
                 var f = this.Formula;
-                return f != null ? f.LowerValue : Double.MaxValue;
+                return f != null ? f.UpperValue : Double.MaxValue;
             }
         }
 
@@ -563,12 +557,12 @@ namespace Perception.PowerWizard.TALBEVIO
         #region IPWCycleTimeProvider
 
         /// <summary>
-        /// Only for Double results. Scans the sample times from newest back to find the latest one
+        /// Only for floating-point results. Scans the sample times from newest back to find the latest one
         /// not after end, then uses the sample before it as start.
         /// </summary>
         void IPWCycleTimeProvider.GetLastCycleTime(ref double start, ref double end)
         {
-            if (_cachedDataType == PWDataType.Double)
+            if (_cachedDataType == PWDataType.Calculated_async)
             {
                 AsyncDataSegment seg = _subscription?.DataWithTimes(new Section(start, end));
                 if (seg != null)
@@ -612,7 +606,7 @@ namespace Perception.PowerWizard.TALBEVIO
 
         private DataProviderProperties _properties;
 
-        private DataAddedEventHandler _dataAdded;
+        private Interfaces.DataAddedEventHandler _dataAdded;
         #endregion
     }
 }

@@ -1,12 +1,10 @@
 using Perception.Common;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
-using Perception.DataDisplay;
 using Perception.FormulaDatabase;
 using Perception.ILO;
 using Perception.ILO.Engine;
 using Perception.PowerWizard.Interfaces;
-using Perception.Sheets.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using Perception.Core.Property;
 using Perception.Interfaces.InfoComment;
 using Perception.PowerWizard.Interfaces;
 using Perception.Sheets;
-using Perception.Sheets.Interfaces;
 using System;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -185,6 +184,8 @@ namespace Perception.PowerWizard.TALBEVIO
 
     private void CommentDataSource_OriginalTextChanged(object sender, EventArgs e)
     {
+      // A change made on the info sheet becomes the comment the wizard reads.
+      _comment = _commentDataSource?.OriginalText ?? _comment;
       NotifyPropertyChanged("Comment");
     }
 

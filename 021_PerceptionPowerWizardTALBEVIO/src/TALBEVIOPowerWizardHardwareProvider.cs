@@ -47,17 +47,17 @@ namespace Perception.PowerWizard.TALBEVIO
 			_groupObserver = new TALBEVIOGroupObserver(this);
 			_publicAdditionalDataProviders = new ReadOnlyObservableCollection<IPWDataProvider>(_additionalDataProviders);
 
-			if (_mainframes != null) _mainframes.PropertyChanged += OnMainframesPropertyChanged;
+			if (_mainframes != null) _mainframes.HookPropertyChanged(OnMainframesPropertyChanged);
 
 			// Fills the collections once at construction, before any change event arrives; the
 			// null sender is never read by the handler.
 			OnMainframesPropertyChanged(null, new PropertyChangedEventArgs("Channels"));
 			OnMainframesPropertyChanged(null, new PropertyChangedEventArgs("AdditionalDataProviders"));
 
-			if (_groupObserver != null) _groupObserver.PropertyChanged += OnGroupObserverPropertyChanged;
-			if (_acquisitionStateObserver != null) _acquisitionStateObserver.PropertyChanged += OnTALBEVIOAcquisitionStateObserverPropertyChanged;
+			if (_groupObserver != null) _groupObserver.HookPropertyChanged(OnGroupObserverPropertyChanged);
+			if (_acquisitionStateObserver != null) _acquisitionStateObserver.HookPropertyChanged(OnTALBEVIOAcquisitionStateObserverPropertyChanged);
 
-			if (_realtimeFDB != null) _realtimeFDB.PropertyChanged += OnFormulasPropertyChanged;
+			if (_realtimeFDB != null) _realtimeFDB.HookPropertyChanged(OnFormulasPropertyChanged);
 		}
 
 		/// <summary>
@@ -293,10 +293,10 @@ namespace Perception.PowerWizard.TALBEVIO
 		{
 			if (disposing)
 			{
-				if (_mainframes != null) _mainframes.PropertyChanged -= OnMainframesPropertyChanged;
-				if (_groupObserver != null) _groupObserver.PropertyChanged -= OnGroupObserverPropertyChanged;
-				if (_acquisitionStateObserver != null) _acquisitionStateObserver.PropertyChanged -= OnTALBEVIOAcquisitionStateObserverPropertyChanged;
-				if (_realtimeFDB != null) _realtimeFDB.PropertyChanged -= OnFormulasPropertyChanged;
+				if (_mainframes != null) _mainframes.UnhookPropertyChanged(OnMainframesPropertyChanged);
+				if (_groupObserver != null) _groupObserver.UnhookPropertyChanged(OnGroupObserverPropertyChanged);
+				if (_acquisitionStateObserver != null) _acquisitionStateObserver.UnhookPropertyChanged(OnTALBEVIOAcquisitionStateObserverPropertyChanged);
+				if (_realtimeFDB != null) _realtimeFDB.UnhookPropertyChanged(OnFormulasPropertyChanged);
 
 				_mainframes?.Dispose(); _mainframes = null;
 				_groupObserver?.Dispose(); _groupObserver = null;

@@ -553,7 +553,7 @@ namespace Perception.PowerWizard.TALBEVIO
             int i;
             for (i = startIndex; i <= endIndex; i++) 
             {
-                var formula = formulas[i];
+                var formula = formulas[i - 1];
                 // Find region begin
                 if (formula != null)
                 {
@@ -575,7 +575,7 @@ namespace Perception.PowerWizard.TALBEVIO
                 match = "#endregion " + deployregion;
                 for (; i <= endIndex; i++)
                 {
-                    var formula = formulas[i];
+                    var formula = formulas[i - 1];
                     // Find region end
                     if (formula != null)
                     {
@@ -685,7 +685,7 @@ namespace Perception.PowerWizard.TALBEVIO
                 if (lastFormula > 0)
                 {
                     lastFormula++;
-                    for(int i = lastFormula; i < formulaDB.Count; i++)
+                    for(int i = lastFormula; i <= formulaDB.Count; i++)
                     {
                         var formula = formulaDB[i];
                         RenameVariablesInUserFormula(formula, regionsToRename);

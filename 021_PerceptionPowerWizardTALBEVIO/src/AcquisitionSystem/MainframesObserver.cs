@@ -69,7 +69,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             {
                 case nameof(TALBEVIOAcquisitionStateObserver.AcquisitionState):
                     // Deferred connections are handled only once acquisition is fully off.
-                    if (_acquisitionStateObserver?.AcquisitionState != CtrlAcquisitionState.ctrlAcquisitionStateOff)
+                    if (_acquisitionStateObserver?.AcquisitionState != PWAcquisitionState.Idle)
                         return;
 
                     if (_performMainframeConnectedWhenIdle)

@@ -10,8 +10,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 {
     /// <summary>
     /// Capability updater for real-time formulas: registered formulas are blocked except for
-    /// activity, offsets, ports, group, average and fluctuation settings, and the result type of an
-    /// event formula.
+    /// their field-bus publishing and protocol settings, and the result type of an event formula.
     /// </summary>
     internal class RTFormulaCapabilityRestrictor : ICapabilitiesUpdater<RTFormulaCapabilities>, IDisposable
     {
@@ -192,7 +191,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             switch (SettingItem)
             {
                 //Allow the result type to be changed while in restricted mode, as long as the formula has an event result
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_RESULTTYPE://5
+                case RTFormulaCapabilities.RTFormulaCapabilities_FormulaResultType:
                     // Result type stays editable only while it is event; any other result type is
                     // blocked like the rest.
                     if (fm.ResultType == CtrlRTFormulaDBResultType.RTFormulaDBResultType_InstantaneousBooleanValue)
@@ -200,25 +199,20 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                         return;
                     }
                     break;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_ISACTIVE://3
+                // Publishing the formula's data to the field buses and its protocol settings stay
+                // free: they are the settings a redeployment keeps.
+                case RTFormulaCapabilities.RTFormulaCapabilities_PublishToEtherCAT:
+                case RTFormulaCapabilities.RTFormulaCapabilities_PublishToCANBus:
+                case RTFormulaCapabilities.RTFormulaCapabilities_PublishToGENDAQAPI:
+                case RTFormulaCapabilities.RTFormulaCapabilities_PublishToXCPonEthernet:
                     return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_ALLOWEXTERNALDATAUSE://8
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_STARTOFFSET://11
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_ENDOFFSET://13
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_EXCITATIONPORT://14
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_EXTERNALDATAPROTOCOL://17
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_GROUPA://21
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_GROUPB://22
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_AVERAGE://19
-                    return;
-                case RTFormulaCapabilities.RT_FA_CAPABILITIES_FLUCTUATION://20
+                case RTFormulaCapabilities.RTFormulaCapabilities_EtherCATOneBasedObjectID:
+                case RTFormulaCapabilities.RTFormulaCapabilities_CANBusID:
+                case RTFormulaCapabilities.RTFormulaCapabilities_CANMessageID:
+                case RTFormulaCapabilities.RTFormulaCapabilities_CANMessageStartBit:
+                case RTFormulaCapabilities.RTFormulaCapabilities_CANMessageNrOfBits:
+                case RTFormulaCapabilities.RTFormulaCapabilities_CANMessageSignalName:
+                case RTFormulaCapabilities.RTFormulaCapabilities_FieldBusName:
                     return;
                 default:
                     break;

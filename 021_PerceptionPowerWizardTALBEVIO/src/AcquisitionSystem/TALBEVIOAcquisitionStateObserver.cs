@@ -5,7 +5,6 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
     using Perception.EngineCommon;
     using Perception.ILO.Engine;
     using Perception.ILO.Engine.Interfaces;
-    using Perception.Interops;
     using Perception.PowerWizard.Interfaces;
     using System;
     using System.ComponentModel;
@@ -117,7 +116,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             switch (acquisitionState)
             {
                 case CtrlAcquisitionState.Idle:
-                    newState = PWAcquisitionState.NotAcquiring;
+                    newState = PWAcquisitionState.Idle;
                     break;
 
                 case CtrlAcquisitionState.Starting:
@@ -128,9 +127,9 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                     // A running acquisition counts as recording only while storage is active;
                     // otherwise it is a preview.
                     if (storageActive)
-                        newState = PWAcquisitionState.RecordingRun;
+                        newState = PWAcquisitionState.Record;
                     else
-                        newState = PWAcquisitionState.PreviewRun;
+                        newState = PWAcquisitionState.Preview;
                     break;
 
                 default:
@@ -232,16 +231,16 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 
                 switch (value)
                 {
-                    case PWAcquisitionState.NotAcquiring:
+                    case PWAcquisitionState.Idle:
                         StopRecording();
                         break;
 
-                    case PWAcquisitionState.RecordingRun:
-                        // Asking for RecordingRun sends Pause to the hardware, not Run.
+                    case PWAcquisitionState.Record:
+                        // Asking for Record sends Pause to the hardware, not Run.
                         PauseRecording();
                         break;
 
-                    case PWAcquisitionState.PreviewRun:
+                    case PWAcquisitionState.Preview:
                         PreviewRecording();
                         break;
 

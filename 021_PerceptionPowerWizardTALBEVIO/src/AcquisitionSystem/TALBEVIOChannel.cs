@@ -89,11 +89,11 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                 if (sensor == null || sensor.Status.HasFlag(SensorStatus.Deleted))
                     continue;
                 // UniqueSensor marks a linearized sensor: it is kept only when the requirement has
-                // the Linearized flag, and a non-unique one only when it has Nonlinearized. A
+                // the Unique flag, and a non-unique one only when it has Standard. A
                 // requirement with neither flag yields no sensors.
-                if (!sensorRequirement.HasFlag(PWSensorRequirementType.Linearized) && sensor.UniqueSensor)
+                if (!sensorRequirement.HasFlag(PWSensorRequirementType.Unique) && sensor.UniqueSensor)
                     continue;
-                if (!sensorRequirement.HasFlag(PWSensorRequirementType.Nonlinearized) && !sensor.UniqueSensor)
+                if (!sensorRequirement.HasFlag(PWSensorRequirementType.Standard) && !sensor.UniqueSensor)
                     continue;
                 // With the setting on, sensors found only in read-only databases are skipped and
                 // the search goes on to the next database.
@@ -212,14 +212,14 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                         voltageSensor.VoltageSensorSubType == VoltageSensor.VoltageSensorType.LoadCellVoltage);
                 // Torque fitness rests only on the Custom setting holding a units string ending in
                 // "nm", case-insensitive, e.g. "Nm" or "kNm".
-                case PWChannelType.Torque:
+                case PWChannelType.AnalogTorque:
                     object unitsSetting = null;
                     voltageSensor.GetSetting(SensorSettingType.Custom, ref unitsSetting);
                     string units = String.Empty;
                     if (unitsSetting is String)
                         units = (String)unitsSetting;
                     return !String.IsNullOrEmpty(units) && units.ToLower().EndsWith("nm");
-                case PWChannelType.Speed:
+                case PWChannelType.AnalogSpeed:
                     // Any voltage sensor fits an analog speed channel.
                     return true;
                 default:
@@ -342,7 +342,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         string IPWAnalogSpeedChannel.Sensor { get => Sensor; set => Sensor = value; }
         IReadOnlyList<Tuple<string, string>> IPWAnalogSpeedChannel.GetAvailableSensors(PWSensorRequirementType sensorRequirement)
         {
-            return GetAvailableSensors(PWChannelType.Speed, sensorRequirement);
+            return GetAvailableSensors(PWChannelType.AnalogSpeed, sensorRequirement);
         }
 
         bool IPWAnalogSpeedChannel.InvertSpeed
@@ -374,7 +374,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         string IPWAnalogTorqueChannel.Sensor { get => Sensor; set => Sensor = value; }
         IReadOnlyList<Tuple<string, string>> IPWAnalogTorqueChannel.GetAvailableSensors(PWSensorRequirementType sensorRequirement)
         {
-            return GetAvailableSensors(PWChannelType.Torque, sensorRequirement);
+            return GetAvailableSensors(PWChannelType.AnalogTorque, sensorRequirement);
         }
 
         bool IPWAnalogTorqueChannel.InvertTorque

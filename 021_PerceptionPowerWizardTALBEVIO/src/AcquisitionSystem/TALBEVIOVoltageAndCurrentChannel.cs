@@ -123,7 +123,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         string IPWAnalogSpeedChannel.Sensor { get { return Sensor; } set { Sensor = value; } }
         IReadOnlyList<Tuple<string, string>> IPWAnalogSpeedChannel.GetAvailableSensors(PWSensorRequirementType sensorRequirement)
         {
-            return GetAvailableSensors(PWChannelType.Speed, sensorRequirement);
+            return GetAvailableSensors(PWChannelType.AnalogSpeed, sensorRequirement);
         }
        
         bool IPWAnalogSpeedChannel.InvertSpeed
@@ -161,7 +161,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         string IPWAnalogTorqueChannel.Sensor { get { return Sensor; } set { Sensor = value; } }
         IReadOnlyList<Tuple<string, string>> IPWAnalogTorqueChannel.GetAvailableSensors(PWSensorRequirementType sensorRequirement)
         {
-            return GetAvailableSensors(PWChannelType.Torque, sensorRequirement);
+            return GetAvailableSensors(PWChannelType.AnalogTorque, sensorRequirement);
         }
 
         bool IPWAnalogTorqueChannel.InvertTorque

@@ -95,7 +95,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             get 
             {
                 if (TemperatureMode) 
-                    return PWDataType.Temperature;
+                    return PWDataType.Raw;
                 return PWDataType.Unknown;
             }
         }
@@ -103,8 +103,8 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         {
             get 
             { 
-                if (TemperatureMode) return PWSignalType.SignalTempStrainV;
-                return PWSignalType.SignalNormal;
+                if (TemperatureMode) return PWSignalType.Temperature;
+                return PWSignalType.Unknown;
             }
         }
 
@@ -122,7 +122,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             {
                 // With no underlying channel, red is the fallback colour.
                 if (_channel == null) return Color.Red;
-                return ColorTranslator.FromOle((int)_channel.PrimaryColor);
+                return ColorTranslator.FromOle((int)PrimaryColor);
             }
         }
 
@@ -141,7 +141,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                 // Without a channel the range falls back to 10 to -10, which is reversed (from
                 // above to).
                 if (_channel == null) return 10.0;
-                return _channel.RangeFrom;
+                return RangeFrom;
             }
         }
         double IPWDataProvider.DisplayTo
@@ -149,7 +149,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
             get
             {
                 if (_channel == null) return -10.0;
-                return _channel.RangeTo;
+                return RangeTo;
             }
         }
 
@@ -211,7 +211,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 
         PWSlicerRelevanceType IPWDataProvider.SlicerRelevance
         {
-            get { return PWSlicerRelevanceType.Slices2; }
+            get { return PWSlicerRelevanceType.Low; }
         }
 
         string IPWDataProvider.NumberFormatting { get; set; }
@@ -220,13 +220,13 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 
         #region IPWDataNotifier
 
-        private DataAddedEventHandler _dataAdded;
+        private Interfaces.DataAddedEventHandler _dataAdded;
         protected void NotifyDataAdded(double startTime, double endTime)
         {
             _dataAdded?.Invoke(this, startTime, endTime);
         }
 
-        event DataAddedEventHandler IPWDataNotifier.DataAdded
+        event Interfaces.DataAddedEventHandler IPWDataNotifier.DataAdded
         {
             add { _dataAdded += value; }
             remove { _dataAdded -= value; }
