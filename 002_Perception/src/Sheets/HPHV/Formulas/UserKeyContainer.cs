@@ -239,8 +239,8 @@ namespace Perception.Sheets.HPHV.Formulas
         private bool LoadFromXMLString(string strXMLUserKeyText, out string errorMsg)
         {
             errorMsg = string.Empty;
-            // The stream holds UTF-16 bytes, so the loader must read it in that encoding.
-            Byte[] xmlBytes = System.Text.Encoding.Unicode.GetBytes(strXMLUserKeyText);
+            // The text is encoded as UTF-8, the encoding its XML declaration names (SaveToXmlString).
+            Byte[] xmlBytes = System.Text.Encoding.UTF8.GetBytes(strXMLUserKeyText);
             Stream xmlStream = null;
             try
             {
