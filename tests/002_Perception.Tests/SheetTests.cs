@@ -7,6 +7,7 @@ using Moq;
 using Perception.Common;
 using Perception.Common.EventArgs;
 using Perception.FormulaDatabase;
+using Perception.PluginManager;
 using Xunit;
 
 namespace Perception.Sheets.HPHV.Formulas.Tests
@@ -28,15 +29,27 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
         }
 
         [Fact]
-        public void Initialize_WithoutTheLicenceOptions_FailsAndRegistersNothing()
+        public void FoundInTheSheetsFolder_ButWithoutTheLicenceOptionsItFailsAndRegistersNothing()
         {
-            var host = new Host();
-            var sheet = (SheetControl)Activator.CreateInstance(typeof(SheetControl));
+            // The program's sheet plug-ins: the Sheets folder, signed assemblies only while option 256 is refused.
+            string folder = Path.Combine(Path.GetTempPath(), "hphv-sheets-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(typeof(SheetControl).Assembly.Location, Path.Combine(folder, Path.GetFileName(typeof(SheetControl).Assembly.Location)));
+            var plugins = new PluginManager<ISheet>(folder) { UseAppDomain = false, PublicKeyCheckNeeded = data => !SecurityKeyHelper.Instance.OptionAllowed(256) };
+            plugins.AddStandardExclusions();
+            plugins.Start();
+            string type = plugins.Types.Single();
+            Assert.True(PluginManager<ISheet>.CheckAssemblySignature(Path.Combine(folder, "Perception.Sheets.HPHV.Formulas.dll")));
+            Directory.Delete(folder, true);
+            object information;
+            new SheetControlInfoRetriever().GetInformation(InformationItem.LicenseKeyOption, out information);
+            Assert.Equal(new List<long> { 8 | 512 | 2048 }, information);
 
+            var host = new Host();
+            var sheet = (ISheet)Activator.CreateInstance(Type.GetType(type));
             Assert.Equal(InitializeState.InitializationFailed, sheet.Initialize(host.Program.Object));
             Assert.Equal(InitializeState.InitializationFailed, sheet.InitializeState);
             Assert.Empty(host.Components);
-            Assert.Null(sheet.GetType().GetCustomAttributes(typeof(SheetInformationProviderAttribute), false).Length == 1 ? null : "no provider");
         }
 
         [Fact]
