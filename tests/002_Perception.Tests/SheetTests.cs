@@ -181,6 +181,12 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
             Assert.Single(shown);
             Assert.Contains(FormulaDB.Instance.Formulas, f => f.Name == "I1" && f.Expression == "SimGEN3i.Card_2.I1");
             Assert.Equal(HPHV_SwitchingSequence.OC, page.hPHVSetup.HPHVSwitchGearOCO.SwitchingSequence);
+            HPHV_OperationForm operation = Host.Field<HPHV_OperationForm>(page, "hphV_ControlForm1");
+            TimeView.DPage display = Host.Field<Perception.CSI.Support.PerceptionDisplay>(operation, "HPHV_Display").pDisplay.TimeDisplay.CtlLayout.Pages[1];
+            Assert.Equal("SimGEN3i.Card_2.I1", display.Panes[1].Traces[1].TraceProp.DataSourceName);
+            Assert.Equal("Opening time O1", Host.Field<HPHV_Table>(operation, "hphV_Table1").table1.UserTable.Columns[1].Cells[2].OriginalText);
+            Assert.Equal(4, Host.Field<UserKeyContainer>(Host.Field<HPHVTabbedUserkeyContainer>(
+                Host.Field<MainMenu>(operation, "mainMenu1"), "hphvTabbedUserkeyContainer1"), "userKeyContainer1").NumberOfUserKeys());
             Assert.Equal(page.hPHVSetup.ToString(), Properties.Settings.Default.HPHV_Setup);
             SheetCollection.DefaultSettings.Clear();
         }
