@@ -7,8 +7,8 @@ namespace Perception.PowerWizard.TALBEVIO
     /// <summary>
     /// Base of every operation of the real-time formula database: its inputs, its name and group,
     /// units, colour, storage and scaling, and its expression as a real-time formula line. An
-    /// operation used as the input of another is named there by its formula name, or, when it has
-    /// none, given as its own expression in brackets.
+    /// operation used as the input of another is named there by the name of its formula line, or,
+    /// when it has none, given as its own expression in brackets.
     /// </summary>
     internal abstract class RTFDBItem : PropertyChanged, IPWFormulaOperation, IPWFormulaInput
     {
@@ -39,6 +39,11 @@ namespace Perception.PowerWizard.TALBEVIO
             IPWFormulaOperation operation = input as IPWFormulaOperation;
             if (operation != null)
             {
+                // A deployed operation is named as its formula line is, which may have made the
+                // name valid for the table.
+                string deployedName = (operation as RTFDBDataProviderItem)?.Formula?.Name;
+                if (!string.IsNullOrEmpty(deployedName))
+                    return deployedName;
                 if (!string.IsNullOrEmpty(operation.Name))
                     return operation.Name;
                 return "( " + input.RealTimeExpression + " )";

@@ -211,9 +211,9 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         }
         private void OnMainframeDisconnected(object sender, CtrlMainFrame MainFrame)
         {
-            // Notifications are raised only while a deferred update is running; otherwise they are
-            // not raised here.
-            OnMainframeDisconnected(MainFrame, UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.None);
+            // The channels of a mainframe that is gone leave the wizard at once, as a connected
+            // mainframe's channels join it.
+            OnMainframeDisconnected(MainFrame, true);
         }
 
         private bool OnMainframeDisconnected(CtrlMainFrame MainFrame, bool fireEventAllowed)
