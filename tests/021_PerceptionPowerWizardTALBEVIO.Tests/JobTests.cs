@@ -189,6 +189,8 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             db.DeployRegion("Live", new[] { (IPWFormulaOperation)p });
             Helpers.EndDefer(db, E.Table);
             var data = (IPWDataProvider)p;
+            // The stored formulas of the mainframe's table are also offered as real-time formula data.
+            Assert.Contains(((IPWAdditionalDataProvider)provider).AdditionalDataProviders, d => d.Name == "Live_P" && d.SignalType == PWSignalType.RTFDB);
             E.Table["Live_P"].LowerValue = -1000;
             E.Table["Live_P"].UpperValue = 5000;
             Assert.Equal(-1000, data.DisplayFrom);
