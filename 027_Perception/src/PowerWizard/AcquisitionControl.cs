@@ -3,12 +3,10 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using Perception.Common;
-using Perception.Common.UserSecurity;
 using Perception.ILO.Engine;
 using Perception.EngineCommon;
 using Perception.Common.ExtensionMethods;
 using Perception.Controls;
-using Perception.Controls.System_Control;
 using Perception.PowerWizard.Interfaces;
 
 using Perception.Controls.Aquisition_Control.Controls;

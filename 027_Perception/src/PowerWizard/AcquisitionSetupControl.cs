@@ -232,7 +232,7 @@ namespace Perception.PowerWizard
         // boxes and mode control keep their current enabled state.
         if (_powerWizardHardwareManager == null)
           return;
-        bool moreAvailable = (acquisitionState == PWAcquisitionState.Stopped);
+        bool moreAvailable = (acquisitionState == PWAcquisitionState.Idle);
         // Any state other than Stopped locks both rate boxes and the mode control, so settings
         // cannot change during acquisition.
         lblFastSampleRateDesc.Enabled = cmbFastSampleRate.Enabled = lblSlowSampleRateDesc.Enabled = cmbSlowSampleRate.Enabled = acquisitionModeSetupControl.Enabled = moreAvailable;
@@ -351,7 +351,7 @@ namespace Perception.PowerWizard
         return;
       // The state is checked again here because acquisition may have started between opening the
       // list and committing a choice.
-      if (powerWizardHardwareManager.AcquisitionState != PWAcquisitionState.Stopped)
+      if (powerWizardHardwareManager.AcquisitionState != PWAcquisitionState.Idle)
         return;
       powerWizardHardwareManager.AcquisitionSampleRateFast = value.Value;
     }
@@ -364,7 +364,7 @@ namespace Perception.PowerWizard
       ComboBoxFormatter value;
       if ((value = cmbSlowSampleRate.SelectedItem as ComboBoxFormatter) == null)
         return;
-      if (powerWizardHardwareManager.AcquisitionState != PWAcquisitionState.Stopped)
+      if (powerWizardHardwareManager.AcquisitionState != PWAcquisitionState.Idle)
         return;
       powerWizardHardwareManager.AcquisitionSampleRateSlow = value.Value;
     }

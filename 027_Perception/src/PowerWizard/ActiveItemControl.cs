@@ -205,16 +205,16 @@ namespace Perception.PowerWizard
                 var acquisitionState = powerWizardHardwareManager.AcquisitionState;
 
                 //In case of leeway the user has to wait for it to finish to shunt.
-                if (acquisitionState == PWAcquisitionState.Leeway || acquisitionState == PWAcquisitionState.Waiting)
+                if (acquisitionState == PWAcquisitionState.Paused || acquisitionState == PWAcquisitionState.Starting)
                 {
                     return;
                 }
 
                 // Acquisition is started only for the dialog, and only when there are channels to
                 // zero.
-                if (acquisitionState == PWAcquisitionState.Stopped && isPerformingPossible)
+                if (acquisitionState == PWAcquisitionState.Idle && isPerformingPossible)
                 {
-                    powerWizardHardwareManager.AcquisitionState = PWAcquisitionState.Running;
+                    powerWizardHardwareManager.AcquisitionState = PWAcquisitionState.Preview;
                 }
 
                 //Run Shunt Form
@@ -227,9 +227,9 @@ namespace Perception.PowerWizard
                 var acquisitionStateAfterDialog = powerWizardHardwareManager.AcquisitionState;
 
                 //In case of shunting has stopped the measurement acquisition
-                if (acquisitionState == PWAcquisitionState.Stopped && acquisitionStateAfterDialog != PWAcquisitionState.Stopped && isPerformingPossible)
+                if (acquisitionState == PWAcquisitionState.Idle && acquisitionStateAfterDialog != PWAcquisitionState.Idle && isPerformingPossible)
                 {
-                    powerWizardHardwareManager.AcquisitionState = PWAcquisitionState.Stopped;
+                    powerWizardHardwareManager.AcquisitionState = PWAcquisitionState.Idle;
                 }
             }
             finally
@@ -252,7 +252,7 @@ namespace Perception.PowerWizard
 
                 // While frozen, the button shows the defrost text and images, which is the action
                 // a click will perform.
-                if (powerWizardSheet.Frozen)
+                if (((IPWFrozen)powerWizardSheet).Frozen)
                 {
                     btnFreezeUnfreeze.Text = Resources.IDS_DEFROST;
                     btnFreezeUnfreeze.NormalOverlayImage = Resources.defrost_32x32;
@@ -271,7 +271,7 @@ namespace Perception.PowerWizard
         {
             if (_powerWizardSheet != null)
             {
-                _powerWizardSheet.Frozen = frozen;
+                ((IPWFrozen)_powerWizardSheet).Frozen = frozen;
             }
 
             // The handler is detached so that setting Checked here does not raise CheckedChanged
@@ -287,9 +287,9 @@ namespace Perception.PowerWizard
             {
                 // Freeze is available in every state except Stopped. Shunt is only available in
                 // Running or Stopped, matching the states in which Shunt shows its dialog.
-                var enabled = acquisitionState != PWAcquisitionState.Stopped;
+                var enabled = acquisitionState != PWAcquisitionState.Idle;
                 btnFreezeUnfreeze.Enabled = enabled;
-                btnTorqueShunt.Enabled = acquisitionState == PWAcquisitionState.Running || acquisitionState == PWAcquisitionState.Stopped;
+                btnTorqueShunt.Enabled = acquisitionState == PWAcquisitionState.Preview || acquisitionState == PWAcquisitionState.Idle;
             });
         }
 
@@ -511,7 +511,7 @@ namespace Perception.PowerWizard
         {
             // nameof only produces the string "Frozen" and does not access the field, so a null
             // sheet cannot throw here.
-            if (e.PropertyName == nameof(_powerWizardSheet.Frozen))
+            if (e.PropertyName == nameof(IPWFrozen.Frozen))
             {
                 UpdateFrozenUI();
             }

@@ -184,105 +184,105 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.eDrive_Mains:
+                case PWTemplateType.Basic_Mains:
                     radSingleBoard_Mains.Checked = true;
                     tabControl1.SelectTab(this.tab_Basic);
                     break;
-                case PWTemplateType.eDrive_eMachine:
+                case PWTemplateType.Basic_eMachine:
                     radSingleBoard_eMachine.Checked = true;
                     tabControl1.SelectTab(this.tab_Basic);
                     break;
-                case PWTemplateType.PowerWizard:
+                case PWTemplateType.Empty:
                     radPowerWizard.Checked = true;
                     tabControl1.SelectTab(this.tab_Basic);
                     break;
-                case PWTemplateType.SimpleDriveLine:
+                case PWTemplateType.ThreePhase_DriveLine:
                     radSimpleDriveLine.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
-                case PWTemplateType.SimpleDriveLine_Analog:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
                     radSimpleDriveLine_Analog.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
-                case PWTemplateType.SimpleDriveLine_Analog_Limited:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
                     radSimpleDriveLine_Analog_Limited.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
-                case PWTemplateType.Dual_Motor_Generator:
+                case PWTemplateType.MotorGenerator_DriveLine:
                     radMotorGenerator.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
-                case PWTemplateType.Dual_Motor_Generator_Limited:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     radMotorGenerator_Limited.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
                 // The three six-phase enum values do not line up with the button names. This
                 // pairing is mirrored exactly in GetTemplateType.
-                case PWTemplateType.Paralleled_Dual3Phase_6Phase_3RecEach:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
                     rad6Phase_Dual3Phase.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
-                case PWTemplateType.Paralleled_Dual3Phase_6Phase_Common_3Rec:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
                     rad6Phase_Dual3Phase_3Rec.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
-                case PWTemplateType.Paralleled_Dual3Phase_6Phase_Common_3Rec_SingleBuild:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     rad6Phase_Dual3Phase_Common_3Rec.Checked = true;
                     tabControl1.SelectTab(this.tab_eDrive);
                     break;
-                case PWTemplateType.eAxleDC_Powered_Single:
+                case PWTemplateType.eAxle_DC_Powered_Single:
                     radeAxle_DC_Powered_Single.Checked = true;
                     tabControl1.SelectTab(this.tab_eAxle);
                     break;
-                case PWTemplateType.eAxleDC_Powered_Dual_SinglePower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
                     radeAxle_DC_Powered_Dual_SinglePower.Checked = true;
                     tabControl1.SelectTab(this.tab_eAxle);
                     break;
-                case PWTemplateType.eAxleDC_Powered_Dual_DualPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
                     radeAxle_DC_Powered_Dual_DualPower.Checked = true;
                     tabControl1.SelectTab(this.tab_eAxle);
                     break;
-                case PWTemplateType.eAxleDC_Powered_DriveLine:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
                     radeAxle_DC_Powered_DriveLine.Checked = true;
                     tabControl1.SelectTab(this.tab_eAxle);
                     break;
-                case PWTemplateType.eAxleInverter_Powered_Single:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
                     radeAxle_Inverter_Powered_Single.Checked = true;
                     tabControl1.SelectTab(this.tab_eAxle);
                     break;
-                case PWTemplateType.eAxleInverter_Powered_Dual:
+                case PWTemplateType.eAxle_Inverter_Powered_Dual:
                     radeAxle_Inverter_Powered_Dual.Checked = true;
                     tabControl1.SelectTab(this.tab_eAxle);
                     break;
-                case PWTemplateType.eGridMains_Load:
+                case PWTemplateType.eGrid_Mains_Load:
                     radeGrid_Mains_Load.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
-                case PWTemplateType.eGridMains_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     radeGrid_Mains_Transformer_Load.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
-                case PWTemplateType.eGridDC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     radeGrid_DC_Inverter_Mains.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
-                case PWTemplateType.eGridThreePhaseMains_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
                     radeGrid_ThreePhase_Mains_Load.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
-                case PWTemplateType.eGridThreePhaseMains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
                     radeGrid_ThreePhase_Mains_Transformer_Load.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
-                case PWTemplateType.eGridThreePhaseMains_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     radeGrid_ThreePhase_Mains_Inverter_Load.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
-                case PWTemplateType.eGridThreePhaseGenerator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
                     radeGrid_ThreePhase_Generator_Load.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
-                case PWTemplateType.eGridThreePhaseGenerator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     radeGrid_ThreePhase_Generator_Transformer_Load.Checked = true;
                     tabControl1.SelectTab(this.tab_eGrid);
                     break;
@@ -307,50 +307,50 @@ namespace Perception.PowerWizard
             {
                 if(radSingleBoard_Mains.Checked)
                 {
-                    return PWTemplateType.eDrive_Mains;
+                    return PWTemplateType.Basic_Mains;
                 }
                 else if(radSingleBoard_eMachine.Checked)
                 {
-                    return PWTemplateType.eDrive_eMachine;
+                    return PWTemplateType.Basic_eMachine;
                 }
                 else if (this.radPowerWizard.Checked)
                 {
-                    return PWTemplateType.PowerWizard;
+                    return PWTemplateType.Empty;
                 }
             }
             if (tabControl1.SelectedTab == tab_eDrive)
             {
                 if(radSimpleDriveLine.Checked)
                 {
-                    return PWTemplateType.SimpleDriveLine;
+                    return PWTemplateType.ThreePhase_DriveLine;
                 }
                 else if(radSimpleDriveLine_Analog.Checked)
                 {
-                    return PWTemplateType.SimpleDriveLine_Analog;
+                    return PWTemplateType.ThreePhase_DriveLine_AnalogTorque;
                 }
                 else if(radSimpleDriveLine_Analog_Limited.Checked)
                 {
-                    return PWTemplateType.SimpleDriveLine_Analog_Limited;
+                    return PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque;
                 }
                 else if(radMotorGenerator.Checked)
                 {
-                    return PWTemplateType.Dual_Motor_Generator;
+                    return PWTemplateType.MotorGenerator_DriveLine;
                 }
                 else if(radMotorGenerator_Limited.Checked)
                 {
-                    return PWTemplateType.Dual_Motor_Generator_Limited;
+                    return PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower;
                 }
                 else if(rad6Phase_Dual3Phase.Checked)
                 {
-                    return PWTemplateType.Paralleled_Dual3Phase_6Phase_3RecEach;
+                    return PWTemplateType.SixPhase_DualPower_DualInverter;
                 }
                 else if(rad6Phase_Dual3Phase_3Rec.Checked)
                 {
-                    return PWTemplateType.Paralleled_Dual3Phase_6Phase_Common_3Rec;
+                    return PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter;
                 }
                 else if(rad6Phase_Dual3Phase_Common_3Rec.Checked)
                 {
-                    return PWTemplateType.Paralleled_Dual3Phase_6Phase_Common_3Rec_SingleBuild;
+                    return PWTemplateType.SixPhase_SinglePower_DualInverter;
                 }
 
 
@@ -359,27 +359,27 @@ namespace Perception.PowerWizard
             {
                 if (radeAxle_DC_Powered_Single.Checked)
                 {
-                    return PWTemplateType.eAxleDC_Powered_Single;
+                    return PWTemplateType.eAxle_DC_Powered_Single;
                 }
                 else if (radeAxle_DC_Powered_Dual_SinglePower.Checked)
                 {
-                    return PWTemplateType.eAxleDC_Powered_Dual_SinglePower;
+                    return PWTemplateType.eAxle_DC_Powered_Dual_SinglePower;
                 }
                 else if (radeAxle_DC_Powered_Dual_DualPower.Checked)
                 {
-                    return PWTemplateType.eAxleDC_Powered_Dual_DualPower;
+                    return PWTemplateType.eAxle_DC_Powered_Dual_DualPower;
                 }
                 else if (radeAxle_DC_Powered_DriveLine.Checked)
                 {
-                    return PWTemplateType.eAxleDC_Powered_DriveLine;
+                    return PWTemplateType.eAxle_DC_Powered_DriveLine;
                 }
                 else if (radeAxle_Inverter_Powered_Single.Checked)
                 {
-                    return PWTemplateType.eAxleInverter_Powered_Single;
+                    return PWTemplateType.eAxle_Inverter_Powered_Single;
                 }
                 else if (radeAxle_Inverter_Powered_Dual.Checked)
                 {
-                    return PWTemplateType.eAxleInverter_Powered_Dual;
+                    return PWTemplateType.eAxle_Inverter_Powered_Dual;
                 }
             }
 
@@ -387,40 +387,40 @@ namespace Perception.PowerWizard
             {
                 if (radeGrid_Mains_Load.Checked)
                 {
-                    return PWTemplateType.eGridMains_Load;
+                    return PWTemplateType.eGrid_Mains_Load;
                 }
                 else if (radeGrid_Mains_Transformer_Load.Checked)
                 {
-                    return PWTemplateType.eGridMains_Transformer_Load;
+                    return PWTemplateType.eGrid_Mains_Transformer_Load;
                 }
                 else if (radeGrid_DC_Inverter_Mains.Checked)
                 {
-                    return PWTemplateType.eGridDC_Inverter_Mains;
+                    return PWTemplateType.eGrid_DC_Inverter_Mains;
                 }
                 else if (radeGrid_ThreePhase_Mains_Load.Checked)
                 {
-                    return PWTemplateType.eGridThreePhaseMains_Load;
+                    return PWTemplateType.eGrid_ThreePhase_Mains_Load;
                 }
                 else if (radeGrid_ThreePhase_Mains_Transformer_Load.Checked)
                 {
-                    return PWTemplateType.eGridThreePhaseMains_Transformer_Load;
+                    return PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load;
                 }
                 else if (radeGrid_ThreePhase_Mains_Inverter_Load.Checked)
                 {
-                    return PWTemplateType.eGridThreePhaseMains_Inverter_Load;
+                    return PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load;
                 }
                 else if (radeGrid_ThreePhase_Generator_Load.Checked)
                 {
-                    return PWTemplateType.eGridThreePhaseGenerator_Load;
+                    return PWTemplateType.eGrid_ThreePhase_Generator_Load;
                 }
                 else if (radeGrid_ThreePhase_Generator_Transformer_Load.Checked)
                 {
-                    return PWTemplateType.eGridThreePhaseGenerator_Transformer_Load;
+                    return PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load;
                 }
             }
             // Reached when no button on the selected tab is checked. The result is
             // SimpleDriveLine, the same value the default case in SetTemplateType preselects.
-            return PWTemplateType.SimpleDriveLine;
+            return PWTemplateType.ThreePhase_DriveLine;
         }
 
         #endregion Support_Functions

@@ -483,7 +483,7 @@ namespace Perception.PowerWizard
                 // A null manager makes the lifted comparison false. The collapse button is not
                 // touched here, so the panel can still be folded during acquisition.
                 bool enabled = (blockConnector != null) &&
-                    (powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Off);
+                    (powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle);
                 btnDelete.Enabled = enabled;
                 pnlMain.Enabled = enabled;
                 pnlAddRemove.Enabled = enabled;

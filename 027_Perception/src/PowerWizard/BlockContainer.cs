@@ -389,7 +389,7 @@ namespace Perception.PowerWizard
       this.InvokeOnUI(() =>
       {
         // Creating blocks is allowed only while no acquisition is running.
-        bool enabled = value == PWAcquisitionState.NotAcquiring;
+        bool enabled = value == PWAcquisitionState.Idle;
         tlpEmptyControls.Enabled = enabled;
       });
     }
@@ -1727,7 +1727,7 @@ namespace Perception.PowerWizard
     {
       switch (e.PropertyName)
       {
-        case nameof(IPWMeasurementMethodMeasurementPoints.Formulas):
+        case nameof(IPWMeasurementMethod.Formulas):
           // A change of formulas can change which ActivePower provider a connector has, so the
           // averaged values are rebuilt.
           SetAverager(_block, _powerWizardSetup, _powerWizardFrozen);
@@ -2629,7 +2629,7 @@ namespace Perception.PowerWizard
     }
 
     private System.ComponentModel.IContainer components;
-    protected Controls.Extended_Controls.TabToolTip tabToolTip;
+    protected global::Perception.Controls.Extended_Controls.TabToolTip tabToolTip;
     protected System.Windows.Forms.TableLayoutPanel tlpEmptyControls;
     private System.Windows.Forms.Button btnCreateComponent;
     private System.Windows.Forms.Button btnCreateEfficiency;

@@ -358,7 +358,7 @@ namespace Perception.PowerWizard
             {
                 // AcquisitionState is read through a null check, so a missing hardware manager
                 // compares unequal to Stopped and every editing control is disabled.
-                bool val = (powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Stopped);
+                bool val = (powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle);
 
                 btnDelete.Enabled = val;
                 lblName.Enabled = val;
@@ -559,7 +559,7 @@ namespace Perception.PowerWizard
             Deployer.Instance.BeginDeferDeploy();
             // The default name counts on from the current total. With 2 inputs the new one is
             // "in3".
-            var connector = new BlockConnector(_block, string.Format("in{0}", _block.Inputs.Count + 1));
+            IPWBlockConnector connector = new BlockConnector(_block, string.Format("in{0}", _block.Inputs.Count + 1));
             var mp = connector?.MeasurementPoint;
             // New connectors start with their measurement point enabled.
             if (mp != null) mp.Enabled = true;
@@ -575,7 +575,7 @@ namespace Perception.PowerWizard
             Deployer.Instance.BeginDeferDeploy();
             // The default name counts on from the current total. With 1 output the new one is
             // "out2".
-            var connector = new BlockConnector(_block, string.Format("out{0}", _block.Outputs.Count + 1)); var mp = connector?.MeasurementPoint;
+            IPWBlockConnector connector = new BlockConnector(_block, string.Format("out{0}", _block.Outputs.Count + 1)); var mp = connector?.MeasurementPoint;
             if (mp != null) mp.Enabled = true;
             _block.Outputs.Add(connector);
             Deployer.Instance.EndDeferDeploy(false);

@@ -266,7 +266,7 @@ namespace Perception.PowerWizard
                 {
                     // Only measurement points whose method includes ChannelReferencing contribute.
                     // The null-conditional chain yields bool?, so a null anywhere counts as false.
-                    if (measurementPoint?.MeasurementMethod?.OptionalFormulas?.Contains(PWOptionalFormulas.ChannelReferencing) == true)
+                    if (measurementPoint?.MeasurementMethod?.OptionalFormulas?.Contains((PWOptionalFormulas)(-1)) == true) // channel referencing: not among 022's formulas
                     {
                         var channels = measurementPoint?.MeasurementMethod?.ConfigSetup?.ConfigSetupInfo?.Channels;
                         if (channels != null)

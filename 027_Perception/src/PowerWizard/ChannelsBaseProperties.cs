@@ -181,7 +181,7 @@ namespace Perception.PowerWizard
         {
             this.InvokeOnUI(() =>
             {
-                bool controlEnabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Stopped; // Enable controls only when the sensor is not running.
+                bool controlEnabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle; // Enable controls only when the sensor is not running.
                 tlpChannelProperties.Enabled = controlEnabled;
             });
         }

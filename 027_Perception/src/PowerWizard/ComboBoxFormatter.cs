@@ -403,7 +403,7 @@ namespace Perception.PowerWizard
             else
             {
                 UserFriendlyText = Properties.Resources.IDS_NONE;
-                Id = PWConfigSetupInfoId.Unknown;
+                Id = PWConfigSetupInfoId.Empty;
             }
         }
 

@@ -6,9 +6,9 @@ using System.Windows.Forms;
 
 namespace Perception.PowerWizard
 {
-    class ComboBoxHelper
+    static class ComboBoxHelper
     {
-        internal static void DisposeAndClearItems(ComboBox combobox)
+        internal static void DisposeAndClearItems(this ComboBox combobox)
         {
             if (combobox != null)
             {

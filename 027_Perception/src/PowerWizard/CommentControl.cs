@@ -181,7 +181,7 @@ namespace Perception.PowerWizard {
 
 				if (isAcquisitionIdle) {
 					this.tllComment.Text = Resources.IDS_NEXT_EXPERIMENT_COMMENT;
-				} else if ((acquisitionState == PWAcquisitionState.Acquiring) || (acquisitionState == PWAcquisitionState.Deploying)) {
+				} else if ((acquisitionState == PWAcquisitionState.Record) || (acquisitionState == PWAcquisitionState.Starting)) {
 					this.tllComment.Text = Resources.IDS_CURRENT_EXPERIMENT_COMMENT;
 				} else {
 					this.tllComment.Text = Resources.IDS_NEXT_EXPERIMENT_COMMENT;

@@ -99,7 +99,7 @@ namespace Perception.PowerWizard
 
         private void SetMeasurementPointEnabledUI(IPWMeasurementPoint measurementPoint)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 // The CheckedChanged handler is detached while Checked is written from the model.
                 // Otherwise the write would go back into Enabled and start a deploy.
@@ -111,7 +111,7 @@ namespace Perception.PowerWizard
 
         private void SetVisibleUI(IPWMeasurementPoint measurementPoint)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 // The cycle-detection panel shows only when the method has a ConfigSetup. A null
                 // point or method hides it.
@@ -121,7 +121,7 @@ namespace Perception.PowerWizard
 
         private void SetEnabledUI(IPWHardwareManager powerWizardHardwareManager)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 // The comparison is false for a null manager, so the checkbox is locked unless
                 // acquisition is known to be Idle.

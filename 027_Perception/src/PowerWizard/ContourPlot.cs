@@ -541,9 +541,9 @@ namespace Perception.PowerWizard
         void IPWSetpointProcessor.AddSetpoint(IPWSetpoint setpoint)
         {
             // Channel 0 supplies x, channel 1 supplies y and channel 2 supplies z.
-            var xValue = setpoint[PWSetpointValue.Channel0];
-            var yValue = setpoint[PWSetpointValue.Channel1];
-            var zValue = setpoint[PWSetpointValue.Channel2];
+            var xValue = setpoint[PWSetpointValue.X];
+            var yValue = setpoint[PWSetpointValue.Y];
+            var zValue = setpoint[PWSetpointValue.Z];
             StoreSetpoint(xValue, yValue, zValue);
             m_WaitForDataHandle?.Set();
         }
@@ -561,9 +561,9 @@ namespace Perception.PowerWizard
             // The renderer is signalled once for the whole batch, not per setpoint.
             foreach (IPWSetpoint setpoint in setpoints)
             {
-                var xValue = setpoint[PWSetpointValue.Channel0];
-                var yValue = setpoint[PWSetpointValue.Channel1];
-                var zValue = setpoint[PWSetpointValue.Channel2];
+                var xValue = setpoint[PWSetpointValue.X];
+                var yValue = setpoint[PWSetpointValue.Y];
+                var zValue = setpoint[PWSetpointValue.Z];
                 StoreSetpoint(xValue, yValue, zValue);
             }
             m_WaitForDataHandle?.Set();
@@ -576,9 +576,9 @@ namespace Perception.PowerWizard
         /// <param name="setpoint">The setpoint to remove</param>
         void IPWSetpointProcessor.RemoveSetpoint(IPWSetpoint setpoint)
         {
-            var xValue = setpoint[PWSetpointValue.Channel0];
-            var yValue = setpoint[PWSetpointValue.Channel1];
-            var zValue = setpoint[PWSetpointValue.Channel2];
+            var xValue = setpoint[PWSetpointValue.X];
+            var yValue = setpoint[PWSetpointValue.Y];
+            var zValue = setpoint[PWSetpointValue.Z];
             RemoveSetpoint(xValue, yValue, zValue);
             m_WaitForDataHandle?.Set();
         }
@@ -593,9 +593,9 @@ namespace Perception.PowerWizard
         {
             foreach (IPWSetpoint setpoint in setpoints)
             {
-                var xValue = setpoint[PWSetpointValue.Channel0];
-                var yValue = setpoint[PWSetpointValue.Channel1];
-                var zValue = setpoint[PWSetpointValue.Channel2];
+                var xValue = setpoint[PWSetpointValue.X];
+                var yValue = setpoint[PWSetpointValue.Y];
+                var zValue = setpoint[PWSetpointValue.Z];
                 RemoveSetpoint(xValue, yValue, zValue);
             }
             m_WaitForDataHandle?.Set();

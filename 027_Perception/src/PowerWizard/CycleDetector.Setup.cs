@@ -1017,7 +1017,7 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.CheckBox cbMaxFunFreq;
         private System.Windows.Forms.NumericUpDown nudHysteresis;
         private System.Windows.Forms.Label lblHysteresisDesc;
-        private Controls.Extended_Controls.TransparentLinedLabel tllTransducer_Current;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllTransducer_Current;
         private System.Windows.Forms.NumericUpDown nudLevel;
         private System.Windows.Forms.Label lblLevelDesc;
         private System.Windows.Forms.NumericUpDown nudCycleCount;

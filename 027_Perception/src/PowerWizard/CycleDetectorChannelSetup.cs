@@ -86,7 +86,7 @@ namespace Perception.PowerWizard
 
         private void SetupUI(IPWCycleDetectorChannel cycleDetectorChannel, IPWHardwareManager hardwareManager)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 // Without a channel the whole panel is disabled, yet it still shows the list.
                 Enabled = cycleDetectorChannel != null;
@@ -102,7 +102,7 @@ namespace Perception.PowerWizard
 
         private void InitUI()
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 errorProvider.SetIconAlignment(cmbCycleSource, ErrorIconAlignment.MiddleRight);
                 // Negative padding draws the icon inside the combo's right edge, two scrollbar
@@ -115,7 +115,7 @@ namespace Perception.PowerWizard
 
         private void SetSelectedCycleSourceComboUI(IPWChannel channel)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 foreach (object item in cmbCycleSource.Items)
                 {
@@ -135,7 +135,7 @@ namespace Perception.PowerWizard
 
         private void FillCycleSoureComboUI(IPWHardwareManager hardwareManager)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 ComboBoxHelper.DisposeAndClearItems(cmbCycleSource);
 
@@ -150,7 +150,7 @@ namespace Perception.PowerWizard
                 {
                     foreach (var channel in channels)
                     {
-                        if (channel.SupportsCapability(PWCapsBool.Cycle, true))
+                        if (channel.SupportsCapability(PWCapsBool.CycleDetectSource, true))
                         {
                             ComboBoxPowerWizardChannelInfoFormatter comboItem = new ComboBoxPowerWizardChannelInfoFormatter(channel);
 
@@ -163,7 +163,7 @@ namespace Perception.PowerWizard
 
         private void SetErrorProvidersUI(IPWCycleProvider cycleProvider, IPWMeasurementPoint measurementPoint)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 string errorMessage = string.Empty;
 
@@ -281,13 +281,13 @@ namespace Perception.PowerWizard
 
         protected override void SetEnabledUI(IPWCycleDetector cycleDetector, IPWHardwareManager powerWizardHardwareManager)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 base.SetEnabledUI(cycleDetector, powerWizardHardwareManager);
 
                 // The source can only be changed while acquisition is Stopped. A null hardware
                 // manager or detector also locks it.
-                cmbCycleSource.Enabled = cycleDetector != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Stopped;
+                cmbCycleSource.Enabled = cycleDetector != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
             });
         }
 

@@ -262,7 +262,7 @@ public class CycleDetectorSetupProperties : UserControl
 		{
 			// Without a hardware manager the comparison is false, so the combo stays locked. Any
 			// state other than Stopped locks it too.
-			bool enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Stopped;
+			bool enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
 			lblType.Enabled  = enabled;
 			cmbType.Enabled = enabled;
 		});

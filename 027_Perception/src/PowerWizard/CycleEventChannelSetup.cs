@@ -147,7 +147,7 @@ namespace Perception.PowerWizard
                     foreach (var channel in channels)
                     {
                         // Only channels that can measure line frequency are offered.
-                        if (channel.SupportsCapability(PWCapsBool.LineFrequency, true))
+                        if (channel.SupportsCapability(PWCapsBool.CycleEventSource, true))
                         {
                             var channelInfo = new ComboBoxPowerWizardChannelInfoFormatter(channel);
                             cmbCycleSource.Items.Add(channelInfo);
@@ -273,7 +273,7 @@ namespace Perception.PowerWizard
 
                 // The choice can be changed only while acquisition is Offline; a null manager or a
                 // null event locks it.
-                bool enableControls = cycleEvent != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Offline;
+                bool enableControls = cycleEvent != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
 
                 // Null check allows for this override running before InitializeComponent has
                 // created the combo.

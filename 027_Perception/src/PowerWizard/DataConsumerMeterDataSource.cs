@@ -4,7 +4,6 @@ using System.Drawing;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.DataSrc.Core.Extensions;
-using Perception.Display.Enums;
 using Perception.PowerWizard.Interfaces;
 using Perception.UserVariables;
 using RecordingInterface;
@@ -35,7 +34,7 @@ namespace Perception.PowerWizard
 
 			// create the new data source interface
 			this._value = new DataConsumerNumericalValue(averager, dataProvider, powerWizardFrozen);
-            this._value.HookPropertyChanged<DataConsumerNumericalValue>(this.OnValuePropertyChanged);
+            this._value.HookPropertyChanged(this.OnValuePropertyChanged);
 
 			this.HookDataProvider(this._originalDataProvider);
 
@@ -69,7 +68,7 @@ namespace Perception.PowerWizard
 				UnhookDataProvider(this._originalDataProvider);
 				this._originalDataProvider = null;
 
-				this._value.UnhookPropertyChanged<DataConsumerNumericalValue>(this.OnValuePropertyChanged);
+				this._value.UnhookPropertyChanged(this.OnValuePropertyChanged);
 				this._value.Dispose();
 				this._value = null;
 
@@ -91,7 +90,7 @@ namespace Perception.PowerWizard
         {
             get
             {
-                return this._dataSource?.Path;
+                return this._dataSource?.PoolName;
             }
         }
 

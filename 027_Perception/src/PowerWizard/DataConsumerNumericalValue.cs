@@ -48,7 +48,7 @@ namespace Perception.PowerWizard
 		{
 			get
 			{
-				return PWConsumerType.AsynchronousVisible;
+				return PWConsumerType.Viewer;
 			}
 		}
 
@@ -71,7 +71,7 @@ namespace Perception.PowerWizard
 				if (times == null || times.Length == 0)
 				{
 					double itemCount = 0;
-					dataProvider.GetData(start, end, false, ref times, ref itemCount, ref dummy);
+					dataProvider.GetData(start, end, false, out times, out itemCount, out dummy);
 				}
 
 				if(times != null && times.Length >= 1)

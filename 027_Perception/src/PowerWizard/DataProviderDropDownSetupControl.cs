@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -89,7 +90,7 @@ namespace Perception.PowerWizard
                 dataProviders != null)
             {
                 // Matches by ID, not reference, so every entry sharing the ID is removed.
-                dataProviders.RemoveAll(s => s.ID == dataProvider.ID);
+                dataProviders.RemoveRange(dataProviders.Where(s => s.ID == dataProvider.ID).ToList());
             }
         }
 

@@ -33,7 +33,7 @@ namespace Perception.PowerWizard {
 
 			this.Disposed += this.OnDisposed;
 			// This subscription is to a shared instance and is removed again in OnDisposed.
-			PropertyChanged.HookPropertyChanged<Preferences>(Preferences.Instance, this.OnPreferencesPropertyChanged);
+			PropertyChanged.HookPropertyChanged(Preferences.Instance, this.OnPreferencesPropertyChanged);
 
 			this.HookUIControls();
 		}
@@ -58,7 +58,7 @@ namespace Perception.PowerWizard {
 			// Preferences.Instance and the provider instance outlive this control. Their handlers
 			// must be removed here, or they keep the disposed control alive and keep calling into
 			// it.
-			PropertyChanged.UnhookPropertyChanged<Preferences>(Preferences.Instance, this.OnPreferencesPropertyChanged);
+			PropertyChanged.UnhookPropertyChanged(Preferences.Instance, this.OnPreferencesPropertyChanged);
 			this.UnHookUIControls();
 		}
 

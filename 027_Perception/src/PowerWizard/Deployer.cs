@@ -11,7 +11,6 @@ using Perception.Core.Property;
 using Perception.ILO.Engine.Interfaces;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
-using Perception.PowerWizard.Interfaces.Stages;
 
 namespace Perception.PowerWizard
 {
@@ -585,12 +584,12 @@ namespace Perception.PowerWizard
           FireDeployRequested();
           break;
 
-        case nameof(IPWMeasurementMethod.MeasureAtA):
+        case nameof(IPWGearboxMeasurementMethod.MeasureAtA):
           {
             var measurementMethod = sender as IPWMeasurementMethod;
             // MeasureAtA only affects the deployed configuration when the UFLF voltage formula is
             // selected, so other changes are ignored.
-            if (measurementMethod != null && measurementMethod.OptionalFormulas.Contains(PWOptionalFormulas.UFLF_Voltage))
+            if (measurementMethod != null && measurementMethod.OptionalFormulas.Contains((PWOptionalFormulas)(-2))) // UFLF voltage: not among 022's formulas
               FireDeployRequested();
           }
           break;
@@ -725,8 +724,8 @@ namespace Perception.PowerWizard
       {
         // Only the source and link of a cycle provider change the deployed configuration; other
         // properties are ignored.
-        case nameof(IPWCycleProvider.Source):
-        case nameof(IPWCycleProvider.Link):
+        case nameof(IPWCycleDetector.Source):
+        case nameof(IPWCycleProviderLink.Link):
           FireDeployRequested();
           break;
       }

@@ -37,7 +37,7 @@ namespace Perception.PowerWizard
 
         private void InitUI()
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 toolTip.SetToolTip(cbUseReferencePulse, Properties.Resources.IDS_TOOLTIP_REFERENCEPULSE_USE);
                 toolTip.SetToolTip(cbInvertReferencePulse, Properties.Resources.IDS_TOOLTIP_REFERENCEPULSE_INVERT);
@@ -53,7 +53,7 @@ namespace Perception.PowerWizard
         {
             if (Channel == null) return;
 
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 SetUseReferencePulseUI(Channel);
                 SetInvertReferencePulseUI(Channel);
@@ -63,7 +63,7 @@ namespace Perception.PowerWizard
 
         private void SetReferencePulseAngleOffsetUI(IPWDigitalSpeedChannel powerWizardDigitalSpeedChannel)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 double value = powerWizardDigitalSpeedChannel?.ReferencePulseAngleOffset ?? 0;
                 // The offset must lie within the control's Minimum..Maximum, with Maximum 360, or
@@ -75,7 +75,7 @@ namespace Perception.PowerWizard
 
         private void SetInvertReferencePulseUI(IPWDigitalSpeedChannel powerWizardDigitalSpeedChannel)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 bool value = powerWizardDigitalSpeedChannel?.InvertReferencePulse ?? false;
                 cbInvertReferencePulse.Checked = value;
@@ -84,7 +84,7 @@ namespace Perception.PowerWizard
 
         private void SetUseReferencePulseUI(IPWDigitalSpeedChannel powerWizardDigitalSpeedChannel)
         {
-            InvokeOnUI(() =>
+            this.InvokeOnUI(() =>
             {
                 bool value = powerWizardDigitalSpeedChannel?.UseReferencePulse ?? false;
                 cbUseReferencePulse.Checked = value;

@@ -32,9 +32,9 @@ namespace Perception.PowerWizard
         private System.ComponentModel.IContainer components;
 
         private ToolTip toolTip;
-        public Controls.DoubleBufferedTableLayoutPanel tlpInvert;
+        public global::Perception.Controls.DoubleBufferedTableLayoutPanel tlpInvert;
         protected PictureBox pbInvert;
-        private Controls.SingleLineLabel lblMeasuringTime;
+        private global::Perception.Controls.SingleLineLabel lblMeasuringTime;
         private TextBox txtMeasuringTime;
         private CheckBox chkInvert;
         private Button btnMeasuringTime;

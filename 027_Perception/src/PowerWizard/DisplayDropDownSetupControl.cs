@@ -129,13 +129,13 @@ namespace Perception.PowerWizard
                     {
                         continue;
                     }
-                    else if (dataProvider.SignalType == PWSignalType.NormalConditionData ||
-                             dataProvider.SignalType == PWSignalType.MultiCANormalData ||
-                             dataProvider.SignalType == PWSignalType.AbnormalConditionData ||
-                             dataProvider.SignalType == PWSignalType.MultiCAExtremeData ||
-                             dataProvider.SignalType == PWSignalType.MultipleSignalData ||
-                             dataProvider.SignalType == PWSignalType.CachedVOltageExtremeData ||
-                             dataProvider.SignalType == PWSignalType.CalibrationData)
+                    else if (dataProvider.SignalType == PWSignalType.Voltage ||
+                             dataProvider.SignalType == PWSignalType.Current ||
+                             dataProvider.SignalType == PWSignalType.Voltage_Calculated ||
+                             dataProvider.SignalType == PWSignalType.Current_Calculated ||
+                             dataProvider.SignalType == PWSignalType.Speed ||
+                             dataProvider.SignalType == PWSignalType.Torque ||
+                             dataProvider.SignalType == PWSignalType.Angle)
                     {
                         pwDataProviders.Add(dataProvider);
                     }

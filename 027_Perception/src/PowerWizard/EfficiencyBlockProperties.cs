@@ -240,8 +240,8 @@ namespace Perception.PowerWizard
 
                 cmbDirection.Items.Add(new ComboBoxEfficiencyDirectionFormatter(PWEfficiencyDirections.InputToOutput, Resources.IDS_EFFICIENCYDIRECTION_IN_TO_OUT));
                 cmbDirection.Items.Add(new ComboBoxEfficiencyDirectionFormatter(PWEfficiencyDirections.OutputToInput, Resources.IDS_EFFICIENCYDIRECTION_OUT_TO_IN));
-                cmbDirection.Items.Add(new ComboBoxEfficiencyDirectionFormatter(PWEfficiencyDirections.Both, Resources.IDS_EFFICIENCYDIRECTION_BOTH));
-                cmbDirection.Items.Add(new ComboBoxEfficiencyDirectionFormatter(PWEfficiencyDirections.Model, Resources.IDS_EFFICIENCYDIRECTION_MODE));
+                cmbDirection.Items.Add(new ComboBoxEfficiencyDirectionFormatter(PWEfficiencyDirections.BothDirections, Resources.IDS_EFFICIENCYDIRECTION_BOTH));
+                cmbDirection.Items.Add(new ComboBoxEfficiencyDirectionFormatter(PWEfficiencyDirections.EfficiencyMode, Resources.IDS_EFFICIENCYDIRECTION_MODE));
 
                 toolTip.SetToolTip(btnDelete, Resources.IDS_TOOLTIP_EFFICIENCYBLOCK_DELETE);
                 toolTip.SetToolTip(lblName, Resources.IDS_TOOLTIP_EFFBLOCKPROPS_NAME);
@@ -1232,17 +1232,17 @@ namespace Perception.PowerWizard
         private TransparentLinedLabel tllHeader;
         private Label lblName;
         private TextBox tbName;
-        private Controls.GroupBoxEx gbInput;
-        private Controls.DoubleBufferedTableLayoutPanel tlpInput;
-        private Controls.DoubleBufferedTableLayoutPanel tlpInputs;
+        private global::Perception.Controls.GroupBoxEx gbInput;
+        private global::Perception.Controls.DoubleBufferedTableLayoutPanel tlpInput;
+        private global::Perception.Controls.DoubleBufferedTableLayoutPanel tlpInputs;
         private Button btnDeleteInput;
         private ComboBox cmbInput1;
         private TableLayoutPanel tlpInputAdd;
         private Button btnAddInput;
         private TransparentLinedLabel tllInputSeperator;
-        private Controls.GroupBoxEx gbOutput;
-        private Controls.DoubleBufferedTableLayoutPanel tlpOutput;
-        private Controls.DoubleBufferedTableLayoutPanel tlpOutputs;
+        private global::Perception.Controls.GroupBoxEx gbOutput;
+        private global::Perception.Controls.DoubleBufferedTableLayoutPanel tlpOutput;
+        private global::Perception.Controls.DoubleBufferedTableLayoutPanel tlpOutputs;
         private Button btnDeleteOutput;
         private ComboBox cmbOutput1;
         private TableLayoutPanel tlpOutputAdd;

@@ -352,7 +352,7 @@ namespace Perception.PowerWizard
                     // same instance matches, and only the first such row is removed.
                     if (row != null && row.Tag == setpoint)
                     {
-                        UserTable.RemoveRow(UserTable.Rows[rowIndex + 2]);
+                        UserTable.RemoveRow(rowIndex + 2);
                         row.Tag = null;
                         TableRowCount--;
                         break;

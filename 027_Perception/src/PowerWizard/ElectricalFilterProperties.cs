@@ -311,7 +311,7 @@ namespace Perception.PowerWizard
                 // A null manager makes the comparison false, so the settings panel stays locked
                 // until a hardware manager reports Stopped. Any other acquisition state also locks
                 // it.
-                var enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Stopped;
+                var enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
                 pnlFilterSettings.Enabled = enabled;
             });
         }

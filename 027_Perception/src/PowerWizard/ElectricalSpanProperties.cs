@@ -6,7 +6,6 @@ using System.Runtime.Versioning;
 using System.Windows.Forms;
 using Perception.Common.ExtensionMethods;
 using Perception.Controls;
-using Perception.Controls.Widgets;
 using Perception.HarmonicAnalysis.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;
@@ -508,7 +507,7 @@ namespace Perception.PowerWizard
 
         #region generated code
         #region UI controls
-        private Controls.DoubleBufferedTableLayoutPanel tlpSpans;
+        private global::Perception.Controls.DoubleBufferedTableLayoutPanel tlpSpans;
         private TabbedComboBox cmbCurrents;
         private Label lblSpanCurrents;
         private Label lblSpanVoltages;

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Runtime.Versioning;
 using System.Windows.Forms;
 using Perception.Controls;
-using Perception.Controls.Helpers;
 using Perception.HarmonicAnalysis.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Shared;

@@ -394,7 +394,7 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.ToolTip toolTip;
         private System.Windows.Forms.Label lblFilterSelection;
         private System.Windows.Forms.Label lblTransducersSelection;
-        private Controls.Extended_Controls.TransparentLinedLabel tllSetpointStorage;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllSetpointStorage;
         private System.Windows.Forms.Label lblAveraging;
         private System.Windows.Forms.ComboBox cmbAveragingMethod;
         private System.Windows.Forms.ComboBox cmbSetpointOutput;
@@ -403,10 +403,10 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.CheckBox cbShowReferencePulse;
         private System.Windows.Forms.CheckBox cbUseVoltageTransducers;
         private System.Windows.Forms.CheckBox cbUseGreekChars;
-        private Controls.Extended_Controls.TransparentLinedLabel tllSetupMode;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllSetupMode;
         private System.Windows.Forms.CheckBox cbUseColoredMeters;
         private System.Windows.Forms.CheckBox cbShowSetupOnDoubleClick;
-        private Controls.Extended_Controls.TransparentLinedLabel transparentLinedLabel1;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel transparentLinedLabel1;
         private System.Windows.Forms.CheckBox cbUseDigitalMeters;
         private System.Windows.Forms.CheckBox cbUseShortenedMeterNames;
         private System.Windows.Forms.PictureBox pbTransducersSelection;
@@ -415,7 +415,7 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.ComboBox cmbTimeFormat;
         private System.Windows.Forms.Label lblTimeConstant;
         private System.Windows.Forms.ComboBox cmbTimeConstant;
-        private Controls.Extended_Controls.TransparentLinedLabel tllAveraging;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllAveraging;
         private System.Windows.Forms.Label lblAveragingDuration;
         private System.Windows.Forms.ComboBox cmbAveragingInterval;
         private System.Windows.Forms.Label lblAveragingCycleEvents;
@@ -427,7 +427,7 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.Label lblFluctuationCycleEvents;
         private System.Windows.Forms.ComboBox cmbFluctuationInterval;
         private System.Windows.Forms.Label lblFluctuationDuration;
-        private Controls.Extended_Controls.TransparentLinedLabel tllFluctuation;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllFluctuation;
         private System.Windows.Forms.ComboBox cmbFluctuationMethod;
         private System.Windows.Forms.Label lblFluctuation;
     }

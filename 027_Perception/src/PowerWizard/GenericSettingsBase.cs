@@ -102,16 +102,16 @@ namespace Perception.PowerWizard
 				IntervalComboItem.FillAveragingIntervalCombo(cmbFluctuationInterval, FluctuationSettings?.Interval);
 
 				cmbSetpointOutput.Items.Add(new ComboBoxEnumerationFormatter<PWSetpointManagerOutputFileType>(
-					PWSetpointManagerOutputFileType.CSV, "CSV"));
+					PWSetpointManagerOutputFileType.CSV_Matlab, "CSV"));
 				cmbSetpointOutput.Items.Add(new ComboBoxEnumerationFormatter<PWSetpointManagerOutputFileType>(
 					PWSetpointManagerOutputFileType.XML, String.Format("{0} ({1})", "XML", Resources.IDS_OPENS_EXCEL)));
 
 				cmbTimeFormat.Items.Add(new ComboBoxEnumerationFormatter<TimeFormat>(
-					TimeFormat.RelativeTime, Resources.IDS_TIMEFORMAT_RELATIVE));
+					TimeFormat.relative, Resources.IDS_TIMEFORMAT_RELATIVE));
 				cmbTimeFormat.Items.Add(new ComboBoxEnumerationFormatter<TimeFormat>(
-					TimeFormat.AbsoluteLocalTime, Resources.IDS_TIMEFORMAT_ABSOLUTELOCAL));
+					TimeFormat.AbsoluteLocal, Resources.IDS_TIMEFORMAT_ABSOLUTELOCAL));
 				cmbTimeFormat.Items.Add(new ComboBoxEnumerationFormatter<TimeFormat>(
-					TimeFormat.AbsoluteUTC, Resources.IDS_TIMEFORMAT_ABSOLUTEUTC));
+					TimeFormat.UTCAbsolute, Resources.IDS_TIMEFORMAT_ABSOLUTEUTC));
 
 				FillTimeConstantComboBox();
 
@@ -322,11 +322,11 @@ namespace Perception.PowerWizard
 				// The duration label is enabled unless settings are missing or the mode is Off.
 				// The interval combo is shown only for Interval and RTFDBInterval. The sample
 				// count is shown only for RTFDBCycleEvents.
-				lblAveragingDuration.Enabled = !(averagerSettings == null || averagerSettings.Mode == PWAveragingMode.Off);
+				lblAveragingDuration.Enabled = !(averagerSettings == null || averagerSettings.Mode == PWAveragingMode.None);
 				cmbAveragingInterval.Visible = cmbAveragingInterval.Enabled = (averagerSettings != null && (averagerSettings.Mode == PWAveragingMode.Interval || averagerSettings.Mode == PWAveragingMode.RTFDBInterval));
 
-				lblAveragingCycleEvents.Visible = lblAveragingCycleEvents.Enabled = (averagerSettings != null && averagerSettings.Mode == PWAveragingMode.RTFDBCycleEvents);
-				nudAveragingCycleEvents.Visible = nudAveragingCycleEvents.Enabled = (averagerSettings != null && averagerSettings.Mode == PWAveragingMode.RTFDBCycleEvents);
+				lblAveragingCycleEvents.Visible = lblAveragingCycleEvents.Enabled = (averagerSettings != null && averagerSettings.Mode == PWAveragingMode.RTFDBSamples);
+				nudAveragingCycleEvents.Visible = nudAveragingCycleEvents.Enabled = (averagerSettings != null && averagerSettings.Mode == PWAveragingMode.RTFDBSamples);
 			});
 		}
 
@@ -342,7 +342,7 @@ namespace Perception.PowerWizard
 
 				// Same rules as for averaging, except that Interval alone shows the interval combo
 				// and Samples shows the sample count.
-				lblFluctuationDuration.Enabled = !(fluctuationSettings == null || fluctuationSettings.Mode == PWFluctuationMode.Off);
+				lblFluctuationDuration.Enabled = !(fluctuationSettings == null || fluctuationSettings.Mode == PWFluctuationMode.None);
 				cmbFluctuationInterval.Visible = cmbFluctuationInterval.Enabled = (fluctuationSettings != null && fluctuationSettings.Mode == PWFluctuationMode.Interval);
 
 				lblFluctuationCycleEvents.Visible = lblFluctuationCycleEvents.Enabled = (fluctuationSettings != null && fluctuationSettings.Mode == PWFluctuationMode.Samples);
@@ -536,9 +536,9 @@ namespace Perception.PowerWizard
 			PWAveragingMode original = AveragerSettings.Mode;
 			PWAveragingMode changed = mode.Mode;
 
-			bool originalModeIsRTFDB = original == PWAveragingMode.RTFDBInterval || original == PWAveragingMode.RTFDBCycleEvents;
+			bool originalModeIsRTFDB = original == PWAveragingMode.RTFDBInterval || original == PWAveragingMode.RTFDBSamples;
 
-			if ((changed == PWAveragingMode.RTFDBInterval || changed == PWAveragingMode.RTFDBCycleEvents) && !originalModeIsRTFDB && Preferences.Instance.ShowRTFDBAverageWarning)
+			if ((changed == PWAveragingMode.RTFDBInterval || changed == PWAveragingMode.RTFDBSamples) && !originalModeIsRTFDB && Preferences.Instance.ShowRTFDBAverageWarning)
 			{
 				ContentDoNotShowAgain doNotShowAgainCheckbox = new ContentDoNotShowAgain();
 

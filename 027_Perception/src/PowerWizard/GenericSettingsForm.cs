@@ -78,7 +78,7 @@ namespace Perception.PowerWizard
             // just like a running acquisition.
             genericSettingsCurrent.Enabled =
                 powerWizardSetup?.PowerWizardHardwareManager?.AcquisitionState ==
-                PWAcquisitionState.Stopped;
+                PWAcquisitionState.Idle;
         }
 
         private void HookUIControls()

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Perception.Common.ExtensionMethods;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
-using Perception.PowerWizard.Common;
 
 namespace Perception.PowerWizard
 {
@@ -270,7 +269,7 @@ namespace Perception.PowerWizard
             {
                 // The choice is editable only while acquisition is still in Init. A missing link
                 // or missing hardware manager keeps the controls disabled.
-                var enabled = cycleProviderLink != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Init;
+                var enabled = cycleProviderLink != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
                 lblLinkDesc.Enabled = enabled;
                 cmbLink.Enabled = enabled;
             });

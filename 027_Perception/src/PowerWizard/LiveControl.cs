@@ -35,7 +35,7 @@ namespace Perception.PowerWizard
         /// Flags of the views that are shown. SetVisibilityUI compares against this to skip
         /// relayouts when nothing changed.
         /// </summary>
-        private PWLiveLayoutSetupType _liveLayoutSetupType = PWLiveLayoutSetupType.Display | PWLiveLayoutSetupType.SpectralDisplay | PWLiveLayoutSetupType.Meter;
+        private PWLiveLayoutSetupType _liveLayoutSetupType = PWLiveLayoutSetupType.SCOPE | PWLiveLayoutSetupType.SPECTRAL | PWLiveLayoutSetupType.METER;
 
         public LiveControl()
         {
@@ -253,7 +253,7 @@ namespace Perception.PowerWizard
                 PWLiveLayoutSetupType previousLayoutSetupType = _liveLayoutSetupType;
                 // Applied before the unchanged-layout return below, so the spectral view's live
                 // state follows every new layout setup.
-                spectralDisplay?.SetLiveAllowed((powerWizardLiveLayoutSetup.LiveLayoutSetup & PWLiveLayoutSetupType.SpectralDisplay) == PWLiveLayoutSetupType.SpectralDisplay);
+                spectralDisplay?.SetLiveAllowed((powerWizardLiveLayoutSetup.LiveLayoutSetup & PWLiveLayoutSetupType.SPECTRAL) == PWLiveLayoutSetupType.SPECTRAL);
                 _liveLayoutSetupType = powerWizardLiveLayoutSetup.LiveLayoutSetup;
                 // When the flags are the same, collapse state and splitter positions are left
                 // alone. Because the field starts with all three flags, a first setup showing all
@@ -261,9 +261,9 @@ namespace Perception.PowerWizard
                 if (previousLayoutSetupType == _liveLayoutSetupType)
                     return;
 
-                bool showDisplay = (_liveLayoutSetupType & PWLiveLayoutSetupType.Display) == PWLiveLayoutSetupType.Display;
-                bool showSpectralDisplay = (_liveLayoutSetupType & PWLiveLayoutSetupType.SpectralDisplay) == PWLiveLayoutSetupType.SpectralDisplay;
-                bool showMeter = (_liveLayoutSetupType & PWLiveLayoutSetupType.Meter) == PWLiveLayoutSetupType.Meter;
+                bool showDisplay = (_liveLayoutSetupType & PWLiveLayoutSetupType.SCOPE) == PWLiveLayoutSetupType.SCOPE;
+                bool showSpectralDisplay = (_liveLayoutSetupType & PWLiveLayoutSetupType.SPECTRAL) == PWLiveLayoutSetupType.SPECTRAL;
+                bool showMeter = (_liveLayoutSetupType & PWLiveLayoutSetupType.METER) == PWLiveLayoutSetupType.METER;
 
                 int visibleCount = 0;
                 if (showDisplay)

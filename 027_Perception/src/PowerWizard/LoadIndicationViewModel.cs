@@ -64,13 +64,13 @@ namespace Perception.PowerWizard
         ///    the image indicating capacitive/inductive load,
         ///    the descriptive name of the configured injection point.
         /// </summary>
-        internal IReadOnlyList<(Image Indication, string Name)> Indicators
+        internal IReadOnlyList<(Image img, string lbl)> Indicators
         {
             get
             {
                 // A fresh snapshot is built on every read, so callers never hold the live
                 // indicator list and see no later changes through it.
-                var _list = new List<(Image Indication, string Name)>();
+                var _list = new List<(Image img, string lbl)>();
                 foreach (ProviderLoadIndication _indication in _indicators)
                 {
                     _list.Add((_indication.Indication, _indication.Name));

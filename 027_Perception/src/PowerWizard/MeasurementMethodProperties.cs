@@ -297,24 +297,24 @@ namespace Perception.PowerWizard
 			if (!itfMixedMethod.UseDigitalTorque &&
 					!itfMixedMethod.UseDigitalSpeed)
 			{
-				return PWMixedDigitalAnalog.AnalogTorqueAnalogSpeed;
+				return PWMixedDigitalAnalog.AnalogTorque_AnalogSpeed;
 			}
 
 			// Checking if it is one of the two mixed types
 			if (itfMixedMethod.UseDigitalTorque &&
 					!itfMixedMethod.UseDigitalSpeed)
 			{
-				return PWMixedDigitalAnalog.DigitalTorqueAnalogSpeed;
+				return PWMixedDigitalAnalog.DigitalTorque_AnalogSpeed;
 			}
 
 			// Both flags true falls through to digital torque and digital speed.
 			if (!itfMixedMethod.UseDigitalTorque &&
 					itfMixedMethod.UseDigitalSpeed)
 			{
-				return PWMixedDigitalAnalog.AnalogTorqueDigitalSpeed;
+				return PWMixedDigitalAnalog.AnalogTorque_DigitalSpeed;
 			}
 
-			return PWMixedDigitalAnalog.DigitalTorqueDigitalSpeed;
+			return PWMixedDigitalAnalog.DigitalTorque_DigitalSpeed;
 		}
 
 		/// <summary>
@@ -336,22 +336,22 @@ namespace Perception.PowerWizard
 
 				switch (currentSelection)
 				{
-					case PWMixedDigitalAnalog.DigitalTorqueDigitalSpeed:
+					case PWMixedDigitalAnalog.DigitalTorque_DigitalSpeed:
 						// Setting SelectedIndex raises SelectedIndexChanged, so
 						// cmbDigitalAnalog_SelectedIndexChanged writes these same flags back to
 						// the method and ends a deferred deploy.
 						cmbDigitalAnalog.SelectedIndex = digitalDigitalIndex;
 						break;
 
-					case PWMixedDigitalAnalog.DigitalTorqueAnalogSpeed:
+					case PWMixedDigitalAnalog.DigitalTorque_AnalogSpeed:
 						cmbDigitalAnalog.SelectedIndex = digitalAnalogIndex;
 						break;
 
-					case PWMixedDigitalAnalog.AnalogTorqueDigitalSpeed:
+					case PWMixedDigitalAnalog.AnalogTorque_DigitalSpeed:
 						cmbDigitalAnalog.SelectedIndex = analogDigitalIndex;
 						break;
 
-					case PWMixedDigitalAnalog.AnalogTorqueAnalogSpeed:
+					case PWMixedDigitalAnalog.AnalogTorque_AnalogSpeed:
 						cmbDigitalAnalog.SelectedIndex = analogAnalogIndex;
 						break;
 				}
@@ -401,7 +401,7 @@ namespace Perception.PowerWizard
 		/// <param name="e">Event arguments</param>
 		private void OnEndChange(object sender, EventArgs e)
 		{
-			Deployer.Instance.EndDeferDeploy(directDeploy: true);
+			Deployer.Instance.EndDeferDeploy(true);
 		}
 
 		/// <summary>
@@ -537,7 +537,7 @@ namespace Perception.PowerWizard
 				// NotAcquiring. Editing is allowed only while the point is enabled and not
 				// acquiring.
 				bool enabled = (measurementPoint?.Enabled ?? false) &&
-					(powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.NotAcquiring);
+					(powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle);
 
 				cmbMeasurementMethods.Enabled = enabled;
 				numPhaseCount.Enabled = enabled;
@@ -802,7 +802,7 @@ namespace Perception.PowerWizard
 
 			var wasOrIsValid = currentIsValid || IsValid(_measurementPoint);
 
-			Deployer.Instance.EndDeferDeploy(directDeploy: wasOrIsValid);
+			Deployer.Instance.EndDeferDeploy(wasOrIsValid);
 		}
 
 		/// <summary>
@@ -843,7 +843,7 @@ namespace Perception.PowerWizard
 
 			var wasOrIsValid = currentIsValid || IsValid(_measurementPoint);
 
-			Deployer.Instance.EndDeferDeploy(directDeploy: wasOrIsValid);
+			Deployer.Instance.EndDeferDeploy(wasOrIsValid);
 		}
 
 		/// <summary>
@@ -885,7 +885,7 @@ namespace Perception.PowerWizard
 
 				var wasOrIsValid = currentIsValid || IsValid(_measurementPoint);
 
-				Deployer.Instance.EndDeferDeploy(directDeploy: wasOrIsValid);
+				Deployer.Instance.EndDeferDeploy(wasOrIsValid);
 			}
 		}
 
@@ -930,7 +930,7 @@ namespace Perception.PowerWizard
 
 			// Unlike the other edit handlers, this one always deploys directly, whatever the
 			// validity.
-			Deployer.Instance.EndDeferDeploy(directDeploy: true);
+			Deployer.Instance.EndDeferDeploy(true);
 		}
 		#endregion
 	}

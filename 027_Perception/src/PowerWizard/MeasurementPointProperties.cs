@@ -1,5 +1,4 @@
 using Perception.Common.ExtensionMethods;
-using Perception.Common.PowerWizardTools;
 using Perception.PowerWizard.Interfaces;
 using System;
 using System.ComponentModel;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Perception.Common.Helpers;
 using Perception.Core.Conversion;
-using Perception.Core.Methods;
 using Perception.Controls.Extended_Controls;
 using Perception.DXperience;
 using Perception.PowerWizard.Interfaces;

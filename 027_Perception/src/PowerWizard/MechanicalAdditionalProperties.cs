@@ -1,5 +1,4 @@
 using Perception.Common.ExtensionMethods;
-using Perception.Common.PowerWizardTools;
 using Perception.PowerWizard.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -123,8 +122,8 @@ namespace Perception.PowerWizard
             IReadOnlyList<IPWChannel> channels = null;
             // Channels are requested only when the requirements report a digital output capability
             // above zero. Otherwise the result stays null.
-            if (mechanicalConfigSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.eOutputDigital) > 0)
-                channels = mechanicalConfigSetup?.GetChannels(PWChannelType.eOutputDigital);
+            if (mechanicalConfigSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0)
+                channels = mechanicalConfigSetup?.GetChannels(PWChannelType.DigitalSpeed);
 
             return channels;
         }
@@ -136,7 +135,7 @@ namespace Perception.PowerWizard
             {
                 // Editable only while acquisition is in PW_ACQUISITION_SETTING. A null manager or
                 // any other state disables the inner panel.
-                bool enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.PW_ACQUISITION_SETTING;
+                bool enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
                 _mechanicalDigitalSpeedProperties.Enabled = enabled;
             });
         }

@@ -165,15 +165,15 @@ namespace Perception.PowerWizard
 			{
 				// The comparison is lifted over a nullable int, so a missing setup or missing info
 				// counts as "no capability" rather than throwing.
-				var digitalTorque = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelsCount) > 0;
-				var digitalSpeed = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelsCount) > 0;
-				var analogTorque = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.AnalogTorqueChannelsCount) > 0;
-				var analogSpeed = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.AnalogSpeedChannelsCount) > 0;
+				var digitalTorque = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0;
+				var digitalSpeed = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0;
+				var analogTorque = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.AnalogTorqueChannelCount) > 0;
+				var analogSpeed = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.AnalogSpeedChannelCount) > 0;
 
 				this.mechanicalFilterProperties.Visible = digitalTorque || digitalSpeed || analogTorque || analogSpeed;
 
 				// The result is a nullable bool, so "== true" treats null the same as false.
-				var referencePulseOrMarker = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsBool.ReferencePulseDigitalSpeed) == true;
+				var referencePulseOrMarker = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsBool.UseDigitalSpeedPosition) == true;
 
 				this.mechanicalAdditionalProperties.Visible = referencePulseOrMarker && this.ShowReferencePulseAndPosition;
 
@@ -320,7 +320,7 @@ namespace Perception.PowerWizard
 				// This uses the same digital-over-analog rule as TransducersTorqueAdvanced, so the
 				// shared control and CombineTransducers agree on the channel type. torqueChannels
 				// may be null here.
-				if (this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalTorqueChannelsCount) > 0)
+				if (this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0)
 				{
 					this.scTransducersTorque.SearchControlInfoProvider = new PowerWizardChannelsSearchControlProvider(torqueChannels, PWChannelType.DigitalTorque);
 				}
@@ -390,7 +390,7 @@ namespace Perception.PowerWizard
 				}
 
 				// This follows the same capability rule as TransducersSpeedAdvanced.
-				if (this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalSpeedChannelsCount) > 0)
+				if (this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0)
 				{
 					this.scTransducersSpeeds.SearchControlInfoProvider = new PowerWizardChannelsSearchControlProvider(speedChannels, PWChannelType.DigitalSpeed);
 				}
@@ -476,7 +476,7 @@ namespace Perception.PowerWizard
 			{
 				var enabled = mechanicalConfigSetup != null;
 
-				enabled &= powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Created;
+				enabled &= powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
 
 				this.tlpTransducer_Speed.Enabled = enabled;
 				this.tlpTransducer_Torque.Enabled = enabled;
@@ -535,7 +535,7 @@ namespace Perception.PowerWizard
 				{
 					// Digital is preferred when the setup reports any digital speed channels. A
 					// null setup falls back to analog with a null list.
-					var speedChannelType = this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalSpeedChannelsCount) > 0 ? PWChannelType.DigitalSpeed : PWChannelType.AnalogSpeed;
+					var speedChannelType = this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0 ? PWChannelType.DigitalSpeed : PWChannelType.AnalogSpeed;
 					var speedChannels = this._mechanicalConfigSetup?.GetChannels(speedChannelType);
 
 					this.CombineTransducers(speedChannelType, speedChannels, this.scTransducersSpeeds);
@@ -591,7 +591,7 @@ namespace Perception.PowerWizard
 			{
 				if (value == false)
 				{
-					var torqueChannelType = this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalTorqueChannelsCount) > 0 ? PWChannelType.DigitalTorque : PWChannelType.AnalogTorque;
+					var torqueChannelType = this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0 ? PWChannelType.DigitalTorque : PWChannelType.AnalogTorque;
 					var torqueChannels = this._mechanicalConfigSetup?.GetChannels(torqueChannelType);
 
 					this.CombineTransducers(torqueChannelType, torqueChannels, this.scTransducersTorque);
@@ -904,7 +904,7 @@ namespace Perception.PowerWizard
 					{
 						// This uses the same rule as SetupUI for the additional properties; the
 						// two must stay in sync.
-						var referencePulseOrMarker = this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsBool.ReferencePulseDigitalSpeed) == true;
+						var referencePulseOrMarker = this._mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsBool.UseDigitalSpeedPosition) == true;
 
 						this.mechanicalAdditionalProperties.Visible = referencePulseOrMarker && this.ShowReferencePulseAndPosition;
 					});

@@ -82,9 +82,9 @@ namespace Perception.PowerWizard
             {
                 // Only the reference pulse settings refresh the editor; changes to any other
                 // property are ignored here.
-                case nameof(PWConfigChannel.UseReferencePulse):
-                case nameof(PWConfigChannel.InvertReferencePulse):
-                case nameof(PWConfigChannel.ReferencePulseAngleOffset):
+                case nameof(IPWDigitalSpeedChannel.UseReferencePulse):
+                case nameof(IPWDigitalSpeedChannel.InvertReferencePulse):
+                case nameof(IPWDigitalSpeedChannel.ReferencePulseAngleOffset):
                     var channel = sender as IPWChannel;
                     SetChannelPropertiesUI(channel);
                     break;
@@ -108,7 +108,7 @@ namespace Perception.PowerWizard
             IReadOnlyList<IPWChannel> channels = null;
             // The channel list is returned only when the setup's requirements allow at least one
             // digital speed channel; otherwise null, even if the setup holds such channels.
-            if (configSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannels) > 0)
+            if (configSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0)
             {
                 channels = configSetup?.GetChannels(PWChannelType.DigitalSpeed);
             }

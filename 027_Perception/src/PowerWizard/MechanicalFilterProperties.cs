@@ -9,10 +9,8 @@ using Perception.Common.Helpers;
 using Perception.Controls;
 using Perception.Controls.Extended_Controls;
 using Perception.Core.Property;
-using Perception.Interfaces.Value;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
-using Perception.PowerWizard.Interfaces.Mechanical;
 using Perception.PowerWizard.Properties;
 using Perception.PowerWizard.Shared;
 
@@ -188,26 +186,26 @@ namespace Perception.PowerWizard
         /// </summary>
         private void FillPulseWidthCombo(ComboBox comboBox)
         {
-            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_01, Resources.IDS_MINIMUMPULSEWIDTH_01));
-            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_02, Resources.IDS_MINIMUMPULSEWIDTH_02));
-            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_05, Resources.IDS_MINIMUMPULSEWIDTH_05));
-            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_1, Resources.IDS_MINIMUMPULSEWIDTH_1));
-            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_2, Resources.IDS_MINIMUMPULSEWIDTH_2));
-            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_5, Resources.IDS_MINIMUMPULSEWIDTH_5));
-            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_10, Resources.IDS_MINIMUMPULSEWIDTH_10));
+            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_01us, Resources.IDS_MINIMUMPULSEWIDTH_01));
+            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_02us, Resources.IDS_MINIMUMPULSEWIDTH_02));
+            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_05us, Resources.IDS_MINIMUMPULSEWIDTH_05));
+            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_1us, Resources.IDS_MINIMUMPULSEWIDTH_1));
+            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_2us, Resources.IDS_MINIMUMPULSEWIDTH_2));
+            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_5us, Resources.IDS_MINIMUMPULSEWIDTH_5));
+            comboBox.Items.Add(new ComboBoxMinimumPulseFormatter(PWMinimumPulseWidth.MinimumPulseWidth_10us, Resources.IDS_MINIMUMPULSEWIDTH_10));
         }
 
         /// <summary>
         /// With no setup or no requirements, the lifted comparison null &gt; 0 is false. Every
         /// capability then reads as absent.
         /// </summary>
-        private Boolean IsSpeedDigital => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.PWCapsInt_Speed) > 0;
+        private Boolean IsSpeedDigital => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0;
 
-        private Boolean IsTorqueDigital => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.PWCapsInt_Torque) > 0;
+        private Boolean IsTorqueDigital => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0;
 
-        private Boolean IsSpeedAnalog => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.PWCapsInt_AnalogSpeed) > 0;
+        private Boolean IsSpeedAnalog => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.AnalogSpeedChannelCount) > 0;
 
-        private Boolean IsTorqueAnalog => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.PWCapsInt_AnalogTorque) > 0;
+        private Boolean IsTorqueAnalog => _mechanicalConfigSetup?.ConfigSetupInfo?.Requirements?.GetCapability(PWCapsInt.AnalogTorqueChannelCount) > 0;
 
         private void SetupUI(IPWHardwareManager powerWizardHardwareManager)
         {
@@ -463,7 +461,7 @@ namespace Perception.PowerWizard
             this.InvokeOnUI(() =>
             {
                 // A null manager, or any state other than Stopped, locks the whole setup area.
-                Boolean enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Stopped;
+                Boolean enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
 
                 pnlSetup.Enabled = enabled;
             });

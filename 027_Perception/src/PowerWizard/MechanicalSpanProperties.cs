@@ -1,4 +1,5 @@
 using System;
+using Perception.Controls;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
@@ -133,10 +134,10 @@ namespace Perception.PowerWizard
 
             // All four lists are cached and watched whatever the capabilities say, so a span
             // change on a channel type that is not currently shown still reaches the handlers.
-            _digitalSpeedChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.DigitalSpeedCh1);
-            _analogSpeedChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.AnalogSpeedOutput);
-            _digitalTorqueChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.DigitalTorqueCh1);
-            _analogTorqueChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.AnalogTorqueOutput);
+            _digitalSpeedChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.DigitalSpeed);
+            _analogSpeedChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.AnalogSpeed);
+            _digitalTorqueChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.DigitalTorque);
+            _analogTorqueChannels = mechanicalConfigSetup?.GetChannels(PWChannelType.AnalogTorque);
 
             HookConfigSetupChannels(_digitalSpeedChannels, _analogSpeedChannels, _digitalTorqueChannels, _analogTorqueChannels);
         }
@@ -153,11 +154,11 @@ namespace Perception.PowerWizard
                 this.Enabled = (mechanicalSetup != null);
 
                 //Is digital torque used?
-                bool useDigitalTorque = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannels) > 0;
+                bool useDigitalTorque = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0;
                 //Is digital speed used?
-                bool useDigitalSpeed = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannels) > 0;
+                bool useDigitalSpeed = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0;
                 //Is an external speed input required?
-                bool requiresExternalSpeedInput = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability(PWCapsBool.ExternalSpeedInput) == true;
+                bool requiresExternalSpeedInput = mechanicalSetup?.ConfigSetupInfo?.Requirements.GetCapability((PWCapsBool)(-1)) == true; // external speed input: not among 022's capabilities
 
                 // torque channels
                 IReadOnlyList<IPWChannel> torqueChannels = null;
@@ -167,11 +168,11 @@ namespace Perception.PowerWizard
                 {
                     // A null setup or setup info makes the capability comparison false, so the
                     // analog branch is taken and returns null channels.
-                    torqueChannels = mechanicalSetup?.GetChannels(PWChannelType.DigitalTorqueCh1);
+                    torqueChannels = mechanicalSetup?.GetChannels(PWChannelType.DigitalTorque);
                 }
                 else
                 {
-                    torqueChannels = mechanicalSetup?.GetChannels(PWChannelType.AnalogTorqueOutput);
+                    torqueChannels = mechanicalSetup?.GetChannels(PWChannelType.AnalogTorque);
                 }
 
                 // speed channels
@@ -180,11 +181,11 @@ namespace Perception.PowerWizard
                 // get the correct speed channels
                 if (useDigitalSpeed)
                 {
-                    speedChannels = mechanicalSetup?.GetChannels(PWChannelType.DigitalSpeedCh1);
+                    speedChannels = mechanicalSetup?.GetChannels(PWChannelType.DigitalSpeed);
                 }
                 else
                 {
-                    speedChannels = mechanicalSetup?.GetChannels(PWChannelType.AnalogSpeedOutput);
+                    speedChannels = mechanicalSetup?.GetChannels(PWChannelType.AnalogSpeed);
                 }
 
                 //Get all possible spans: PWMIIIXXXX-1080
@@ -723,7 +724,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private void OnAnalogSpeedChannelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.AnalogSpeedOutput);
+            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.AnalogSpeed);
         }
 
         /// <summary>
@@ -731,7 +732,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private void OnDigitalSpeedChannelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.DigitalSpeedCh1);
+            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.DigitalSpeed);
         }
 
         /// <summary>
@@ -739,7 +740,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private void OnAnalogTorqueChannelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnTorqueChannelPropertyChanged(sender, e, PWChannelType.AnalogTorqueOutput);
+            OnTorqueChannelPropertyChanged(sender, e, PWChannelType.AnalogTorque);
         }
 
         /// <summary>
@@ -747,7 +748,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private void OnDigitalTorqueChannelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnTorqueChannelPropertyChanged(sender, e, PWChannelType.DigitalTorqueCh1);
+            OnTorqueChannelPropertyChanged(sender, e, PWChannelType.DigitalTorque);
         }
 
         /// <summary>

@@ -26,12 +26,12 @@ namespace Perception.PowerWizard
 
         private void OnAnalogSpeedChannelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.PWCT_ANALOG_SPEED);
+            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.AnalogSpeed);
         }
 
         private void OnDigitalSpeedChannelPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.PWCT_DIGITAL_SPEED);
+            OnSpeedChannelPropertyChanged(sender, e, PWChannelType.DigitalSpeed);
         }
 
         /// <summary>
@@ -60,10 +60,10 @@ namespace Perception.PowerWizard
                 return null;
 
             IReadOnlyList<IPWChannel> channels = null;
-            if (configSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.PWCST_REQ_SPEED_INPUT_MODES) > 0)
-                channels = configSetup?.GetChannels(PWChannelType.PWCT_DIGITAL_SPEED);
+            if (configSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.DigitalSpeedChannelCount) > 0)
+                channels = configSetup?.GetChannels(PWChannelType.DigitalSpeed);
             else
-                channels = configSetup?.GetChannels(PWChannelType.PWCT_ANALOG_SPEED);
+                channels = configSetup?.GetChannels(PWChannelType.AnalogSpeed);
 
             return channels;
         }
@@ -80,8 +80,8 @@ namespace Perception.PowerWizard
 
             // Both types are hooked, whichever list GetChannels shows, so a change on either
             // refreshes the panel.
-            _digitalSpeedChannels = configSetup?.GetChannels(PWChannelType.PWCT_DIGITAL_SPEED);
-            _analogSpeedChannels = configSetup?.GetChannels(PWChannelType.PWCT_ANALOG_SPEED);
+            _digitalSpeedChannels = configSetup?.GetChannels(PWChannelType.DigitalSpeed);
+            _analogSpeedChannels = configSetup?.GetChannels(PWChannelType.AnalogSpeed);
 
             HookConfigSetupChannels(_digitalSpeedChannels, _analogSpeedChannels);
         }

@@ -62,10 +62,10 @@ namespace Perception.PowerWizard
                 return null;
 
             IReadOnlyList<IPWChannel> channels = null;
-            if (configSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.PWCST_REQ_TORQUE_INPUT_MODES) > 0)
-                channels = configSetup?.GetChannels(PWChannelType.PWCT_DIGITAL_TORQUE);
+            if (configSetup.ConfigSetupInfo.Requirements.GetCapability(PWCapsInt.DigitalTorqueChannelCount) > 0)
+                channels = configSetup?.GetChannels(PWChannelType.DigitalTorque);
             else
-                channels = configSetup?.GetChannels(PWChannelType.PWCT_ANALOG_TORQUE);
+                channels = configSetup?.GetChannels(PWChannelType.AnalogTorque);
             return channels;
         }
 
@@ -79,8 +79,8 @@ namespace Perception.PowerWizard
             // handlers from accumulating on repeated calls.
             UnhookConfigSetupChannels(_digitalTorqueChannels, _analogTorqueChannels);
 
-            _digitalTorqueChannels = configSetup?.GetChannels(PWChannelType.PWCT_DIGITAL_TORQUE);
-            _analogTorqueChannels = configSetup?.GetChannels(PWChannelType.PWCT_ANALOG_TORQUE);
+            _digitalTorqueChannels = configSetup?.GetChannels(PWChannelType.DigitalTorque);
+            _analogTorqueChannels = configSetup?.GetChannels(PWChannelType.AnalogTorque);
 
             HookConfigSetupChannels(_digitalTorqueChannels, _analogTorqueChannels);
         }

@@ -21,14 +21,14 @@ namespace Perception.PowerWizard
         private System.ComponentModel.IContainer components;
         private Panel pnlStyle;
         private ComboBox cmbMeterStyle;
-        private Controls.Extended_Controls.TransparentLinedLabel tllStyle;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllStyle;
         private NumericUpDown nudColumns;
         private Label lblColumns;
         private CheckBox cbShowAll;
         private Panel pnlLink;
         private Label lblLink;
         private ComboBox cmbDisplays;
-        private Controls.Extended_Controls.TransparentLinedLabel tllLink;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllLink;
 
         private IPWMeterSetup _setup;
         private readonly IPWDataSourceManager _dataSourceManager;
@@ -50,8 +50,8 @@ namespace Perception.PowerWizard
             toolTip.SetToolTip(cmbMeterStyle, IDS_TOOLTIP_METER_STYLE);
             toolTip.SetToolTip(tllMeters, IDS_TOOLTIP_METER_TRACES);
             cmbMeterStyle.Items.Add(
-                new ComboBoxMeterStyleFormatter(PWMeterStyles.NewStyle, IDS_LARGE_METER));
-            cmbMeterStyle.Items.Add(new ComboBoxMeterStyleFormatter(PWMeterStyles.LegacyStyle, IDS_SMALL_METER));
+                new ComboBoxMeterStyleFormatter(PWMeterStyles.Large, IDS_LARGE_METER));
+            cmbMeterStyle.Items.Add(new ComboBoxMeterStyleFormatter(PWMeterStyles.Small, IDS_SMALL_METER));
             // Runs before the handlers are hooked, so setting the UI here does not write back to
             // the setup.
             SetSelectedMeterStyleUI(_setup.MeterStyle);
@@ -146,9 +146,9 @@ namespace Perception.PowerWizard
                     // Only harmonics results, harmonics summary results and phasor results are
                     // taken from the signal providers; other signal types are not offered for
                     // meters.
-                    if (dataProvider.SignalType == PWSignalType.HarmonicsResults ||
-                        dataProvider.SignalType == PWSignalType.HarmonicsSummaryResults ||
-                        dataProvider.SignalType == PWSignalType.PhasorResult)
+                    if (dataProvider.SignalType == PWSignalType.Voltage_HarmonicAnalysis ||
+                        dataProvider.SignalType == PWSignalType.Current_HarmonicAnalysis ||
+                        dataProvider.SignalType == PWSignalType.PhasorAngleUtoI)
                     {
                         if (!finalDataProviders.Contains(dataProvider, new DataProviderComparor()))
                         {
@@ -170,7 +170,7 @@ namespace Perception.PowerWizard
                     }
 
                     // Named sources that are not numeric are skipped.
-                    if (dataProvider.DataType != PWDataType.Numeric)
+                    if (dataProvider.DataType != PWDataType.Calculated_async)
                     {
                         continue;
                     }
@@ -232,9 +232,9 @@ namespace Perception.PowerWizard
                     // The large option is chosen whenever the legacy flag is absent, so any style
                     // value without that flag selects it; other flags set alongside are ignored
                     // for this choice.
-                    if (formatter.Value == PWMeterStyles.NewStyle)
+                    if (formatter.Value == PWMeterStyles.Large)
                     {
-                        if ((meterStyle & PWMeterStyles.LegacyStyle) == PWMeterStyles.LegacyStyle)
+                        if ((meterStyle & PWMeterStyles.Small) == PWMeterStyles.Small)
                         {
                             continue;
                         }
@@ -302,13 +302,13 @@ namespace Perception.PowerWizard
 
             // Only the legacy flag is toggled; any other flags already in MeterStyle are kept
             // unchanged by either branch.
-            if (formatter.Value == PWMeterStyles.LegacyStyle)
+            if (formatter.Value == PWMeterStyles.Small)
             {
-                _setup.MeterStyle |= PWMeterStyles.LegacyStyle;
+                _setup.MeterStyle |= PWMeterStyles.Small;
             }
             else
             {
-                _setup.MeterStyle &= ~PWMeterStyles.LegacyStyle;
+                _setup.MeterStyle &= ~PWMeterStyles.Small;
             }
         }
 

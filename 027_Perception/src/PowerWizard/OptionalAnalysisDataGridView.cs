@@ -1,5 +1,4 @@
 using Perception.Common;
-using Perception.Common.Extensions;
 using Perception.Common.Helpers;
 using Perception.Controls.Extended_Controls;
 using Perception.Core.Binding;
@@ -42,14 +41,14 @@ namespace Perception.PowerWizard
       colPhiAndCosPhi.Tag = PWOptionalFormulas.PhiAndCosPhi;
       colAnglesToFirstVoltage.Tag = PWOptionalFormulas.AnglesToFirstVoltage;
       colSpaceVectors.Tag = PWOptionalFormulas.SpaceVectors;
-      colHarmonicAnlysis.Tag = PWOptionalFormulas.HarmonicAnalysis;
+      colHarmonicAnlysis.Tag = PWOptionalFormulas.HarmonicAnlysis;
 
       EnumDescriptionTypeConverter<PWOptionalFormulas> typeConverter = new EnumDescriptionTypeConverter<PWOptionalFormulas>();
       colFundamentalRMS.HeaderText = typeConverter.Convert(PWOptionalFormulas.FundamentalRMS);
       colPhiAndCosPhi.HeaderText = typeConverter.Convert(PWOptionalFormulas.PhiAndCosPhi);
       colAnglesToFirstVoltage.HeaderText = typeConverter.Convert(PWOptionalFormulas.AnglesToFirstVoltage);
       colSpaceVectors.HeaderText = typeConverter.Convert(PWOptionalFormulas.SpaceVectors);
-      colHarmonicAnlysis.HeaderText = typeConverter.Convert(PWOptionalFormulas.HarmonicAnalysis);
+      colHarmonicAnlysis.HeaderText = typeConverter.Convert(PWOptionalFormulas.HarmonicAnlysis);
 
       // Only the first two columns get the latency note. The format strings take a line break as
       // their argument.
@@ -258,8 +257,8 @@ namespace Perception.PowerWizard
       if (measurementMethod == null) { return; }
 
       List<IPWChannel> channels = new List<IPWChannel>();
-      channels.AddRange(measurementMethod.ConfigSetup.GetChannels(PWChannelType.SingleChannel));
-      channels.AddRange(measurementMethod.ConfigSetup.GetChannels(PWChannelType.ExpressionChannel));
+      channels.AddRange(measurementMethod.ConfigSetup.GetChannels(PWChannelType.Voltage));
+      channels.AddRange(measurementMethod.ConfigSetup.GetChannels(PWChannelType.Current));
 
       CachedChanges cachedChanges = null;
       if (!_cache.ContainsKey(measurementMethod))
@@ -793,7 +792,7 @@ namespace Perception.PowerWizard
         measurementMethod.SelectedHarmonicsChannels.SyncRange(cachedChanges.SelectedHarmonicsChannels);
       }
 
-      Deployer.Instance.EndDeferDeploy(deployChanges: true);
+      Deployer.Instance.EndDeferDeploy(true);
     }
 
     /// <summary>

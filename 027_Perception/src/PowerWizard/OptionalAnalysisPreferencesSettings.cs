@@ -9,7 +9,6 @@ using Perception.Common;
 using Perception.Common.Helpers;
 using Perception.Controls.Extended_Controls;
 using Perception.Core;
-using Perception.Core.Collections;
 using Perception.Core.ExtensionMethods;
 using Perception.Core.Property;
 using Perception.PowerWizard.Data;
@@ -98,11 +97,11 @@ namespace Perception.PowerWizard {
 		/// </summary>
 		protected virtual void SetupUI() {
 			var optionalFormulas = _optionalFormulas;
-			cbFormulaFundamentalRMS.Checked = optionalFormulas?.Contains(PWOptionalFormulas.FUNDAMENTAL_RMS) ?? false;
-			cbFormulaPhiAndCosPhi.Checked = optionalFormulas?.Contains(PWOptionalFormulas.PHI_AND_COS_PHI) ?? false;
-			cbFormulaPhasors.Checked = optionalFormulas?.Contains(PWOptionalFormulas.PHASORS) ?? false;
-			cbFormulaSpaceVectors.Checked = optionalFormulas?.Contains(PWOptionalFormulas.SPACE_VECTORS) ?? false;
-			cbFormulaHarmonicAnalysis.Checked = optionalFormulas?.Contains(PWOptionalFormulas.HARMONIC_ANALYSIS) ?? false;
+			cbFormulaFundamentalRMS.Checked = optionalFormulas?.Contains(PWOptionalFormulas.FundamentalRMS) ?? false;
+			cbFormulaPhiAndCosPhi.Checked = optionalFormulas?.Contains(PWOptionalFormulas.PhiAndCosPhi) ?? false;
+			cbFormulaPhasors.Checked = optionalFormulas?.Contains(PWOptionalFormulas.AnglesToFirstVoltage) ?? false;
+			cbFormulaSpaceVectors.Checked = optionalFormulas?.Contains(PWOptionalFormulas.SpaceVectors) ?? false;
+			cbFormulaHarmonicAnalysis.Checked = optionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnlysis) ?? false;
 
 			// Phasors can only be changed while Phi and Cos Phi is ticked. Disabling the box does
 			// not untick it, so PHASORS can stay in the set.
@@ -170,24 +169,24 @@ namespace Perception.PowerWizard {
 		#region Formula UI event handler functions
 
 		private void cbFormulaFundamentalRMS_CheckedChanged(object sender, EventArgs e) {
-			AddRemoveOptionalFormulas(PWOptionalFormulas.FUNDAMENTAL_RMS, cbFormulaFundamentalRMS.Checked);
+			AddRemoveOptionalFormulas(PWOptionalFormulas.FundamentalRMS, cbFormulaFundamentalRMS.Checked);
 		}
 
 		private void cbFormulaPhiAndCosPhi_CheckedChanged(object sender, EventArgs e) {
-			AddRemoveOptionalFormulas(PWOptionalFormulas.PHI_AND_COS_PHI, cbFormulaPhiAndCosPhi.Checked);
+			AddRemoveOptionalFormulas(PWOptionalFormulas.PhiAndCosPhi, cbFormulaPhiAndCosPhi.Checked);
 			cbFormulaPhasors.Enabled = cbFormulaPhiAndCosPhi.Checked;
 		}
 
 		private void cbFormulaPhasors_CheckedChanged(object sender, EventArgs e) {
-			AddRemoveOptionalFormulas(PWOptionalFormulas.PHASORS, cbFormulaPhasors.Checked);
+			AddRemoveOptionalFormulas(PWOptionalFormulas.AnglesToFirstVoltage, cbFormulaPhasors.Checked);
 		}
 
 		private void cbFormulaSpaceVectors_CheckedChanged(object sender, EventArgs e) {
-			AddRemoveOptionalFormulas(PWOptionalFormulas.SPACE_VECTORS, cbFormulaSpaceVectors.Checked);
+			AddRemoveOptionalFormulas(PWOptionalFormulas.SpaceVectors, cbFormulaSpaceVectors.Checked);
 		}
 
 		private void CbFormulaHarmonicAnalysis_CheckedChanged(object sender, EventArgs e) {
-			AddRemoveOptionalFormulas(PWOptionalFormulas.HARMONIC_ANALYSIS, cbFormulaHarmonicAnalysis.Checked);
+			AddRemoveOptionalFormulas(PWOptionalFormulas.HarmonicAnlysis, cbFormulaHarmonicAnalysis.Checked);
 		}
 		#endregion
 

@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Perception.Controls.ExceptionHandling;
 using Perception.Core.ExtensionMethods;
 using Perception.Common.Helpers;
-using Perception.Controls.Common;
 using Perception.DXperience;
 using Perception.Controls.Extended_Controls;
 using Perception.PowerWizard.Interfaces;

@@ -53,7 +53,7 @@ namespace Perception.PowerWizard
 			if (channel == null)
 				return false;
 
-			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.SingleChannel);
+			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.Standard);
 			if (availableSensors == null)
 				return false;
 
@@ -148,7 +148,7 @@ namespace Perception.PowerWizard
 			if (channel == null)
 			   return null;
 
-			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.SingleChannel);
+			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.Standard);
 
 			System.Collections.Generic.List<SearchControlResultString> searchedSensors = new System.Collections.Generic.List<SearchControlResultString>();
 			if (availableSensors != null)

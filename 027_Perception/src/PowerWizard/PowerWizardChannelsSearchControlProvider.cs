@@ -54,7 +54,7 @@ namespace Perception.PowerWizard
 
 			// This uses the multi-channel requirement, so the list can differ from the
 			// single-channel provider for the same channel.
-			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.MultiChannel);
+			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.Unique);
 			if (availableSensors == null)
 				return false;
 
@@ -106,7 +106,7 @@ namespace Perception.PowerWizard
 			if (channel == null)
 				return null;
 
-			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.MultiChannel);
+			var availableSensors = channel.GetAvailableSensors(_channelType, PWSensorRequirementType.Unique);
 
 			List<SearchControlResultString> searchedSensors = new List<SearchControlResultString>();
 			if (availableSensors != null)

@@ -396,6 +396,33 @@ namespace Perception.PowerWizard
             SetDisplayCycleSource( layout, view );
         }
 
+        /// <summary>
+        /// Makes the first page the one shown and, on each page, its first pane, whose first trace
+        /// is the signal the page's cycles are read from: the page opens on the cycle source. With a
+        /// view, the view is shown on that page.
+        /// </summary>
+        internal static void SetDisplayCycleSource(DLayout layout, IDView view)
+        {
+            DPages pages = layout?.Pages;
+            if (pages == null || pages.Count <= 0)
+                return;
+
+            for (int pageIndex = pages.Count; pageIndex >= 1; pageIndex--)
+            {
+                DPage page = pages[pageIndex];
+                page.Activate();
+                DPanes panes = page.Panes;
+                if (panes != null && panes.Count > 0)
+                {
+                    panes.ActivePaneIndex = 1;
+                    DTraces traces = panes[1].Traces;
+                    if (traces != null && traces.Count > 0)
+                        traces.ActiveTraceIndex = 1;
+                }
+            }
+            pages.ActivePageIndex = 1;
+        }
+
         internal static void SetColors(DLayout layout)
         {
             if ( layout == null )

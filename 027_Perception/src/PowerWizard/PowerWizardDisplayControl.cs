@@ -367,33 +367,33 @@ namespace Perception.PowerWizard
                 // Types that have no case here are dropped the same way as None.
                 switch (dataProvider.SignalType)
                 {
-                    case PWSignalType.None:
+                    case PWSignalType.Unknown:
                         {
                             break;
                         }
-                    case PWSignalType.AnalogPoint:
-                    case PWSignalType.AnalogCurve:
+                    case PWSignalType.Voltage:
+                    case PWSignalType.Voltage_Calculated:
                         {
                             AddToList(analogSignals, dataSourceName, groupName);
                             break;
                         }
-                    case PWSignalType.DigitalSetPoint:
-                    case PWSignalType.DigitalCurve:
+                    case PWSignalType.Current:
+                    case PWSignalType.Current_Calculated:
                         {
                             AddToList(digitalSetPointSignals, dataSourceName, groupName);
                             break;
                         }
-                    case PWSignalType.Int32Point:
+                    case PWSignalType.Speed:
                         {
                             AddToList(intSignals, dataSourceName, groupName);
                             break;
                         }
-                    case PWSignalType.BitFieldPoint:
+                    case PWSignalType.Torque:
                         {
                             AddToList(bitFieldSignals, dataSourceName, groupName);
                             break;
                         }
-                    case PWSignalType.DigitalHealth:
+                    case PWSignalType.Angle:
                         {
                             AddToList(digitalSignals, dataSourceName, groupName);
                             break;
@@ -770,7 +770,7 @@ namespace Perception.PowerWizard
 
         PWConsumerType IPWDataConsumer.ConsumerType
         {
-            get { return PWConsumerType.Display; }
+            get { return PWConsumerType.Viewer; }
         }
 
         #endregion

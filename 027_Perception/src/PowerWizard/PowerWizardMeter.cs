@@ -1,5 +1,4 @@
 using DevExpress.XtraEditors.Controls;
-using DevExpress.XtraEditors.ViewInfo;
 using Perception.Common;
 using Perception.Controls;
 using Perception.Controls.DigitalMeter;
@@ -9,7 +8,6 @@ using Perception.Core.ExtensionMethods;
 using Perception.Core.Property;
 using Perception.Core.TechnicalUnits;
 using Perception.Data;
-using Perception.DataTransferObjects;
 using Perception.EngineCommon;
 using Perception.Interfaces;
 using Perception.PowerWizard.Data;
@@ -257,7 +255,7 @@ namespace Perception.PowerWizard
             // case the channel colour is used.
             Color c = Color.White;
             if (colored ||
-               (this.MeterStyle & PWMeterStyles.Transparent) == PWMeterStyles.Transparent)
+               (this.MeterStyle & PWMeterStyles.Colored) == PWMeterStyles.Colored)
                 c = dataSource.Color;
 
             // Above 130 the background counts as light and gets black text; otherwise white. For

@@ -27,7 +27,7 @@ namespace Perception.PowerWizard
         private DataConsumerMeterDataSource _dataSource;
         private IPWDataProvidersSetup _dataProvidersSetup;
 
-        private PWMeterStyles _meterStyle = PWMeterStyles.Normal;
+        private PWMeterStyles _meterStyle = PWMeterStyles.Large;
         private bool _active = false;
 
         private AutoSizeBehaviourStyle _autoSizeBehaviour = AutoSizeBehaviourStyle.None;
@@ -85,7 +85,7 @@ namespace Perception.PowerWizard
             this.Width = 180 - this.Margin.Horizontal + 1;
 
             // AllowDrop also gates starting a drag in OnMouseMove.
-            this.AllowDrop = ((meterStyle & PWMeterStyles.DragOrganise) == PWMeterStyles.DragOrganise);
+            this.AllowDrop = ((meterStyle & PWMeterStyles.DragDropAllowed) == PWMeterStyles.DragDropAllowed);
         }
         #endregion
 

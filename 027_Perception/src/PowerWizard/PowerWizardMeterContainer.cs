@@ -466,6 +466,17 @@ namespace Perception.PowerWizard
             }
         }
 
+        /// <summary>
+        /// Links the meters to the time cursors of a display: while stopped, the meters show the
+        /// values at the active cursor. Null ends the link.
+        /// </summary>
+        internal void LinkToScope(IDisplay display)
+        {
+            _linkedDisplay = display;
+            _verticalCursors = ((display as Display)?.ComInterface as TimeDisplayLib.ITimeDisplay)?.Cursors;
+            SetReviewTime();
+        }
+
         internal void UpdateLayout()
         {
             bool updatingLayout_old = _updatingLayout;
@@ -549,7 +560,7 @@ namespace Perception.PowerWizard
                     {
                         // Work out the ideal meter width from the meter style and container height
                         double aspect = DigitalMeter.GetAspectRatio(meterStyle == null ||
-                            (meterStyle & PWMeterStyles.BLOCK) != PWMeterStyles.BLOCK);
+                            (meterStyle & PWMeterStyles.Small) != PWMeterStyles.Small);
                         Padding padding = new Padding(PowerWizardMeterBase.METERPADDING);
 
                         // Each meter's width comes from its share of the height, divided by

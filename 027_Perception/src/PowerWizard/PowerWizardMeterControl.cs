@@ -10,22 +10,16 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Common.ExtensionMethods;
-using Perception.Common.Helpers.UIThreadHelpers;
 using Perception.Components;
 using Perception.Controls;
-using Perception.Controls.Extensions.ContextMenuStripExtensions;
 using Perception.Core;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
 using Perception.Interfaces;
 using Perception.Interfaces.Components;
 using Perception.Interfaces.Extensions.GraphicsDeviceContextExtensions;
-using Perception.Interfaces.SerializationHelpers;
-using Perception.Licensing;
-using Perception.Plotting.Core;
 using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Data.DataHandling;
-using Perception.PowerWizard.Data.SignalProcessing;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.Sheets;
@@ -876,7 +870,7 @@ namespace Perception.PowerWizard
             var dataSourceManager = powerWizardSetup?.PowerWizardDataSourceManager;
 
             if (meterSetup == null)
-                meterSetup = new PowerWizardMeterSetup(PWMeterStyles.LabelAndValue | PWMeterStyles.ValueOnly, 3, false, String.Empty);
+                meterSetup = new PowerWizardMeterSetup(PWMeterStyles.Large | PWMeterStyles.Large, 3, false, String.Empty);
 
             SetupControl(
                 powerWizardDiagram?.DataSlicer,

@@ -8,7 +8,10 @@ namespace Perception.PowerWizard
   {
     /// <summary>
     /// Values 3 and 5 are unused; do not reuse them without checking the restriction table.
+    /// Common (0) is the sheet's ID when the program gives none for it.
     /// </summary>
+    Common = 0,
+
     LoadSetup = 1,
 
     SaveSetup = 2,

@@ -15,7 +15,7 @@ namespace Perception.PowerWizard
         /// _display is created only outside the designer; Started, Stopped, Freeze and Defrost use
         /// it without a null check and may only run at run time.
         /// </summary>
-        private SpectralDisplay     _display;
+        private Components.SpectralDisplay.SpectralDisplay _display;
         private bool                _liveAllowed;
         private ITimeDisplay        _timeDisplay;
 
@@ -46,7 +46,7 @@ namespace Perception.PowerWizard
                                                 // so the display is created with
                                                 // "PowerWizardSpectralDisplay" unless it is renamed
                                                 // first.
-                                                _display                  = new SpectralDisplay(Name);
+                                                _display                  = new Components.SpectralDisplay.SpectralDisplay(Name);
                                                 _display.ShowHeader    = false;
                                                 _display.ActiveViewModel.ShowControlBar = false;
                                                 _display.Dock          = DockStyle.Fill;
@@ -76,7 +76,7 @@ namespace Perception.PowerWizard
             }
         }
 
-        internal SpectralDisplay Display => _display;
+        internal Components.SpectralDisplay.SpectralDisplay Display => _display;
 
         internal void SetDisplayName(string displayName)
         {

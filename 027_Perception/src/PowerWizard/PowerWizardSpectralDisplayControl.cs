@@ -86,10 +86,10 @@ namespace Perception.PowerWizard
         {
             // Unhook the previous freeze source before replacing it. A source that does not
             // implement INotifyPropertyChanged is passed through as null.
-            PropertyChanged.UnhookPropertyChanged<System.ComponentModel.INotifyPropertyChanged>
+            PropertyChanged.UnhookPropertyChanged
                 (_powerWizardFrozen as System.ComponentModel.INotifyPropertyChanged, this.OnFrozenPropertiesChanged);
             _powerWizardFrozen = powerWizardFrozen;
-            PropertyChanged.HookPropertyChanged<System.ComponentModel.INotifyPropertyChanged>
+            PropertyChanged.HookPropertyChanged
                 (_powerWizardFrozen as System.ComponentModel.INotifyPropertyChanged, this.OnFrozenPropertiesChanged);
         }
 
@@ -176,7 +176,7 @@ namespace Perception.PowerWizard
         PWConsumerType IPWDataConsumer.ConsumerType
         {
             // This tells the slicer what kind of consumer this control is.
-            get { return PWConsumerType.Spectral2Harmonic; }
+            get { return PWConsumerType.Viewer; }
         }
 
         /// <summary>

@@ -22,7 +22,6 @@ using Perception.Components;
 using Perception.Components.HarmonicAnalysis;
 using Perception.EngineCommon;
 using Perception.ILO.Engine;
-using Perception.ILO.ExtensionMethods;
 using Perception.ILO.Interops.Engine;
 using Perception.Interfaces;
 using Perception.PowerWizard.Data;
@@ -46,8 +45,6 @@ using TimeDisplayLib;
 
 using TimeView;
 using Perception.PowerWizard.Classic;
-using Perception.Interops;
-using Perception.SensorManagement.Data.Interfaces;
 
 namespace Perception.PowerWizard
 {
@@ -66,7 +63,7 @@ namespace Perception.PowerWizard
 
         private IPWSetup _powerWizardSetup;
         private IPWHardwareManager _powerWizardHardwareManager;
-        private PWTemplateType _templateType = PWTemplateType.Single_DriveLine_Setup;
+        private PWTemplateType _templateType = PWTemplateType.ThreePhase_DriveLine;
         private Deployer _deployer = Deployer.Instance;
         private OpenFileDialog _openSetupFileDialog;
         private SaveFileDialog _saveSetupFileDialog;
@@ -1230,7 +1227,7 @@ namespace Perception.PowerWizard
             var program = ProgramProvider.Program;
             if (program != null)
             {
-                m_RpcServer = new PowerWizardRPC(program.RPC_CallbackManager, this);
+                m_RpcServer = new PowerWizardRPC(RPCCallbackManagerProvider.GetRPCCallbackManager(program), this);
             }
 
             if (_powerWizardSetup != null)
@@ -1304,7 +1301,7 @@ namespace Perception.PowerWizard
                                                                                             if (hm != null)
                                                                                             {
                                                                                                 if (hm.AcquisitionState == PWAcquisitionState.Idle)
-                                                                                                    hm.AcquisitionState = PWAcquisitionState.Idle_Live;
+                                                                                                    hm.AcquisitionState = PWAcquisitionState.Preview;
                                                                                             }
 
                                                                                         });
@@ -1501,7 +1498,7 @@ namespace Perception.PowerWizard
             ((diagram as IPWDisplaySetup)?.DataProvidersSetup)?.SelectedDataProviders?.Clear();
 
             // Add default efficiency averager
-            powerWizardSetup.AveragerSettings = new AveragerSettings(PWAveragingMode.TimeAverage, 0.2d, 1);
+            powerWizardSetup.AveragerSettings = new AveragerSettings(PWAveragingMode.Interval, 0.2d, 1);
             Preferences.Instance.LoadDefaultGenerics();
 
             Deployer.Instance.EndDeferDeploy(true);
@@ -1519,7 +1516,7 @@ namespace Perception.PowerWizard
         {
             UIInvokers.InvokeOnUI(this, delegate
                                             {
-                                                bool collapsed = (powerWizardLiveLayoutSetup?.LiveLayoutSetup == PWLiveLayoutSetupType.PWManualLayout);
+                                                bool collapsed = (powerWizardLiveLayoutSetup?.LiveLayoutSetup == PWLiveLayoutSetupType.NONE);
                                                 splitContainer.Panel2Collapsed = collapsed;
                                             });
         }
@@ -1803,11 +1800,11 @@ namespace Perception.PowerWizard
         /// </summary>
         private void SaveSetpointMapping(string fileName)
         {
-            PWSetpointManagerOutputFileType fileType = PWSetpointManagerOutputFileType.Unknown;
+            PWSetpointManagerOutputFileType fileType = (PWSetpointManagerOutputFileType)(-1); // no format: 022 declares no Unknown
 
             if (System.IO.Path.GetExtension(fileName)?.ToUpper() == @".CSV")
             {
-                fileType = PWSetpointManagerOutputFileType.CSV;
+                fileType = PWSetpointManagerOutputFileType.CSV_Matlab;
             }
             else if (System.IO.Path.GetExtension(fileName)?.ToUpper() == @".XML")
             {
@@ -1830,11 +1827,11 @@ namespace Perception.PowerWizard
         /// </summary>
         private void LoadSetpointMapping(string fileName)
         {
-            PWSetpointManagerOutputFileType fileType = PWSetpointManagerOutputFileType.Unknown;
+            PWSetpointManagerOutputFileType fileType = (PWSetpointManagerOutputFileType)(-1); // no format: 022 declares no Unknown
 
             if (System.IO.Path.GetExtension(fileName)?.ToUpper() == @".CSV")
             {
-                fileType = PWSetpointManagerOutputFileType.CSV;
+                fileType = PWSetpointManagerOutputFileType.CSV_Matlab;
             }
             else if (System.IO.Path.GetExtension(fileName)?.ToUpper() == @".XML")
             {
@@ -1870,7 +1867,7 @@ namespace Perception.PowerWizard
             if (powerWizardHardwareManagerDisposing != null)
                 powerWizardHardwareManagerDisposing.Disposing += OnPowerWizardHardwareManagerDisposing;
 
-            var channels = powerWizardHardwareManager?.Channels;
+            INotifyCollectionChanged channels = powerWizardHardwareManager?.Channels;
             if (channels != null)
                 channels.CollectionChanged += OnHardwareManagerChannelCollectionChanged;
         }
@@ -1885,7 +1882,7 @@ namespace Perception.PowerWizard
             if (powerWizardHardwareManagerDisposing != null)
                 powerWizardHardwareManagerDisposing.Disposing -= OnPowerWizardHardwareManagerDisposing;
 
-            var channels = powerWizardHardwareManager?.Channels;
+            INotifyCollectionChanged channels = powerWizardHardwareManager?.Channels;
             if (channels != null)
                 channels.CollectionChanged -= OnHardwareManagerChannelCollectionChanged;
         }
@@ -2151,7 +2148,7 @@ namespace Perception.PowerWizard
                                                                                             if (hm != null)
                                                                                             {
                                                                                                 if (hm.AcquisitionState == PWAcquisitionState.Idle)
-                                                                                                    hm.AcquisitionState = PWAcquisitionState.Idle_Live;
+                                                                                                    hm.AcquisitionState = PWAcquisitionState.Preview;
                                                                                             }
                                                                                         });
                                                     });
@@ -3118,7 +3115,7 @@ namespace Perception.PowerWizard
                 var program = ProgramProvider.Program;
                 if (program != null)
                 {
-                    m_RpcServer = new PowerWizardRPC(program.RPC_CallbackManager, this);
+                    m_RpcServer = new PowerWizardRPC(RPCCallbackManagerProvider.GetRPCCallbackManager(program), this);
                 }
             }
 
@@ -3239,11 +3236,11 @@ namespace Perception.PowerWizard
         /// </summary>
         private void CreateRawChannelsSheet()
         {
-            Dictionary<string, List<IPWDataProvider>> Dp1Voltage = GetSignalsPerPage(PWSignalType.AlgebraicOfSingleDataProviderVoltage);
-            Dictionary<string, List<IPWDataProvider>> Dp1VoltageMask = GetSignalsPerPage(PWSignalType.MaskedVoltage);
+            Dictionary<string, List<IPWDataProvider>> Dp1Voltage = GetSignalsPerPage(PWSignalType.Voltage);
+            Dictionary<string, List<IPWDataProvider>> Dp1VoltageMask = GetSignalsPerPage(PWSignalType.Voltage_Calculated);
             Dictionary<string, List<IPWDataProvider>> Dp1Current = GetSignalsPerPage(PWSignalType.Current);
-            Dictionary<string, List<IPWDataProvider>> Dp1CurrentMask = GetSignalsPerPage(PWSignalType.MaskedCurrent);
-            Dictionary<string, List<IPWDataProvider>> Dp1Freq = GetSignalsPerPage(PWSignalType.Frequency);
+            Dictionary<string, List<IPWDataProvider>> Dp1CurrentMask = GetSignalsPerPage(PWSignalType.Current_Calculated);
+            Dictionary<string, List<IPWDataProvider>> Dp1Freq = GetSignalsPerPage(PWSignalType.Cycle_Freq);
 
             if ((Dp1Voltage == null || Dp1Voltage.Count == 0)
                 && (Dp1VoltageMask == null || Dp1VoltageMask.Count == 0)
@@ -3281,7 +3278,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private IUserSheet CreateCycleCheckSheet()
         {
-            Dictionary<string, List<IPWDataProvider>> DpCycleCheck = GetSignalsPerPage(PWSignalType.CycleCheck);
+            Dictionary<string, List<IPWDataProvider>> DpCycleCheck = GetSignalsPerPage(PWSignalType.Cycle_Check);
 
             if ((DpCycleCheck == null || DpCycleCheck.Count == 0))
             {
@@ -3308,20 +3305,20 @@ namespace Perception.PowerWizard
 
         private void CreatePowerSheet()
         {
-            Dictionary<string, List<IPWDataProvider>> Dp2Voltage = GetSignalsPerPage(PWSignalType.AlgebraicOfMultipleDataProviderVoltage);
-            Dictionary<string, List<IPWDataProvider>> Dp2VoltageMask = GetSignalsPerPage(PWSignalType.AlgebraicOfMaskedMultipleDataProviderVoltage);
-            Dictionary<string, List<IPWDataProvider>> Dp2VoltageRms = GetSignalsPerPage(PWSignalType.VoltageRms);
-            Dictionary<string, List<IPWDataProvider>> Dp2VoltageHar = GetSignalsPerPage(PWSignalType.VoltageHarmonics);
-            Dictionary<string, List<IPWDataProvider>> Dp2VoltageInter = GetSignalsPerPage(PWSignalType.VoltageInterHarmonics);
+            Dictionary<string, List<IPWDataProvider>> Dp2Voltage = GetSignalsPerPage(PWSignalType.CycleVoltage);
+            Dictionary<string, List<IPWDataProvider>> Dp2VoltageMask = GetSignalsPerPage(PWSignalType.Voltage_Fund);
+            Dictionary<string, List<IPWDataProvider>> Dp2VoltageRms = GetSignalsPerPage(PWSignalType.Voltage_Calculated);
+            Dictionary<string, List<IPWDataProvider>> Dp2VoltageHar = GetSignalsPerPage(PWSignalType.Voltage_HarmonicAnalysis);
+            Dictionary<string, List<IPWDataProvider>> Dp2VoltageInter = GetSignalsPerPage(PWSignalType.Voltage_Fund_Sum);
             Dictionary<string, List<IPWDataProvider>> Dp2CurrentSingle = GetSignalsPerPage(PWSignalType.Current);
-            Dictionary<string, List<IPWDataProvider>> Dp2CurrentSingleMask = GetSignalsPerPage(PWSignalType.MaskedCurrent);
-            Dictionary<string, List<IPWDataProvider>> Dp2Current = GetSignalsPerPage(PWSignalType.AlgebraicOfMultipleDataProviderCurrent);
-            Dictionary<string, List<IPWDataProvider>> Dp2CurrentMask = GetSignalsPerPage(PWSignalType.AlgebraicOfMaskedMultipleDataProviderCurrent);
-            Dictionary<string, List<IPWDataProvider>> Dp2Freq = GetSignalsPerPage(PWSignalType.Frequency);
-            Dictionary<string, List<IPWDataProvider>> Dp2Power = GetSignalsPerPage(PWSignalType.AlgebraicOfMaskedMultipleDataProviderPower);
+            Dictionary<string, List<IPWDataProvider>> Dp2CurrentSingleMask = GetSignalsPerPage(PWSignalType.Current_Calculated);
+            Dictionary<string, List<IPWDataProvider>> Dp2Current = GetSignalsPerPage(PWSignalType.CycleCurrent);
+            Dictionary<string, List<IPWDataProvider>> Dp2CurrentMask = GetSignalsPerPage(PWSignalType.Current_Fund);
+            Dictionary<string, List<IPWDataProvider>> Dp2Freq = GetSignalsPerPage(PWSignalType.Cycle_Freq);
+            Dictionary<string, List<IPWDataProvider>> Dp2Power = GetSignalsPerPage(PWSignalType.ActivePower);
             // Efficiency signals do not belong to a measurement point, so they get a single page
             // of their own.
-            List<IPWDataProvider> DpEfficiency = GetEfficiencySignals(PWSignalType.AlgebraicOfMaskedMultipleDataProviderEfficiency);
+            List<IPWDataProvider> DpEfficiency = GetEfficiencySignals(PWSignalType.Efficiency);
 
             // If there is no data for a sheet, then removed the sheet
             if ((Dp2Voltage == null || Dp2Voltage.Count == 0)
@@ -3377,7 +3374,7 @@ namespace Perception.PowerWizard
         /// </summary>
         private void CreateSpaceVectorSheet()
         {
-            Dictionary<string, List<IPWDataProvider>> dpSpaceVectorT = GetSignalsPerPage(PWSignalType.SpaceVectorT);
+            Dictionary<string, List<IPWDataProvider>> dpSpaceVectorT = GetSignalsPerPage(PWSignalType.SpaceVector);
             bool SpaceVectorDataAvailable = false;
             if (dpSpaceVectorT != null && dpSpaceVectorT.Count > 0)
             {
@@ -3417,12 +3414,12 @@ namespace Perception.PowerWizard
         /// </summary>
         private void CreatePhasorSheet()
         {
-            Dictionary<string, List<IPWDataProvider>> dpVoltageT = GetSignalsPerPage(PWSignalType.AlgebraicOfSingleDataProviderVoltage);
-            Dictionary<string, List<IPWDataProvider>> dpCurrentT = GetSignalsPerPage(PWSignalType.MaskedVoltage);
-            Dictionary<string, List<IPWDataProvider>> dpVoltageR = GetSignalsPerPage(PWSignalType.VoltageFundamental);
-            Dictionary<string, List<IPWDataProvider>> dpCurrentR = GetSignalsPerPage(PWSignalType.CurrentFundamental);
-            Dictionary<string, List<IPWDataProvider>> dpPhaseAngleUtoU = GetSignalsPerPage(PWSignalType.PhaseAngleVoltageToU);
-            Dictionary<string, List<IPWDataProvider>> dpPhaseAngleUtoI = GetSignalsPerPage(PWSignalType.PhaseAngleVoltageToI);
+            Dictionary<string, List<IPWDataProvider>> dpVoltageT = GetSignalsPerPage(PWSignalType.Voltage);
+            Dictionary<string, List<IPWDataProvider>> dpCurrentT = GetSignalsPerPage(PWSignalType.Current);
+            Dictionary<string, List<IPWDataProvider>> dpVoltageR = GetSignalsPerPage(PWSignalType.Voltage_Fund);
+            Dictionary<string, List<IPWDataProvider>> dpCurrentR = GetSignalsPerPage(PWSignalType.Current_Fund);
+            Dictionary<string, List<IPWDataProvider>> dpPhaseAngleUtoU = GetSignalsPerPage(PWSignalType.PhasorAngleUtoU);
+            Dictionary<string, List<IPWDataProvider>> dpPhaseAngleUtoI = GetSignalsPerPage(PWSignalType.PhasorAngleUtoI);
 
             bool PhasorDataAvailable = false;
             if (dpVoltageT != null && dpCurrentT != null && dpVoltageR != null && dpCurrentR != null && dpPhaseAngleUtoU != null && dpPhaseAngleUtoI != null &&
@@ -3472,8 +3469,8 @@ namespace Perception.PowerWizard
             }
             _createdHarmonicsSheets.Clear();
 
-            Dictionary<string, List<IPWDataProvider>> dpVoltageHA = GetSignalsPerPage(PWSignalType.VoltageHarmonicSpectrum);
-            Dictionary<string, List<IPWDataProvider>> dpCurrentHA = GetSignalsPerPage(PWSignalType.CurrentHarmonicSpectrum);
+            Dictionary<string, List<IPWDataProvider>> dpVoltageHA = GetSignalsPerPage(PWSignalType.Voltage_HarmonicAnalysis);
+            Dictionary<string, List<IPWDataProvider>> dpCurrentHA = GetSignalsPerPage(PWSignalType.Current_HarmonicAnalysis);
             bool HarmonicAnalysisAvailable = false;
             if (dpVoltageHA != null)
             {
@@ -3968,7 +3965,7 @@ namespace Perception.PowerWizard
                         if (groupVoltagePhasor != null)
                         {
                             groupVoltagePhasor.Name = Resources.IDS_PHASOR_GROUP_VOLTAGES;
-                            groupVoltagePhasor.Normalization = Perception.PhasorData.Model.PhasorNormalization.Normalize;
+                            groupVoltagePhasor.Normalization = Perception.PhasorData.Model.PhasorNormalization.Fixed;
                             groupVoltagePhasor.NormalizationValue = groupVoltageFund[0].DisplayFrom;
                             int index = 0;
                             foreach (var phasor in groupAngleUtoU)
@@ -3987,7 +3984,7 @@ namespace Perception.PowerWizard
                             if (groupCurrentPhasor != null)
                             {
                                 groupCurrentPhasor.Name = Resources.IDS_PHASOR_GROUP_CURRENTS;
-                                groupCurrentPhasor.Normalization = Perception.PhasorData.Model.PhasorNormalization.Normalize;
+                                groupCurrentPhasor.Normalization = Perception.PhasorData.Model.PhasorNormalization.Fixed;
                                 groupCurrentPhasor.NormalizationValue = groupCurrentFund[0].DisplayFrom;
                                 index = 0;
                                 foreach (var phasor in groupAngleUtoI)

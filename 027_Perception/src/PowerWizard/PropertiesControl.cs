@@ -178,19 +178,19 @@ namespace Perception.PowerWizard
             {
                 switch (state)
                 {
-                    case PWAcquisitionState.NoConfiguration:
+                    case PWAcquisitionState.Idle:
                         pnlAcquisitionState.BackColor = Color.Black;
                         lblAcquistionState.ForeColor = Color.Gold;
                         break;
-                    case PWAcquisitionState.NotYetAcquired:
+                    case PWAcquisitionState.Starting:
                         pnlAcquisitionState.BackColor = Color.PaleGreen;
                         lblAcquistionState.ForeColor = Color.Black;
                         break;
-                    case PWAcquisitionState.NotYetOk:
+                    case PWAcquisitionState.Paused:
                         pnlAcquisitionState.BackColor = Color.Red;
                         lblAcquistionState.ForeColor = Color.White;
                         break;
-                    case PWAcquisitionState.Ok:
+                    case PWAcquisitionState.Preview:
                         pnlAcquisitionState.BackColor = Color.Gold;
                         lblAcquistionState.ForeColor = Color.Black;
                         break;

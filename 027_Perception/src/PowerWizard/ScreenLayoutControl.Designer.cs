@@ -106,10 +106,10 @@ namespace Perception.PowerWizard
         private System.Windows.Forms.ToolTip toolTip;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel;
         private System.Windows.Forms.TableLayoutPanel tlpLayout;
-        private Controls.Extended_Controls.ImagedCheckBox btnMETER;
-        private Controls.Extended_Controls.ImagedCheckBox btnFFT;
-        private Controls.Extended_Controls.ImagedCheckBox btnSCOPE;
-        private Controls.Extended_Controls.TransparentLinedLabel tllLayout;
+        private global::Perception.Controls.Extended_Controls.ImagedCheckBox btnMETER;
+        private global::Perception.Controls.Extended_Controls.ImagedCheckBox btnFFT;
+        private global::Perception.Controls.Extended_Controls.ImagedCheckBox btnSCOPE;
+        private global::Perception.Controls.Extended_Controls.TransparentLinedLabel tllLayout;
 
     }
 }

@@ -196,7 +196,7 @@ namespace Perception.PowerWizard
                 {
                     // Get the check states
                     scope = powerWizardLiveLayoutSetup.LiveLayoutSetup.HasFlag(PWLiveLayoutSetupType.SCOPE);
-                    fft = powerWizardLiveLayoutSetup.LiveLayoutSetup.HasFlag(PWLiveLayoutSetupType.FFT);
+                    fft = powerWizardLiveLayoutSetup.LiveLayoutSetup.HasFlag(PWLiveLayoutSetupType.SPECTRAL);
                     meter = powerWizardLiveLayoutSetup.LiveLayoutSetup.HasFlag(PWLiveLayoutSetupType.METER);
                 }
 
@@ -317,7 +317,7 @@ namespace Perception.PowerWizard
         private void btnFFT_CheckedChanged(object sender, EventArgs e)
         {
             // Set the live layout setup
-            SetLiveLayoutSetup(_powerWizardLiveLayoutSetup, PWLiveLayoutSetupType.FFT, btnFFT.Checked);
+            SetLiveLayoutSetup(_powerWizardLiveLayoutSetup, PWLiveLayoutSetupType.SPECTRAL, btnFFT.Checked);
         }
 
         private void btnMETER_CheckedChanged(object sender, EventArgs e)

@@ -153,9 +153,8 @@ namespace Perception.PowerWizard
       {
         switch (acquisitionState)
         {
-          case PWAcquisitionState.pwasDisabled:
-          case PWAcquisitionState.pwasStopping:
-          case PWAcquisitionState.pwasStopped:
+          case PWAcquisitionState.Idle:
+          case PWAcquisitionState.Paused:
           default:
             break;
         }
@@ -217,7 +216,7 @@ namespace Perception.PowerWizard
         return powerWizardHardwareManager.AcquisitionState;
       }
       // A missing hardware manager reads as pwasDisabled.
-      return PWAcquisitionState.pwasDisabled;
+      return PWAcquisitionState.Idle;
     }
 
     private void OpenFolder(string folderPath)

@@ -267,9 +267,9 @@ namespace Perception.PowerWizard
 
                     // Only Energy, PQE and WQE signals are offered as map axes. Other signal types
                     // and null entries are skipped.
-                    if (dataProvider.SignalType == PWSignalType.Energy ||
-                        dataProvider.SignalType == PWSignalType.PQE ||
-                        dataProvider.SignalType == PWSignalType.WQE)
+                    if (dataProvider.SignalType == PWSignalType.RTFDB ||
+                        dataProvider.SignalType == PWSignalType.CAN ||
+                        dataProvider.SignalType == PWSignalType.Temperature)
                     {
                         if (!availableDataProviders.Contains(dataProvider, new DataProviderComparor(false)))
                         {

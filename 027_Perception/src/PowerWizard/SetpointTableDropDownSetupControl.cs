@@ -87,9 +87,9 @@ namespace Perception.PowerWizard
                     //Only show DC datatypes. NOTE: This should never be the save, because
                     //                              commands dont allow invalid datatypes to
                     //                              be selected in the first place !
-                    if (ds.SignalType != PWSignalType.Digital &&
-                        ds.SignalType != PWSignalType.Analog &&
-                        ds.SignalType != PWSignalType.ComplexValue)
+                    if (ds.SignalType != PWSignalType.CAN &&
+                        ds.SignalType != PWSignalType.Temperature &&
+                        ds.SignalType != PWSignalType.RTFDB)
                     {
                         continue;
                     }

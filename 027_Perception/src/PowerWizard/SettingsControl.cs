@@ -3,7 +3,6 @@ using Perception.Common.ExtensionMethods;
 using Perception.Common.Helpers;
 using Perception.Controls.Extended_Controls;
 using Perception.Core.Diagnostics;
-using Perception.PowerWizard.Hardware;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 using Perception.UserVariables;

@@ -61,9 +61,9 @@ namespace Perception.PowerWizard
             {
                 // For transformer templates the source points go first, so the source becomes the
                 // cycle master at position 0. Otherwise the inverter points lead.
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     sortedMeasurementPoints.AddRange(phasePointsOut);
                     sortedMeasurementPoints.AddRange(phasePointsIn);
                     break;
@@ -144,12 +144,12 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.eAxle_Power:
-                case PWTemplateType.DualeAxle_CommonPower:
-                case PWTemplateType.DualeAxle_IndependentPower:
-                case PWTemplateType.eAxle_PowerInverter:
-                case PWTemplateType.eAxle_Inverter:
-                case PWTemplateType.DualeAxle_DualInverter:
+                case PWTemplateType.eAxle_DC_Powered_Single:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
+                case PWTemplateType.eAxle_Inverter_Powered_Dual:
                     return true;
                 default:
                     break;
@@ -170,13 +170,13 @@ namespace Perception.PowerWizard
 
             switch (templateType)
             {
-                case PWTemplateType.SingleInverter_Mains:
-                case PWTemplateType.DriveLine_2Recorders:
-                case PWTemplateType.MotorGenerator_3Recorders:
-                case PWTemplateType.eAxle_Power:
-                case PWTemplateType.DualeAxle_CommonPower:
-                case PWTemplateType.eAxle_PowerInverter:
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.Basic_Mains:
+                case PWTemplateType.ThreePhase_DriveLine:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
+                case PWTemplateType.eAxle_DC_Powered_Single:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     IPWBlock powerSourceBlock1 = powerWizardSetup.Diagram.CreateBlock();
                     powerSourceBlock1.Name = GetPowerOutputName(templateType);
                     powerSourceBlock1.Location = new Tuple<int, int>(column, 0);
@@ -186,12 +186,12 @@ namespace Perception.PowerWizard
                     blocks.Add(powerSourceBlock1);
                     column++;
                     break;
-                case PWTemplateType.DriveLine_3Recorders:
-                case PWTemplateType.MotorGenerator_4Recorders:
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
+                case PWTemplateType.MotorGenerator_DriveLine:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     IPWBlock powerSourceBlock = powerWizardSetup.Diagram.CreateBlock();
                     powerSourceBlock.Name = GetPowerOutputName(templateType);
                     powerSourceBlock.Location = new Tuple<int, int>(column, 0);
@@ -201,7 +201,7 @@ namespace Perception.PowerWizard
                     blocks.Add(powerSourceBlock);
                     column++;
                     break;
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
                     IPWBlock powerSourceBlock2 = powerWizardSetup.Diagram.CreateBlock();
                     powerSourceBlock2.Name = GetPowerOutputName(templateType);
                     powerSourceBlock2.Location = new Tuple<int, int>(column, 0);
@@ -212,7 +212,7 @@ namespace Perception.PowerWizard
                     column++;
                     break;
                 // Two sources stack in the same column, at rows 0 and 1, and use one column step.
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
                     IPWBlock powerSource1 = powerWizardSetup.Diagram.CreateBlock();
                     powerSource1.Name = "Powersource1";
                     powerSource1.Location = new Tuple<int, int>(column, 0);
@@ -231,8 +231,8 @@ namespace Perception.PowerWizard
                     blocks.Add(powerSource2);
                     column++;
                     break;
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
-                case PWTemplateType.DualeAxle_IndependentPower:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
                     IPWBlock powerSource3 = powerWizardSetup.Diagram.CreateBlock();
                     powerSource3.Name = "Powersource1";
                     powerSource3.Location = new Tuple<int, int>(column, 0);
@@ -253,7 +253,7 @@ namespace Perception.PowerWizard
                     break;
                 // The Custom block has both an input and an output but no name, image or
                 // measurement method.
-                case PWTemplateType.Custom:
+                case PWTemplateType.Empty:
                     IPWBlock powerblock2 = powerWizardSetup.Diagram.CreateBlock();
                     powerblock2.Location = new Tuple<int, int>(column, 0);
                     powerblock2.Inputs.Add(new BlockConnector(powerblock2, "in"));
@@ -263,8 +263,8 @@ namespace Perception.PowerWizard
                     break;
                 // A generator source has a mechanical input as well as an electrical output, and
                 // both are measured.
-                case PWTemplateType.SourceMeter_Generator_Load:
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     IPWBlock powerblock = powerWizardSetup.Diagram.CreateBlock();
                     powerblock.Name = GetPowerOutputName(templateType);
                     powerblock.Location = new Tuple<int, int>(column, 0);
@@ -276,8 +276,8 @@ namespace Perception.PowerWizard
                     blocks.Add(powerblock);
                     column++;
                     break;
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     IPWBlock powerSource5 = powerWizardSetup.Diagram.CreateBlock();
                     powerSource5.Name = GetPowerOutputName(templateType);
                     powerSource5.Location = new Tuple<int, int>(column, 0);
@@ -303,16 +303,16 @@ namespace Perception.PowerWizard
 
             switch (templateType)
             {
-                case PWTemplateType.SingleInverter_eMachine:
-                case PWTemplateType.DriveLine_2Recorders:
-                case PWTemplateType.DriveLine_3Recorders:
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
-                case PWTemplateType.MotorGenerator_4Recorders:
-                case PWTemplateType.MotorGenerator_3Recorders:
-                case PWTemplateType.eAxle_PowerInverter:
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.Basic_eMachine:
+                case PWTemplateType.ThreePhase_DriveLine:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
+                case PWTemplateType.MotorGenerator_DriveLine:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     IPWBlock inverterBlock1 = powerWizardSetup.Diagram.CreateBlock();
                     inverterBlock1.Name = GetInverterOutputName(templateType);
                     inverterBlock1.Location = new Tuple<int, int>(column, 0);
@@ -323,9 +323,9 @@ namespace Perception.PowerWizard
                     blocks.Add(inverterBlock1);
                     column++;
                     break;
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     IPWBlock inverterBlock2 = powerWizardSetup.Diagram.CreateBlock();
                     inverterBlock2.Name = GetInverterOutputName(templateType);
                     inverterBlock2.Location = new Tuple<int, int>(column, 0);
@@ -339,7 +339,7 @@ namespace Perception.PowerWizard
                     blocks.Add(inverterBlock2);
                     column++;
                     break;
-                case PWTemplateType.eAxle_Inverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
                     IPWBlock inverterBlock3 = powerWizardSetup.Diagram.CreateBlock();
                     inverterBlock3.Name = GetInverterOutputName(templateType);
                     inverterBlock3.Location = new Tuple<int, int>(column, 0);
@@ -352,7 +352,7 @@ namespace Perception.PowerWizard
                     break;
                 // These inverters have outputs only. They are the first column of their template,
                 // since no source block is created for it.
-                case PWTemplateType.DualeAxle_DualInverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Dual:
                     IPWBlock inverter1 = powerWizardSetup.Diagram.CreateBlock();
                     inverter1.Name = "Inverter1";
                     inverter1.Location = new Tuple<int, int>(column, 0);
@@ -373,8 +373,8 @@ namespace Perception.PowerWizard
                     break;
                 // These inverters get no measurement method. AssignChannels skips them for
                 // SourceMeter_DC_Inverter_Mains.
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     IPWBlock inverter3 = powerWizardSetup.Diagram.CreateBlock();
                     inverter3.Name = GetInverterOutputName(templateType);
                     inverter3.Location = new Tuple<int, int>(column, 0);
@@ -402,8 +402,8 @@ namespace Perception.PowerWizard
 
             switch (templateType)
             {
-                case PWTemplateType.SingleInverter_eMachine:
-                case PWTemplateType.DriveLine_2Recorders:
+                case PWTemplateType.Basic_eMachine:
+                case PWTemplateType.ThreePhase_DriveLine:
                     IPWBlock motorBlock1 = powerWizardSetup.Diagram.CreateBlock();
                     motorBlock1.Name = GetMechanicalName(templateType);
                     motorBlock1.Location = new Tuple<int, int>(column, 0);
@@ -414,9 +414,9 @@ namespace Perception.PowerWizard
                     blocks.Add(motorBlock1);
                     column++;
                     break;
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     IPWBlock inverterBlock3 = powerWizardSetup.Diagram.CreateBlock();
                     inverterBlock3.Name = GetMechanicalName(templateType);
                     inverterBlock3.Location = new Tuple<int, int>(column, 0);
@@ -428,8 +428,8 @@ namespace Perception.PowerWizard
                     blocks.Add(inverterBlock3);
                     column++;
                     break;
-                case PWTemplateType.DriveLine_3Recorders:
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
                     IPWBlock inverterBlock = powerWizardSetup.Diagram.CreateBlock();
                     inverterBlock.Name = GetMechanicalName(templateType);
                     inverterBlock.Location = new Tuple<int, int>(column, 0);
@@ -440,8 +440,8 @@ namespace Perception.PowerWizard
                     blocks.Add(inverterBlock);
 					column++;
 					break;
-                case PWTemplateType.MotorGenerator_4Recorders:
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     IPWBlock motorBlock = powerWizardSetup.Diagram.CreateBlock();
                     motorBlock.Name = "Motor";
                     motorBlock.Location = new Tuple<int, int>(column, 0);
@@ -464,9 +464,9 @@ namespace Perception.PowerWizard
                     blocks.Add(generatorBlock);
                     column += 2;
                     break;
-                case PWTemplateType.eAxle_Power:
-                case PWTemplateType.eAxle_PowerInverter:
-                case PWTemplateType.eAxle_Inverter:
+                case PWTemplateType.eAxle_DC_Powered_Single:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
                     IPWBlock eAxleBlock = powerWizardSetup.Diagram.CreateBlock();
                     eAxleBlock.Name = GetMechanicalName(templateType);
                     eAxleBlock.Location = new Tuple<int, int>(column, 0);
@@ -479,7 +479,7 @@ namespace Perception.PowerWizard
                     break;
                 // With a common power source, each eAxle also measures its own DC input. This lets
                 // the shared source be split between the two axles.
-                case PWTemplateType.DualeAxle_CommonPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
                     IPWBlock eaxle1 = powerWizardSetup.Diagram.CreateBlock();
                     eaxle1.Name = "eAxle1";
                     eaxle1.Location = new Tuple<int, int>(column, 0);
@@ -502,8 +502,8 @@ namespace Perception.PowerWizard
                     blocks.Add(eaxle2);
                     column++;
                     break;
-                case PWTemplateType.DualeAxle_IndependentPower:
-                case PWTemplateType.DualeAxle_DualInverter:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
+                case PWTemplateType.eAxle_Inverter_Powered_Dual:
                     IPWBlock eaxle3 = powerWizardSetup.Diagram.CreateBlock();
                     eaxle3.Name = "eAxle1";
                     eaxle3.Location = new Tuple<int, int>(column, 0);
@@ -526,13 +526,13 @@ namespace Perception.PowerWizard
                     break;
                 // Load blocks have only an input and no measurement. The source-side blocks carry
                 // the measurements for these templates.
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
-                case PWTemplateType.SourceMeter_Generator_Load:
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     IPWBlock mechanicalBlock = powerWizardSetup.Diagram.CreateBlock();
                     mechanicalBlock.Name = GetMechanicalName(templateType);
                     mechanicalBlock.Location = new Tuple<int, int>(column, 0);
@@ -541,7 +541,7 @@ namespace Perception.PowerWizard
                     blocks.Add(mechanicalBlock);
                     column++;
                     break;
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     IPWBlock mechanicalBlock2 = powerWizardSetup.Diagram.CreateBlock();
                     mechanicalBlock2.Name = GetMechanicalName(templateType);
                     mechanicalBlock2.Location = new Tuple<int, int>(column, 0);
@@ -568,8 +568,8 @@ namespace Perception.PowerWizard
 
             switch (templateType)
             {
-                case PWTemplateType.MotorGenerator_4Recorders:
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     IPWBlock inputBlock = powerWizardSetup.Diagram.CreateBlock();
                     inputBlock.Name = "Brake Inverter";
                     inputBlock.Location = new Tuple<int, int>(column, 0);
@@ -598,7 +598,7 @@ namespace Perception.PowerWizard
 
             switch (templateType)
             {
-                case PWTemplateType.MotorGenerator_4Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine:
                     IPWBlock powerBlock0 = powerWizardSetup.Diagram.CreateBlock();
                     powerBlock0.Name = "Powersink";
                     powerBlock0.Location = new Tuple<int, int>(column, 0);
@@ -608,7 +608,7 @@ namespace Perception.PowerWizard
                     blocks.Add(powerBlock0);
                     column++;
                     break;
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     IPWBlock powerBlock = powerWizardSetup.Diagram.CreateBlock();
                     powerBlock.Name = "Powersink";
                     powerBlock.Location = new Tuple<int, int>(column, 0);
@@ -673,7 +673,7 @@ namespace Perception.PowerWizard
             // DualeAxle_DualInverter forms two independent pairs: point 2 follows point 0, and
             // point 3 follows point 1. This relies on each inverter's points preceding the eAxle
             // points in the same order.
-            if (templateType == PWTemplateType.DualeAxle_DualInverter)
+            if (templateType == PWTemplateType.eAxle_Inverter_Powered_Dual)
             {
                 var firstMeasurementPoint = measurementPoints[0];
                 firstMeasurementPoint.CycleProvider = CreateCycleDetect(powerWizardSetup, templateType) as IPWCycleProvider;
@@ -704,9 +704,9 @@ namespace Perception.PowerWizard
                 var measurementPoint = measurementPoints[0];
                 // For these templates the second point in the list becomes the master instead of
                 // the first. The list must therefore hold at least two points here.
-                if(templateType == PWTemplateType.SourceMeter_Generator_Load || 
-                    templateType == PWTemplateType.SourceMeter_Generator_Transformer_Load ||
-                    templateType == PWTemplateType.SourceMeter_DC_Inverter_Mains)
+                if(templateType == PWTemplateType.eGrid_ThreePhase_Generator_Load || 
+                    templateType == PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load ||
+                    templateType == PWTemplateType.eGrid_DC_Inverter_Mains)
                 {
                     measurementPoint = measurementPoints[1];
                 }
@@ -743,53 +743,53 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.SingleInverter_Mains:
+                case PWTemplateType.Basic_Mains:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.SingleInverter_eMachine:
+                case PWTemplateType.Basic_eMachine:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DriveLine_2Recorders:
+                case PWTemplateType.ThreePhase_DriveLine:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DriveLine_3Recorders:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.MotorGenerator_4Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.eAxle_Power:
+                case PWTemplateType.eAxle_DC_Powered_Single:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DualeAxle_CommonPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DualeAxle_IndependentPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.eAxle_PowerInverter:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.eAxle_Inverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.DualeAxle_DualInverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Dual:
                     return CreateCurrentCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
+                case PWTemplateType.eGrid_Mains_Load:
                     return CreateVoltageCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     return CreateVoltageCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     return CreateVoltageCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
                     return CreateVoltageCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
                     return CreateVoltageCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     return CreateVoltageCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
                     return CreateVoltageCycleDetect(powerWizardSetup);
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     return CreateVoltageCycleDetect(powerWizardSetup);
                 default:
                     break;
@@ -881,25 +881,25 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.SingleInverter_Mains:
+                case PWTemplateType.Basic_Mains:
                     return eDriveMode.SingleBoard_Mains;
-                case PWTemplateType.SingleInverter_eMachine:
+                case PWTemplateType.Basic_eMachine:
                     return eDriveMode.SingleBoard_eMachine;
-                case PWTemplateType.DriveLine_2Recorders:
+                case PWTemplateType.ThreePhase_DriveLine:
                     return eDriveMode.DriveLine_2Recorders;
-                case PWTemplateType.DriveLine_3Recorders:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
                     return eDriveMode.DriveLine_3Recorders;
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
                     return eDriveMode.DriveLine_2Recorders;
-                case PWTemplateType.MotorGenerator_4Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine:
                     return eDriveMode.MotorGenerator_4Recorders;
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     return eDriveMode.MotorGenerator_3Recorders;
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
                     return eDriveMode.DriveLine_DualInverter_4Recorders;
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
                     return eDriveMode.DriveLine_DualInverter_3Recorders;
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     return eDriveMode.DriveLine_DualInverter_CommonPower_3Recorders;
                 default:
                     return eDriveMode.DriveLine_2Recorders;
@@ -910,17 +910,17 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     return "Mains";
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     return "DC";
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     return "Mains";
-                case PWTemplateType.SourceMeter_Generator_Load:
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     return "Generator";
                 default:
                     return "Powersource";
@@ -931,27 +931,27 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.SingleInverter_Mains:
-                case PWTemplateType.DriveLine_2Recorders:
-                case PWTemplateType.DriveLine_3Recorders:
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
-                case PWTemplateType.MotorGenerator_4Recorders:
+                case PWTemplateType.Basic_Mains:
+                case PWTemplateType.ThreePhase_DriveLine:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
+                case PWTemplateType.MotorGenerator_DriveLine:
                     return "Inverter";
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     return "Inverter";
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     return "Drive Inverter";
-                case PWTemplateType.SingleInverter_eMachine:
+                case PWTemplateType.Basic_eMachine:
                     return "Grid";
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
-                case PWTemplateType.SourceMeter_Generator_Load:
+                case PWTemplateType.eGrid_Mains_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
                     return "Load";
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     return "Transformer";
                 default:
                     return "Inverter";
@@ -962,27 +962,27 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.eAxle_Power:
+                case PWTemplateType.eAxle_DC_Powered_Single:
                     return "eAxle";
-                case PWTemplateType.eAxle_PowerInverter:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
                     return "eAxle";
-                case PWTemplateType.eAxle_Inverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
                     return "eAxle";
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
+                case PWTemplateType.eGrid_Mains_Load:
                     return "Load";
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     return "Load";
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     return "Mains";
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
                     return "Load";
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
                     return "Load";
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     return "Load";
-                case PWTemplateType.SourceMeter_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
                     return "Load";
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     return "Load";
                 default:
                     return "Motor";
@@ -996,47 +996,47 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.DriveLine_2Recorders:
+                case PWTemplateType.ThreePhase_DriveLine:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.DriveLine_3Recorders:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.SingleInverter_Mains:
+                case PWTemplateType.Basic_Mains:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.MotorGenerator_4Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.eAxle_Power:
+                case PWTemplateType.eAxle_DC_Powered_Single:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.DualeAxle_CommonPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.DualeAxle_IndependentPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.eAxle_PowerInverter:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
+                case PWTemplateType.eGrid_Mains_Load:
                     return Resources.AC_plug___battery_AA_100x100;
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     return Resources.AC_plug___battery_AA_100x100;
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     return Resources.battery_AA_100x100;
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.SourceMeter_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
                     return Resources.elec_machine_100x100;
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     return Resources.elec_machine_100x100;
                 default:
                     return null;
@@ -1047,11 +1047,11 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     return Resources.more_transformer_100x100;
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
                     return Resources.more_transformer_100x100;
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     return Resources.more_transformer_100x100;
                 default:
                     return Resources.inverter_100x100;
@@ -1062,33 +1062,33 @@ namespace Perception.PowerWizard
         {
             switch (templateType)
             {
-                case PWTemplateType.eAxle_Power:
+                case PWTemplateType.eAxle_DC_Powered_Single:
                     return Resources.eAxle_100x100_rechts;
-                case PWTemplateType.DualeAxle_CommonPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
                     return Resources.eAxle_100x100_rechts;
-                case PWTemplateType.DualeAxle_IndependentPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
                     return Resources.eAxle_100x100_rechts;
-                case PWTemplateType.eAxle_PowerInverter:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
                     return Resources.eAxle_100x100_rechts;
-                case PWTemplateType.eAxle_Inverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
                     return Resources.eAxle_100x100_rechts;
-                case PWTemplateType.DualeAxle_DualInverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Dual:
                     return Resources.eAxle_100x100_rechts;
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
+                case PWTemplateType.eGrid_Mains_Load:
                     return Resources.ElectricalLoad_100x100;
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     return Resources.ElectricalLoad_100x100;
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     return Resources.ac_plug_rotated_100x100;
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
                     return Resources.ElectricalLoad_100x100;
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
                     return Resources.ElectricalLoad_100x100;
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     return Resources.ElectricalLoad_100x100;
-                case PWTemplateType.SourceMeter_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
                     return Resources.ElectricalLoad_100x100;
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     return Resources.ElectricalLoad_100x100;
                 default:
                     return Resources.elec_machine_100x100;
@@ -1102,7 +1102,7 @@ namespace Perception.PowerWizard
         /// </summary>
         internal static void AssignChannels(PWTemplateType templateType, IPWSetup powerWizardSetup)
         {
-            if (powerWizardSetup == null || powerWizardSetup.PowerWizardHardwareManager?.AcquisitionState != PWAcquisitionState.Stopped)
+            if (powerWizardSetup == null || powerWizardSetup.PowerWizardHardwareManager?.AcquisitionState != PWAcquisitionState.Idle)
                 return;
 
             // The index of the current block in the diagram's block list.
@@ -1115,7 +1115,7 @@ namespace Perception.PowerWizard
             // method's block order or connector layout means changing the matching case here.
             switch (templateType)
             {
-                case PWTemplateType.SingleInverter_Mains:
+                case PWTemplateType.Basic_Mains:
                     var channelConfig0 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
@@ -1125,7 +1125,7 @@ namespace Perception.PowerWizard
                     break;
                 // Block 0 is the inverter, which has a three-phase output. Block 1 is the motor,
                 // with torque and speed on its output.
-                case PWTemplateType.SingleInverter_eMachine:
+                case PWTemplateType.Basic_eMachine:
                     var channelConfig1 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 1, PWChannelType.Current, 0, 1, PWChannelType.Voltage),
@@ -1141,7 +1141,7 @@ namespace Perception.PowerWizard
                 // Block 0 is the DC source measured on recorder 1. Block 1 is the inverter
                 // measured on recorder 0. Block 2 is the motor, with torque and speed on recorder
                 // 0.
-                case PWTemplateType.DriveLine_2Recorders:
+                case PWTemplateType.ThreePhase_DriveLine:
                     var channelConfig3 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 0, PWChannelType.Current, 1, 0, PWChannelType.Voltage)
                     };
@@ -1159,7 +1159,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig5);
                     break;
-                case PWTemplateType.DriveLine_3Recorders:
+                case PWTemplateType.ThreePhase_DriveLine_AnalogTorque:
                     var channelConfig6 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 0, PWChannelType.Current, 1, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 1, PWChannelType.Current, 1, 1, PWChannelType.Voltage),
@@ -1182,7 +1182,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig8);
                     break;
-                case PWTemplateType.DriveLine_2Recorders_AnalogTorque:
+                case PWTemplateType.ThreePhase_DriveLine_SinglePhasePower_AnalogTorque:
                     var channelConfig9 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 0, PWChannelType.Current, 1, 0, PWChannelType.Voltage)
                     };
@@ -1205,7 +1205,7 @@ namespace Perception.PowerWizard
                 // Block order here is source (0), inverter (1), motor (2), generator (3), brake
                 // inverter (4), powersink (5). From the generator onward the measurement sits on
                 // the input connector, so Inputs[0] is used.
-                case PWTemplateType.MotorGenerator_4Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine:
                     var channelConfig12 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 0, PWChannelType.Current, 1, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 1, PWChannelType.Current, 1, 1, PWChannelType.Voltage),
@@ -1244,7 +1244,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Inputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig17);
                     break;
-                case PWTemplateType.MotorGenerator_3Recorders:
+                case PWTemplateType.MotorGenerator_DriveLine_SinglePhasePower:
                     var channelConfig18 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 0, PWChannelType.Current, 1, 0, PWChannelType.Voltage)
                     };
@@ -1286,7 +1286,7 @@ namespace Perception.PowerWizard
                 // Two source blocks share column 0, at rows 0 and 1, and take indices 0 and 1. The
                 // dual inverter block at index 2 carries two output connectors. Recorder 0 serves
                 // output 0 and recorder 1 serves output 1.
-                case PWTemplateType.DualInverterDriveLine_4Recorders:
+                case PWTemplateType.SixPhase_DualPower_DualInverter:
                     var channelConfig24 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(2, 0, PWChannelType.Current, 2, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(2, 1, PWChannelType.Current, 2, 1, PWChannelType.Voltage),
@@ -1323,7 +1323,7 @@ namespace Perception.PowerWizard
                     break;
                 // Each DC source uses a single phase pair on recorder 2, at channels 0 and 1
                 // respectively.
-                case PWTemplateType.DualInverterDriveLine_3Recorders:
+                case PWTemplateType.SixPhase_DualSinglePhasePower_DualInverter:
                     var channelConfig29 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(2, 0, PWChannelType.Current, 2, 0, PWChannelType.Voltage)
                     };
@@ -1354,7 +1354,7 @@ namespace Perception.PowerWizard
                     break;
                 // A single common source sits at index 0. The dual inverter follows at index 1,
                 // with its two outputs on recorders 0 and 1.
-                case PWTemplateType.DualInverterDriveLine_CommonPower_3Recorders:
+                case PWTemplateType.SixPhase_SinglePower_DualInverter:
                     var channelConfig34 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(2, 0, PWChannelType.Current, 2, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(2, 1, PWChannelType.Current, 2, 1, PWChannelType.Voltage),
@@ -1380,7 +1380,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig37);
                     break;
-                case PWTemplateType.eAxle_Power:
+                case PWTemplateType.eAxle_DC_Powered_Single:
                     var channelConfig38 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
@@ -1397,7 +1397,7 @@ namespace Perception.PowerWizard
                 // Block 0 is the common DC source. Blocks 1 and 2 are the eAxles, each measured at
                 // its DC input and at its mechanical output. ps advances only after both
                 // connectors of one eAxle are assigned.
-                case PWTemplateType.DualeAxle_CommonPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_SinglePower:
                     var channelConfig40 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
@@ -1425,7 +1425,7 @@ namespace Perception.PowerWizard
                     break;
                 // Two DC sources come first, at indices 0 and 1. The eAxles follow at indices 2
                 // and 3, with their mechanical outputs on recorders 0 and 1.
-                case PWTemplateType.DualeAxle_IndependentPower:
+                case PWTemplateType.eAxle_DC_Powered_Dual_DualPower:
                     var channelConfig45 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
@@ -1448,7 +1448,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig48);
                     break;
-                case PWTemplateType.eAxle_PowerInverter:
+                case PWTemplateType.eAxle_DC_Powered_DriveLine:
                     var channelConfig49 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 0, PWChannelType.Current, 1, 0, PWChannelType.Voltage)
                     };
@@ -1467,7 +1467,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig51);
                     break;
-                case PWTemplateType.eAxle_Inverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Single:
                     var channelConfig52 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 1, PWChannelType.Current, 0, 1, PWChannelType.Voltage),
@@ -1483,7 +1483,7 @@ namespace Perception.PowerWizard
                     break;
                 // No power blocks exist for this template. Indices 0 and 1 are the two inverters,
                 // and 2 and 3 are the eAxles.
-                case PWTemplateType.DualeAxle_DualInverter:
+                case PWTemplateType.eAxle_Inverter_Powered_Dual:
                     var channelConfig54 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 1, PWChannelType.Current, 0, 1, PWChannelType.Voltage),
@@ -1512,14 +1512,14 @@ namespace Perception.PowerWizard
                     break;
                 // A Custom block is created with an output connector at index 0, so it receives
                 // the same single-phase pair as the 1-phase mains source.
-                case PWTemplateType.Custom:
-                case PWTemplateType.SourceMeter_Mains1Phase_Load:
+                case PWTemplateType.Empty:
+                case PWTemplateType.eGrid_Mains_Load:
                     var channelConfig58 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig58);
                     break;
-                case PWTemplateType.SourceMeter_Mains1Phase_Transformer_Load:
+                case PWTemplateType.eGrid_Mains_Transformer_Load:
                     var channelConfig59 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
@@ -1532,7 +1532,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig60);
                     break;
-                case PWTemplateType.SourceMeter_DC_Inverter_Mains:
+                case PWTemplateType.eGrid_DC_Inverter_Mains:
                     var channelConfig61 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
@@ -1546,8 +1546,8 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Inputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig62);
                     break;
-                case PWTemplateType.SourceMeter_Mains3Phase_Load:
-                case PWTemplateType.SourceMeter_Mains3Phase_Inverter_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     var channelConfig63 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 1, PWChannelType.Current, 0, 1, PWChannelType.Voltage),
@@ -1555,7 +1555,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig63);
                     break;
-                case PWTemplateType.SourceMeter_Mains3Phase_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Mains_Transformer_Load:
                     var channelConfig64 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage),
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 1, PWChannelType.Current, 0, 1, PWChannelType.Voltage),
@@ -1572,7 +1572,7 @@ namespace Perception.PowerWizard
                     break;
                 // The generator block is measured at both ends: mechanical input and three-phase
                 // output. Both sit on recorder 0, and ps stays at 0 between them.
-                case PWTemplateType.SourceMeter_Generator_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Load:
                     var channelConfig66 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.DigitalTorque, 0, 0, PWChannelType.DigitalSpeed)
                     };
@@ -1586,7 +1586,7 @@ namespace Perception.PowerWizard
                     break;
                 // The transformer follows the generator at index 1, and its output is measured on
                 // recorder 1.
-                case PWTemplateType.SourceMeter_Generator_Transformer_Load:
+                case PWTemplateType.eGrid_ThreePhase_Generator_Transformer_Load:
                     var channelConfig68 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.DigitalTorque, 0, 0, PWChannelType.DigitalSpeed)
                     };
@@ -1720,7 +1720,7 @@ namespace Perception.PowerWizard
         {
             switch (channelType)
             {
-                case PWChannelType.Invalid:
+                case PWChannelType.None:
                     break;
                 case PWChannelType.Current:
                     return AssignCurrentChannel(powerWizardSetup, setupInfo, recorderIndex, channelIndex, phase);
@@ -1746,7 +1746,7 @@ namespace Perception.PowerWizard
         {
             switch (channelType)
             {
-                case PWChannelType.Invalid:
+                case PWChannelType.None:
                     break;
                 case PWChannelType.Current:
                     return GetCurrentChannel(powerWizardSetup, recorderIndex, channelIndex);

@@ -153,7 +153,7 @@ namespace Perception.PowerWizard.Classic
 						formulas.Add(PWOptionalFormulas.FundamentalRMS);
 						break;
 					case Perception.Sheets.eDrive.OptionalFormulas_Type.SpaceVector:
-						formulas.Add(PWOptionalFormulas.SpaceVector);
+						formulas.Add(PWOptionalFormulas.SpaceVectors);
 						break;
 					case Perception.Sheets.eDrive.OptionalFormulas_Type.DQ0:
 						// DQ0 and unknown legacy formulas are only asserted and then dropped. The
@@ -795,53 +795,53 @@ namespace Perception.PowerWizard.Classic
 			{
 				if ((output_blocks[0].Outputs.Count == 1) && (input_blocks[0].Inputs.Count == 1))
 				{
-					BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 					blockConnectorLink.Source = output_blocks[0].Outputs[0];
 					blockConnectorLink.Destination = input_blocks[0].Inputs[0];
 				}
 				else if ((output_blocks[0].Outputs.Count == 1) && (input_blocks[0].Inputs.Count == 2))
 				{
-					BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 					blockConnectorLink.Source = output_blocks[0].Outputs[0];
 					blockConnectorLink.Destination = input_blocks[0].Inputs[0];
-					BlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
 					blockConnectorLink2.Source = output_blocks[0].Outputs[0];
 					blockConnectorLink2.Destination = input_blocks[0].Inputs[1];
 				}
 				else if ((output_blocks[0].Outputs.Count == 2) && (input_blocks[0].Inputs.Count == 1))
 				{
-					BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 					blockConnectorLink.Source = output_blocks[0].Outputs[0];
 					blockConnectorLink.Destination = input_blocks[0].Inputs[0];
-					BlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
 					blockConnectorLink2.Source = output_blocks[0].Outputs[1];
 					blockConnectorLink2.Destination = input_blocks[0].Inputs[0];
 				}
 				else if ((output_blocks[0].Outputs.Count == 2) && (input_blocks[0].Inputs.Count == 2))
 				{
-					BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 					blockConnectorLink.Source = output_blocks[0].Outputs[0];
 					blockConnectorLink.Destination = input_blocks[0].Inputs[0];
-					BlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
 					blockConnectorLink2.Source = output_blocks[0].Outputs[1];
 					blockConnectorLink2.Destination = input_blocks[0].Inputs[1];
 				}
 			}
 			else if ((output_blocks.Count == 1) && (input_blocks.Count == 2))
 			{
-				BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+				IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 				blockConnectorLink.Source = output_blocks[0].Outputs[0];
 				blockConnectorLink.Destination = input_blocks[0].Inputs[0];
-				BlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
+				IPWBlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
 				blockConnectorLink2.Source = output_blocks[0].Outputs[0];
 				blockConnectorLink2.Destination = input_blocks[1].Inputs[0];
 			}
 			else if ((output_blocks.Count == 2) && (input_blocks.Count == 2))
 			{
-				BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+				IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 				blockConnectorLink.Source = output_blocks[0].Outputs[0];
 				blockConnectorLink.Destination = input_blocks[0].Inputs[0];
-				BlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
+				IPWBlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
 				blockConnectorLink2.Source = output_blocks[1].Outputs[0];
 				blockConnectorLink2.Destination = input_blocks[1].Inputs[0];
 			}
@@ -849,19 +849,19 @@ namespace Perception.PowerWizard.Classic
 			{
 				if (input_blocks[0].Inputs.Count == 1)
 				{
-					BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 					blockConnectorLink.Source = output_blocks[0].Outputs[0];
 					blockConnectorLink.Destination = input_blocks[0].Inputs[0];
-					BlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
 					blockConnectorLink2.Source = output_blocks[1].Outputs[0];
 					blockConnectorLink2.Destination = input_blocks[0].Inputs[0];
 				}
 				else if (input_blocks[0].Inputs.Count == 2)
 				{
-					BlockConnectorLink blockConnectorLink = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink = new BlockConnectorLink();
 					blockConnectorLink.Source = output_blocks[0].Outputs[0];
 					blockConnectorLink.Destination = input_blocks[0].Inputs[0];
-					BlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
+					IPWBlockConnectorLink blockConnectorLink2 = new BlockConnectorLink();
 					blockConnectorLink2.Source = output_blocks[1].Outputs[0];
 					blockConnectorLink2.Destination = input_blocks[0].Inputs[1];
 				}
@@ -1507,7 +1507,7 @@ namespace Perception.PowerWizard.Classic
 				{
 					IPWEfficiencyBlock powerOutputEfficiencyBlock1 = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 					powerOutputEfficiencyBlock1.Name = "Generator_Eff";
-					powerOutputEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+					powerOutputEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 					powerOutputEfficiencyBlock1.Inputs.Add(powerOutput_Points[0] as IPWEfficiencyItem);
 					powerOutputEfficiencyBlock1.Outputs.Add(powerOutput_Points[1] as IPWEfficiencyItem);
 					blocks.Add(powerOutputEfficiencyBlock1);
@@ -1531,11 +1531,11 @@ namespace Perception.PowerWizard.Classic
 				// missing. The same rule holds in the other overloads.
 				if ((powerOutput_Setup != null) || (inverterOutput_Setup != null))
 				{
-					inverterEfficiencyBlockIN1.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+					inverterEfficiencyBlockIN1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 				else
 				{
-					inverterEfficiencyBlockIN1.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+					inverterEfficiencyBlockIN1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 
 				if (powerOutput_Points.Count > 0)
@@ -1551,11 +1551,11 @@ namespace Perception.PowerWizard.Classic
 				if ((powerOutput_Setup != null) || 
 					(inverterOutput_Setup != null))
 				{
-					inverterEfficiencyBlockIN2.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+					inverterEfficiencyBlockIN2.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 				else
 				{
-					inverterEfficiencyBlockIN2.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+					inverterEfficiencyBlockIN2.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 
 				if (powerOutput_Points.Count > 1)
@@ -1579,12 +1579,12 @@ namespace Perception.PowerWizard.Classic
 				{
 					IPWEfficiencyBlock transformerEfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 					transformerEfficiencyBlock.Name = "Transformer_Eff";
-					transformerEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+					transformerEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 					transformerEfficiencyBlock.Inputs.Add(powerOutput_Points[1] as IPWEfficiencyItem);
 					transformerEfficiencyBlock.Outputs.Add(inverterOutput_Points[0] as IPWEfficiencyItem);
 					IPWEfficiencyBlock inverterEfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 					inverterEfficiencyBlock.Name = "Drive_Eff";
-					inverterEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+					inverterEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 					inverterEfficiencyBlock.Inputs.Add(powerOutput_Points[0] as IPWEfficiencyItem);
 					inverterEfficiencyBlock.Outputs.Add(inverterOutput_Points[0] as IPWEfficiencyItem);
 					blocks.Add(transformerEfficiencyBlock);
@@ -1611,11 +1611,11 @@ namespace Perception.PowerWizard.Classic
 
 					if ((powerOutput_Setup != null) || (inverterOutput_Setup != null))
 					{
-						efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+						efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 					}
 					else
 					{
-						efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+						efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 					}
 
 					foreach (IPWMeasurementPoint point in powerOutput_Points)
@@ -1653,7 +1653,7 @@ namespace Perception.PowerWizard.Classic
 			{
 				IPWEfficiencyBlock totalEfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				totalEfficiencyBlock.Name = "Tot_Axle_Eff";
-				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (inverterOutput_Points.Count > 0)
 				{
 					totalEfficiencyBlock.Inputs.Add(inverterOutput_Points[0] as IPWEfficiencyItem);
@@ -1668,7 +1668,7 @@ namespace Perception.PowerWizard.Classic
 			{
 				IPWEfficiencyBlock axle1EfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				axle1EfficiencyBlock.Name = "eAxle1_Eff";
-				axle1EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				axle1EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (inverterOutput_Points.Count > 0)
 				{
 					axle1EfficiencyBlock.Inputs.Add(inverterOutput_Points[0] as IPWEfficiencyItem);
@@ -1679,7 +1679,7 @@ namespace Perception.PowerWizard.Classic
 				}
 				IPWEfficiencyBlock axle2EfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				axle2EfficiencyBlock.Name = "eAxle2_Eff";
-				axle2EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				axle2EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (inverterOutput_Points.Count > 1)
 				{
 					axle2EfficiencyBlock.Inputs.Add(inverterOutput_Points[1] as IPWEfficiencyItem);
@@ -1690,7 +1690,7 @@ namespace Perception.PowerWizard.Classic
 				}
 				IPWEfficiencyBlock totalEfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				totalEfficiencyBlock.Name = "Tot_Axles_Eff";
-				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (inverterOutput_Points.Count > 0)
 				{
 					totalEfficiencyBlock.Inputs.Add(inverterOutput_Points[0] as IPWEfficiencyItem);
@@ -1724,11 +1724,11 @@ namespace Perception.PowerWizard.Classic
 				}
 				if ((inverterOutput_Setup != null) || (mechanical_Setup != null))
 				{
-					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 				else
 				{
-					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 
 				foreach (IPWMeasurementPoint point in inverterOutput_Points)
@@ -1779,7 +1779,7 @@ namespace Perception.PowerWizard.Classic
 			{
 				IPWEfficiencyBlock totalEfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				totalEfficiencyBlock.Name = "Tot_Axle_Eff";
-				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (powerOutput_Points.Count > 0)
 				{
 					totalEfficiencyBlock.Inputs.Add(powerOutput_Points[0] as IPWEfficiencyItem);
@@ -1794,7 +1794,7 @@ namespace Perception.PowerWizard.Classic
 			{
 				IPWEfficiencyBlock axle1EfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				axle1EfficiencyBlock.Name = "eAxle1_Eff";
-				axle1EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				axle1EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (mechanical_Points.Count > 0)
 				{
 					axle1EfficiencyBlock.Inputs.Add(mechanical_Points[0] as IPWEfficiencyItem);
@@ -1805,7 +1805,7 @@ namespace Perception.PowerWizard.Classic
 				}
 				IPWEfficiencyBlock axle2EfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				axle2EfficiencyBlock.Name = "eAxle2_Eff";
-				axle2EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				axle2EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (mechanical_Points.Count > 2)
 				{
 					axle2EfficiencyBlock.Inputs.Add(mechanical_Points[2] as IPWEfficiencyItem);
@@ -1816,7 +1816,7 @@ namespace Perception.PowerWizard.Classic
 				}
 				IPWEfficiencyBlock totalEfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				totalEfficiencyBlock.Name = "Tot_Axles_Eff";
-				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (powerOutput_Points.Count > 0)
 				{
 					totalEfficiencyBlock.Inputs.Add(powerOutput_Points[0] as IPWEfficiencyItem);
@@ -1837,7 +1837,7 @@ namespace Perception.PowerWizard.Classic
 			{
 				IPWEfficiencyBlock axle1EfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				axle1EfficiencyBlock.Name = "eAxle1_Eff";
-				axle1EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				axle1EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (powerOutput_Points.Count > 0)
 				{
 					axle1EfficiencyBlock.Inputs.Add(powerOutput_Points[0] as IPWEfficiencyItem);
@@ -1848,7 +1848,7 @@ namespace Perception.PowerWizard.Classic
 				}
 				IPWEfficiencyBlock axle2EfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				axle2EfficiencyBlock.Name = "eAxle2_Eff";
-				axle2EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				axle2EfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (powerOutput_Points.Count > 1)
 				{
 					axle2EfficiencyBlock.Inputs.Add(powerOutput_Points[1] as IPWEfficiencyItem);
@@ -1859,7 +1859,7 @@ namespace Perception.PowerWizard.Classic
 				}
 				IPWEfficiencyBlock totalEfficiencyBlock = powerWizardSetup.Diagram.CreateEfficiencyBlock();
 				totalEfficiencyBlock.Name = "Tot_Axles_Eff";
-				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				totalEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				if (powerOutput_Points.Count > 0)
 				{
 					totalEfficiencyBlock.Inputs.Add(powerOutput_Points[0] as IPWEfficiencyItem);
@@ -1893,11 +1893,11 @@ namespace Perception.PowerWizard.Classic
 				}
 				if ((powerOutput_Setup != null) || (mechanical_Setup != null))
 				{
-					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 				else
 				{
-					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+					efficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 				}
 				foreach (IPWMeasurementPoint point in powerOutput_Points)
 				{
@@ -1953,11 +1953,11 @@ namespace Perception.PowerWizard.Classic
 			transmissionEfficiencyBlock.Name = "Transmission_Eff";
 			if (mechanical_Setup != null)
 			{
-				transmissionEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+				transmissionEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 			else
 			{
-				transmissionEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				transmissionEfficiencyBlock.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 			transmissionEfficiencyBlock.Inputs.Add(mechanical_Points[0] as IPWEfficiencyItem);
 			transmissionEfficiencyBlock.Outputs.Add(mechanical_Points[1] as IPWEfficiencyItem);
@@ -1985,11 +1985,11 @@ namespace Perception.PowerWizard.Classic
 			generatorEfficiencyBlock1.Name = "Generator_Eff";
 			if ((mechanical_Setup != null) || (inverterInput_Setup != null))
 			{
-				generatorEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+				generatorEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 			else
 			{
-				generatorEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				generatorEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 
 			// In the motor-generator modes, the generator efficiency uses only the last mechanical
@@ -2038,11 +2038,11 @@ namespace Perception.PowerWizard.Classic
 			brakeInverterEfficiencyBlock1.Name = "Brake_Inverter_Eff";
 			if ((inverterInput_Setup != null) || (powerInput_Setup != null))
 			{
-				brakeInverterEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+				brakeInverterEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 			else
 			{
-				brakeInverterEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				brakeInverterEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 
 			foreach (var point in invertInput_Points)
@@ -2078,11 +2078,11 @@ namespace Perception.PowerWizard.Classic
 			brakeEfficiencyBlock1.Name = "Brake_Eff";
 			if ((mechanical_Setup != null) || (powerInput_Setup != null))
 			{
-				brakeEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.Auto;
+				brakeEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 			else
 			{
-				brakeEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.AutoDetect;
+				brakeEfficiencyBlock1.EfficiencyDirectionCalculation = PWEfficiencyDirections.EfficiencyMode;
 			}
 
 			// As for the generator efficiency, the motor-generator modes feed only the last

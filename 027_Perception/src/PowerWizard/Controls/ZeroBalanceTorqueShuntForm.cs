@@ -177,8 +177,8 @@ namespace Perception.PowerWizard.Controls
             {
                 // A null or non-wrapper selection leaves all three buttons disabled.
                 var selectedChannel = cmbTransducer?.SelectedItem as ZeroChannelWrapper;
-                var isAcquisitionStopped = (acquisitionState == PWAcquisitionState.AcquisitionStopped ||
-                                            acquisitionState == PWAcquisitionState.NotAcquiring);
+                var isAcquisitionStopped = (acquisitionState == PWAcquisitionState.Idle ||
+                                            acquisitionState == PWAcquisitionState.Idle);
 
                 // The combo box is enabled only when there are at least two transducers, because
                 // with one there is nothing to choose.
@@ -223,12 +223,12 @@ namespace Perception.PowerWizard.Controls
 
                     // One channel can be returned under several types. AddChannels drops repeats,
                     // so each transducer appears only once in the combo box.
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.Bridge);
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.DriveControl);
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.FluxDCVoltage);
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.FluxRMSVoltage);
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.Torque);
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.SpeedCalc);
+                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.AnalogTorque);
+                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.DigitalTorque);
+                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.Voltage);
+                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.Voltage);
+                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.AnalogTorque);
+                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.AnalogSpeed);
                 }
             }
 

@@ -110,8 +110,8 @@ namespace Perception.PowerWizard.RPC
         /// <returns></returns>
         public RPC_CallbackResult SetItem(RPC_CallBackItem item, object value)
         {
-            // The set side covers fewer items than GetItem. Creator values, config values and
-            // engine names fall to the default branch and are reported as unsupported.
+            // The set side covers fewer items than GetItem. Creator values and engine names fall
+            // to the default branch and are reported as unsupported.
             if (!SupportedItems.Contains(item))
             {
                 percLib32.PERC_ASSERT_FAILURE_MSG($"ePower Suite RPC: SetItem called for unsupported item {item.ToString()}");
@@ -128,6 +128,8 @@ namespace Perception.PowerWizard.RPC
                     return SetConfigurationStrings(value);
                 case RPC_CallBackItem.RPC_CID_CREATOR_CONFIG_STRINGS:
                     return SetCreatorConfigurationStrings(value);
+                case RPC_CallBackItem.RPC_CID_CONFIG_VALUES:
+                    return SetValues(value);
                 default:
                     return RPC_CallbackResult.RPC_UNSUPPORTED_CALL;
             }
@@ -377,7 +379,7 @@ namespace Perception.PowerWizard.RPC
 
             //if function fails returns RPC_Callbackresult depending on what went wrong
             if (callBackRes != eDriveCallBackResult.OK)
-                return callBackRes;
+                return (RPC_CallbackResult)callBackRes;
 
             //validate if the datas are correctly gotten
             if (keyNames.Count != valuesReal.Count)
@@ -416,7 +418,7 @@ namespace Perception.PowerWizard.RPC
 
             //if function fails returns RPC_Callbackresult depending on what went wrong
             if (callBackRes != eDriveCallBackResult.OK)
-                return callBackRes;
+                return (RPC_CallbackResult)callBackRes;
 
             // On a mismatch nothing is copied, so the caller's pairs stay unchanged.
             if (keyNames.Count != keyValues.Count)
@@ -454,7 +456,7 @@ namespace Perception.PowerWizard.RPC
                 keyValues.Add(val);
             }
 
-            return m_eDriveSetup.SetCreatorConfigurationStrings(keyNames, keyValues);
+            return (RPC_CallbackResult)m_eDriveSetup.SetCreatorConfigurationStrings(keyNames, keyValues);
         }
 
         /// <summary>
@@ -472,7 +474,7 @@ namespace Perception.PowerWizard.RPC
             if (res == eDriveCallBackResult.OK)
                 value = comment;
 
-            return res;
+            return (RPC_CallbackResult)res;
         }
 
         /// <summary>
@@ -489,7 +491,7 @@ namespace Perception.PowerWizard.RPC
             if (comment == null)
                 return RPC_CallbackResult.RPC_BAD_PARAM;
 
-            return m_eDriveSetup.SetComment(comment);
+            return (RPC_CallbackResult)m_eDriveSetup.SetComment(comment);
 
         }
 

@@ -3,8 +3,6 @@ using Perception;
 using Perception.ILO.Engine;
 using Perception.Win32;
 using Perception.Controls.Engine;
-using Perception.Engine.eDrive;
-using Perception.Sheets.eDrive.Interfaces;
 
 namespace Perception.Sheets.eDrive
 {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Perception;
 using Perception.Controls;
-using Perception.Engine.eDrive;
 using Perception.Sheets.eDrive.Controls;
 
 namespace Perception.Sheets.eDrive

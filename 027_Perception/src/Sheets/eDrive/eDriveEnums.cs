@@ -129,7 +129,8 @@ namespace Perception.Sheets.eDrive
         Seperated = 1,
         GridVisible = 2,
         CycleSourceVisible = 4,
-        StartWithCalculationCycle = 8
+        StartWithCalculationCycle = 8,
+        PausVisible = 16
     }
 
     /// <summary>

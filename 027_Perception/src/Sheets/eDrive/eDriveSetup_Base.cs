@@ -2,9 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.Serialization;
 using Perception;
-using Perception.Formats;
-using Perception.Expressions;
-using Perception.ClientUtilities.eDrive;
 
 namespace Perception.Sheets.eDrive
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Runtime.Serialization;
 using Perception;
-using Perception.Windows.Forms.Extensions;
 using Perception.Controls;
 using Perception.Controls.Engine;
 using Perception.Sheets.eDrive.Controls;
-using Perception.Engine.eDrive;
 
 namespace Perception.Sheets.eDrive
 {

@@ -3,9 +3,7 @@ using System.Runtime.Serialization;
 using Perception;
 using Perception.Controls;
 using Perception.Controls.Engine;
-using Perception.Engine.eDrive;
 using Perception.Sheets.eDrive.Controls;
-using Perception.ClientUtilities.eDrive;
 
 namespace Perception.Sheets.eDrive
 {

@@ -6,7 +6,6 @@ using Perception.Controls.Engine.Properties;
 using Perception.ILO.Engine;
 using Perception.ILO.Engine.Interfaces;
 
-using Perception.Interfaces.Cycles;
 
 namespace Perception.Controls.Aquisition_Control.Controls
 {

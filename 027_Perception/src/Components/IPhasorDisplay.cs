@@ -1,0 +1,9 @@
+namespace Perception.Components
+{
+    /// <summary>
+    /// A display of phasor plots (the phasor result sheet).
+    /// </summary>
+    public interface IPhasorDisplay : ISheetComponent
+    {
+    }
+}
