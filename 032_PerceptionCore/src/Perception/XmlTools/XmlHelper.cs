@@ -19,17 +19,23 @@ namespace Perception.XmlTools
         #region Nodes
 
         /// <summary>
-        /// The child node of that name under the parent; an existing one is reused.
+        /// A new child element of that name under the parent; under a document, whose one root can't be
+        /// repeated, its existing root of that name is reused.
         /// </summary>
         public static XmlNode CreateNode(XmlDocument xmlDoc, XmlNode xmlParent, string strName)
         {
-            XmlNode node = GetNode(xmlParent, strName);
+            XmlNode node = xmlParent is XmlDocument ? GetNode(xmlParent, strName) : null;
             if (node == null)
             {
                 node = xmlDoc.CreateElement(strName);
                 xmlParent.AppendChild(node);
             }
             return node;
+        }
+
+        private static XmlNode GetOrCreateNode(XmlDocument xmlDoc, XmlNode xmlParent, string strName)
+        {
+            return GetNode(xmlParent, strName) ?? CreateNode(xmlDoc, xmlParent, strName);
         }
 
         /// <summary>
@@ -97,12 +103,12 @@ namespace Perception.XmlTools
         /// </summary>
         public static void CreateOrReplaceElement(XmlDocument xmlDoc, XmlNode xmlNodeParent, string ElementName, object ElementValue)
         {
-            CreateNode(xmlDoc, xmlNodeParent, ElementName).InnerText = ToText(ElementValue);
+            GetOrCreateNode(xmlDoc, xmlNodeParent, ElementName).InnerText = ToText(ElementValue);
         }
 
         public static void CreateOrReplaceElement(XmlDocument xmlDoc, XmlNode xmlNodeParent, string ElementName, double ElementValue)
         {
-            CreateNode(xmlDoc, xmlNodeParent, ElementName).InnerText = ToText(ElementValue);
+            GetOrCreateNode(xmlDoc, xmlNodeParent, ElementName).InnerText = ToText(ElementValue);
         }
 
         private static void AddElement(XmlDocument xmlDoc, XmlNode parent, string name, string text)
