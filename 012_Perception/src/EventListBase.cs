@@ -7,10 +7,14 @@ namespace Perception
     /// Event Implementation for a Generic List
     /// </summary>
     /// <typeparam name="TItem"></typeparam>
+    [Serializable]
     internal abstract class EventListBase<TItem> : List<TItem>, IEventList<TItem>
     {
+        [field: NonSerialized]
         public event EventHandler Cleared;
+        [field: NonSerialized]
         public event EventHandler<GenericEventArgs<TItem>> ItemAdded;
+        [field: NonSerialized]
         public event EventHandler<GenericEventArgs<TItem>> ItemRemoved;
 
         #region Constructors / Destructors

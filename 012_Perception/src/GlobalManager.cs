@@ -17,12 +17,10 @@ using System.Xml.XPath;
 using Perception.AutoMerge;
 using Perception.Common;
 using Perception.Common.ExtensionMethods;
-using Perception.Console;
 using Perception.Controls;
 using Perception.Controls.Disk_Performance;
 using Perception.Core.Extensions;
 using Perception.Dialogs;
-using Perception.Dialogs.Extensions;
 using Perception.Dialogs.Threads;
 using Perception.ILO.Engine;
 using Perception.PluginManager;
@@ -30,12 +28,6 @@ using Perception.Processing;
 using Perception.Properties;
 using Perception.RPC_Callback;
 using Perception.RTFormulaDatabase;
-using Perception.Sheets.Information;
-using Perception.Sheets.Main;
-using Perception.Sheets.Management.EngineSignals;
-using Perception.Sheets.Plotter;
-using Perception.Sheets.Screening;
-using Perception.Sheets.Sequential;
 using Perception.Win32;
 using PerceptionCommon;
 using DataSrcManager;
@@ -163,7 +155,7 @@ namespace Perception
         public UserMode UserMode
         {
             get { return m_UserMode; }
-            set { SetUserMode(UserMode.Advanced); }
+            set { SetUserMode(value); }
         }
 
 

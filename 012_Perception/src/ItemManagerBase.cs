@@ -5,7 +5,6 @@ using Perception.Common;
 
 using PerceptionCommon;
 
-using File = Perception.Win32.File;
 
 namespace Perception
 {
@@ -13,6 +12,7 @@ namespace Perception
     /// Base for named item collections. It builds names that the derived IsUniqueName accepts, by
     /// numbering trailing digits or filling a {0} placeholder.
     /// </summary>
+    [Serializable]
     internal abstract class ItemManagerBase<T> : EventListBase<T>, IManager<T>
     {
         #region -- member functions -------------------------------------------

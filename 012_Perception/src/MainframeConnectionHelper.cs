@@ -6,7 +6,6 @@ using Perception.XmlTools;
 using Perception.XmlTools.Enumerations;
 using Perception.Common;
 using Perception.EngineCommon;
-using Perception.EngineCommon.Enumerations;
 using Perception.EngineCommon.CustomEventArgs;
 using Perception.Common.Helpers;
 
@@ -20,7 +19,7 @@ namespace Perception
 	{
 		private static MainframeConnectionHelper s_Instance;
 
-		private Logger m_Logger;
+		private XmlTools.Logger m_Logger;
 
 		private readonly object m_objLock = new object();
 
@@ -120,7 +119,7 @@ namespace Perception
 				if(this.m_Logger != null)
 					this.m_Logger.Dispose();
 
-				this.m_Logger = new Logger(Path.Combine(this.m_strLogDir, "Connections.xml"), inf, null);
+				this.m_Logger = new XmlTools.Logger(Path.Combine(this.m_strLogDir, "Connections.xml"), inf, null);
 			}
 		}
 

@@ -97,7 +97,7 @@ namespace Perception
                 m_strText = arrStrList[0];
                 return;
             }
-            Int32 nIndex = (int)MenuItemDataIndex.MenuId;
+            Int32 nIndex = (int)MenuItemDataIndex.Id;
             // Each field is read only if the split gave enough parts, so a short string leaves the
             // remaining fields at their defaults.
             if (arrStrList.Length >= (nIndex + 1))

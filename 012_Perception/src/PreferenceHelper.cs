@@ -24,8 +24,8 @@ namespace Perception
 
 		public PreferenceHelper()
 		{
-			this.m_strOriginalSearchPathMisc = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"MISADEX Test and Measurement\MISADEX Veltara Perception");
-			this.m_strNewSearchPathMisc = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), @"SELDAVIK\Perception");
+			this.m_strOriginalSearchPathMisc = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "MISADEX Test and Measurement", "MISADEX Veltara Perception");
+			this.m_strNewSearchPathMisc = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "SELDAVIK", "Perception");
 		}
 
 		/// <summary>
@@ -93,9 +93,9 @@ namespace Perception
 				foreach(string File in allFiles)
 				{
 					Trace.TraceWarning("Original files found {0} ", File);
-					// Only user.config files whose path contains \Perception.exe (any case) are
+					// Only user.config files whose path contains a Perception.exe folder (any case) are
 					// candidates. Others are only traced.
-					if (File.IndexOf(@"\Perception.exe", StringComparison.OrdinalIgnoreCase) >= 0)
+					if (File.IndexOf(Path.DirectorySeparatorChar + "Perception.exe", StringComparison.OrdinalIgnoreCase) >= 0)
 					{
 						DateTime FileTime = System.IO.File.GetCreationTime(File);
 

@@ -27,7 +27,6 @@ namespace Perception
 	using Perception.RTFormulaDatabase;
 	using Perception.SensorManagement;
 	using Perception.Sheets;
-	using Perception.Sheets.InfoSheet;
 	using Perception.UserKeys;
 	using Perception.Win32;
 
@@ -109,7 +108,7 @@ namespace Perception
 			{
 				// A missing setting key throws rather than returning null. The property is then
 				// registered with a default of true, and the read is tried once more.
-				showMessage = Convert.ToBoolean(Settings.Default[item]);
+				showMessage = Convert.ToBoolean(Properties.Settings.Default[item]);
 			}
 			catch
 			{
@@ -117,7 +116,7 @@ namespace Perception
 
 				try
 				{
-					showMessage = Convert.ToBoolean(Settings.Default[item]);
+					showMessage = Convert.ToBoolean(Properties.Settings.Default[item]);
 				}
 				catch
 				{
@@ -137,19 +136,19 @@ namespace Perception
 			try
 			{
 				// Need to save the current settings first
-				Settings.Default.Save();
+				Properties.Settings.Default.Save();
 				SettingsProperty prop = new SettingsProperty(item);
 				// New properties default to true, so the warning is shown until the user ticks
 				// "don't show again".
 				prop.DefaultValue = true;
 				prop.PropertyType = typeof(bool);
-				prop.Provider = Settings.Default.Providers["LocalFileSettingsProvider"];
+				prop.Provider = Properties.Settings.Default.Providers["LocalFileSettingsProvider"];
 				prop.Attributes.Add(typeof(UserScopedSettingAttribute), new UserScopedSettingAttribute());
 
-				Settings.Default.Properties.Add(prop);
+				Properties.Settings.Default.Properties.Add(prop);
 
 				// Reload the current settings
-				Settings.Default.Reload();
+				Properties.Settings.Default.Reload();
 			}
 			catch
 			{
@@ -200,7 +199,7 @@ namespace Perception
 					DialogResult result = PerceptionMessageBox.Show(this,
 						strMessage,
 						strCaption,
-						PerceptionRadioButtons.YesNo,
+						PerceptionMessageBoxButtons.YesNo,
 						PerceptionMessageBoxIcon.Warning,
 						MessageBoxDefaultButton.Button1);
 
@@ -247,12 +246,12 @@ namespace Perception
 
 							// The setting stores the inverse of the checkbox, so ticking "don't
 							// show again" writes false and suppresses later warnings.
-							Settings.Default[propertyName] = !eolMessageBox.DontShowAgain;
+							Properties.Settings.Default[propertyName] = !eolMessageBox.DontShowAgain;
 
 							// [03/23/2021 BUG - 7194 Error message window pop-ups every time perception is started]
 							// use apply to prevent the modal message box from showing constantly. Save this value to the
 							// settings so it will remember that the user has selected it over time.
-							Settings.Default.Save();
+							Properties.Settings.Default.Save();
 						}
 					}
 
@@ -446,7 +445,7 @@ namespace Perception
 			bool endedRecording = false;
 			// A manual recording is never stopped by this method, even when the application
 			// reports itself busy.
-			bool isNotManual = (Perception.Controls.AcquisitionController.Instance.GetAcquisitionState() != Controls.Enums.SimpleAcquisitionState.RecordingManual);
+			bool isNotManual = (Perception.Controls.AcquisitionController.Instance.GetAcquisitionState() != Perception.Controls.Enums.SimpleAcquisitionState.RecordingManual);
 			bool pauseFlagActive = reason.HasFlag(BusyReason.Paused);
 
 			if ((busyRecording || pauseFlagActive) && isNotManual)
@@ -588,11 +587,11 @@ namespace Perception
 			}
 
 			// The form needs to maximize / minimize after all the settings regarding autohide, etc, have been applied
-			if (Settings.Default.WindowMaximized)
+			if (Properties.Settings.Default.WindowMaximized)
 			{
 				workbook.WindowState = FormWindowState.Maximized;
 			}
-			else if (Settings.Default.WindowMinimized)
+			else if (Properties.Settings.Default.WindowMinimized)
 			{
 				workbook.WindowState = FormWindowState.Minimized;
 			}

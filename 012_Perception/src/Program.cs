@@ -5,7 +5,6 @@ using Perception.Common.ExtensionMethods;
 using Perception.Common.UserControls;
 using Perception.Common.UserControls.CustomDialog_UserControls;
 using Perception.Components;
-using Perception.Components.WaveDataManager;
 using Perception.Controls;
 using Perception.Controls.Disk_Performance;
 using Perception.Core.Diagnostics;
@@ -15,15 +14,10 @@ using Perception.Helpers;
 using Perception.Ipc;
 using Perception.Managers;
 using Perception.ManagedExport.ExportFramework.Helpers;
-using Perception.PowerWizard.Interfaces;
 using Perception.Processing;
 using Perception.Properties;
 using Perception.Sheets;
-using Perception.Settings.Core;
-using Perception.Settings.Data;
 using Perception.Settings.Display;
-using Perception.Settings.Generic;
-using Perception.Sheets.InfoSheets;
 using Perception.SystemMonitor;
 using Perception.Video;
 using Perception.Win32;
@@ -1296,9 +1290,8 @@ namespace Perception
 				// Find the performance of this system
 				string remotePath = GlobalManager.Instance.RecordingManager.RemoteStorageLocation;
 				StorageDevice storageDevice = StorageDeviceProvider.Instance.GetStorageDevice( remotePath );
-				// When no storage device matches the remote path, storageDevice is null and this
-				// line throws.
-				GlobalManager.Instance.AcquisitionSystem.PCDiskSpeed = storageDevice.Performance;
+				if ( storageDevice != null )
+					GlobalManager.Instance.AcquisitionSystem.PCDiskSpeed = storageDevice.Performance;
 			}
 			else
 			{
@@ -1935,12 +1928,13 @@ namespace Perception
 
 		private static bool ShowScalingFactorWarning()
 		{
-			// The screen device context obtained here is never released and the Graphics object is
-			// never disposed.
-			IntPtr hDC = System.Drawing.Graphics.FromHwnd(IntPtr.Zero).GetHdc();
+			System.Drawing.Graphics screen = System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
+			IntPtr hDC = screen.GetHdc();
 			int screenHeight = Gdi.GetDeviceCaps(hDC, (int)DeviceCap.VERTRES);
 			int physicalScreenHeight = Gdi.GetDeviceCaps(hDC, (int)DeviceCap.DESKTOPVERTRES);
 			int logicalPixels = Gdi.GetDeviceCaps(hDC, ( int )DeviceCap.LOGPIXELSY);
+			screen.ReleaseHdc(hDC);
+			screen.Dispose();
 			// This is the ratio of the desktop's physical vertical resolution to the logical one
 			// GDI reports. For example, 2160 physical over 1440 logical gives 1.5, which means
 			// scaling is active.

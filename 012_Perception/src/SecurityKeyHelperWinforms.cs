@@ -130,8 +130,8 @@ namespace Perception
             KeyExpiration Expiration = KeyExpiration.None;
             CheckStatus(out Status, out Expiration, out buildFile, out buildKey);
 
-            KeyErrorDialogControls.Title title = new Hasp.KeyErrorDialogControls.Title(Error);
-            KeyErrorDialogControls.Content content = new Hasp.KeyErrorDialogControls.Content();
+            Hasp.KeyErrorDialogControls.Title title = new Hasp.KeyErrorDialogControls.Title(Error);
+            Hasp.KeyErrorDialogControls.Content content = new Hasp.KeyErrorDialogControls.Content();
 
             PerceptionMessageBox msgBox = new PerceptionMessageBox();
             msgBox.Text = Application.ProductName;
@@ -241,8 +241,8 @@ namespace Perception
                     {
                         if (AskStartInFreeModeWhenNoLicense)
                         {
-                            KeyErrorDialogControls.NoLicenseContent content2 = new KeyErrorDialogControls.NoLicenseContent();
-                            msgBox.TitleControl = new KeyErrorDialogControls.NoLicenseTitle();
+                            Hasp.KeyErrorDialogControls.NoLicenseContent content2 = new Hasp.KeyErrorDialogControls.NoLicenseContent();
+                            msgBox.TitleControl = new Hasp.KeyErrorDialogControls.NoLicenseTitle();
                             // The no-licence prompt closes by itself after the timeout; only
                             // Cancel stops startup, so a timeout without Cancel starts free mode.
                             msgBox.TimeOut = 30;

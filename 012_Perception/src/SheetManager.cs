@@ -710,9 +710,14 @@ namespace Perception
 			}
 		}
 
+        public List<Type> GetAllLoadedTypes<E>()
+        {
+            return new List<Type>(GetAllLoadedTypesInternal<E>());
+        }
+
         private IEnumerable<Type> GetAllLoadedTypesInternal<E>()
         {
-            Type[] types = ManualTypes;
+            Type[] types = GetAllManualTypes((ManuallyCreateType[])Enum.GetValues(typeof(ManuallyCreateType)));
             foreach (Type type in types)
             {
                 if (typeof(E).IsAssignableFrom(type))

@@ -139,7 +139,7 @@ namespace Perception
             BELROFENSkin.Init();
 
             //Initialize WPF for Win Forms
-            WpfInFormsHelper.EnableWpfInFormsApp();
+            new Action(() => WpfInFormsHelper.EnableWpfInFormsApp())();
 
             Program mainForm = new Program();
             mainForm.RealMain(args);

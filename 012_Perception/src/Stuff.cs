@@ -23,6 +23,7 @@ namespace Perception
 	/// This class takes care of producing a vwb backup file and of reverting to the latter
 	/// Use it as a class member variable, it is a stateful object by design
 	/// </summary>
+	[Serializable]
 	internal class VWBReverter
 	{
 		//During MakeBackup this variable will serve as the original vwb file that is currently open.
@@ -209,6 +210,7 @@ namespace Perception
 	/// <summary>
 	/// This class handles recovery when perception.exe crashes
 	/// </summary>
+	[Serializable]
 	internal class VWBRecoverer
 	{
 		public void MakeRecoveryFile()

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Utils;
 using DevExpress.XtraBars;
-using GraphComponentCOM;
-using ScopeComponentCOM;
-using Interfaces;
 using Perception.Common;
 using Perception.Components;
 using Perception.Controls;
@@ -19,7 +16,6 @@ using Perception.Processing;
 using Perception.Properties;
 using Perception.Sheets;
 using Perception.Win32;
-using Mouse = Perception.Win32.Mouse;
 
 namespace Perception;
 

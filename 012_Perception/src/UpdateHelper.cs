@@ -31,7 +31,7 @@ namespace Perception
 
 			try
 			{
-				if(Flags == RunType.Startup)
+				if(Flags == RunType.AppStart)
 				{
 					//on startup, only update if set on properties.
 					if(Properties.Settings.Default.CheckForUpdatesOnStartup)

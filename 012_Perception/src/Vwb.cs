@@ -16,7 +16,6 @@ using Perception.Common.Diagnostics;
 using Microsoft.VisualBasic;
 using Perception.Cloud;
 using Perception.Common;
-using Perception.Common.Delegates;
 using Perception.Controls;
 using Perception.Core;
 using Perception.Core.Diagnostics;
@@ -30,7 +29,6 @@ using Perception.PNRF.Settings;
 using Perception.Serialization;
 using Perception.Win32;
 using Perception.XmlTools;
-using Perception.Win32.PowerOptions;
 
 namespace Perception
 {
@@ -283,7 +281,7 @@ namespace Perception
                 m_Logger.Dispose();
             }
             
-            m_Logger = new Logger(Path.Combine(m_strLogsDirectory, "LoadVwb.xml"), Info, null);
+            m_Logger = new XmlTools.Logger(Path.Combine(m_strLogsDirectory, "LoadVwb.xml"), Info, null);
             System.Resources.ResourceManager rm = Perception.VwbProgress.Resources.ResourceManager;
             System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.InvariantCulture;
             ProgressNotifier.RegisterCallBack("LoadVwb", new ProgressNotifierDelegate(HandleInternalProgress));
@@ -750,7 +748,7 @@ namespace Perception
             List<System.Threading.Tasks.Task> tasks = new List<System.Threading.Tasks.Task>();
             foreach (ISettingsInfo setting in settings)
             {
-                if (setting.SettingsType == SettingsInfoType.Blob)
+                if (setting.SettingsType == SettingsInfoType.MainframeBlob)
                     tasks.Add(System.Threading.Tasks.Task.Factory.StartNew(() => LoadBlob(setting, replacements)));
             }
 
@@ -1621,7 +1619,7 @@ namespace Perception
 		#region Private Vars
  
 		private static Vwb m_Instance;
-		private Logger m_Logger;
+		private XmlTools.Logger m_Logger;
 		private readonly string m_strLogsDirectory;
 		private int m_iTotalProgressPercentage;
 		

@@ -28,7 +28,7 @@ namespace Perception
                 if(IsWorkbench(fileName))
                     File.Copy(fileName, destinationFileName, true);
                 else
-                    vwb.SaveVwbAs (destinationFileName);
+                    vwb.SaveVwbAs (destinationFileName, NssRegionEx.Save_All);
 
             }
             catch(Exception e)

@@ -7,7 +7,6 @@ using Perception.EngineCommon;
 using Perception.EngineCommon.CustomEventArgs;
 using Perception.Interfaces;
 using Perception.NSS;
-using Perception.Configuration;
 using Perception.Serialization;
 using Perception.Sheets;
 using Perception.Win32;
@@ -923,7 +922,7 @@ namespace Perception
 
 		public void MoveSheetToParent(ISheet Sheet, ISheet Neighbour)
 		{
-			if (Neighbour == null) MoveSheetToParent(null, Sheet);
+			if (Neighbour == null) MoveSheetToParent((IWorkbook)null, Sheet);
 			else
 			{
 				IWorkbook workbook = GetParentWorkbook(Neighbour);

@@ -3,7 +3,6 @@ using System.Configuration;
 using System.IO;
 using System.Xml;
 using Perception.Properties;
-using Win32ErrorCode = Perception.Win32.percLib32.Win32ErrorCode;
 
 namespace Perception
 {
@@ -17,7 +16,7 @@ namespace Perception
         private delegate void NssDelegate(Nss NssFile);
 
         /// <summary>
-        /// Each name must match a property of Settings.Default exactly, since it is used both as
+        /// Each name must match a property of Properties.Settings.Default exactly, since it is used both as
         /// that property's key and as the XML element name under WorkbenchSettings. A saved file
         /// looks like
         /// &lt;WorkbenchSettings&gt;&lt;DataAutomation_Settings&gt;…&lt;/DataAutomation_Settings&gt;&lt;StatusPaneVisible&gt;True&lt;/StatusPaneVisible&gt;&lt;/WorkbenchSettings&gt;.
@@ -45,7 +44,7 @@ namespace Perception
                 // Static reference to the global property settings. Will likely lock if multiple threads.
                 // There should be no singleton delay, as the singleton was already instantiated at this point.
                 // See http://msdn.microsoft.com/en-us/library/system.configuration.applicationsettingsbase.propertyvalues.aspx
-                SettingsPropertyValue propVal = Settings.Default.PropertyValues[Name];
+                SettingsPropertyValue propVal = Properties.Settings.Default.PropertyValues[Name];
                 // The text is converted to the property's own type, so "True" restores a bool
                 // setting. An unknown name, or text that does not convert (an empty string for a
                 // bool, for example), throws and is only logged, and the setting keeps its
@@ -77,7 +76,7 @@ namespace Perception
                 // Static reference to the global property settings. Will likely lock if multiple threads.
                 // There should be no singleton delay, as the singleton was already instantiated at this point.
                 // See http://msdn.microsoft.com/en-us/library/system.configuration.applicationsettingsbase.propertyvalues.aspx
-                SettingsPropertyValue propVal = Settings.Default.PropertyValues[Name];
+                SettingsPropertyValue propVal = Properties.Settings.Default.PropertyValues[Name];
                 // This is the inverse of the conversion in SetSetting: bool true becomes "True",
                 // which reads back unchanged. A null property value gives null here, so the method
                 // returns false.
@@ -107,7 +106,7 @@ namespace Perception
                 ResetSetting(settingName);
 
             // Persist the now default data; should not be disabled for persistance.
-            Settings.Default.Save();
+            Properties.Settings.Default.Save();
         }
 
         /// <summary>
@@ -126,7 +125,7 @@ namespace Perception
                 // Static reference to the global property settings. Will likely lock if multiple threads.
                 // There should be no singleton delay, as the singleton was already instantiated at this point.
                 // See http://msdn.microsoft.com/en-us/library/system.configuration.applicationsettingsbase.propertyvalues.aspx
-                SettingsPropertyValue propVal = Settings.Default.PropertyValues[Name];
+                SettingsPropertyValue propVal = Properties.Settings.Default.PropertyValues[Name];
                 // The default is routed through SetSetting so it gets the same type conversion as
                 // a loaded value. A default that is not a string arrives there as null.
                 SetSetting(Name, propVal.Property.DefaultValue as string);
@@ -149,12 +148,12 @@ namespace Perception
                 if (curWorkbook.DXperience.DockingPanes.FindPanelsByType(PaneType.Status,
                                                                          out var statusPanes))
                 {
-                    foreach (DockPanelPlus panel in statusPanes)
+                    foreach (DXperience.DockPanelPlus panel in statusPanes)
                     {
                         // Every data status pane in every workbook gets the one shared setting, so
                         // panes that differed per workbook all end up alike.
                         curWorkbook.DXperience.DockingPanes.Toggle(panel.Id,
-                                                                   Settings.Default.StatusPaneVisible);
+                                                                   Properties.Settings.Default.StatusPaneVisible);
                     }
                 }
             }
@@ -222,7 +221,7 @@ namespace Perception
 
                 // Save the loaded settings to the user-file; need to save in case they are
                 // now different from what was previously in there.
-                Settings.Default.Save();
+                Properties.Settings.Default.Save();
             }
             catch (Exception ex)
             {
@@ -245,7 +244,7 @@ namespace Perception
                 if (curBook.DXperience.DockingPanes.FindPanelsByType(PaneType.Status,
                                                                      out var statusPanes))
                 {
-                    foreach (DockPanelPlus panel in statusPanes)
+                    foreach (DXperience.DockPanelPlus panel in statusPanes)
                     {
                         if (panel.Visibility == DevExpress.XtraBars.Docking.DockVisibility.Hidden)
                         {
@@ -263,7 +262,7 @@ namespace Perception
             }
 
             //Save pane settings (if any workbooks have a hidden verify pane then we toggle).
-            Settings.Default.StatusPaneVisible = toggleVerifyPane;
+            Properties.Settings.Default.StatusPaneVisible = toggleVerifyPane;
         }
 
         /// <summary>

@@ -19,7 +19,6 @@ using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraTab;
 using DevExpress.XtraTabbedMdi;
-using DevExpress.Utils.Menu;
 
 using DXperience = Perception.DXperience;
 using MenuItem = DevExpress.XtraBars.BarItem;
@@ -42,13 +41,8 @@ using Perception.NavigatorTrees.Helpers;
 using Perception.Dialogs;
 using Perception.XmlTools.Enumerations;
 using Perception.ManagedExport.ExportFramework.Interfaces;
-using Perception.ManagedExport.ExportFramework.ViewModel;
-using Perception.ManagedExport.ExportFramework.Views;
-using Perception.Controls.Dialogs.Merger;
 using Perception.Restrictions;
 using Perception.EngineCommon;
-using Perception.PNRF.RecordingFactory;
-using Perception.PowerWizard.Interfaces;
 using Perception.Controls.Dialogs.PrintSettings;
 using Perception.Processing.Actions;
 using Perception.Core.FileSystem;
@@ -56,12 +50,8 @@ using RecordingInterface;
 using Perception.Acquisition;
 using Perception.Controls.ValueLogger;
 using Perception.Controls;
-using Perception.Controls.ContinousWritingRate;
 using Perception.Core.Serialization;
-using Perception.Controls.Reboot_System;
 using TimeDisplayLib;
-using ExportFormatsLib;
-using LegacyRecording;
 using Perception.Diagnostics;
 using Perception.Core;
 using Perception.Components;
@@ -1020,7 +1010,7 @@ namespace Perception
 			}
 		}
 
-		private void ActivateCorrectSheet()
+		internal void ActivateCorrectSheet()
 		{
 			Form candidateForm = FindVisibleSelectedForm();
 			ActivateCorrectSheet(candidateForm);
@@ -2770,7 +2760,7 @@ namespace Perception
 		{
 			try
 			{
-				System.Diagnostics.Process.Start(Folders.Diagnostics);
+				System.Diagnostics.Process.Start(Perception.Common.Folders.Diagnostics);
 			}
 			catch (Exception e)
 			{

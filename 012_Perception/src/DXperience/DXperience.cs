@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.Utils.Win.Hook;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Ribbon;
-using DevExpress.XtraBars.Gallery;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTabbedMdi;
 

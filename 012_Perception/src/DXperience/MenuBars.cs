@@ -22,20 +22,13 @@ using Perception.Components;
 using Perception.Controls;
 using Perception.Controls.Help;
 using Perception.Controls.ValueLogger;
-using Perception.Data.XML;
 using Perception.DXperience.Enumerations;
 using Perception.DXperience.UserControls;
 using Perception.EngineCommon;
-using Perception.Permissions;
-using Perception.BusinessLogicLayer.Common.Export.RecordingExport;
-using Perception.BusinessLogicLayer.Export.Recording;
 using Perception.Processing.Actions;
 using Perception.Properties;
 using Perception.Sheets;
-using Perception.Sheets.Actions;
-using Perception.Sheets.SheetComponents;
 using Perception.Win32;
-using Perception.Win32.Enumerations;
 
 using RecordingInterface;
 

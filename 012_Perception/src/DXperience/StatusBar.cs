@@ -9,7 +9,6 @@ namespace Perception.DXperience
     using Perception.EngineCommon;
     using Perception.Interfaces;
     using Perception.Properties;
-    using Perception.Core.FormsAndWpf;
     using System;
     using System.Drawing;
     using System.IO;

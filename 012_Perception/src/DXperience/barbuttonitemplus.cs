@@ -2,8 +2,6 @@ using System.Windows.Forms;
 
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using DevExpress.Utils.Drawing;
-using DevExpress.XtraBars.Customization;
 
 namespace Perception.DXperience
 {

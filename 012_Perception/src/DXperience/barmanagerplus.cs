@@ -4,7 +4,6 @@ using DevExpress.XtraBars;
 using Perception;
 using WF = System.Windows.Forms;
 
-using DevExpress.XtraBars.Controls;
 
 namespace Perception.DXperience
 {

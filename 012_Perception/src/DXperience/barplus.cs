@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Perception;
 
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Ribbon;
 
 namespace Perception.DXperience
 {
@@ -124,22 +123,22 @@ namespace Perception.DXperience
 			// --- if our workbook can be restricted or resticted settings exist
 			if( PerceptionObjectManager.Instance.RestrictionsObjectManager.ContainsRestrictions ) {
 				// grab the restrictions object
-				RestrictionObject restObj = PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction( this.Id );
-				if( restObj != RestrictionObject.Available ) {
+				RestrictionsType restObj = PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction( this.Id );
+				if( restObj != RestrictionsType.RESTRICTION_NONE ) {
 					return false;
 				}
 
 				// --- check for the toolbar restriction
 				MenuItemData mid = new MenuItemData( Perception.Properties.Resources.IDS_MENU_WINDOW_TOOLBARS );
 				restObj = PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction( mid.ID );
-				if( restObj != RestrictionObject.Available ) {
+				if( restObj != RestrictionsType.RESTRICTION_NONE ) {
 					return false;
 				}
 
 				// --- check for the window menu
 				mid = new MenuItemData( Perception.Properties.Resources.IDS_MENU_WINDOW );
 				restObj = PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction( mid.ID );
-				if( restObj != RestrictionObject.Available ) {
+				if( restObj != RestrictionsType.RESTRICTION_NONE ) {
 					return false;
 				}
 			}

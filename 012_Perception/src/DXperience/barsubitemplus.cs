@@ -1,10 +1,8 @@
 using System.Windows.Forms;
 
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking2010;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
-using DevExpress.XtraBars.Ribbon;
 
 namespace Perception.DXperience
 {

@@ -1,6 +1,5 @@
 using Perception;
 using Perception.Controls;
-using Perception.Controls.DpiFactorForms;
 using Perception.DXperience;
 using Perception.EngineCommon;
 using Perception.ILO.Engine;

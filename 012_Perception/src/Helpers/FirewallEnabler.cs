@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 
 namespace Perception.Helpers
@@ -11,7 +12,7 @@ namespace Perception.Helpers
                 return RunElevated(System.Environment.GetCommandLineArgs());
             }
 
-            if (System.Environment.CommandLine.ToUpperInvariant().Contains("/DEBUG"))
+            if (string.Join(" ", System.Environment.GetCommandLineArgs().Skip(1)).ToUpperInvariant().Contains("/DEBUG"))
                 System.Windows.Forms.MessageBox.Show("Attach debugger to process");
 
             return FirewallAPI.Firewall.EnableApplication(Assembly.GetExecutingAssembly().Location);

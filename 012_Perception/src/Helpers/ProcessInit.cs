@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Perception.Core.Helpers;
-using Perception.Core.Threading;
 using Perception.Core.TechnicalUnits;
 using Perception.Data;
 using Perception.Managers;

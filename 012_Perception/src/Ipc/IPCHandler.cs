@@ -9,7 +9,6 @@ using Perception.Core;
 using Perception.Core.Diagnostics;
 using Perception.Core.Helpers;
 using Perception.Data;
-using Perception.Forms;
 using Perception.ILO.Engine;
 using Perception.Interfaces;
 using Perception.Managers;

@@ -6,8 +6,6 @@ using Perception.Common;
 using Perception.Core;
 using Perception.Core.TechnicalUnits;
 using Perception.Data;
-using Perception.Forms;
-using Perception.ManagedExport;
 using Perception.Managers;
 using Perception.Properties;
 using Perception.Win32;

@@ -4066,6 +4066,18 @@ namespace Perception.Properties {
             }
         }
         
+        internal static string IDS_TEMPERATURE_CELSIUS_SYMBOL {
+            get {
+                return ResourceManager.GetString("IDS_TEMPERATURE_CELSIUS_SYMBOL", resourceCulture);
+            }
+        }
+        
+        internal static string IDS_TEMPERATURE_FAHRENHEIT_SYMBOL {
+            get {
+                return ResourceManager.GetString("IDS_TEMPERATURE_FAHRENHEIT_SYMBOL", resourceCulture);
+            }
+        }
+        
         internal static string IDS_TESTRESULT_ADVICE {
             get {
                 return ResourceManager.GetString("IDS_TESTRESULT_ADVICE", resourceCulture);

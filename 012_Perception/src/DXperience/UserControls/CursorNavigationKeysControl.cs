@@ -57,7 +57,7 @@ namespace Perception.DXperience.UserControls
             // 
             resources.ApplyResources(this.cursorNavigationControl1, "cursorNavigationControl1");
             this.cursorNavigationControl1.LevelCrossingLevel = "0";
-            this.cursorNavigationControl1.LevelCrossingType = Perception.WavCalc.CrossingType.CionRampUp;
+            this.cursorNavigationControl1.LevelCrossingType = Perception.WavCalc.CrossingType.CROSSINGTYPE_POSITIVE_UP;
             this.cursorNavigationControl1.Name = "cursorNavigationControl1";
             this.cursorNavigationControl1.StepSize = "10m";
             this.cursorNavigationControl1.Xposition = "0";

@@ -79,8 +79,8 @@ namespace Perception.DXperience.UserControls
             if (userKeyGroupControl1.UserKeyGroup.UserKeys.Count < 1)
             {
                 //if we restored an emnty user key group we need to load the default keys.
-                Settings.Default.PreferencePerceptionKeys = Resources.DefaultPerceptionKeys;
-                Settings.Default.Save();
+                Properties.Settings.Default.PreferencePerceptionKeys = Resources.DefaultPerceptionKeys;
+                Properties.Settings.Default.Save();
                 DoRestoreFromSettings();
             }
         }
@@ -88,18 +88,18 @@ namespace Perception.DXperience.UserControls
         private void DoRestoreFromSettings()
         {
             // An empty setting is replaced by the defaults and saved before restoring.
-            if (string.IsNullOrEmpty(Settings.Default.PreferencePerceptionKeys))
+            if (string.IsNullOrEmpty(Properties.Settings.Default.PreferencePerceptionKeys))
             {
                 //if we have an empty group we need to load the default keys.
-                Settings.Default.PreferencePerceptionKeys = Resources.DefaultPerceptionKeys;
-                Settings.Default.Save();
+                Properties.Settings.Default.PreferencePerceptionKeys = Resources.DefaultPerceptionKeys;
+                Properties.Settings.Default.Save();
             }
 
-            if (!string.IsNullOrEmpty(Settings.Default.PreferencePerceptionKeys))
+            if (!string.IsNullOrEmpty(Properties.Settings.Default.PreferencePerceptionKeys))
             {
                 string message;
                 Helper.RestoreUserKeyGroupFromString(_userKeyGroup,
-                                                     Settings.Default.
+                                                     Properties.Settings.Default.
                                                          PreferencePerceptionKeys, out message);
             }
         }
@@ -145,8 +145,8 @@ namespace Perception.DXperience.UserControls
             // last stored keys.
             if (Helper.SaveUserKeyGroupStr(_userKeyGroup, out restoreData, out title))
             {
-                Settings.Default.PreferencePerceptionKeys = restoreData;
-                Settings.Default.Save();
+                Properties.Settings.Default.PreferencePerceptionKeys = restoreData;
+                Properties.Settings.Default.Save();
             }
         }
 

@@ -146,7 +146,7 @@ namespace Perception.DXperience.UserControls
       {
          // Editing is denied only when restrictions are in effect and this panel is restricted
          if (m_DockPanel != null && PerceptionObjectManager.Instance.RestrictionsObjectManager.ContainsRestrictions &&
-            PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(m_DockPanel.Id) != Restriction.None)
+            PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestriction(m_DockPanel.Id) != RestrictionsType.RESTRICTION_NONE)
             return false;
          // Editing is allowed when no panel is attached, when no restrictions are loaded, or when
          // this panel's restriction is None.

@@ -9,10 +9,10 @@ namespace Perception.Hasp.KeyErrorDialogControls
             InitializeComponent();
             // KeyID is tried first and Id second. If both are null, the serial box keeps its
             // designer text.
-            object id = SecurityKeyHelperWinforms.Instance[KeyInfo.KeyID];
+            object id = SecurityKeyHelperWinforms.Instance.GetData(KeyInfo.KeyID);
             if (id == null)
             {
-                id = SecurityKeyHelperWinforms.Instance[KeyInfo.Id];
+                id = SecurityKeyHelperWinforms.Instance.GetData(KeyInfo.Id);
             }
             if (id != null)
             {

@@ -3,6 +3,7 @@ using System;
 using Perception.Properties;
 
 namespace Perception.SystemPerformanceTests.Enumerations {
+  using Resources = Perception.Properties.Resources;
   /// <summary>
   /// Wraps a TestResults value. ToString gives localized text, which is written to the result
   /// element.

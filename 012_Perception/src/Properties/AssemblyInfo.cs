@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The program's tests drive RealMain and look at GlobalManager, the workbench and the licence helper.
+[assembly: InternalsVisibleTo("Perception.Tests, PublicKey=002400000480000094000000060200000024000052534131000400000100010055bd98b31efc2681b4ae13b7b0a2249743ba755f713b40b1b8a59fd129eeeb4d62f852cf2de88585cae202eb4687d87e38a784af95d1ec7c53bf4ba2a61bbbef6c55a384a18f064c6ce9bd28079e009cd01eb4ca6e65c962f03d1205a9b59d7d2c69f647f92ee3e3a33d336d93361dbbc00905e952b87b6d90fb5da7650dcf8c")]

@@ -1,0 +1,164 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Perception.Common;
+using Perception.Interfaces;
+using Perception.NSS;
+
+namespace Perception.Tests
+{
+    /// <summary>
+    /// What the user stand-in does once the main window is up, and how it fills in a file dialog.
+    /// Each step runs on the window's thread; a step that opens a modal box waits for the answer.
+    /// </summary>
+    internal static class Scenarios
+    {
+        internal static string FileToChoose;
+
+        public static void Run(string scenario, PrimaryWorkbook workbook)
+        {
+            Thread.Sleep(3000);
+            if (scenario != "main")
+            {
+                return;
+            }
+
+            string folder = Path.Combine(Path.GetTempPath(), "Perception.Tests." + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                OnWindow(workbook, () => MainWindow(workbook));
+                OnWindow(workbook, () => ProgramModes());
+                OnWindow(workbook, () => Workbench(folder));
+                OnWindow(workbook, () =>
+                {
+                    // A structured-storage file with none of the workbench regions in it.
+                    FileToChoose = Path.Combine(folder, "empty.pvwb");
+                    Nss.CreateNssFile(FileToChoose).Dispose();
+                    GlobalManager.Instance.InternalWorkbench.Open(workbook);
+                });
+            }
+            catch (Exception e)
+            {
+                ProgramHost.Fact("scenario.error", e);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+
+            // The user closes the window: the exit prompt follows, and Application.Run ends.
+            workbook.BeginInvoke(new Action(workbook.Close));
+        }
+
+        public static void ChooseFile(Form dialog)
+        {
+            // The dialog's editable combo box takes the file name; its accept button opens it.
+            ComboBox name = All(dialog).OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList);
+            if (name == null || FileToChoose == null || dialog.AcceptButton == null)
+            {
+                dialog.Close();
+                return;
+            }
+            name.Text = FileToChoose;
+            dialog.AcceptButton.PerformClick();
+        }
+
+        private static void MainWindow(PrimaryWorkbook workbook)
+        {
+            DXperience.DXperience dx = workbook.DXperience;
+            ProgramHost.Fact("mainmenu", string.Join(",", dx.BarManager.MainMenu.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Select(link => link.Caption)));
+            ProgramHost.Fact("statusbar", string.Join(",", dx.BarManager.StatusBar.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>().Select(link => link.Caption)));
+            ProgramHost.Fact("panes", string.Join(",", dx.DockingPanes.Panels.Select(p => p.PaneType + ":" + p.Text)));
+            ProgramHost.Fact("title", workbook.Text);
+        }
+
+        private static void ProgramModes()
+        {
+            GlobalManager program = GlobalManager.Instance;
+            ProgramHost.Fact("program.provided", ReferenceEquals(ProgramProvider.Program, program));
+            ProgramHost.Fact("applicationmode", GlobalManager.ApplicationMode);
+            ProgramHost.Fact("usermode", program.UserMode);
+            ProgramHost.Fact("option2", SecurityKeyHelper.Instance.OptionAllowed(2));
+            ProgramHost.Fact("option4", SecurityKeyHelper.Instance.OptionAllowed(4));
+
+            string changes = string.Empty;
+            UserModeChangeDelegate handler = (oldMode, newMode) => changes += oldMode + ">" + newMode + ";";
+            program.UserModeChanged += handler;
+            program.UserMode = UserMode.Review;
+            ProgramHost.Fact("engine.usermode", program.AcquisitionSystem.UserMode);
+            program.UserMode = UserMode.Advanced;
+            ProgramHost.Fact("engine.usermode.advanced", program.AcquisitionSystem.UserMode);
+            program.UserMode = UserMode.FreeMode;
+            program.UserModeChanged -= handler;
+            ProgramHost.Fact("usermode.changes", changes);
+
+            string calls = string.Empty;
+            var failing = new ResetCallback(() => { calls += "failing;"; throw new InvalidOperationException(); });
+            var working = new ResetCallback(() => calls += "working;");
+            program.RegisterResetCallback(failing);
+            program.RegisterResetCallback(working);
+            program.PreReset();
+            program.PreReset();
+            ProgramHost.Fact("resetcallbacks", calls);
+            ProgramHost.Fact("resetcallbacks.unregister", ((IProgram)program).UnregisterResetCallback(failing) + "," + ((IProgram)program).UnregisterResetCallback(working));
+        }
+
+        private static void Workbench(string folder)
+        {
+            string file = Path.Combine(folder, "saved.pvwb");
+            GlobalManager.Instance.InternalWorkbench.SaveAs(file);
+            using (Nss nss = Nss.OpenNssFile(file))
+            {
+                ProgramHost.Fact("saved.regions", string.Join(",", new[] { NssRegion.Workbench, NssRegion.Settings, NssRegion.Restrictions, NssRegion.Recording, NssRegion.Acquisition }
+                    .Where(region => { Stream s; bool found = nss.Open(region, out s); s?.Close(); return found; })));
+            }
+            ProgramHost.Fact("currentvwb", Path.GetFileName(GlobalManager.Instance.InternalWorkbench.CurrentVwb));
+
+            // A new workbench forgets the file; opening it again brings it back.
+            GlobalManager.Instance.InternalWorkbench.New();
+            ProgramHost.Fact("new.currentvwb", Path.GetFileName(GlobalManager.Instance.InternalWorkbench.CurrentVwb));
+            GlobalManager.Instance.InternalWorkbench.Open(file);
+            ProgramHost.Fact("reopened.currentvwb", Path.GetFileName(GlobalManager.Instance.InternalWorkbench.CurrentVwb));
+            ProgramHost.Fact("reopened.workbooks", GlobalManager.Instance.InternalWorkbench.Count);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in All(child))
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+
+        private static void OnWindow(Form form, Action step)
+        {
+            form.Invoke(step);
+        }
+
+        private sealed class ResetCallback : IResetCallback
+        {
+            private readonly Action m_Action;
+
+            public ResetCallback(Action action)
+            {
+                m_Action = action;
+            }
+
+            public void PreReset()
+            {
+                m_Action();
+            }
+
+            public void PostReset()
+            {
+            }
+        }
+    }
+}
