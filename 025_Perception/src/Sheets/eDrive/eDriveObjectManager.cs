@@ -1,4 +1,3 @@
-using Perception.SciControls;
 
 namespace Perception.Sheets.eDrive
 {

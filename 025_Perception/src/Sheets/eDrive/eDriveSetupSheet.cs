@@ -51,6 +51,13 @@ namespace Perception.Sheets.eDrive
 
         private string _userName = string.Empty;
         private eDriveApplicationMode _eDriveApplicationMode;
+
+        static eDriveSetupSheet()
+        {
+            // Registers "ePower://GettingStarted", which the Power Wizard's menu asks the CommandProvider for.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Perception.Sheets.ePower.Commands.ePowerCommands).TypeHandle);
+        }
+
       public eDriveSetupSheet()
         {
          _eDriveApplicationMode = eDriveApplicationMode.PowerWizardMode;
@@ -107,12 +114,12 @@ namespace Perception.Sheets.eDrive
             // Check if this is defined. If not, change to new setup
             if (!Enum.IsDefined(typeof(PWTemplateType), templateType))
             {
-                templateType = PWTemplateType.NewSetup;
+                templateType = PWTemplateType.Empty;
             }
 
 
             // The control gets this sheet, the template checked above and typeof(eDriveSetup).
-            // Settings may hold any integer, so an undefined value falls back to NewSetup before
+            // Settings may hold any integer, so an undefined value falls back to Empty before
             // it reaches the control.
             PowerWizardUserControl eDriveSetupControl = new PowerWizardUserControl(this, templateType, typeof(eDriveSetup));
             _eDriveSetupControl = eDriveSetupControl;
@@ -190,7 +197,7 @@ namespace Perception.Sheets.eDrive
 
         private bool eDriveSecurityCheck()
         {
-            return SecurityKeyHelper.Instance.OptionAllowed(525503) && SecurityKeyHelper.Instance.OptionAllowed(PerceptionOptions.eDriveIntegrationSuite);
+            return SecurityKeyHelper.Instance.OptionAllowed(525503) && SecurityKeyHelper.Instance.OptionAllowed((int)PerceptionOptions.eDriveIntegrationSuite);
         }
 
         /// <summary>
@@ -502,10 +509,10 @@ namespace Perception.Sheets.eDrive
             return StartCondition.Continue;
          }
 
-         return _eDriveSetupControl.PreStart(WindowHandle, ref StartConditionDetails);
+         return _eDriveSetupControl.PreStart(WindowHandle, out StartConditionDetails);
         }
 
-        string IStartClient.StatusDescription
+        public string StatusDescription
         {
             get { return Properties.Resources.IDS_EDRIVE_CHECKING_START_CONDITION; }
         }

@@ -1,5 +1,4 @@
 using Perception.Interfaces;
-using RestrictionManagerLib=Perception.PowerWizard.Interfaces.RestrictionManager;
 
 namespace Perception.Sheets.eDrive
 {

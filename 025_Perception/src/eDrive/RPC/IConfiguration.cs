@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Perception.Sheets.PowerWizard;
 using Perception.Sheets.eDrive;
 
 namespace Perception.eDrive.RPC

@@ -27,12 +27,12 @@ namespace Perception.Sheets.eDrive.GettingStarted
             InitializeComponent();
 
             // playback
-            _player = new Controls.Generic.MediaPlayerControl();
+            _player = new Perception.Controls.Generic.MediaPlayerControl();
 
             // The video is looked up in a Help folder next to the entry assembly.
             string mediaPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-            mediaPath = Path.Combine(mediaPath, "Help\\ePower_Getting started.mp4");
-            _playerViewModel = new Controls.Generic.MediaPlaybackViewModel(_player, new Uri(mediaPath));
+            mediaPath = Path.Combine(mediaPath, "Help", "ePower_Getting started.mp4");
+            _playerViewModel = new Perception.Controls.Generic.MediaPlaybackViewModel(_player, new Uri(mediaPath));
             _playerViewModel.AutoPlay = true;
             _player.DataContext = _playerViewModel;
             this.elementHost1.Child = _player;
@@ -297,8 +297,8 @@ namespace Perception.Sheets.eDrive.GettingStarted
         private System.Windows.Forms.LinkLabel llblWebsite;
 
         private static bool _autoStartShown;
-        private Controls.Generic.MediaPlayerControl _player;
-        private Controls.Generic.MediaPlaybackViewModel _playerViewModel;
+        private Perception.Controls.Generic.MediaPlayerControl _player;
+        private Perception.Controls.Generic.MediaPlaybackViewModel _playerViewModel;
 
         private static GettingStartedForm _currentInstance;
         private Control _owner;
