@@ -176,6 +176,24 @@ namespace Perception.Common
 
         public static DialogResult Show(IWin32Window owner, string text, string caption, PerceptionMessageBoxButtons buttons, PerceptionMessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
+            return Show(owner, text, caption, buttons, icon, defaultButton, 0);
+        }
+
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton, int timeOut)
+        {
+            return Show(owner, text, caption, (PerceptionMessageBoxButtons)buttons, ToPerceptionIcon(icon), defaultButton, timeOut);
+        }
+
+        public static DialogResult Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, PerceptionMessageBoxIcon icon, MessageBoxDefaultButton defaultButton, int timeOut)
+        {
+            return Show(owner, text, caption, (PerceptionMessageBoxButtons)buttons, icon, defaultButton, timeOut);
+        }
+
+        /// <summary>
+        /// With timeOut (seconds) above 0 the box answers its default button by itself when the time has run out.
+        /// </summary>
+        public static DialogResult Show(IWin32Window owner, string text, string caption, PerceptionMessageBoxButtons buttons, PerceptionMessageBoxIcon icon, MessageBoxDefaultButton defaultButton, int timeOut)
+        {
             if (ProgramProvider.SilentMode)
             {
                 percLib32.PERC_LOG(caption, text, percLib32.PercLogCategory.Information);
@@ -185,7 +203,7 @@ namespace Perception.Common
             Control ownerControl = owner as Control;
             if (ownerControl != null && !ownerControl.IsDisposed && ownerControl.IsHandleCreated && ownerControl.InvokeRequired)
             {
-                return (DialogResult)ownerControl.Invoke(new Func<DialogResult>(() => Show(owner, text, caption, buttons, icon, defaultButton)));
+                return (DialogResult)ownerControl.Invoke(new Func<DialogResult>(() => Show(owner, text, caption, buttons, icon, defaultButton, timeOut)));
             }
 
             using (PerceptionMessageBox box = new PerceptionMessageBox())
@@ -197,6 +215,7 @@ namespace Perception.Common
                 box.PerceptionMessageBoxButtons = buttons;
                 box.PerceptionMessageBoxIcon = icon;
                 box.DefaultButton = defaultButton;
+                box.TimeOut = timeOut;
                 if (owner == null)
                 {
                     box.StartPosition = FormStartPosition.CenterScreen;
