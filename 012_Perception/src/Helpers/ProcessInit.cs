@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Perception.Core.Helpers;
 using Perception.Core.TechnicalUnits;
-using Perception.Data;
 using Perception.Managers;
 
 namespace Perception.Helpers

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Perception.Common;
 using Perception.Core;
 using Perception.Core.TechnicalUnits;
-using Perception.Data;
 using Perception.Managers;
 using Perception.Properties;
 using Perception.Win32;
