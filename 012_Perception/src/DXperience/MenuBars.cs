@@ -2119,7 +2119,7 @@ namespace Perception.DXperience
                 catch (Exception exc)
                 {
                     percLib32.PERC_ASSERT_FAILURE_EXCEPTION(exc);
-                    Trace.TraceWarning("GetDynamicMenu for Sheet '{0}' failed: ", sheet.UserName, exc.StackTrace);
+                    Trace.TraceWarning("GetDynamicMenu for Sheet '{0}' failed: {1}", sheet.UserName, exc.StackTrace);
                     dynamicMenuItems = new ToolStripItem[0];
                 }
             }
@@ -2160,7 +2160,7 @@ namespace Perception.DXperience
                 catch (Exception exc)
                 {
                     percLib32.PERC_ASSERT_FAILURE_EXCEPTION(exc);
-                    Trace.TraceWarning("GetDynamicToolBar for Sheet '{0}' failed: ", sheet.UserName, exc.StackTrace);
+                    Trace.TraceWarning("GetDynamicToolBar for Sheet '{0}' failed: {1}", sheet.UserName, exc.StackTrace);
                     dynamicToolbarItems = new ToolStripItem[0];
                 }
             }
