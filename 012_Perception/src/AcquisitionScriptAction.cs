@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Interfaces;
-using Perception.Enum;
 using Perception.Common;
 using Perception.Properties;
 using Perception.EngineCommon;

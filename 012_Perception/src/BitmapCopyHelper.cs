@@ -2,7 +2,6 @@ using Perception.Common;
 using Perception.Common.Helpers;
 using Perception.Components;
 using Perception.Core.FileSystem;
-using Perception.Enum;
 using Perception.ManagedExport.ExportFramework;
 using Perception.Properties;
 using Perception.Sheets;

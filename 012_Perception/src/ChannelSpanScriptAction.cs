@@ -6,7 +6,6 @@ namespace Perception
     using System.Windows.Forms;
 
     using Common;
-    using Common.Extensions;
 
     using ILO.Engine;
 

@@ -76,7 +76,7 @@ namespace Perception
         private bool GetBitmap(out Bitmap bitmap, out string cError)
         {
             bitmap = null;
-            Components.Display display = DisplayHelper.GetActiveDisplay();
+            Components.Display display = UserKeys.DisplayHelper.GetActiveDisplay();
             if (display == null)
             {
                 cError = string.Format( Resources.IDS_ACTION_DISPLAYBITMAP_NO_DISPLAY );

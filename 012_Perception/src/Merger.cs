@@ -408,10 +408,10 @@ namespace Perception
 
         private void OnStateChanged(IMergeProgress progress)
         {
-            // Cleanup runs only once the Completed flag is set, which unhooks the progress handler
+            // Cleanup runs only once the Finished flag is set, which unhooks the progress handler
             // and disposes the merge. After this, _progress is null, and
             // UpdateProgress(IMergeProgress) returns early on null.
-            if (progress.State.HasFlag(ProgressState.Completed))
+            if (progress.State.HasFlag(ProgressState.Finished))
             {
                 CleanUpMerger();
 

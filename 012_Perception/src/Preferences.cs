@@ -9,7 +9,6 @@ using Perception.Settings.Display;
 using Perception.Settings.eDrive;
 using Perception.Settings.Table;
 
-using WerkSpace;
 
 namespace Perception
 {
@@ -76,13 +75,13 @@ namespace Perception
 			m_SettingsControls = new Dictionary<string, ISettingsControl>(12);
 
 			//Application
-			m_SettingsControls.Add(Resources.IDS_SETTINGS_APP_GENERAL, new General());
+			m_SettingsControls.Add(Resources.IDS_SETTINGS_APP_GENERAL, new Settings.General());
 			m_SettingsControls.Add(Resources.IDS_SETTINGS_APP_STARTUP, new StartUp());
 			// Optional pages are added only when the key allows them, so callers must not assume a
 			// fixed set of keys.
 			if (RemoteControlAllowed)
 			{
-				m_SettingsControls.Add(Resources.IDS_SETTINGS_APP_REMOTING, new Remoting());
+				m_SettingsControls.Add(Resources.IDS_SETTINGS_APP_REMOTING, new Settings.Remoting());
 			}
 			m_SettingsControls.Add(Resources.IDS_SETTINGS_APP_SECURITY, new Security());
 			m_SettingsControls.Add(Resources.IDS_SETTINGS_APP_WARNINGS, new Warnings());

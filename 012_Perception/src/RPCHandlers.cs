@@ -25,6 +25,21 @@ namespace Perception
             manager.RegisterHandler(this);
         }
 
+        /// <summary>The items GetItem and SetItem answer.</summary>
+        public System.Collections.Generic.IEnumerable<PerceptionCommon.RPC_CallBackItem> SupportedItems => new[]
+        {
+            PerceptionCommon.RPC_CallBackItem.ActiveSheet, PerceptionCommon.RPC_CallBackItem.CountOfSheets, PerceptionCommon.RPC_CallBackItem.SheetName,
+            PerceptionCommon.RPC_CallBackItem.IsProcessingEnabled, PerceptionCommon.RPC_CallBackItem.CurrentVWB, PerceptionCommon.RPC_CallBackItem.WindowState,
+            PerceptionCommon.RPC_CallBackItem.SilentMode, PerceptionCommon.RPC_CallBackItem.ArchiveFolder,
+        };
+
+        /// <summary>The commands PerformCommand carries out.</summary>
+        public System.Collections.Generic.IEnumerable<PerceptionCommon.RPC_CallBackCommand> SupportedCommands => new[]
+        {
+            PerceptionCommon.RPC_CallBackCommand.LoadExpTabase, PerceptionCommon.RPC_CallBackCommand.LoadNomMWBase,
+            PerceptionCommon.RPC_CallBackCommand.SaveExpTab, PerceptionCommon.RPC_CallBackCommand.SaveNomMwBase,
+        };
+
         /// <summary>
         /// The part that actually sets the Window state
         /// </summary>
@@ -520,12 +535,12 @@ namespace Perception
 
                 // The listener starts at Success and only moves to Failure or Warning, so the
                 // mapping gives 0, -1001 or -1002.
-                Enumerations.EntryType loadResult = (Enumerations.EntryType)m_objCommandResult;
-                if (loadResult == Enumerations.EntryType.Success)
+                XmlTools.Enumerations.EntryType loadResult = (XmlTools.Enumerations.EntryType)m_objCommandResult;
+                if (loadResult == XmlTools.Enumerations.EntryType.Success)
                 {
                     Value = 0; // Value of 0 if the workbench is successfully created.
                 }
-                else if (loadResult == Enumerations.EntryType.Error)
+                else if (loadResult == XmlTools.Enumerations.EntryType.Error)
                 {
                     Value = -1001; // Value of -1001 if the workbook fails to be loaded.
                 }
@@ -578,12 +593,12 @@ namespace Perception
                     System.Threading.Thread.Sleep(50);
                 }
 
-                Enumerations.EntryType loadResult = (Enumerations.EntryType)m_objCommandResult;
-                if (loadResult == Enumerations.EntryType.Success)
+                XmlTools.Enumerations.EntryType loadResult = (XmlTools.Enumerations.EntryType)m_objCommandResult;
+                if (loadResult == XmlTools.Enumerations.EntryType.Success)
                 {
                     Value = 0; // Value of 0 if the workbench is successfully created.
                 }
-                else if (loadResult == Enumerations.EntryType.Error)
+                else if (loadResult == XmlTools.Enumerations.EntryType.Error)
                 {
                     Value = -1001; // Value of -1001 if the workbook fails to be loaded.
                 }
@@ -622,7 +637,7 @@ namespace Perception
             Perception.Win32.percLib32.PERCRegisterThreadName("ListenToVWBLoadProgress");
 
             // Set to success from the beginning.
-            m_objCommandResult = Enumerations.EntryType.Success;
+            m_objCommandResult = XmlTools.Enumerations.EntryType.Success;
 
             Vwb.Instance.Initializing += new EventHandler<ProgressEventArgs>(Vwb_Loading);
             Vwb.Instance.InitializingFinished += new EventHandler(Vwb_Loading_Done);
@@ -650,21 +665,21 @@ namespace Perception
         {
             switch (e.EntryType)
             {
-                case Enumerations.EntryType.Error:
+                case XmlTools.Enumerations.EntryType.Error:
                     // Only the first problem counts: after a Failure or Warning is recorded, later
                     // entries leave it unchanged.
-                    if (((Enumerations.EntryType)m_objCommandResult == Enumerations.EntryType.Success))
+                    if (((XmlTools.Enumerations.EntryType)m_objCommandResult == XmlTools.Enumerations.EntryType.Success))
                     {
                         // Set result code to error if we haven't set any errors yet.
-                        m_objCommandResult = Enumerations.EntryType.Error;
+                        m_objCommandResult = XmlTools.Enumerations.EntryType.Error;
                     }
 
                     break;
-                case Enumerations.EntryType.Warning:
-                    if (((Enumerations.EntryType)m_objCommandResult == Enumerations.EntryType.Success))
+                case XmlTools.Enumerations.EntryType.Warning:
+                    if (((XmlTools.Enumerations.EntryType)m_objCommandResult == XmlTools.Enumerations.EntryType.Success))
                     {
                         // Set the result code to warning only if we haven't any errors yet.
-                        m_objCommandResult = Enumerations.EntryType.Warning;
+                        m_objCommandResult = XmlTools.Enumerations.EntryType.Warning;
                     }
 
                     break;

@@ -22,13 +22,6 @@ namespace Perception.AutoMerge
     using Perception.NavigatorTrees.Helpers;
     using Perception.PowerWizard.Data;
 
-    enum CopyStatus
-    {
-        Unprocessed,
-        Copied,
-        Failed
-    }
-
     class AutoMergeHandler : IDisposable
     {
         RecordingManager m_RecordingManager;
@@ -196,7 +189,7 @@ namespace Perception.AutoMerge
             {
                 // Check here to see if we need to close the recording ourselves, do this afer a 4 second delay to add in some buffer
                 // time in case the user has extra data they want to record
-                if (CanAutoMerge() && SettingExtensions.TryGetSetting(Settings.Default, "AutoMergeImmediately", false))
+                if (CanAutoMerge() && SettingExtensions.TryGetSetting(Properties.Settings.Default, "AutoMergeImmediately", false))
                 {
                     var recording = RecordingHelper.GetActiveRecording();
                     if (recording != null)
@@ -256,9 +249,9 @@ namespace Perception.AutoMerge
                     // The destination folder is read again at every close and stored in a field.
                     // All later file and folder names are built from this value until the next
                     // close.
-                    _autoMergeDestinationFolder = SettingExtensions.TryGetSetting(Settings.Default, "UseCurrentPerceptionStorage", false) ?
-                        SettingExtensions.TryGetSetting(Settings.Default, "CurrentPerceptionStorage", "") :
-                        SettingExtensions.TryGetSetting(Settings.Default, "UserSelectedStorage", "");
+                    _autoMergeDestinationFolder = SettingExtensions.TryGetSetting(Properties.Settings.Default, "UseCurrentPerceptionStorage", false) ?
+                        SettingExtensions.TryGetSetting(Properties.Settings.Default, "CurrentPerceptionStorage", "") :
+                        SettingExtensions.TryGetSetting(Properties.Settings.Default, "UserSelectedStorage", "");
 
                     // Save these now so we capture the correct setpoints
                     var program = ProgramProvider.Program;
@@ -462,7 +455,7 @@ namespace Perception.AutoMerge
         /// </summary>
         private bool CanAutoMerge()
         {
-            bool autoMergeEnabled = SettingExtensions.TryGetSetting(Settings.Default, "AutoMergeStorageEnabled", false);
+            bool autoMergeEnabled = SettingExtensions.TryGetSetting(Properties.Settings.Default, "AutoMergeStorageEnabled", false);
 
             bool isSingleFileRecording = false;
             var diskLocation = m_AcqSystem.AcquisitionSetup.RecordingSetup.DiskLocation;
@@ -635,7 +628,7 @@ namespace Perception.AutoMerge
 
                 var merger = new RecordingsMerger
                 {
-                    SingleFile = SettingExtensions.TryGetSetting(Settings.Default, "SingleFileRecording", true),
+                    SingleFile = SettingExtensions.TryGetSetting(Properties.Settings.Default, "SingleFileRecording", true),
                     RecordingName = recordingName,
                 };
                 merger.Merge(filesToMerge, targetFileName);
@@ -667,7 +660,7 @@ namespace Perception.AutoMerge
             else
             {
                 // Conditional whether user wants to delete the files
-                if (SettingExtensions.TryGetSetting(Settings.Default, "DeleteOriginalMergeFiles", false))
+                if (SettingExtensions.TryGetSetting(Properties.Settings.Default, "DeleteOriginalMergeFiles", false))
                 {
                     // The delete prompt is passed a value of 10 along with its other arguments.
                     // Originals are deleted only if the result is OK.

@@ -210,7 +210,7 @@ namespace Perception.Dialogs {
                     if(tr == null) continue;
 
                     bool bEmpty = false;
-                    tr.IsEmpty(ref bEmpty);
+                    bEmpty = tr.IsEmpty;
                     if(bEmpty) continue;
 
                     DTraceProp prop = tr.TraceProp;
@@ -600,7 +600,7 @@ namespace Perception.Dialogs {
                     if(tr == null) continue;
 
                     bool bEmpty = false;
-                    tr.IsEmpty(ref bEmpty);
+                    bEmpty = tr.IsEmpty;
                     if(bEmpty) continue;
 
                     DTraceProp prop = tr.TraceProp;
@@ -669,7 +669,7 @@ namespace Perception.Dialogs {
                     if(tr == null) continue;
 
                     bool bEmpty = false;
-                    tr.IsEmpty(ref bEmpty);
+                    bEmpty = tr.IsEmpty;
                     if(bEmpty) continue;
 
                     DTraceProp prop = tr.TraceProp;

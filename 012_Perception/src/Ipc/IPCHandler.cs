@@ -8,7 +8,6 @@ using Perception.Common;
 using Perception.Core;
 using Perception.Core.Diagnostics;
 using Perception.Core.Helpers;
-using Perception.Data;
 using Perception.ILO.Engine;
 using Perception.Interfaces;
 using Perception.Managers;

@@ -12,11 +12,6 @@ using Perception.Sheets;
 using Perception.DXperience;
 
 using Perception.Interfaces;
-using Perception.Analysis;
-using Perception.Analysis.Interfaces;
-using Perception.Analysis.LookupTables;
-using Perception.Analysis.Expressions;
-using Perception.SheetControlWrapper.Interfaces;
 
 #endregion
 

@@ -3,8 +3,6 @@ using RecordingInterface;
 using System.IO;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
-using Perception.Settings.DataMembers;
-using Perception.Tools;
 using Perception.Win32;
 
 namespace Perception.Scripting
@@ -344,7 +342,7 @@ namespace Perception.Scripting
         protected CopyFileNameBuilder(SerializationInfo info, StreamingContext context) {
             SetDefaultSettings();
             if(info != null) {
-                FormattedFullFileName = Perception.Tools.Tools.GetValue<string>(info, "FormattedFileName", FormattedFullFileName);
+                FormattedFullFileName = Tools.GetValue<string>(info, "FormattedFileName", FormattedFullFileName);
             }
         }
         #endregion

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Perception.DXperience;
 using Perception.Controls;
 using Perception.Properties;
-using Perception.Tools;
 
 namespace Perception.Scripting {
     /// <summary>

@@ -347,7 +347,7 @@ namespace Perception.Scripting
             }
             else
             {
-                percLib32.PERC_ASSERT(false, message);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
             }
 
             return actionResult;

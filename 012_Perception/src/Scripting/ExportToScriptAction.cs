@@ -3,7 +3,6 @@ using Perception.Common.Automation;
 using Perception.Components;
 using Perception.Core.Diagnostics;
 using Perception.Core.Serialization;
-using Perception.Core.UI;
 using Perception.DataSrc.Core;
 using Perception.Interfaces;
 using Perception.ManagedExport.ExportFramework;
@@ -455,7 +454,7 @@ namespace Perception.Scripting
       if (null != context)
         actionResult = context.NotifyUser(this, message, actionResult);
       else
-        PERC_ASSERT(false, message);
+        PERC_ASSERT(false, message, PercSeverity.PERC_SEVERITY_ERROR);
 
       return actionResult;
     }

@@ -125,7 +125,7 @@ namespace Perception.Scripting
             if (context != null)
                 actionResult = context.NotifyUser(this, message, actionResult);
             else
-                percLib32.PERC_ASSERT(false, message);
+                percLib32.PERC_ASSERT(false, message, percLib32.PercSeverity.PERC_SEVERITY_ERROR);
 
             return actionResult;
         }

@@ -1,4 +1,3 @@
-using DevExpress.XtraReports.UI;
 using Perception.DXperience;
 using Perception.Properties;
 using System;

@@ -37,8 +37,8 @@ namespace Perception.Scripting
         private bool _IsExcelFileType = true;
 
         /// <summary>
-        /// Written to the stream as an int. On load, 0 becomes RTFormulasOverAll and any other
-        /// value becomes UsedRTFormulasOnly.
+        /// Written to the stream as an int. On load, 0 becomes OnlyFormulas and any other
+        /// value becomes FormulasAndPublishing.
         /// </summary>
         private enumRTFormulasFlag _rtFormulasFlag;
         #endregion
@@ -67,11 +67,11 @@ namespace Perception.Scripting
             //other other means store only RF used by datarows
             if (nFormulasFlag == 0)
             {
-                _rtFormulasFlag = enumRTFormulasFlag.RTFormulasOverAll;
+                _rtFormulasFlag = enumRTFormulasFlag.OnlyFormulas;
             }
             else
             {
-                _rtFormulasFlag = enumRTFormulasFlag.UsedRTFormulasOnly;
+                _rtFormulasFlag = enumRTFormulasFlag.FormulasAndPublishing;
             }
         }
 
@@ -311,7 +311,7 @@ namespace Perception.Scripting
                 // file name. Only the file name part of the path is shown.
                 if (string.IsNullOrEmpty(_fileName))
                 {
-                    if (_rtFormulasFlag == enumRTFormulasFlag.RTFormulasOverAll)
+                    if (_rtFormulasFlag == enumRTFormulasFlag.OnlyFormulas)
                     {
                         strHelpText = Resources.IDS_RTSave_Help1;
                     }
@@ -323,7 +323,7 @@ namespace Perception.Scripting
                 else
                 {
                     string filename = Path.GetFileName(_fileName);
-                    if (_rtFormulasFlag == enumRTFormulasFlag.RTFormulasOverAll)
+                    if (_rtFormulasFlag == enumRTFormulasFlag.OnlyFormulas)
                     {
                         strHelpText = string.Format(Resources.IDS_RTSave_Help2, filename);
                     }

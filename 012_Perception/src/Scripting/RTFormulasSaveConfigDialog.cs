@@ -63,8 +63,8 @@ namespace Perception.Scripting
         }
 
         /// <summary>
-        /// The mapping is radioOnlyRealTimeFormulas checked to RTFormulasOverAll, and otherwise
-        /// UsedRTFormulasOnly. The setter uses the same mapping, so a value read back after being
+        /// The mapping is radioOnlyRealTimeFormulas checked to OnlyFormulas, and otherwise
+        /// FormulasAndPublishing. The setter uses the same mapping, so a value read back after being
         /// set is unchanged.
         /// </summary>
         internal enumRTFormulasFlag RTFormulasFlag
@@ -73,13 +73,13 @@ namespace Perception.Scripting
             {
                 if (radioOnlyRealTimeFormulas.Checked)
                 {
-                    return enumRTFormulasFlag.RTFormulasOverAll;
+                    return enumRTFormulasFlag.OnlyFormulas;
                 }
-                return enumRTFormulasFlag.UsedRTFormulasOnly;
+                return enumRTFormulasFlag.FormulasAndPublishing;
             }
             set
             {
-                if (value == enumRTFormulasFlag.RTFormulasOverAll)
+                if (value == enumRTFormulasFlag.OnlyFormulas)
                 {
                     radioOnlyRealTimeFormulas.Checked = true;
                     radioSaveAll.Checked = false;

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Common.Automation;
 using Perception.Common.Helpers;
-using Perception.Controls.Data;
 using Perception.Interfaces;
 using Perception.PowerWizard.Data;
 using Perception.Processing;

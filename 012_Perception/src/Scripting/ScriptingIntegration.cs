@@ -16,19 +16,14 @@ using Perception.Controls.Extended_Controls;
 using Perception.DXperience;
 using Perception.Interfaces;
 using Perception.ManagedExport.ExportFramework;
-using Perception.ManagedExport.ExportFramework.Adapters;
 using Perception.ManagedExport.ExportFramework.Enums;
 using Perception.ManagedExport.ExportFramework.Helpers;
 using Perception.ManagedExport.ExportFramework.Interfaces;
 using Perception.NavigatorTrees;
-using Perception.Text;
-using Perception.Windows;
 
 using RecordingInterface;
 
-using IOwnerEx = Perception.Windows.IOwnerEx;
 using IRecording = RecordingInterface.IRecording;
-using IResourceSink = Perception.Common.IResourceSink;
 using Perception.Core.FileSystem;
 using Perception.Controls.Generic;
 
@@ -512,7 +507,7 @@ namespace Perception.Scripting
 				m_Exporter.SyncExportXStep = CommonAutomation.GetSampleXStep(ds);
 
 				m_Exporter.ResampleAsync = true;
-				m_Exporter.SyncExportXStep = m_Exporter.SyncExportXStep;
+				m_Exporter.AsyncExportXStep = m_Exporter.SyncExportXStep;
 			}
 
 

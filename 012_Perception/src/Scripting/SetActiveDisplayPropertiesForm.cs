@@ -5,9 +5,7 @@ using Perception.Interfaces;
 using Perception.UserKeys;
 using Win32 = Perception.Win32;
 using Ole = Perception.ManagedExport;
-using Perception.ManagedExport.UserKeys.Tools;
 using Perception.Components;
-using Perception.Dispatchers;
 using AxTimeDisplayLib;
 using Perception.DXperience;
 

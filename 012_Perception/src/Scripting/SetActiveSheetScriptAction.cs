@@ -10,7 +10,6 @@ using Perception.Interfaces;
 using Perception.Sheets;
 using Perception.Win32;
 using Perception.ManagedExport;
-using Perception.ManagedExport.UserKeys.Tools;
 using Perception.DXperience;
 
 namespace Perception.Scripting {

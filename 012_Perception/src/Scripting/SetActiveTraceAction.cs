@@ -11,7 +11,6 @@ using Perception.UserKeys;
 using TimeView;
 using Win32 = Perception.Win32;
 using Ole = Perception.ManagedExport;
-using Perception.ManagedExport.UserKeys.Tools;
 using Perception.DXperience;
 
 namespace Perception.Scripting {

@@ -5,8 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Common.ExtensionMethods;
-using Perception.Controls.ExtensionMethods;
-using Perception.Interops;
 using Perception.Properties;
 
 namespace Perception.Settings.Controls

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Perception.Common.ExtensionMethods;
 using Perception.Common.Helpers;
 using Perception.Controls.RTFDB;
-using Perception.Core.FormsAndWpf;
 using Perception.ILO;
 using Perception.ILO.Engine;
 using Perception.RTFormulaDatabase;

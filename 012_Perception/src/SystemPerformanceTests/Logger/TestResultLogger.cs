@@ -26,6 +26,7 @@ namespace Perception.SystemPerformanceTests.Logger {
     private TestResultLogger() {
       this.m_strXmlDirectory = Path.Combine(Folders.CommonApplicationData,
                                             PerformanceTestResources.IDS_DIR_RESULTS);
+      SystemPerformanceTestManager.Instance.TestsFinished += Manager_TestsFinished;
     }
     #endregion
 

@@ -100,10 +100,10 @@ namespace Perception.Settings.Controls.UserControls
 			if(null == m_Server) return;
 
 			if(null != led){
-				// Only NotRunning and Running change the LED; any other status leaves the LED as
+				// Only Stopped and Running change the LED; any other status leaves the LED as
 				// it was.
 				switch(m_Server.Status){
-					case ServerStatus.NotRunning:	led.LedState = LedState.Off;		break;
+					case ServerStatus.Stopped:	led.LedState = LedState.Off;		break;
 					case ServerStatus.Running:		led.LedState = LedState.On;			break;
 				}
 			}
