@@ -413,7 +413,7 @@ namespace Perception.Restrictions
             {
                 item.Restriction = RestrictionsType.RESTRICTION_NONE;
             }
-            parentNode.Checked = parentNode.Checked;
+            parentNode.Checked = item.Restricted;
 
             UpdateParent(parentNode.Parent);
         }

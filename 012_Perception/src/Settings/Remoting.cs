@@ -26,10 +26,9 @@ namespace Perception.Settings
 
         public void Default()
         {
-            // The default is looked up under "RemotingServerAutoStart", while Apply writes
-            // "RemotingServerRpcAutoStart"; when the name is not found the control keeps its
-            // current value.
-            var prop = Properties.Settings.Default.Properties["RemotingServerAutoStart"];
+            // The default of the setting Apply writes; when the name is not found the control
+            // keeps its current value.
+            var prop = Properties.Settings.Default.Properties["RemotingServerRpcAutoStart"];
             if (prop != null)
             {
                 m_RemotingControl.Setting_RpcServerAutoStart = (bool)Convert.ChangeType(prop.DefaultValue, prop.PropertyType);
