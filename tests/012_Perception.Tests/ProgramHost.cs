@@ -104,6 +104,11 @@ namespace Perception.Tests
                             box.DialogResult = answer;
                         }));
                     }
+                    else if (form.GetType().Name == "SystemPerformanceTestDialog")
+                    {
+                        // The first start's performance tests: Close is offered once they have run.
+                        new Thread(() => CloseWhenDone(form)) { IsBackground = true }.Start();
+                    }
                     else if (form.GetType().Name == "LoadVWBProgressDialog")
                     {
                         Thread.Sleep(500);
@@ -117,6 +122,29 @@ namespace Perception.Tests
                     {
                         form.BeginInvoke(new Action(() => Scenarios.ChooseFile(form)));
                     }
+                }
+            }
+        }
+
+        private static void CloseWhenDone(Form form)
+        {
+            while (!s_Done && !form.IsDisposed)
+            {
+                Thread.Sleep(500);
+                try
+                {
+                    form.Invoke(new Action(() =>
+                    {
+                        Button close = form.AcceptButton as Button;
+                        if (close != null && close.Enabled)
+                        {
+                            close.PerformClick();
+                        }
+                    }));
+                }
+                catch (Exception e) when (e is ObjectDisposedException || e is InvalidOperationException)
+                {
+                    return;
                 }
             }
         }
