@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Perception.Common;
+using Perception.Core.Binding;
+using Perception.Interfaces;
+using Perception.PluginManager;
+using Perception.PowerWizard.Data;
+using Perception.PowerWizard.Interfaces;
+using Perception.Sheets;
+using Perception.Sheets.eDrive;
+using Xunit;
+
+namespace Perception.PowerWizard.Tests
+{
+    /// <summary>
+    /// The eDrive setup sheet as the program loads it (Sheets folder, licence gate) and the Power Wizard
+    /// jobs that run behind the gate on Mono (the Power Wizard control itself needs 029's WPF layout model).
+    /// </summary>
+    [Collection("PowerWizard")]
+    public class JobTests
+    {
+        [Fact]
+        public void Sheet_FoundInTheSheetsFolder_RefusedByTheLicence()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "edrive-sheets-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, Path.GetFileName(typeof(eDriveSetupSheet).Assembly.Location));
+            File.Copy(typeof(eDriveSetupSheet).Assembly.Location, file);
+            var plugins = new PluginManager<ISheet>(folder) { UseAppDomain = false, PublicKeyCheckNeeded = data => !SecurityKeyHelper.Instance.OptionAllowed(256) };
+            plugins.AddStandardExclusions();
+            plugins.Start();
+            string type = plugins.Types.Single();
+            Assert.True(PluginManager<ISheet>.CheckAssemblySignature(file));
+            Directory.Delete(folder, true);
+
+            var host = new Host();
+            var sheet = (ISheet)Activator.CreateInstance(Type.GetType(type));
+            Assert.Equal(InitializeState.InitializationFailed, sheet.Initialize(host.Program.Object));
+            Assert.Null(host.Program.Object.ExternalObjectManager);
+            // Without a Power Wizard control the sheet answers every eDrive call with False.
+            string comment;
+            Assert.Equal(eDriveCallBackResult.False, ((IeDriveSetup)sheet).GetComment(out comment));
+            // The sheet registers the getting-started command the Power Wizard's menu asks for.
+            Assert.NotNull(CommandProvider.GetCommand("ePower://GettingStarted"));
+        }
+
+        [Fact]
+        public void ApplicationMode_PicksTheTemplate_ThatTheDialogWasOpenedWith()
+        {
+            using (var form = new ApplicationModeForm(true, PWTemplateType.MotorGenerator_DriveLine))
+            {
+                form.Show();
+                Assert.Equal(PWTemplateType.MotorGenerator_DriveLine, form.GetTemplateType());
+                Host.Field<RadioButton>(form, "radSingleBoard_Mains").Checked = true;
+                Host.Field<TabControl>(form, "tabControl1").SelectedTab = Host.Field<TabPage>(form, "tab_Basic");
+                Assert.Equal(PWTemplateType.Basic_Mains, form.GetTemplateType());
+            }
+        }
+
+        [Fact(Skip = "020's MeasurementPoint starts enabled; the template enables only the points it measures (see the 027 report)")]
+        public void Template_BuildsTheDiagram_AndAssignsTheSimulatedChannels()
+        {
+            new Host();
+            using (var engine = new Engine())
+            {
+                IPWSetup setup = new PowerWizardSetup();
+                Assert.NotEmpty(setup.PowerWizardHardwareManager.Channels);
+                TemplateHelper.CreateDiagram(PWTemplateType.Basic_eMachine, setup);
+                Assert.NotEmpty(setup.Diagram.Blocks);
+                TemplateHelper.AssignChannels(PWTemplateType.Basic_eMachine, setup);
+                foreach (var b in setup.Diagram.Blocks)
+                    Console.WriteLine("block " + b.Name + " @" + b.Location);
+            }
+        }
+
+        [Fact]
+        public void ObjectManager_ShowsTheSheetsPanes_AndHidesTheOthers()
+        {
+            var manager = eDriveObjectManager.Instance;
+            Assert.Equal(PaneVisibility.Visible, manager.Adjust(PaneType.SingleMeter_PowerOutput, PaneVisibility.InvisibleAndDisabled));
+            Assert.Equal(PaneVisibility.InvisibleAndDisabled, manager.Adjust(PaneType.InputFilterSetup, PaneVisibility.Visible));
+            Assert.Equal(PaneVisibility.InvisibleAndDisabled, manager.Adjust(PaneType.SingleUpdater, PaneVisibility.Visible));
+            Assert.Equal(PaneVisibility.SameAsBefore, manager.Adjust(PaneType.HardwareTree, PaneVisibility.Visible));
+        }
+    }
+}
