@@ -84,5 +84,51 @@ namespace Perception.PowerWizard.Tests
             Assert.Equal(PaneVisibility.InvisibleAndDisabled, manager.Adjust(PaneType.SingleUpdater, PaneVisibility.Visible));
             Assert.Equal(PaneVisibility.SameAsBefore, manager.Adjust(PaneType.HardwareTree, PaneVisibility.Visible));
         }
+
+        [Fact]
+        public void Deployment_ABatchOfSetupChanges_RequestsOneDeploy()
+        {
+            new Host();
+            using (new Engine())
+            {
+                IPWSetup setup = new PowerWizardSetup();
+                int requests = 0;
+                Deployer.BoolEventHandler count = (sender, createResultSheets) => requests++;
+                Deployer.Instance.SetupControl(setup, null);
+                Deployer.Instance.DeployRequested += count;
+                try
+                {
+                    Deployer.Instance.BeginDeferDeploy();
+                    setup.AcquisitionNrOfCycles = setup.AcquisitionNrOfCycles + 1;
+                    setup.AcquisitionNrOfCycles = setup.AcquisitionNrOfCycles + 1;
+                    Assert.Equal(0, requests);
+                    Deployer.Instance.EndDeferDeploy();
+                    Assert.Equal(1, requests);
+                    setup.AcquisitionNrOfCycles = setup.AcquisitionNrOfCycles + 1;
+                    Assert.Equal(2, requests);
+                }
+                finally
+                {
+                    Deployer.Instance.DeployRequested -= count;
+                    Deployer.Instance.SetupControl(null, null);
+                }
+            }
+        }
+
+        [Fact]
+        public void GenericSettings_AreEditableOnlyWhileTheAcquisitionIsIdle()
+        {
+            new Host();
+            using (new Engine())
+            {
+                IPWSetup setup = new PowerWizardSetup();
+                Assert.Equal(PWAcquisitionState.Idle, setup.PowerWizardHardwareManager.AcquisitionState);
+                using (var form = new GenericSettingsForm(setup))
+                    Assert.True(Host.Field<Control>(form, "genericSettingsCurrent").Enabled);
+                setup.PowerWizardHardwareManager.AcquisitionState = PWAcquisitionState.Record;
+                using (var form = new GenericSettingsForm(setup))
+                    Assert.False(Host.Field<Control>(form, "genericSettingsCurrent").Enabled);
+            }
+        }
     }
 }
