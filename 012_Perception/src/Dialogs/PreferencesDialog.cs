@@ -52,7 +52,7 @@ namespace Perception.Dialogs
                     m_Tree.Nodes.Add(new TreeNode(page.Key) { Tag = page.Value });
                 }
             }
-            if (m_Tree.Nodes.Count > 0) m_Tree.SelectedNode = m_Tree.Nodes[0];
+            if (m_Tree.Nodes.Count > 0) SelectPage(m_Tree.Nodes[0].Text);
         }
 
         /// <summary>The page titles, in order.</summary>
