@@ -109,6 +109,10 @@ namespace Perception.Tests
                         // The first start's performance tests: Close is offered once they have run.
                         new Thread(() => CloseWhenDone(form)) { IsBackground = true }.Start();
                     }
+                    else if (form is Controls.Dialogs.PrintSettings.PrintSettings)
+                    {
+                        new Thread(() => ReadPrintSettings((Controls.Dialogs.PrintSettings.PrintSettings)form)) { IsBackground = true }.Start();
+                    }
                     else if (form.GetType().Name == "LoadVWBProgressDialog")
                     {
                         Thread.Sleep(500);
@@ -124,6 +128,17 @@ namespace Perception.Tests
                     }
                 }
             }
+        }
+
+        private static void ReadPrintSettings(Controls.Dialogs.PrintSettings.PrintSettings form)
+        {
+            Thread.Sleep(1500);
+            form.Invoke(new Action(() =>
+            {
+                Fact("printsettings.tables", string.Join(",", form.SelectionItems.Keys));
+                Fact("printsettings.lines", form.GetPrintLines().Count);
+                form.Close();
+            }));
         }
 
         private static void CloseWhenDone(Form form)

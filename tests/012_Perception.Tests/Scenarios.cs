@@ -31,6 +31,9 @@ namespace Perception.Tests
             {
                 OnWindow(workbook, () => MainWindow(workbook));
                 OnWindow(workbook, () => ProgramModes());
+                OnWindow(workbook, () => Sheets());
+                // File > Print settings > from the active settings: the engine's settings as tables (ProgramHost reads them).
+                OnWindow(workbook, () => workbook.Menu_File_PrintSettingsFromActiveSettings(null));
                 OnWindow(workbook, () => Workbench(folder));
                 OnWindow(workbook, () =>
                 {
@@ -104,6 +107,25 @@ namespace Perception.Tests
             program.PreReset();
             ProgramHost.Fact("resetcallbacks", calls);
             ProgramHost.Fact("resetcallbacks.unregister", ((IProgram)program).UnregisterResetCallback(failing) + "," + ((IProgram)program).UnregisterResetCallback(working));
+        }
+
+        private static void Sheets()
+        {
+            SheetManager sheets = SheetManager.Instance;
+            ProgramHost.Fact("sheets.loaded", string.Join(",", sheets.GetAllLoadedTypes<Perception.Sheets.ISheet>().Select(t => t.FullName)));
+            ProgramHost.Fact("sheets.open", string.Join(",", sheets.GetAllOfType<Perception.Sheets.ISheet>().Select(t => t.GetType().Name)));
+
+            // Two new sheets of one type get names of their own.
+            Type userSheet = sheets.GetAllLoadedTypes<Perception.Sheets.ISheet>().First(t => t.FullName == "Perception.Sheets.UserSheet");
+            sheets.Create(userSheet);
+            sheets.Create(userSheet);
+            var names = sheets.GetAllOfType<Perception.Sheets.ISheet>().Where(s => s.GetType() == userSheet).Select(s => s.UserName).ToList();
+            ProgramHost.Fact("sheets.usersheets", names.Count + "," + names.Distinct().Count());
+
+            // A sheet type's startup behaviour is kept in SheetStartupSettings.xml.
+            sheets.SetStartupBehavior(userSheet, SheetStartupBehavior.DontLoad);
+            ProgramHost.Fact("sheets.startupfile", File.ReadAllText(Path.Combine(Folders.CommonApplicationData, "SheetStartupSettings.xml")).Contains(userSheet.FullName));
+            sheets.SetStartupBehavior(userSheet, SheetStartupBehavior.Default);
         }
 
         private static void Workbench(string folder)
