@@ -37,6 +37,13 @@ namespace Perception.Tests
                 OnWindow(workbook, () => Workbench(folder));
                 OnWindow(workbook, () =>
                 {
+                    // Help > Update key with a key file: the dongle refuses it, the failure is shown.
+                    FileToChoose = Path.Combine(folder, "update.key");
+                    File.WriteAllText(FileToChoose, "not a key");
+                    workbook.Menu_Help_UpdateKey(null);
+                });
+                OnWindow(workbook, () =>
+                {
                     // A structured-storage file with none of the workbench regions in it.
                     FileToChoose = Path.Combine(folder, "empty.pvwb");
                     Nss.CreateNssFile(FileToChoose).Dispose();
