@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Core.Binding;
@@ -59,19 +60,24 @@ namespace Perception.PowerWizard.Tests
             }
         }
 
-        [Fact(Skip = "020's MeasurementPoint starts enabled; the template enables only the points it measures (see the 027 report)")]
-        public void Template_BuildsTheDiagram_AndAssignsTheSimulatedChannels()
+        private const string WaitsOn020 = "020: a new MeasurementPoint must start disabled and Diagram.CreateBlock must not add the block (027 enables the points it measures and adds the blocks itself; see the 027 report)";
+
+        [Fact(Skip = WaitsOn020)]
+        public void Template_BuildsTheDiagram_WithItsMeasurementAndCycleDetection()
         {
             new Host();
-            using (var engine = new Engine())
+            using (new Engine())
             {
                 IPWSetup setup = new PowerWizardSetup();
-                Assert.NotEmpty(setup.PowerWizardHardwareManager.Channels);
                 TemplateHelper.CreateDiagram(PWTemplateType.Basic_eMachine, setup);
-                Assert.NotEmpty(setup.Diagram.Blocks);
                 TemplateHelper.AssignChannels(PWTemplateType.Basic_eMachine, setup);
-                foreach (var b in setup.Diagram.Blocks)
-                    Console.WriteLine("block " + b.Name + " @" + b.Location);
+                Assert.Equal(2, setup.Diagram.Blocks.Count);
+                IPWMeasurementPoint inverter = setup.Diagram.Blocks[0].Outputs[0].MeasurementPoint;
+                IPWMeasurementPoint motor = setup.Diagram.Blocks[1].Outputs[0].MeasurementPoint;
+                Assert.NotNull(inverter.MeasurementMethod.ConfigSetup);
+                Assert.NotNull(motor.MeasurementMethod.ConfigSetup);
+                Assert.IsAssignableFrom<IPWCycleDetector>(inverter.CycleProvider);
+                Assert.Same(inverter, ((IPWCycleProviderLink)motor.CycleProvider).Link);
             }
         }
 
@@ -128,6 +134,30 @@ namespace Perception.PowerWizard.Tests
                 setup.PowerWizardHardwareManager.AcquisitionState = PWAcquisitionState.Record;
                 using (var form = new GenericSettingsForm(setup))
                     Assert.False(Host.Field<Control>(form, "genericSettingsCurrent").Enabled);
+            }
+        }
+
+        [Fact(Skip = WaitsOn020)]
+        public void ClassicSetup_LoadsAndConvertsIntoADiagram()
+        {
+            new Host();
+            using (new Engine())
+            {
+                // A classic setup as its file holds it: a mains power source, three-phase.
+                var info = new SerializationInfo(typeof(eDriveSetup), new FormatterConverter());
+                info.AddValue("Mode", (int)eDriveMode.SingleBoard_Mains);
+                info.AddValue("PowerSource_Type", (int)eDrivePowerBlockType.AC3p);
+                info.AddValue("Comment", "classic");
+                var context = new StreamingContext(StreamingContextStates.All);
+                var classic = (eDriveSetup)((ISerializationSurrogate)new eDriveSetup()).SetObjectData(null, info, context, null);
+
+                IPWSetup setup = new PowerWizardSetup();
+                var converter = new Perception.PowerWizard.Classic.ClassicToCreatorConverter(classic, setup);
+                converter.Convert();
+                Assert.True(converter.AttachChannels());
+                IPWBlock source = setup.Diagram.Blocks.Single();
+                Assert.Equal("Powersource", source.Name);
+                Assert.Equal("AC3Phase_Phase2PhaseMM", source.Outputs[0].MeasurementPoint.MeasurementMethod.GetType().Name);
             }
         }
     }
