@@ -20,6 +20,7 @@ namespace Perception.PowerWizard.Tests
     {
         internal readonly Mock<IProgram> Program = new Mock<IProgram>();
         internal readonly List<ISheetComponent> Components = new List<ISheetComponent>();
+        internal readonly HashSet<int> Restricted = new HashSet<int>();
         internal readonly string Folder = Path.Combine(Path.GetTempPath(), "pw-tests-" + Guid.NewGuid().ToString("N"));
 
         internal Host()
@@ -30,7 +31,8 @@ namespace Perception.PowerWizard.Tests
             components.Setup(c => c.Add(It.IsAny<ISheetComponent>())).Callback<ISheetComponent>(Components.Add);
             components.Setup(c => c.Remove(It.IsAny<ISheetComponent>())).Callback<ISheetComponent>(c => Components.Remove(c));
             var restrictions = new Mock<IRestrictionsManager>();
-            restrictions.Setup(r => r.GetRestriction(It.IsAny<int>())).Returns(RestrictionsType.RESTRICTION_NONE);
+            restrictions.Setup(r => r.ContainsRestrictions).Returns(() => Restricted.Count > 0);
+            restrictions.Setup(r => r.GetRestriction(It.IsAny<int>())).Returns<int>(id => Restricted.Contains(id) ? RestrictionsType.RESTRICTION_RESTRICTED : RestrictionsType.RESTRICTION_NONE);
             var sheets = new Mock<ISheetManager>();
             sheets.Setup(m => m.GetAllOfType<IInfoSheet>()).Returns(new ReadOnlyCollection<IInfoSheet>(new List<IInfoSheet>()));
             sheets.Setup(m => m.GetAllLoadedTypes<IInfoSheet>()).Returns(new List<Type>());

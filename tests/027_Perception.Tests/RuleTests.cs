@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using Perception.Components;
+using Perception.Interfaces;
 using Perception.PowerWizard.RPC;
 using Perception.Sheets.eDrive;
 using PerceptionCommon;
@@ -71,6 +73,32 @@ namespace Perception.PowerWizard.Tests
             Assert.Empty(RPCClassicToCreatorConverter.ConvertCreatorToClassicString(creator, ref back));
             Assert.Equal(new[] { (int)eDriveConfigStringKey.OP1_I2_SENSOR }, ((KeyPairs<string>)back).Items.Select(p => p.Key).Distinct());
             Assert.All(((KeyPairs<string>)back).Items, p => Assert.Equal("LEM 500", p.Value));
+        }
+
+        /// <summary>The restriction IDs the program's sheet manager hands each sheet's components.</summary>
+        private sealed class SheetIds : IRestrictionsID_Callback
+        {
+            private readonly int _id;
+
+            internal SheetIds(int id)
+            {
+                _id = id;
+            }
+
+            public int GetRestrictionsID(object item) => _id;
+        }
+
+        [Fact]
+        public void MeterMenu_FollowsTheRestrictionsOfItsOwnSheet()
+        {
+            var host = new Host();
+            host.Restricted.Add(1000 + (int)PWMeterRestrictionsID.Rename);
+            using (var onFirst = new PowerWizardMeterControl("meter") { RestrictionsID_Callback = new SheetIds(1000) })
+            using (var onSecond = new PowerWizardMeterControl("meter") { RestrictionsID_Callback = new SheetIds(2000) })
+            {
+                Assert.DoesNotContain("Rename", ((ISheetComponent)onFirst).GetDynamicMenu().Select(i => i.Text));
+                Assert.Contains("Rename", ((ISheetComponent)onSecond).GetDynamicMenu().Select(i => i.Text));
+            }
         }
     }
 }
