@@ -33,6 +33,14 @@ namespace Perception.Tests
                 Fact("userconfig", ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath);
                 return 0;
             }
+            if (s_Scenario == "printer-off")
+            {
+                // A user who turned threaded printing off (Mono's settings provider keeps it in a user.config of
+                // another name than the configuration manager's).
+                Properties.Settings.Default.UsePrinterThreaded = false;
+                Properties.Settings.Default.Save();
+                return 0;
+            }
 
             Thread answerer = new Thread(Answer) { IsBackground = true };
             answerer.Start();
@@ -48,6 +56,7 @@ namespace Perception.Tests
             Properties.Settings.Default.Reload();
             Fact("setting.AskStartInFreeModeWhenNoLicense", Properties.Settings.Default.AskStartInFreeModeWhenNoLicense);
             Fact("setting.UsePrinterThreaded", Properties.Settings.Default.UsePrinterThreaded);
+            Fact("setting.AskForUserMode", Properties.Settings.Default.AskForUserMode);
             Fact("ended", "true");
             return 0;
         }
