@@ -160,5 +160,34 @@ namespace Perception.PowerWizard.Tests
                 Assert.Equal("AC3Phase_Phase2PhaseMM", source.Outputs[0].MeasurementPoint.MeasurementMethod.GetType().Name);
             }
         }
+
+        [Fact]
+        public void ChannelAssignment_ListsTheChannelsOfTheDiagram()
+        {
+            new Host();
+            using (new Engine())
+            {
+                IPWSetup setup = new PowerWizardSetup();
+                IPWBlock block = setup.Diagram.CreateBlock();
+                if (!setup.Diagram.Blocks.Contains(block))
+                    setup.Diagram.Blocks.Add(block);
+                var connector = new Perception.PowerWizard.Data.BlockConnector(block, "out");
+                block.Outputs.Add(connector);
+                IPWMeasurementPoint point = ((IPWBlockConnector)connector).MeasurementPoint;
+                point.CreateMeasurementMethod(setup.MeasurementMethodFactory.GetAvailableMeasurementMethodInfo().Single(i => i.MeasurementMethodType.Name == "AC1PhaseMM"), setup.PowerWizardHardwareManager);
+                point.MeasurementMethod.CreateConfigSetup(point.MeasurementMethod.PossibleConfigSetups.First());
+                IPWConfigSetupInfo info = point.MeasurementMethod.ConfigSetup.ConfigSetupInfo;
+                info.SetChannel((IPWVoltageChannel)setup.PowerWizardHardwareManager.GetAvailableChannels(info, PWChannelType.Voltage, 1).First(), 1);
+                info.SetChannel((IPWCurrentChannel)setup.PowerWizardHardwareManager.GetAvailableChannels(info, PWChannelType.Current, 1).First(), 1);
+
+                using (var form = new ChannelAssignmentForm(setup))
+                {
+                    var list = Host.Field<ListView>(form, "lvChannelAssignment");
+                    var texts = list.Items.Cast<ListViewItem>().SelectMany(item => item.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(x => x.Text).ToList();
+                    Assert.Contains("Component1.out.u", texts);
+                    Assert.Contains("Component1.out.i", texts);
+                }
+            }
+        }
     }
 }
