@@ -57,6 +57,7 @@ namespace Perception.Tests
             Fact("setting.AskStartInFreeModeWhenNoLicense", Properties.Settings.Default.AskStartInFreeModeWhenNoLicense);
             Fact("setting.UsePrinterThreaded", Properties.Settings.Default.UsePrinterThreaded);
             Fact("setting.AskForUserMode", Properties.Settings.Default.AskForUserMode);
+            Fact("setting.WindowBounds", new System.Drawing.Rectangle(Properties.Settings.Default.WindowLocation, Properties.Settings.Default.WindowSize));
             Fact("ended", "true");
             return 0;
         }

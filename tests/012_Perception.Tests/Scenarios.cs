@@ -35,6 +35,38 @@ namespace Perception.Tests
                 // File > Print settings > from the active settings: the engine's settings as tables (ProgramHost reads them).
                 OnWindow(workbook, () => workbook.Menu_File_PrintSettingsFromActiveSettings(null));
                 OnWindow(workbook, () => Workbench(folder));
+                // Behind the licence gate: the test connects a simulated mainframe itself (free mode connects none).
+                // Control > Run goes to the acquisition system; while it runs, File > New answers with the busy message.
+                OnWindow(workbook, () =>
+                {
+                    var system = GlobalManager.Instance.AcquisitionSystem;
+                    ILO.Engine.CtrlMainFrame connected = null;
+                    system.Configuration.CfgMainFrames.First().Connect(string.Empty, string.Empty, string.Empty, null, ref connected);
+                    foreach (ILO.Engine.CtrlRecorder recorder in connected.Recorders)
+                    {
+                        system.Groups.AddRecorderToGroup(recorder);
+                    }
+                    workbook.Menu_Control_Run(null);
+                });
+                Thread.Sleep(2000);
+                OnWindow(workbook, () =>
+                {
+                    int running, oneShot, stopping, paused, idle;
+                    GlobalManager.Instance.AcquisitionSystem.Groups.GroupAll.GetAcquisitionState(out running, out oneShot, out stopping, out paused, out idle);
+                    ProgramHost.Fact("control.run", running + "," + idle);
+                    workbook.Menu_File_New(null);
+                    workbook.Menu_Control_Stop(null);
+                });
+                Thread.Sleep(1000);
+                OnWindow(workbook, () =>
+                {
+                    // Control > Reboot: the chosen mainframe goes away and comes back connected.
+                    var system = GlobalManager.Instance.AcquisitionSystem;
+                    string name = system.MainFrames.First().Name;
+                    var before = system.MainFrames[name];
+                    RebootSystemsForm.Reboot(new[] { name });
+                    ProgramHost.Fact("control.reboot", (system.MainFrames[name] != null) + "," + ReferenceEquals(before, system.MainFrames[name]));
+                });
                 OnWindow(workbook, () =>
                 {
                     // Help > Update key with a key file: the dongle refuses it, the failure is shown.
@@ -58,6 +90,17 @@ namespace Perception.Tests
             {
                 Directory.Delete(folder, true);
             }
+
+            // The window layout: a saved place off every screen is brought back to the screen; the close saves the bounds.
+            OnWindow(workbook, () =>
+            {
+                Properties.Settings.Default.WindowLocation = new System.Drawing.Point(-5000, -5000);
+                Properties.Settings.Default.WindowSize = new System.Drawing.Size(500, 400);
+                Properties.Settings.Default.WindowMaximized = false;
+                PrimaryWorkbook.RestoreWorkbookLayout(workbook);
+                ProgramHost.Fact("layout.restored", workbook.Bounds);
+                workbook.SetBounds(20, 10, 520, 380);
+            });
 
             // The user closes the window: the exit prompt follows, and Application.Run ends.
             workbook.BeginInvoke(new Action(workbook.Close));

@@ -9,7 +9,7 @@ namespace Perception
 {
 	/// <summary>
 	/// Control > Reboot: the connected mainframes to pick from; Reboot disconnects each chosen
-	/// mainframe and connects it again with the settings it had.
+	/// mainframe and connects it again with the settings it had, its recorders back in their groups.
 	/// </summary>
 	internal class RebootSystemsForm : Form
 	{
@@ -45,6 +45,9 @@ namespace Perception
 				mainFrame.Disconnect();
 				CtrlMainFrame connected = null;
 				system.Configuration.CfgMainFrames[name].Connect(string.Empty, string.Empty, string.Empty, settings, ref connected);
+				if (connected == null) continue;
+				foreach (CtrlRecorder recorder in connected.Recorders)
+					system.Groups.AddRecorderToGroup(recorder);
 			}
 		}
 	}
