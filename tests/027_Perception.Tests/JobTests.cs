@@ -189,5 +189,36 @@ namespace Perception.PowerWizard.Tests
                 }
             }
         }
+
+        [Fact]
+        public void DiagramEditor_DeletesAConfirmedBlock_AndItsCycleDetector()
+        {
+            new Host();
+            using (new Engine())
+            {
+                IPWSetup setup = new PowerWizardSetup();
+                IPWBlock kept = AddBlock(setup), deleted = AddBlock(setup);
+                var connector = new Perception.PowerWizard.Data.BlockConnector(deleted, "out");
+                deleted.Outputs.Add(connector);
+                IPWMeasurementPoint point = ((IPWBlockConnector)connector).MeasurementPoint;
+                point.CreateMeasurementMethod(setup.MeasurementMethodFactory.GetAvailableMeasurementMethodInfo().Single(i => i.MeasurementMethodType.Name == "AC1PhaseMM"), setup.PowerWizardHardwareManager);
+                IPWCycleProviderManager cycles = setup.CycleDetectorManager;
+                point.CycleProvider = cycles.CreateCycleProvider(cycles.AvailableProviders.OfType<IPWCycleDetectorConfigSetupVoltageInfo>().First());
+                Assert.Single(cycles.ExistingCycleProviders);
+
+                // Silent mode answers the confirmation with its default, OK.
+                Assert.True(BlockHelper.DeleteBlock(null, deleted, setup, null));
+                Assert.Equal(new[] { kept }, setup.Diagram.Blocks);
+                Assert.Empty(cycles.ExistingCycleProviders);
+            }
+        }
+
+        private static IPWBlock AddBlock(IPWSetup setup)
+        {
+            IPWBlock block = setup.Diagram.CreateBlock();
+            if (!setup.Diagram.Blocks.Contains(block))
+                setup.Diagram.Blocks.Add(block);
+            return block;
+        }
     }
 }
