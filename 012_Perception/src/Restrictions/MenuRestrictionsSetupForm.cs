@@ -108,6 +108,9 @@ namespace Perception.Restrictions
         private void AddMenu(MenuType menuType)
         {
             BarSubItemPlus menu = m_MenuBars.GetMenu(menuType);
+            // A menu the main window doesn't show in this mode (e.g. Control in free mode) has nothing to restrict.
+            if (menu == null)
+                return;
             m_MenuBars.SubMenu_Popup(menu, EventArgs.Empty);
 
             RestrictionItem parent = CreateItem(null, menu.Caption, 0, menu.Id);
