@@ -184,8 +184,8 @@ namespace Perception.PowerWizard.Tests
                 {
                     var list = Host.Field<ListView>(form, "lvChannelAssignment");
                     var texts = list.Items.Cast<ListViewItem>().SelectMany(item => item.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(x => x.Text).ToList();
-                    Assert.Contains("Component1.out.u", texts);
-                    Assert.Contains("Component1.out.i", texts);
+                    Assert.Contains(block.Name + ".out.u", texts);
+                    Assert.Contains(block.Name + ".out.i", texts);
                 }
             }
         }
