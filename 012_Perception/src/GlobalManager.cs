@@ -916,9 +916,9 @@ namespace Perception
                 }
                 else
                 {
-                    // Rollover is cleared whenever split recording is off, whatever
-                    // UseContinuousRollover says.
-                    recordingOptions &= ~RMRecordingOptionFlags.RM_OPTION_USEROLLOVER;
+                    // Split recordings and rollover are cleared whenever split recording is off,
+                    // whatever UseContinuousRollover says.
+                    recordingOptions &= ~(RMRecordingOptionFlags.RM_OPTION_USEROLLOVER | RMRecordingOptionFlags.RM_OPTION_SPLITRECORDINGS);
                 }
 
                 if (this.GetSuspendAtStart())

@@ -156,6 +156,18 @@ namespace Perception.Tests
             program.PreReset();
             program.PreReset();
             ProgramHost.Fact("resetcallbacks", calls);
+            // The recording settings reach the recording manager; rollover only with split recordings.
+            Properties.Settings settings = Properties.Settings.Default;
+            settings.SplitRecording = true;
+            settings.UseContinuousRollover = true;
+            program.UpdateStorageFlags();
+            ProgramHost.Fact("storage.split", program.RecordingManager.CreateRecordingOptions);
+            settings.SplitRecording = false;
+            program.UpdateStorageFlags();
+            ProgramHost.Fact("storage.nosplit", program.RecordingManager.CreateRecordingOptions);
+            settings.UseContinuousRollover = false;
+            program.UpdateStorageFlags();
+
             ProgramHost.Fact("resetcallbacks.unregister", ((IProgram)program).UnregisterResetCallback(failing) + "," + ((IProgram)program).UnregisterResetCallback(working));
         }
 
