@@ -12,8 +12,8 @@ using Perception.Sheets;
 namespace Perception.PowerWizard.Tests
 {
     /// <summary>
-    /// What the program hands the sheet: an IProgram whose component manager records the components and
-    /// whose sheet manager holds the sheets given; the engine stand-in's mainframes connected (021 is the
+    /// What the program hands the sheet: an IProgram whose component manager records the components,
+    /// whose sheet manager holds the sheets in SheetList and whose restrictions are those in Restricted; the engine stand-in's mainframes connected (021 is the
     /// Power Wizard's hardware provider over them). Silent mode: no getting-started window.
     /// </summary>
     internal sealed class Host
@@ -21,6 +21,8 @@ namespace Perception.PowerWizard.Tests
         internal readonly Mock<IProgram> Program = new Mock<IProgram>();
         internal readonly List<ISheetComponent> Components = new List<ISheetComponent>();
         internal readonly HashSet<int> Restricted = new HashSet<int>();
+        internal readonly Mock<ISheetManager> Sheets = new Mock<ISheetManager>();
+        internal readonly List<ISheet> SheetList = new List<ISheet>();
         internal readonly string Folder = Path.Combine(Path.GetTempPath(), "pw-tests-" + Guid.NewGuid().ToString("N"));
 
         internal Host()
@@ -33,10 +35,10 @@ namespace Perception.PowerWizard.Tests
             var restrictions = new Mock<IRestrictionsManager>();
             restrictions.Setup(r => r.ContainsRestrictions).Returns(() => Restricted.Count > 0);
             restrictions.Setup(r => r.GetRestriction(It.IsAny<int>())).Returns<int>(id => Restricted.Contains(id) ? RestrictionsType.RESTRICTION_RESTRICTED : RestrictionsType.RESTRICTION_NONE);
-            var sheets = new Mock<ISheetManager>();
-            sheets.Setup(m => m.GetAllOfType<IInfoSheet>()).Returns(new ReadOnlyCollection<IInfoSheet>(new List<IInfoSheet>()));
-            sheets.Setup(m => m.GetAllLoadedTypes<IInfoSheet>()).Returns(new List<Type>());
-            Program.Setup(p => p.SheetManager).Returns(sheets.Object);
+            Sheets.Setup(m => m.GetAllOfType<IInfoSheet>()).Returns(new ReadOnlyCollection<IInfoSheet>(new List<IInfoSheet>()));
+            Sheets.Setup(m => m.GetAllLoadedTypes<IInfoSheet>()).Returns(new List<Type>());
+            Sheets.As<IEnumerable<ISheet>>().Setup(m => m.GetEnumerator()).Returns(() => SheetList.GetEnumerator());
+            Program.Setup(p => p.SheetManager).Returns(Sheets.Object);
             Program.Setup(p => p.ComponentManager).Returns(components.Object);
             Program.Setup(p => p.RestrictionsManager).Returns(restrictions.Object);
             Perception.Common.ProgramProvider.Program = Program.Object;

@@ -11,6 +11,7 @@ using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.Sheets;
 using Perception.Sheets.eDrive;
+using Moq;
 using Xunit;
 
 namespace Perception.PowerWizard.Tests
@@ -45,6 +46,29 @@ namespace Perception.PowerWizard.Tests
             Assert.Equal(eDriveCallBackResult.False, ((IeDriveSetup)sheet).GetComment(out comment));
             // The sheet registers the getting-started command the Power Wizard's menu asks for.
             Assert.NotNull(CommandProvider.GetCommand("ePower://GettingStarted"));
+        }
+
+        [Fact]
+        public void FirstStart_ShowsThisSheet_HidesTheInfoSheets_AndRemovesTheOthers()
+        {
+            var host = new Host();
+            var sheet = new eDriveSetupSheet();
+            sheet.Initialize(host.Program.Object);
+            ISheet info = new Moq.Mock<IInfoSheet>().Object, other = new Moq.Mock<ISheet>().Object;
+            host.SheetList.AddRange(new[] { sheet, info, other });
+            Perception.Sheets.eDrive.Properties.Settings.Default.FirstTimeStarted = true;
+
+            Assert.True(((IApplicationSheet)sheet).PerformAction(ActionState.After, Perception.Sheets.Action.AddingToSheet));
+            host.Sheets.Verify(m => m.Show(sheet));
+            host.Sheets.Verify(m => m.SetStartupBehavior(typeof(eDriveSetupSheet), SheetStartupBehavior.LoadAndShow));
+            host.Sheets.Verify(m => m.Hide(info));
+            host.Sheets.Verify(m => m.Remove(other));
+            host.Sheets.Verify(m => m.Remove(It.IsAny<ISheet>()), Moq.Times.Once());
+            Assert.False(Perception.Sheets.eDrive.Properties.Settings.Default.FirstTimeStarted);
+
+            // Later starts leave the sheets alone.
+            ((IApplicationSheet)sheet).PerformAction(ActionState.After, Perception.Sheets.Action.AddingToSheet);
+            host.Sheets.Verify(m => m.Remove(It.IsAny<ISheet>()), Moq.Times.Once());
         }
 
         [Fact]
