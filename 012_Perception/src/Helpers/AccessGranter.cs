@@ -18,7 +18,7 @@ namespace Perception.Helpers
                 return RunElevated(args);
             }
 
-            if (System.Environment.CommandLine.ToUpperInvariant().Contains("/DEBUG"))
+            if (System.Array.Exists(args, a => a.ToUpperInvariant() == "/DEBUG"))
                 MessageBox.Show("Attach debugger to process");
 
             var granted = GrantAccess(args);
