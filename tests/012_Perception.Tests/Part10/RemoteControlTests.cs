@@ -61,5 +61,25 @@ namespace Perception.Tests.Part10
                 ActionListManager.Instance.RecordingAutomatedProcessingActions.Enabled = enabled;
             }
         }
+
+        [Fact]
+        public void RpcServer_StartsAndStops_WithItsStatusText()
+        {
+            Remoting.RpcServer server = Remoting.RpcServer.Instance;
+            Assert.True(server.CanStart);
+            server.Start();
+            try
+            {
+                Assert.Equal(Remoting.Enumerations.ServerStatus.Running, server.Status);
+                Assert.Equal("Running", server.GetStatusDescription());
+                Assert.True(server.CanStop);
+            }
+            finally
+            {
+                server.Stop();
+            }
+            Assert.Equal(Remoting.Enumerations.ServerStatus.Stopped, server.Status);
+            Assert.Equal("Stopped", server.GetStatusDescription());
+        }
     }
 }
