@@ -96,7 +96,7 @@ namespace Perception.PowerWizard.Data.Tests
         public void EachMethodDeploysItsRegion(string methodTypeName, string[] expectedFormulas)
         {
             IPWSetup setup = new PowerWizardSetup();
-            IPWBlock block = setup.Diagram.CreateBlock();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
             block.Name = "Drive";
             IPWMeasurementPoint point = SetupBuilder.AddPoint(setup, block, "in", methodTypeName);
             SetupBuilder.AddCycleProvider<IPWCycleIntervalInfo>(setup, point);
@@ -313,7 +313,7 @@ namespace Perception.PowerWizard.Data.Tests
         private static IPWSetup BuildInverter()
         {
             IPWSetup setup = new PowerWizardSetup();
-            IPWBlock block = setup.Diagram.CreateBlock();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
             block.Name = "Inverter";
             IPWMeasurementPoint input = SetupBuilder.AddPoint(setup, block, "in", "DC1PhaseMM");
             IPWMeasurementPoint output = SetupBuilder.AddPoint(setup, block, "out", "AC3Phase_Phase2NeutralMM");
@@ -323,6 +323,7 @@ namespace Perception.PowerWizard.Data.Tests
             output.MeasurementMethod.OptionalFormulas.Add(PWOptionalFormulas.HarmonicAnlysis);
             output.MeasurementMethod.SelectedHarmonicsChannels.Add(output.MeasurementMethod.ConfigSetup.GetChannels(PWChannelType.Current)[1]);
             IPWEfficiencyBlock efficiency = setup.Diagram.CreateEfficiencyBlock();
+            setup.Diagram.EfficiencyBlocks.Add(efficiency);
             efficiency.Name = "Eff";
             efficiency.EfficiencyDirectionCalculation = PWEfficiencyDirections.BothDirections;
             efficiency.Inputs.Add((IPWEfficiencyItem)input);

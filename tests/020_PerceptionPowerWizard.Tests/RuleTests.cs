@@ -43,7 +43,7 @@ namespace Perception.PowerWizard.Data.Tests
         {
             IPWSetup setup = new PowerWizardSetup();
             IPWHardwareManager manager = setup.PowerWizardHardwareManager;
-            IPWMeasurementPoint first = SetupBuilder.AddPoint(setup, setup.Diagram.CreateBlock(), "in", "AC1PhaseMM");
+            IPWMeasurementPoint first = SetupBuilder.AddPoint(setup, SetupBuilder.AddBlock(setup), "in", "AC1PhaseMM");
             IPWConfigSetupInfo info = first.MeasurementMethod.ConfigSetup.ConfigSetupInfo;
 
             // A second setup is offered the voltage channels the first does not hold, and no others.
@@ -68,7 +68,7 @@ namespace Perception.PowerWizard.Data.Tests
         public void MethodWithAnEmptySlotDeploysNothing()
         {
             IPWSetup setup = new PowerWizardSetup();
-            IPWBlock block = setup.Diagram.CreateBlock();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
             block.Name = "Motor";
             IPWMeasurementPoint point = SetupBuilder.AddPoint(setup, block, "in", "MechanicalMM_AllAnalog");
             SetupBuilder.AddCycleProvider<IPWCycleIntervalInfo>(setup, point);
@@ -102,7 +102,7 @@ namespace Perception.PowerWizard.Data.Tests
 
             // The Aron method, whose conversion region was closed under another name.
             IPWSetup setup = new PowerWizardSetup();
-            IPWBlock block = setup.Diagram.CreateBlock();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
             block.Name = "Grid";
             SetupBuilder.AddCycleProvider<IPWCycleIntervalInfo>(setup, SetupBuilder.AddPoint(setup, block, "in", "AC3Phase_Phase2PhaseAronMM"));
             setup.GenerateFormulas(true, false, null);

@@ -21,13 +21,24 @@ namespace Perception.PowerWizard.Data.Tests
         internal static TestHardwareProvider Hardware(IPWSetup setup) => setup.PowerWizardHardwareManager.Providers.OfType<TestHardwareProvider>().Single();
 
         /// <summary>
-        /// A point at a new input of the block ("out" makes an output).
+        /// A new block placed in the diagram, as the editor adds it.
+        /// </summary>
+        internal static IPWBlock AddBlock(IPWSetup setup)
+        {
+            IPWBlock block = setup.Diagram.CreateBlock();
+            setup.Diagram.Blocks.Add(block);
+            return block;
+        }
+
+        /// <summary>
+        /// An enabled point at a new input of the block ("out" makes an output), as the editor adds it.
         /// </summary>
         internal static IPWMeasurementPoint AddPoint(IPWSetup setup, IPWBlock block, string connectorName, string methodTypeName)
         {
             BlockConnector connector = new BlockConnector(block, connectorName);
             (connectorName == "out" ? block.Outputs : block.Inputs).Add(connector);
             IPWMeasurementPoint point = ((IPWBlockConnector)connector).MeasurementPoint;
+            point.Enabled = true;
             IPWMeasurementMethodInfo info = setup.MeasurementMethodFactory.GetAvailableMeasurementMethodInfo().Single(i => i.MeasurementMethodType.Name == methodTypeName);
             point.CreateMeasurementMethod(info, setup.PowerWizardHardwareManager);
             IPWMeasurementMethod method = point.MeasurementMethod;

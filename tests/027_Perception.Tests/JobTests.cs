@@ -84,9 +84,7 @@ namespace Perception.PowerWizard.Tests
             }
         }
 
-        private const string WaitsOn020 = "020: a new MeasurementPoint must start disabled and Diagram.CreateBlock must not add the block (027 enables the points it measures and adds the blocks itself; see the 027 report)";
-
-        [Fact(Skip = WaitsOn020)]
+        [Fact]
         public void Template_BuildsTheDiagram_WithItsMeasurementAndCycleDetection()
         {
             new Host();
@@ -161,7 +159,7 @@ namespace Perception.PowerWizard.Tests
             }
         }
 
-        [Fact(Skip = WaitsOn020)]
+        [Fact]
         public void ClassicSetup_LoadsAndConvertsIntoADiagram()
         {
             new Host();
@@ -192,9 +190,7 @@ namespace Perception.PowerWizard.Tests
             using (new Engine())
             {
                 IPWSetup setup = new PowerWizardSetup();
-                IPWBlock block = setup.Diagram.CreateBlock();
-                if (!setup.Diagram.Blocks.Contains(block))
-                    setup.Diagram.Blocks.Add(block);
+                IPWBlock block = AddBlock(setup);
                 var connector = new Perception.PowerWizard.Data.BlockConnector(block, "out");
                 block.Outputs.Add(connector);
                 IPWMeasurementPoint point = ((IPWBlockConnector)connector).MeasurementPoint;
@@ -240,8 +236,7 @@ namespace Perception.PowerWizard.Tests
         private static IPWBlock AddBlock(IPWSetup setup)
         {
             IPWBlock block = setup.Diagram.CreateBlock();
-            if (!setup.Diagram.Blocks.Contains(block))
-                setup.Diagram.Blocks.Add(block);
+            setup.Diagram.Blocks.Add(block);
             return block;
         }
     }

@@ -33,7 +33,7 @@ namespace Perception.PowerWizard.Data
 
         private IPWBlockConnector _parent;
         private string _name = string.Empty;
-        private bool _enabled = true;
+        private bool _enabled;
         private IPWMeasurementMethod _measurementMethod;
         private IPWCycleProvider _cycleProvider;
         private string _identifier;

@@ -306,18 +306,14 @@ namespace Perception.PowerWizard.Data.DataHandling
 
         IPWBlock IPWDiagram.CreateBlock()
         {
-            Block block = new Block(this, _setup?.PowerWizardHardwareManager);
-            _blocks.Add(block);
-            return block;
+            return new Block(this, _setup?.PowerWizardHardwareManager);
         }
 
         ObservableCollection<IPWEfficiencyBlock> IPWDiagram.EfficiencyBlocks => _efficiencyBlocks;
 
         IPWEfficiencyBlock IPWDiagram.CreateEfficiencyBlock()
         {
-            EfficiencyBlock block = new EfficiencyBlock(this, _setup?.PowerWizardHardwareManager);
-            _efficiencyBlocks.Add(block);
-            return block;
+            return new EfficiencyBlock(this, _setup?.PowerWizardHardwareManager);
         }
 
         /// <summary>
