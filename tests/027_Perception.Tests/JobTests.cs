@@ -100,6 +100,10 @@ namespace Perception.PowerWizard.Tests
                 Assert.NotNull(motor.MeasurementMethod.ConfigSetup);
                 Assert.IsAssignableFrom<IPWCycleDetector>(inverter.CycleProvider);
                 Assert.Same(inverter, ((IPWCycleProviderLink)motor.CycleProvider).Link);
+                // The inverter output is measured on the power card's inputs.
+                IPWChannel u1 = inverter.MeasurementMethod.ConfigSetup.GetChannels(PWChannelType.Voltage)[0];
+                Assert.Equal("Power", u1.ChannelGroup.RecorderName);
+                Assert.True(u1.InUse);
             }
         }
 
@@ -206,6 +210,8 @@ namespace Perception.PowerWizard.Tests
                     var texts = list.Items.Cast<ListViewItem>().SelectMany(item => item.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(x => x.Text).ToList();
                     Assert.Contains(block.Name + ".out.u", texts);
                     Assert.Contains(block.Name + ".out.i", texts);
+                    // Rows: mainframe, card, then its channels.
+                    Assert.Equal(new[] { "MF1", "     Power", "          I1" }, texts.Take(3));
                 }
             }
         }

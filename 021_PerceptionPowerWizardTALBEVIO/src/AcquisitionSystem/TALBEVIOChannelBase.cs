@@ -136,7 +136,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 
         string IPWChannel.Description => GetType().Name.Replace("TALBEVIO", string.Empty).Replace("Channel", " channel");
 
-        IPWChannelID IPWChannel.Identification => new TALBEVIOChannelID(GetType().Name + ":" + _physicalName);
+        IPWChannelID IPWChannel.Identification => new TALBEVIOChannelID(Mainframe?.Name + "~" + _recorder?.Name + "~" + EngineName);
 
         void IPWChannel.SetDefaultSettings()
         {
@@ -310,8 +310,8 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         }
 
         /// <summary>
-        /// The handle a saved setup finds the channel by: the kind of channel and the engine
-        /// object's physical name.
+        /// The handle a saved setup finds the channel by: "mainframe~recorder~engine name", the
+        /// form the channel assignment list splits into mainframe, card and channel.
         /// </summary>
         private class TALBEVIOChannelID : IPWChannelID
         {

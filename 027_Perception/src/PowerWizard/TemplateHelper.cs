@@ -1887,7 +1887,9 @@ namespace Perception.PowerWizard
 
             // The recorder is taken from the first matching channel. All channels in this array
             // share the same recorder name, so they are treated as belonging to one recorder.
-            CtrlRecorder rec = channels[0].ChannelGroup as CtrlRecorder;
+            // A group that is not the engine's recorder itself names it on the channel's mainframe.
+            CtrlRecorder rec = channels[0].ChannelGroup as CtrlRecorder
+                ?? Perception.EngineCommon.EngineHelper.Engine?.MainFrames?.FirstOrDefault(m => m.Name == channels[0].MainframeName)?.Recorders?.FirstOrDefault(r => r.Name == reqRecorder);
             if (rec == null)
                 return default(T);
 
