@@ -129,7 +129,7 @@ namespace Perception.ManagedExport.ExportFramework
                 long count = (long)Math.Floor((end - begin) / step + 1e-9) + 1;
 
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
-                using (StreamWriter writer = new StreamWriter(file, false, Encoding.UTF8))
+                using (StreamWriter writer = new StreamWriter(file, false, new UTF8Encoding(false)))
                 {
                     writer.WriteLine("Time\t" + string.Join("\t", sources.Select(s => s.Name)));
                     int lastPercent = -1;
