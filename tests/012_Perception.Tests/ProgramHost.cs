@@ -33,6 +33,13 @@ namespace Perception.Tests
                 Fact("userconfig", ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath);
                 return 0;
             }
+            if (s_Scenario == "no-licence-prompt")
+            {
+                // A user who ticked "don't ask again" at the no-licence prompt: later starts go on in free mode at once.
+                Properties.Settings.Default.AskStartInFreeModeWhenNoLicense = false;
+                Properties.Settings.Default.Save();
+                return 0;
+            }
             if (s_Scenario == "printer-off")
             {
                 // A user who turned threaded printing off (Mono's settings provider keeps it in a user.config of
@@ -122,6 +129,15 @@ namespace Perception.Tests
                     else if (form is Controls.Dialogs.PrintSettings.PrintSettings)
                     {
                         new Thread(() => ReadPrintSettings((Controls.Dialogs.PrintSettings.PrintSettings)form)) { IsBackground = true }.Start();
+                    }
+                    else if (form is ConditionalStartStopForm)
+                    {
+                        form.BeginInvoke(new Action(() =>
+                        {
+                            ListView settings = form.Controls.OfType<ListView>().Single();
+                            Fact("css", string.Join(";", settings.Items.Cast<ListViewItem>().Select(i => i.Text + "=" + i.SubItems[1].Text)));
+                            form.Close();
+                        }));
                     }
                     else if (form.GetType().Name == "LoadVWBProgressDialog")
                     {

@@ -54,6 +54,7 @@ namespace Perception.Tests
                     int running, oneShot, stopping, paused, idle;
                     GlobalManager.Instance.AcquisitionSystem.Groups.GroupAll.GetAcquisitionState(out running, out oneShot, out stopping, out paused, out idle);
                     ProgramHost.Fact("control.run", running + "," + idle);
+                    workbook.Menu_Control_Css(null);
                     workbook.Menu_File_New(null);
                     workbook.Menu_Control_Stop(null);
                 });
