@@ -30,7 +30,7 @@ namespace Perception.Processing.Actions
             }
             Bitmap bitmap;
             string error;
-            if (withPicture && BitmapCopyHelper.GetSheetBitmap(out bitmap, out error))
+            if (withPicture && active != null && BitmapCopyHelper.GetSheetBitmap(out bitmap, out error))
             {
                 using (bitmap)
                 using (MemoryStream png = new MemoryStream())
