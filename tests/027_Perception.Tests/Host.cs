@@ -1,24 +1,52 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Moq;
 using Perception.Components;
 using Perception.Interfaces;
+using Perception.RPC_Callback;
 using Perception.Sheets;
 
 namespace Perception.PowerWizard.Tests
 {
     /// <summary>
+    /// The program as the parts find it: IProgram and the RPC callback manager the program (012) adds.
+    /// </summary>
+    public abstract class TestProgram : IProgram
+    {
+        public abstract IRPC_CallbackManager RPC_CallbackManager { get; }
+        public abstract IComponentManager ComponentManager { get; }
+        public abstract ISheetManager SheetManager { get; }
+        public abstract IWorkbench Workbench { get; }
+        public abstract IExperiment Experiment { get; }
+        public abstract ISettings ApplicationSettings { get; }
+        public abstract CultureInfo UICulture { get; }
+        public abstract UserMode UserMode { get; set; }
+        public abstract ApplicationMode ApplicationMode { get; }
+        public abstract bool DefinerMode { get; }
+        public abstract IRestrictionsManager RestrictionsManager { get; }
+        public abstract IPerceptionObjectManager ExternalObjectManager { get; set; }
+        public abstract void RegisterResetCallback(IResetCallback resetCallback);
+        public abstract bool UnregisterResetCallback(IResetCallback resetCallback);
+        public abstract T GetManager<T>(ManagerInterfaceType eManager) where T : class;
+    }
+
+    /// <summary>
     /// What the program hands the sheet: an IProgram whose component manager records the components,
-    /// whose sheet manager holds the sheets in SheetList and whose restrictions are those in Restricted; the engine stand-in's mainframes connected (021 is the
-    /// Power Wizard's hardware provider over them). Silent mode: no getting-started window.
+    /// whose sheet manager holds the sheets in SheetList and whose restrictions are those in Restricted; a workbench
+    /// holding the data saved in Files, an RPC callback manager whose registered handlers stand in Rpc; the engine
+    /// stand-in's mainframes connected (021 is the Power Wizard's hardware provider over them). Silent mode: no
+    /// getting-started window.
     /// </summary>
     internal sealed class Host
     {
-        internal readonly Mock<IProgram> Program = new Mock<IProgram>();
+        internal readonly Mock<TestProgram> Program = new Mock<TestProgram>();
+        internal readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
+        internal readonly List<IRPC_CallbackHandler> Rpc = new List<IRPC_CallbackHandler>();
         internal readonly List<ISheetComponent> Components = new List<ISheetComponent>();
         internal readonly HashSet<int> Restricted = new HashSet<int>();
         internal readonly Mock<ISheetManager> Sheets = new Mock<ISheetManager>();
@@ -41,8 +69,26 @@ namespace Perception.PowerWizard.Tests
             Program.Setup(p => p.SheetManager).Returns(Sheets.Object);
             Program.Setup(p => p.ComponentManager).Returns(components.Object);
             Program.Setup(p => p.RestrictionsManager).Returns(restrictions.Object);
+            var workbench = new Mock<IWorkbench>();
+            workbench.Setup(w => w.SaveData(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<Stream>()))
+                .Returns<string, string, Stream>((file, name, data) => { Files[file + "/" + name] = ((MemoryStream)data).ToArray(); return true; });
+            Stream loaded;
+            workbench.Setup(w => w.LoadData(It.IsAny<string>(), It.IsAny<string>(), out loaded))
+                .Returns(new LoadData((string file, string name, out Stream data) =>
+                {
+                    byte[] bytes;
+                    data = Files.TryGetValue(file + "/" + name, out bytes) ? new MemoryStream(bytes) : null;
+                    return data != null;
+                }));
+            Program.Setup(p => p.Workbench).Returns(workbench.Object);
+            var rpc = new Mock<IRPC_CallbackManager>();
+            rpc.Setup(m => m.RegisterHandler(It.IsAny<IRPC_CallbackHandler>())).Callback<IRPC_CallbackHandler>(Rpc.Add).Returns(true);
+            rpc.Setup(m => m.UnregisterHandler(It.IsAny<IRPC_CallbackHandler>())).Callback<IRPC_CallbackHandler>(h => Rpc.Remove(h));
+            Program.Setup(p => p.RPC_CallbackManager).Returns(rpc.Object);
             Perception.Common.ProgramProvider.Program = Program.Object;
         }
+
+        private delegate bool LoadData(string file, string name, out Stream data);
 
         /// <summary>A private field of a form or control (the designer's controls).</summary>
         internal static T Field<T>(object owner, string name)

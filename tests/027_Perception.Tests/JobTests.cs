@@ -18,7 +18,7 @@ namespace Perception.PowerWizard.Tests
 {
     /// <summary>
     /// The eDrive setup sheet as the program loads it (Sheets folder, licence gate) and the Power Wizard
-    /// jobs that run behind the gate on Mono (the Power Wizard control itself needs 029's WPF layout model).
+    /// jobs that run behind the gate on Mono, on the setup itself (ControlTests: through the control).
     /// </summary>
     [Collection("PowerWizard")]
     public class JobTests

@@ -313,6 +313,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         /// The handle a saved setup finds the channel by: "mainframe~recorder~engine name", the
         /// form the channel assignment list splits into mainframe, card and channel.
         /// </summary>
+        [Serializable]
         private class TALBEVIOChannelID : IPWChannelID
         {
             internal TALBEVIOChannelID(string identifier)

@@ -26,6 +26,19 @@ namespace Perception.PowerWizard
     private IPWSetpointManager _setpointManager = null;
 
     /// <summary>
+    /// The panel follows the one setpoint manager of the program.
+    /// </summary>
+    public SetpointFileControl()
+    {
+      InitializeComponent();
+      InitUI();
+      _setpointManager = Data.SetpointManager.Instance;
+      HookSetpointManager(_setpointManager);
+      HookUIControls();
+      Disposed += OnDisposed;
+    }
+
+    /// <summary>
     /// CreateParams is read only when the window handle is created, so this extra style bit applies
     /// to every handle this control creates. Changing it later needs the handle to be recreated.
     /// </summary>

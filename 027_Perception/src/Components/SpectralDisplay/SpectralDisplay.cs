@@ -12,7 +12,7 @@ namespace Perception.Components.SpectralDisplay
 {
     /// <summary>
     /// The spectral display component over 029's display model (spectral setup, display setup and
-    /// layout). It is the time reference of its layout: the frame the spectra are computed from
+    /// layout; built when the live plot is first asked for, see SpectralDisplayViewModel). It is the time reference of its layout: the frame the spectra are computed from
     /// starts at Time and lasts Duration; RedrawCursor moves that frame (and, while the frame cursor
     /// shows, the active cursor of the linked time display). The acquisition state says whether a
     /// recording is ongoing; the live plot exists only then (see SpectralDisplayViewModel).
@@ -20,7 +20,6 @@ namespace Perception.Components.SpectralDisplay
     /// </summary>
     public class SpectralDisplay : SheetComponentControl, ISpectralDisplayTimeReference, IBaseDisplay, IBaseDisplayLayout, ILicenseProvider
     {
-        private readonly PropertiesDataModel _model;
         private double _time = double.NaN;
         private double _duration;
         private bool _frameCursorVisible = true;
@@ -34,21 +33,15 @@ namespace Perception.Components.SpectralDisplay
         public SpectralDisplay(string userName)
         {
             UserName = userName;
-            _model = new PropertiesDataModel(this, this);
-            ActiveViewModel = new SpectralDisplayViewModel(_model);
-            Disposed += (sender, e) =>
-            {
-                ActiveViewModel.Dispose();
-                _model.Dispose();
-            };
+            ActiveViewModel = new SpectralDisplayViewModel(this, this);
+            Disposed += (sender, e) => ActiveViewModel.Dispose();
         }
 
         public SpectralDisplayViewModel ActiveViewModel { get; }
 
         public SpectralDisplayLiveBehaviour LiveBehaviour
         {
-            get { return ((BaseLayoutDataModel)_model.DisplayLayout).LiveBehaviour; }
-            set { ((BaseLayoutDataModel)_model.DisplayLayout).LiveBehaviour = value; }
+            set { ActiveViewModel.DisplayLayout.LiveBehaviour = value; }
         }
 
         /// <summary>
@@ -64,7 +57,7 @@ namespace Perception.Components.SpectralDisplay
         /// </summary>
         public void SetAcquisitionState(int running, int oneShot, int stopping, int paused, int idle)
         {
-            _model.DisplayLayout.OngoingRecording = running != 0;
+            ActiveViewModel.DisplayLayout.OngoingRecording = running != 0;
         }
 
         #region ISpectralDisplayTimeReference
@@ -119,8 +112,8 @@ namespace Perception.Components.SpectralDisplay
 
         public ITimeDisplay LinkedDisplay
         {
-            get { return _model.DisplayLayout.LinkedDisplayObject; }
-            set { _model.DisplayLayout.SetLinkedDisplay(value, true, true); }
+            get { return ActiveViewModel.DisplayLayout.LinkedDisplay; }
+            set { ActiveViewModel.DisplayLayout.SetLinkedDisplay(value, true, true); }
         }
 
         #endregion
