@@ -12,8 +12,8 @@ namespace Perception.Components.SpectralDisplay
 {
     /// <summary>
     /// The spectral display component over 029's display model (spectral setup, display setup and
-    /// layout; built when the live plot is first asked for, see SpectralDisplayViewModel). It is the time reference of its layout: the frame the spectra are computed from
-    /// starts at Time and lasts Duration; RedrawCursor moves that frame (and, while the frame cursor
+    /// layout; built when the live plot is first asked for, see SpectralDisplayViewModel). It is the
+    /// time reference of its layout: the frame the spectra are computed from starts at Time and lasts Duration; RedrawCursor moves that frame (and, while the frame cursor
     /// shows, the active cursor of the linked time display). The acquisition state says whether a
     /// recording is ongoing; the live plot exists only then (see SpectralDisplayViewModel).
     /// The spectra need the FFT licence option.
