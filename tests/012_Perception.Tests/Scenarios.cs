@@ -178,6 +178,11 @@ namespace Perception.Tests
             ProgramHost.Fact("sheets.loaded", string.Join(",", sheets.GetAllLoadedTypes<Perception.Sheets.ISheet>().Select(t => t.FullName)));
             ProgramHost.Fact("sheets.open", string.Join(",", sheets.GetAllOfType<Perception.Sheets.ISheet>().Select(t => t.GetType().Name)));
 
+            // The PowerWizard assemblies stand once in Sheets\: the program's reference and the sheet load meet in one copy.
+            ProgramHost.Fact("sheets.powerwizardcopies", string.Join(",", new[] { "Perception.PowerWizard", "Perception.PowerWizard.Data" }
+                .Select(n => AppDomain.CurrentDomain.GetAssemblies().Count(a => a.GetName().Name == n))));
+            ProgramHost.Fact("sheets.powerwizardfolder", Path.GetFileName(Path.GetDirectoryName(typeof(Perception.PowerWizard.GenericSettingsDefault).Assembly.Location)));
+
             // Two new sheets of one type get names of their own.
             Type userSheet = sheets.GetAllLoadedTypes<Perception.Sheets.ISheet>().First(t => t.FullName == "Perception.Sheets.UserSheet");
             sheets.Create(userSheet);
