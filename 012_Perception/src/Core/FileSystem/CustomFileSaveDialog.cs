@@ -15,7 +15,7 @@ namespace Perception.Core.FileSystem
         private readonly TextBox m_Folder = new TextBox { Dock = DockStyle.Top };
         private readonly ListBox m_Files = new ListBox { Dock = DockStyle.Fill };
         private readonly TextBox m_FileName = new TextBox { Dock = DockStyle.Bottom };
-        private readonly Panel m_PanelHost = new Panel { Dock = DockStyle.Bottom, AutoSize = true };
+        private readonly Panel m_PanelHost = new Panel { Dock = DockStyle.Bottom, Height = 0 };
         private string m_Filter = "All files (*.*)|*.*";
 
         public event Action<object, string> FolderChanged;
@@ -72,7 +72,9 @@ namespace Perception.Core.FileSystem
                 m_PanelHost.Controls.Clear();
                 if (value == null) return;
                 if (value is Form form) { form.TopLevel = false; form.FormBorderStyle = FormBorderStyle.None; }
-                value.Dock = DockStyle.Top;
+                m_PanelHost.Height = value.Height;
+                Height += value.Height;
+                value.Location = new System.Drawing.Point(0, 0);
                 m_PanelHost.Controls.Add(value);
                 value.Visible = true;
             }
@@ -109,6 +111,14 @@ namespace Perception.Core.FileSystem
                         m_Files.Items.Add(Path.GetFileName(file));
             }
             FolderChanged?.Invoke(this, folder);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // The panel belongs to the caller (who disposes this dialog from its own Dispose): it is
+            // handed back, not disposed with the dialog.
+            if (disposing) m_PanelHost.Controls.Clear();
+            base.Dispose(disposing);
         }
 
         private void Accept()
