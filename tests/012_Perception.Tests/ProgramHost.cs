@@ -33,13 +33,6 @@ namespace Perception.Tests
                 Fact("userconfig", ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal).FilePath);
                 return 0;
             }
-            if (s_Scenario == "no-licence-prompt")
-            {
-                // A user who ticked "don't ask again" at the no-licence prompt: later starts go on in free mode at once.
-                Properties.Settings.Default.AskStartInFreeModeWhenNoLicense = false;
-                Properties.Settings.Default.Save();
-                return 0;
-            }
             if (s_Scenario == "printer-off")
             {
                 // A user who turned threaded printing off (Mono's settings provider keeps it in a user.config of
