@@ -81,5 +81,14 @@ namespace Perception.Tests.Part10
             Assert.Equal(Remoting.Enumerations.ServerStatus.Stopped, server.Status);
             Assert.Equal("Stopped", server.GetStatusDescription());
         }
+
+        [Fact]
+        public void HandedOverFiles_WorkbenchesOpenAsWorkbenches_RecordingsAsExperiments()
+        {
+            Assert.Equal(FileType.Workbench, DDEHandler.GetFileType(".PVWB"));
+            Assert.Equal(FileType.Workbench, DDEHandler.GetFileType(".vwb"));
+            Assert.Equal(FileType.Experiment, DDEHandler.GetFileType(".pnrf"));
+            Assert.Equal(FileType.Unknown, DDEHandler.GetFileType(".doc"));
+        }
     }
 }
