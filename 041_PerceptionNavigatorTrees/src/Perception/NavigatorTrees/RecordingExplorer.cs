@@ -208,7 +208,7 @@ namespace Perception.NavigatorTrees
             foreach (TreeNode node in Nodes)
             {
                 string path = node.Tag as string;
-                if (path != null && folder != null && string.Equals(Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar), Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar)))
+                if (path != null && folder != null && RecordingExplorerHelper.Same(path, folder))
                 {
                     if (node.IsExpanded)
                     {

@@ -121,7 +121,8 @@ namespace Perception.NavigatorTrees.Helpers
             }
         }
 
-        private static bool Same(string a, string b)
+        /// <summary>Whether two paths name the same folder.</summary>
+        internal static bool Same(string a, string b)
         {
             return string.Equals(Path.GetFullPath(a).TrimEnd(Path.DirectorySeparatorChar), Path.GetFullPath(b).TrimEnd(Path.DirectorySeparatorChar), StringComparison.Ordinal);
         }
