@@ -116,14 +116,13 @@ namespace Perception.Controls.Dialogs.PrintSettings
 				TableSelectionItem item;
 				if (m_Selection.TryGetValue(BlockName(block), out item) && !item.Selected) continue;
 				lines.Add(BlockName(block));
-				List<XElement> rows = block.DescendantsAndSelf().Where(e => e.HasAttributes).ToList();
-				List<string> columns = rows.SelectMany(r => Cells(r).Keys).Distinct().ToList();
+				List<Dictionary<string, string>> rows = block.DescendantsAndSelf().Where(e => e.HasAttributes).Select(Cells).ToList();
+				List<string> columns = rows.SelectMany(r => r.Keys).Distinct().ToList();
 				if (RemoveEmptyColumns)
-					columns = columns.Where(c => rows.Any(r => Cells(r).ContainsKey(c) && Cells(r)[c].Length > 0)).ToList();
+					columns = columns.Where(c => rows.Any(r => r.ContainsKey(c) && r[c].Length > 0)).ToList();
 				lines.Add("  " + string.Join("\t", columns));
-				foreach (XElement row in rows)
+				foreach (Dictionary<string, string> cells in rows)
 				{
-					Dictionary<string, string> cells = Cells(row);
 					lines.Add("  " + string.Join("\t", columns.Select(c => cells.ContainsKey(c) ? cells[c] : string.Empty)));
 				}
 				lines.Add(string.Empty);
