@@ -24,7 +24,6 @@ namespace Perception
 		private readonly Button m_Close = new Button();
 		private readonly List<ProgressEventArgs> m_Pending = new List<ProgressEventArgs>();
 		private bool m_bHasErrors;
-		private bool m_bSkippable;
 
 		public LoadVWBProgressDialog()
 		{
@@ -106,11 +105,7 @@ namespace Perception
 		/// <summary>The engine's connection step can be skipped: the bar shows it runs without a known end.</summary>
 		public void SkippableProgress(bool skipPossible)
 		{
-			RunOnOwnThread(() =>
-			{
-				m_bSkippable = skipPossible;
-				m_Progress.Style = m_bSkippable ? ProgressBarStyle.Marquee : ProgressBarStyle.Blocks;
-			});
+			RunOnOwnThread(() => m_Progress.Style = skipPossible ? ProgressBarStyle.Marquee : ProgressBarStyle.Blocks);
 		}
 
 		/// <summary>Shows the given steps; the caller may clear its list afterwards.</summary>
