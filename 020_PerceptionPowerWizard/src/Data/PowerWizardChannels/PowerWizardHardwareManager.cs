@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
-using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using Perception.Core.Property;
@@ -299,8 +298,8 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
                 hwConfig = new Dictionary<string, string>();
             }
             IPWHardwareManager self = this;
-            hwConfig[cfgSampleRateFast] = self.AcquisitionSampleRateFast.ToString("R", CultureInfo.InvariantCulture);
-            hwConfig[cfgSampleRateSlow] = self.AcquisitionSampleRateSlow.ToString("R", CultureInfo.InvariantCulture);
+            hwConfig.SetValue(cfgSampleRateFast, self.AcquisitionSampleRateFast);
+            hwConfig.SetValue(cfgSampleRateSlow, self.AcquisitionSampleRateSlow);
         }
 
         void IPWHardwareManager.SetConfig(ref Dictionary<string, string> hwConfig)
@@ -318,13 +317,13 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
 
         private static void ApplyConfig(IPWHardwareProvider provider, Dictionary<string, string> config)
         {
-            double rate;
-            string text;
-            if (config.TryGetValue(cfgSampleRateFast, out text) && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out rate) && rate > 0)
+            double rate = config.GetDouble(cfgSampleRateFast, double.NaN);
+            if (rate > 0)
             {
                 provider.AcquisitionSampleRateFast = rate;
             }
-            if (config.TryGetValue(cfgSampleRateSlow, out text) && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out rate) && rate > 0)
+            rate = config.GetDouble(cfgSampleRateSlow, double.NaN);
+            if (rate > 0)
             {
                 provider.AcquisitionSampleRateSlow = rate;
             }
