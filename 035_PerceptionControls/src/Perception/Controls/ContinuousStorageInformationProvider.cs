@@ -58,17 +58,23 @@ namespace Perception.Controls
         public void CheckContinuousDataLevels(out bool isInError, out bool isInWarning, out double secondsUntilFullMin, out double secondsUntilFullMax, bool refresh)
         {
             Measure(out double rate, out double diskSpeed, out double freeBytes);
+            Levels(rate, diskSpeed, freeBytes, out isInError, out isInWarning, out secondsUntilFullMin);
+            secondsUntilFullMax = secondsUntilFullMin;
+            if (refresh && rate > 0)
+                Poll();
+        }
+
+        private static void Levels(double rate, double diskSpeed, double freeBytes, out bool isInError, out bool isInWarning, out double secondsUntilFull)
+        {
             isInError = isInWarning = false;
-            secondsUntilFullMin = secondsUntilFullMax = double.NaN;
+            secondsUntilFull = double.NaN;
             if (rate <= 0)
                 return;
             if (!double.IsNaN(freeBytes))
-                secondsUntilFullMin = secondsUntilFullMax = freeBytes / rate;
+                secondsUntilFull = freeBytes / rate;
             double load = double.IsNaN(diskSpeed) || diskSpeed <= 0 ? 0 : rate / (diskSpeed * 1024 * 1024);
-            isInError = load > 1 || secondsUntilFullMin < c_ErrorSeconds;
-            isInWarning = !isInError && (load > c_WarningLoad || secondsUntilFullMin < c_WarningSeconds);
-            if (refresh)
-                Poll();
+            isInError = load > 1 || secondsUntilFull < c_ErrorSeconds;
+            isInWarning = !isInError && (load > c_WarningLoad || secondsUntilFull < c_WarningSeconds);
         }
 
         public void ShowOrActivateDetails(Control owner)
@@ -100,7 +106,7 @@ namespace Perception.Controls
         private IList<KeyValuePair<string, string>> Details()
         {
             Measure(out double rate, out double diskSpeed, out double freeBytes);
-            CheckContinuousDataLevels(out bool error, out bool warning, out double seconds, out _, false);
+            Levels(rate, diskSpeed, freeBytes, out bool error, out bool warning, out double seconds);
             CultureInfo culture = CultureInfo.CurrentCulture;
             return new List<KeyValuePair<string, string>>
             {
