@@ -190,8 +190,7 @@ namespace Perception.Processing
                 if (result != ScriptActionResult.Success) failed = true;
                 if (result == ScriptActionResult.Stop) break;
             }
-            m_State = failed ? AutomationProcessState.ERROR : AutomationProcessState.WAITING;
-            ProcessingStateChanged?.Invoke(this, EventArgs.Empty);
+            SetState(failed ? AutomationProcessState.ERROR : AutomationProcessState.WAITING);
             if (!failed) UpdateState();
             return failed ? (result == ScriptActionResult.Success ? ScriptActionResult.Error : result) : ScriptActionResult.Success;
         }
