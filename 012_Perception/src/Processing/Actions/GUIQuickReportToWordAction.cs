@@ -32,7 +32,7 @@ namespace Perception.Processing.Actions
         {
             Directory.CreateDirectory(ReportFolder);
             string file = Path.Combine(ReportFolder, "QuickReport_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".docx");
-            WordReportWriter.Write(file, "Perception quick report", true);
+            WordReportWriter.Write(file, "Perception quick report");
             PerceptionMessageBox.Show(owner, file, "Quick report", MessageBoxButtons.OK, MessageBoxIcon.Information);
             return file;
         }

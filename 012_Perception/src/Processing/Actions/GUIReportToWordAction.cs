@@ -46,7 +46,7 @@ namespace Perception.Processing.Actions
                 if (dialog.ShowDialog(owner) != DialogResult.OK) return null;
                 ReportFile = dialog.FileName;
             }
-            WordReportWriter.Write(ReportFile, Title, true);
+            WordReportWriter.Write(ReportFile, Title);
             return ReportFile;
         }
 

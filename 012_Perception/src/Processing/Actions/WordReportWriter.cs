@@ -14,7 +14,7 @@ namespace Perception.Processing.Actions
     /// </summary>
     internal static class WordReportWriter
     {
-        public static void Write(string path, string title, bool withPicture)
+        public static void Write(string path, string title)
         {
             XWPFDocument document = new XWPFDocument();
             AddLine(document, title, true, 16);
@@ -30,7 +30,7 @@ namespace Perception.Processing.Actions
             }
             Bitmap bitmap;
             string error;
-            if (withPicture && active != null && BitmapCopyHelper.GetSheetBitmap(out bitmap, out error))
+            if (active != null && BitmapCopyHelper.GetSheetBitmap(out bitmap, out error))
             {
                 using (bitmap)
                 using (MemoryStream png = new MemoryStream())
