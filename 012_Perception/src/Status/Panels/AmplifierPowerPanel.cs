@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Perception.ILO.Engine;
 using Perception.Win32;
 
@@ -22,18 +23,25 @@ namespace Perception.Status.Panels
             UpdateStatus();
         }
 
-        private void Hook(bool hook)
+        /// <summary>The channels of all recorders of the group.</summary>
+        private IEnumerable<CtrlChannel> Channels()
         {
             CtrlRecorders recorders = m_GroupAll?.Recorders;
-            if (recorders == null) return;
+            if (recorders == null) yield break;
             foreach (CtrlRecorder recorder in recorders)
             {
                 if (recorder.Channels == null) continue;
                 foreach (CtrlChannel channel in recorder.Channels)
-                {
-                    if (hook) channel.PowerStatusChanged += Channel_PowerStatusChanged;
-                    else channel.PowerStatusChanged -= Channel_PowerStatusChanged;
-                }
+                    yield return channel;
+            }
+        }
+
+        private void Hook(bool hook)
+        {
+            foreach (CtrlChannel channel in Channels())
+            {
+                if (hook) channel.PowerStatusChanged += Channel_PowerStatusChanged;
+                else channel.PowerStatusChanged -= Channel_PowerStatusChanged;
             }
         }
 
@@ -51,23 +59,15 @@ namespace Perception.Status.Panels
             {
                 int channels = 0;
                 CtrlPowerStatus worst = CtrlPowerStatus.Okay;
-                CtrlRecorders recorders = m_GroupAll?.Recorders;
-                if (recorders != null)
+                foreach (CtrlChannel channel in Channels())
                 {
-                    foreach (CtrlRecorder recorder in recorders)
-                    {
-                        if (recorder.Channels == null) continue;
-                        foreach (CtrlChannel channel in recorder.Channels)
-                        {
-                            CtrlPowerStatus status;
-                            CtrlBatExternalPowerStatus external;
-                            CtrlBatPowerSource source;
-                            int capacity, remaining;
-                            channel.GetPowerStatus(out status, out external, out source, out capacity, out remaining);
-                            channels++;
-                            if (status == CtrlPowerStatus.Low || (status == CtrlPowerStatus.Unknown && worst == CtrlPowerStatus.Okay)) worst = status;
-                        }
-                    }
+                    CtrlPowerStatus status;
+                    CtrlBatExternalPowerStatus external;
+                    CtrlBatPowerSource source;
+                    int capacity, remaining;
+                    channel.GetPowerStatus(out status, out external, out source, out capacity, out remaining);
+                    channels++;
+                    if (status == CtrlPowerStatus.Low || (status == CtrlPowerStatus.Unknown && worst == CtrlPowerStatus.Okay)) worst = status;
                 }
                 if (channels == 0) { StatusText = PanelResources.IDS_AMP_STATUS_NONE; ActiveLed = Enumerations.Leds.None; }
                 else if (worst == CtrlPowerStatus.Low) { StatusText = PanelResources.IDS_AMP_STATUS_BATTERYLOW; ActiveLed = Enumerations.Leds.Orange; }
