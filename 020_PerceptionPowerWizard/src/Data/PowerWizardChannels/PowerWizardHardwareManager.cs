@@ -26,11 +26,11 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
         private const string cfgSampleRateFast = "AcquisitionSampleRateFast";
         private const string cfgSampleRateSlow = "AcquisitionSampleRateSlow";
 
-        private List<IPWHardwareProvider> _providers = new List<IPWHardwareProvider>();
-        private ObservableCollection<IPWChannel> _channels = new ObservableCollection<IPWChannel>();
-        private ObservableCollection<IPWDataProvider> _additionalDataProviders = new ObservableCollection<IPWDataProvider>();
-        private Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWChannel>> _providerChannels = new Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWChannel>>();
-        private Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWDataProvider>> _providerDataProviders = new Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWDataProvider>>();
+        private readonly List<IPWHardwareProvider> _providers = new List<IPWHardwareProvider>();
+        private readonly ObservableCollection<IPWChannel> _channels = new ObservableCollection<IPWChannel>();
+        private readonly ObservableCollection<IPWDataProvider> _additionalDataProviders = new ObservableCollection<IPWDataProvider>();
+        private readonly Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWChannel>> _providerChannels = new Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWChannel>>();
+        private readonly Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWDataProvider>> _providerDataProviders = new Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWDataProvider>>();
         private Dictionary<string, string> _pendingConfig;
         private ReadOnlyObservableCollection<IPWChannel> _readOnlyChannels;
         private ReadOnlyObservableCollection<IPWDataProvider> _readOnlyAdditionalDataProviders;
@@ -41,11 +41,6 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
 
         protected PowerWizardHardwareManager(SerializationInfo info, StreamingContext context)
         {
-            _providers = new List<IPWHardwareProvider>();
-            _channels = new ObservableCollection<IPWChannel>();
-            _additionalDataProviders = new ObservableCollection<IPWDataProvider>();
-            _providerChannels = new Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWChannel>>();
-            _providerDataProviders = new Dictionary<IPWHardwareProvider, ReadOnlyObservableCollection<IPWDataProvider>>();
             _pendingConfig = SerializationHelper.GetValue(info, serConfig, (Dictionary<string, string>)null);
         }
 
@@ -91,8 +86,7 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
             (provider as INotifyPropertyChanged).HookPropertyChanged(OnProviderPropertyChanged);
             if (_pendingConfig != null)
             {
-                Dictionary<string, string> config = _pendingConfig;
-                ApplyConfig(provider, config);
+                ApplyConfig(provider, _pendingConfig);
             }
             NotifyPropertyChanged(nameof(IPWHardwareManager.Providers));
             return true;
