@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Perception.PowerWizard;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 
@@ -8,22 +9,14 @@ namespace Perception.Common.UserControls.CustomDialog_UserControls
     /// An averaging mode in the averaging method combo box. Each mode shows the value of the given
     /// settings it averages by: off, the interval in ms, the RTFDB interval in s, the RTFDB cycles.
     /// </summary>
-    internal class AveragingModeComboItem
+    internal class AveragingModeComboItem : ComboBoxEnumerationFormatter<PWAveragingMode>
     {
-        private readonly string _text;
-
         internal AveragingModeComboItem(PWAveragingMode mode, string text)
+            : base(mode, text)
         {
-            Mode = mode;
-            _text = text;
         }
 
-        internal PWAveragingMode Mode { get; }
-
-        public override string ToString()
-        {
-            return _text;
-        }
+        internal PWAveragingMode Mode => Value;
 
         internal static void FillAveragingModeCombo(ComboBox combo, IPWAveragerSettings settings)
         {

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using Perception.PowerWizard;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.Properties;
 
@@ -8,22 +9,14 @@ namespace Perception.Common.UserControls.CustomDialog_UserControls
     /// A fluctuation mode in the fluctuation method combo box, showing the interval in s or the
     /// number of cycles of the given settings.
     /// </summary>
-    internal class FluctuationModeComboItem
+    internal class FluctuationModeComboItem : ComboBoxEnumerationFormatter<PWFluctuationMode>
     {
-        private readonly string _text;
-
         internal FluctuationModeComboItem(PWFluctuationMode mode, string text)
+            : base(mode, text)
         {
-            Mode = mode;
-            _text = text;
         }
 
-        internal PWFluctuationMode Mode { get; }
-
-        public override string ToString()
-        {
-            return _text;
-        }
+        internal PWFluctuationMode Mode => Value;
 
         internal static void FillFluctuationModeCombo(ComboBox combo, IPWFluctuationSettings settings)
         {
