@@ -72,15 +72,8 @@ namespace Perception.NavigatorTrees
             Array names;
             m_Pool.GetNames("*", PoolEntryType.Invalid, out names);
             string separator = string.IsNullOrEmpty(PathSeparator) ? "." : PathSeparator;
-            HashSet<string> expanded = new HashSet<string>(AllNodes(Nodes).Where(n => n.IsExpanded).Select(n => n.FullPath));
-            string active = ActiveNode == null ? null : ActiveNode.FullPath;
-            TreeNode newActive = null;
-
-            BeginUpdate();
-            try
+            Refill(() =>
             {
-                Nodes.Clear();
-                SelectedNodes.Clear();
                 foreach (string name in names.Cast<string>().OrderBy(n => n, StringComparer.OrdinalIgnoreCase))
                 {
                     TreeNodeCollection level = Nodes;
@@ -93,23 +86,7 @@ namespace Perception.NavigatorTrees
                     node.Tag = name;
                     node.ToolTipText = name;
                 }
-                foreach (TreeNode node in AllNodes(Nodes))
-                {
-                    if (expanded.Contains(node.FullPath))
-                    {
-                        node.Expand();
-                    }
-                    if (node.FullPath == active)
-                    {
-                        newActive = node;
-                    }
-                }
-            }
-            finally
-            {
-                EndUpdate();
-            }
-            ActiveNode = newActive;
+            });
         }
 
         protected override IDictionary<string, string> GetProperties(TreeNode node)

@@ -162,15 +162,9 @@ namespace Perception.NavigatorTrees
                 return;
             }
 
-            HashSet<string> expanded = new HashSet<string>(AllNodes(Nodes).Where(n => n.IsExpanded).Select(n => n.FullPath));
-            string active = ActiveNode == null ? null : ActiveNode.FullPath;
             Font bold = new Font(Font, FontStyle.Bold);
-
-            BeginUpdate();
-            try
+            Refill(() =>
             {
-                Nodes.Clear();
-                SelectedNodes.Clear();
                 foreach (CfgMainFrame configured in m_System.Configuration)
                 {
                     TreeNode mainFrameNode = new TreeNode(configured.Name + " (" + configured.Type + ")");
@@ -205,26 +199,7 @@ namespace Perception.NavigatorTrees
                         }
                     }
                 }
-
-                TreeNode newActive = null;
-                foreach (TreeNode node in AllNodes(Nodes))
-                {
-                    if (expanded.Contains(node.FullPath))
-                    {
-                        node.Expand();
-                    }
-                    if (node.FullPath == active)
-                    {
-                        newActive = node;
-                    }
-                }
-                // The nodes are new even where the path stayed: the active node's properties are read again.
-                ActiveNode = newActive;
-            }
-            finally
-            {
-                EndUpdate();
-            }
+            });
         }
 
         protected override IDictionary<string, string> GetProperties(TreeNode node)

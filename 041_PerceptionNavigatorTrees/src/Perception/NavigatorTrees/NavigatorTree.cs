@@ -4,6 +4,7 @@ namespace Perception.NavigatorTrees
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing;
+    using System.Linq;
     using System.Windows.Forms;
     using Perception.Controls.Interfaces;
 
@@ -114,6 +115,41 @@ namespace Perception.NavigatorTrees
                     yield return child;
                 }
             }
+        }
+
+        /// <summary>
+        /// Builds the nodes again with addNodes, keeping the expanded nodes and the active node (by their paths).
+        /// </summary>
+        protected void Refill(Action addNodes)
+        {
+            HashSet<string> expanded = new HashSet<string>(AllNodes(Nodes).Where(n => n.IsExpanded).Select(n => n.FullPath));
+            string active = ActiveNode == null ? null : ActiveNode.FullPath;
+            TreeNode newActive = null;
+
+            BeginUpdate();
+            try
+            {
+                Nodes.Clear();
+                SelectedNodes.Clear();
+                addNodes();
+                foreach (TreeNode node in AllNodes(Nodes))
+                {
+                    if (expanded.Contains(node.FullPath))
+                    {
+                        node.Expand();
+                    }
+                    if (node.FullPath == active)
+                    {
+                        newActive = node;
+                    }
+                }
+            }
+            finally
+            {
+                EndUpdate();
+            }
+            // The nodes are new even where the path stayed: the active node's properties are read again.
+            ActiveNode = newActive;
         }
 
         protected virtual void OnCurrentItemChanged()
