@@ -299,11 +299,7 @@ namespace Perception.Driver.Base
             Store(m_InputSpanInVolt, mask, span, spanConflict);
             Store(m_InputOffsetInVolt, mask, offset, offsetConflict);
             Store(m_InputGain, mask, gain, gainConflict);
-            if (MaskBitSet(mask, m_InputVariableGain.Mask))
-            {
-                m_InputVariableGain.Value = variableGain;
-                m_InputVariableGain.Conflict = variableGainConflict;
-            }
+            Store(m_InputVariableGain, mask, variableGain, variableGainConflict);
         }
 
         /// <summary>
