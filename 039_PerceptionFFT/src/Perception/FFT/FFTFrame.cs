@@ -41,10 +41,7 @@ namespace Perception.FFT
             {
                 lock (m_lock)
                 {
-                    if (m_data == null)
-                    {
-                        Calculate();
-                    }
+                    EnsureCalculated();
                     return m_data;
                 }
             }
@@ -64,10 +61,7 @@ namespace Perception.FFT
             {
                 lock (m_lock)
                 {
-                    if (m_data == null)
-                    {
-                        Calculate();
-                    }
+                    EnsureCalculated();
                     return m_minimum;
                 }
             }
@@ -79,10 +73,7 @@ namespace Perception.FFT
             {
                 lock (m_lock)
                 {
-                    if (m_data == null)
-                    {
-                        Calculate();
-                    }
+                    EnsureCalculated();
                     return m_maximum;
                 }
             }
@@ -94,10 +85,7 @@ namespace Perception.FFT
             {
                 lock (m_lock)
                 {
-                    if (m_data == null)
-                    {
-                        Calculate();
-                    }
+                    EnsureCalculated();
                     return m_maximumPosition;
                 }
             }
@@ -177,6 +165,17 @@ namespace Perception.FFT
             }
             var data = Data;
             value = offset != 0 ? data[index] + (data[index + 1] - data[index]) * offset : data[index];
+        }
+
+        /// <summary>
+        /// Calculates the data when the frame has none (called under the lock).
+        /// </summary>
+        private void EnsureCalculated()
+        {
+            if (m_data == null)
+            {
+                Calculate();
+            }
         }
 
         private void Calculate()
