@@ -56,9 +56,8 @@ namespace Perception.WavCalc
                 return WavCalcResult.kResultError;
             List<double> times = new List<double>();
             List<double> values = new List<double>();
-            using (IDisposable disposable = new DataSourceForwardProcessor(m_DataSource, m_dStartTime, m_dEndTime, null))
+            using (DataSourceForwardProcessor processor = new DataSourceForwardProcessor(m_DataSource, m_dStartTime, m_dEndTime, null))
             {
-                DataSourceForwardProcessor processor = (DataSourceForwardProcessor)disposable;
                 while (processor.GetNextSegment())
                 {
                     DataSegmentForwardProcessor segment = processor.Segment;
