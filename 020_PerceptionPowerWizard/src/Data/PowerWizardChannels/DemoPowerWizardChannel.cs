@@ -22,7 +22,6 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
         private static readonly List<PWFilterTypes> s_filterTypes = new List<PWFilterTypes> { PWFilterTypes.Off, PWFilterTypes.Bessel, PWFilterTypes.Butterworth };
         private static readonly List<double> s_filterFrequencies = new List<double> { 100, 1000, 10000 };
 
-        private readonly DemoPowerWizardChannelOwner _owner;
         private readonly IPWHardwareProvider _provider;
         private readonly string _name;
         private readonly IPWChannelID _identification;
@@ -33,7 +32,6 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
 
         protected DemoPowerWizardChannel(DemoPowerWizardChannelOwner owner, IPWHardwareProvider provider)
         {
-            _owner = owner;
             _provider = provider;
             StrongBox<int> counter = s_channelCounters.GetValue(owner ?? new DemoPowerWizardChannelOwner(), o => new StrongBox<int>(0));
             lock (counter)
