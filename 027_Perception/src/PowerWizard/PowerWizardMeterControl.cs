@@ -870,7 +870,7 @@ namespace Perception.PowerWizard
             var dataSourceManager = powerWizardSetup?.PowerWizardDataSourceManager;
 
             if (meterSetup == null)
-                meterSetup = new PowerWizardMeterSetup(PWMeterStyles.Large | PWMeterStyles.Large, 3, false, String.Empty);
+                meterSetup = new PowerWizardMeterSetup(PWMeterStyles.Large, 3, false, String.Empty);
 
             SetupControl(
                 powerWizardDiagram?.DataSlicer,
