@@ -51,11 +51,9 @@ namespace Perception.PowerWizard.Tests
         internal readonly HashSet<int> Restricted = new HashSet<int>();
         internal readonly Mock<ISheetManager> Sheets = new Mock<ISheetManager>();
         internal readonly List<ISheet> SheetList = new List<ISheet>();
-        internal readonly string Folder = Path.Combine(Path.GetTempPath(), "pw-tests-" + Guid.NewGuid().ToString("N"));
 
         internal Host()
         {
-            Directory.CreateDirectory(Folder);
             Perception.Common.ProgramProvider.SilentMode = true;
             var components = new Mock<IComponentManager>();
             components.Setup(c => c.Add(It.IsAny<ISheetComponent>())).Callback<ISheetComponent>(Components.Add);
