@@ -28,6 +28,8 @@ using System.Diagnostics.CodeAnalysis;
 #endif
 #endif
 
+// The parts that link this file for their version stamp hold their own copies of the two classes.
+#if !PART_VERSION_CLASSES
 internal class VersionNumber
 {
 		public const string MajorMinorPrefix = "8.64.";
@@ -86,5 +88,6 @@ namespace ValvaTia
 				}
 		} // end class VersionInfo
 }
+#endif
 
 #pragma warning restore 0436
