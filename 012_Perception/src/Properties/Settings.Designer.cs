@@ -301,7 +301,7 @@ namespace Perception.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("0")]
+        [global::System.Configuration.DefaultSettingValueAttribute("1")]
         public int PreferredReleaseType {
             get {
                 return ((int)(this["PreferredReleaseType"]));
