@@ -68,6 +68,23 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
         }
 
         [Fact]
+        public void Oc_OpeningTimeTypedInTheEntryForm_IsTheConstantOfTheFormulas()
+        {
+            HPHVSetup setup = Oco(true, HPHV_SwitchingSequence.OC, HPHV_TimeControlMethod.Trigger);
+            using (var form = new ShortCircuitOC())
+            {
+                form.SetSetup(setup.HPHVSwitchGearOCO);
+                Host.Field<Perception.Controls.NumericTextBox>(form, "numOpeningTime1").Text = (41.5).ToString();
+                form.GetSetup(setup.HPHVSwitchGearOCO);
+            }
+            var rows = new List<HPHVFormula>();
+            setup.CreateFormulas(rows);
+            HPHVFormula openingTime = rows.Single(f => f.Name == "CS_OpeningTime");
+            Assert.Equal((41.5).ToString() + " m", openingTime.Expression);
+            Assert.Equal("s", openingTime.Units);
+        }
+
+        [Fact]
         public void NoLoad_ThreePhase_TakesTheShortestPhaseTimes()
         {
             var setup = new HPHVSetup();

@@ -83,8 +83,8 @@ namespace Perception.PhasorData.Tests
             Assert.Equal(-Math.PI / 2, phasors[2].Angle, 12);
             Assert.Equal(270, phasors[2].DisplayAngle, 9);
             Assert.Equal(0, phasors[0].DisplayAngle, 9);
-            Assert.Equal("270.0 °", phasors[2].DisplayAngleLegendString);
-            Assert.Equal("6.000", phasors[2].DisplayValueLegendString);
+            Assert.Equal("270 °", phasors[2].DisplayAngleLegendString);
+            Assert.Equal("6", phasors[2].DisplayValueLegendString);
 
             // An angle in radians is converted on its own: 1 rad against 30 degrees.
             var live = viewModel.DataModel.Plots[0].Groups[1].Phasors[0];

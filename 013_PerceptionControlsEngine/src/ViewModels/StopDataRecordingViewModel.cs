@@ -192,7 +192,7 @@ namespace Perception.Controls.Engine.ViewModels {
             get {
                 // Shows up to 4 decimals with an "s" suffix, for example 2.5 becomes something
                 // like "2.5s".
-                return Core.Conversion.FloatingPoint.ConvertDoubleToString(_setup.PostTriggerInSeconds, 4, "s");
+                return Core.Conversion.FloatingPoint.ConvertDoubleToString(_setup.PostTriggerInSeconds, authorizedMaximumFloatingPointPrecision : 4, postfix : "s");
             }
             set {
                 double newValue = Core.Conversion.FloatingPoint.ConvertStringToDouble(value);

@@ -6,7 +6,7 @@ namespace Perception.Core.Conversion
 
     /// <summary>
     /// Numbers as the program shows them and reads them back, in the current culture. With units,
-    /// a number is scaled to an engineering prefix (1500 with "Hz" gives "1.500 k", and the caller
+    /// a number is scaled to an engineering prefix (1500 with "Hz" gives "1.5 k", and the caller
     /// appends "Hz"), as far as the unit allows prefixes (percLib32's unit table); the text then
     /// ends with the prefix after a space. Without units the plain number is given. NaN and
     /// infinities give InvalidValue.
@@ -27,11 +27,12 @@ namespace Perception.Core.Conversion
         }
 
         /// <summary>
-        /// The value with the given number of significant digits.
+        /// The value with at most the given number of decimals (after scaling to the prefix the
+        /// postfix unit allows), trailing zeros dropped: 0.0415 with 1 and "s" gives "41.5 m".
         /// </summary>
-        public static string ConvertDoubleToString(double value, int significantDigits, string units)
+        public static string ConvertDoubleToString(double value, int authorizedMaximumFloatingPointPrecision, string postfix)
         {
-            return Format(value, significantDigits, units, false, false);
+            return Format(value, authorizedMaximumFloatingPointPrecision, postfix, true, true);
         }
 
         /// <summary>
