@@ -67,7 +67,7 @@ namespace Perception.RTFormulaDatabase
             // that SaveFormulasToExcel takes.
             for (int i = firstRow; i < firstRow + rowCount; i++)
             {
-                for (int j = firstCol; j < colCount; j++)
+                for (int j = firstCol; j < firstCol + colCount; j++)
                 {
                     tmpVal = sheet.readStr(i, j);
                     // Reverses the prefix added in WriteValues, so the text that comes back

@@ -67,6 +67,23 @@ namespace Perception.RTFormulaDatabase.Tests
         }
 
         [Fact]
+        public void Excel_ASheetStartingInColumnB_LoadsItsLastColumn()
+        {
+            var table = E.Fill("Old", "1");
+            string excel = Path.Combine(Path.GetTempPath(), "RTFormulasColumnB.xlsx");
+            var book = new libxl.XmlBook();
+            libxl.Sheet sheet = book.addSheet("RTFormulas");
+            string[][] rows = { new[] { "Line#", "Name", "Expression", "Unit" }, new[] { "Mainframe ID:SimGEN3i" }, new[] { "1", "F1", "U1 * 2", "V" } };
+            for (int row = 0; row < rows.Length; row++)
+                for (int col = 0; col < rows[row].Length; col++)
+                    sheet.writeStr(row, col + 1, rows[row][col], book.addFormat());
+            book.save(excel);
+
+            Assert.True(RTFormulaLoaderSaver.LoadRTFormulasFromExcelFile(excel, out string error), error);
+            Assert.Equal("V", table["F1"].Units);
+        }
+
+        [Fact]
         public void Load_KeepsTheLockedLinesAndDropsTheirCopiesFromTheFile()
         {
             var locker = new Locker();
