@@ -7,7 +7,8 @@ using Perception.Core.Serialization;
 namespace Perception.HarmonicAnalysis.Data.Model
   {
   /// <summary>
-  /// A trace names its data source; only the path is saved. Name, units, colour and data are
+  /// A trace names its data source; the path is saved with the display settings that
+  /// HarmonicsTraceInfo.cs adds (display modes, colour, visibility). Name, units and data are
   /// restored at their defaults.
   /// </summary>
   internal partial class HarmonicsTrace : PropertyChanged, IHATrace, ISerializable
@@ -34,6 +35,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
       // The name stays empty after loading; it is not copied from the path the way the other
       // constructor does.
       _datasourcePath = SerializationHelper.GetValue<string>(info, "DataSourcePath", _datasourcePath);
+      ReadDisplaySettings(info);
       }
 
     #endregion serialization
@@ -137,6 +139,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
     void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
       {
       info.AddValue("DataSourcePath", _datasourcePath);
+      WriteDisplaySettings(info);
       }
     #endregion Serialization
     }

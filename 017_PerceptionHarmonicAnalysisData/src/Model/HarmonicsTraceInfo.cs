@@ -8,6 +8,42 @@ using Color = System.Windows.Media.Color;
 
 namespace Perception.HarmonicAnalysis.Data.Model
 {
+	#region HarmonicsTrace
+
+	internal sealed partial class HarmonicsTrace : PropertyChanged, IHATrace, ISerializable
+	{
+		#region ISerializable implementation
+
+		/// <summary>
+		/// What this file adds to the stored trace: display modes, colour and visibility, read by the
+		/// serialization constructor and written by GetObjectData in HarmonicsTrace.3.cs beside the
+		/// data-source path. Name and units are not stored; they are filled in again from the data
+		/// source once a link is made.
+		/// </summary>
+		private void ReadDisplaySettings(SerializationInfo info)
+		{
+			_frequencyDisplayMode = (Core.Math.MeasurementSystem)info.GetValue(c_frequencyDisplayMode, _frequencyDisplayMode);
+			_yAxisDisplayMode = (DisplayMode)info.GetValue(c_yAxisDisplayMode, _yAxisDisplayMode);
+			_barDisplayMode = (DisplayMode)info.GetValue(c_barDisplayMode, _barDisplayMode);
+			_color = info.GetValue(c_Color, _color);
+			IsVisible = info.GetValue(c_IsVisible, IsVisible);
+		}
+
+		private void WriteDisplaySettings(SerializationInfo info)
+		{
+			// Enums are written as int and cast back on read, so their numeric values must stay
+			// stable.
+			info.AddValue(c_frequencyDisplayMode, (int)_frequencyDisplayMode);
+			info.AddValue(c_yAxisDisplayMode, (int)_yAxisDisplayMode);
+			info.AddValue(c_barDisplayMode, (int)_barDisplayMode);
+			info.AddValue(c_Color, _color);
+			info.AddValue(c_IsVisible, IsVisible);
+		}
+
+		#endregion ISerializable implementation
+	}
+	#endregion HarmonicsTrace
+
 	#region Copy
 	internal partial class HarmonicsTrace
 	{
