@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
 using Perception.ILO.Engine;
 using Perception.Win32;
 using PerceptionDriver;
@@ -38,7 +38,7 @@ namespace Perception.Managers
             }
 
             Instance = new DriverManager();
-            string folder = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), s_DriversFolder);
+            string folder = Path.Combine(Path.GetDirectoryName(typeof(DriverManager).Assembly.Location), s_DriversFolder);
             if (!Directory.Exists(folder))
             {
                 return;
@@ -55,7 +55,15 @@ namespace Perception.Managers
         {
             try
             {
-                foreach (Type type in Assembly.LoadFrom(file).GetExportedTypes())
+                // Only a driver references the driver contracts. The libraries beside it are not looked into: their types
+                // need assemblies that only their driver's resolve hook finds, and a type that failed to load stays failed.
+                Assembly assembly = Assembly.LoadFrom(file);
+                if (!assembly.GetReferencedAssemblies().Any(name => name.Name == typeof(IDrvConfigurationMonitor).Assembly.GetName().Name))
+                {
+                    return;
+                }
+
+                foreach (Type type in assembly.GetExportedTypes())
                 {
                     if (type.IsAbstract || !typeof(IDrvConfigurationMonitor).IsAssignableFrom(type) || type.GetConstructor(Type.EmptyTypes) == null)
                     {
@@ -70,7 +78,6 @@ namespace Perception.Managers
             }
             catch (Exception e)
             {
-                // Libraries of the drivers sit in the same folder; they hold no monitor.
                 Trace.TraceWarning("No driver loaded from {0}: {1}", file, e.Message);
                 percLib32.PERC_LOG("Driver load failed: " + file + ": " + e, percLib32.PercLogCategory.Information);
             }
