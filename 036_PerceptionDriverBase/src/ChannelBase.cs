@@ -244,8 +244,9 @@ namespace Perception.Driver.Base
         /// <summary>
         /// Writes the items in Mask through the driver, then keeps every value the write left in
         /// effect (a driver derives span and offset from the limits and the other way round).
+        /// The host hands a channel's input-range change on through this.
         /// </summary>
-        protected void SetScInputRangeSettings(PlazaScMode ScMode, int Mask, double UpperValue, double LowerValue, double ActualUpperValue, double ActualLowerValue,
+        public void SetScInputRangeSettings(PlazaScMode ScMode, int Mask, double UpperValue, double LowerValue, double ActualUpperValue, double ActualLowerValue,
             double Span, double Offset, double Gain, bool VariableGain)
         {
             int c1 = 0, c2 = 0, c3 = 0, c4 = 0, c5 = 0, c6 = 0, c7 = 0, c8 = 0;

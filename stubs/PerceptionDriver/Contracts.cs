@@ -68,6 +68,10 @@ namespace PerceptionDriver
         bool Enabled { get; }
         PNRFRecordingWriter.RWChannelType ChannelType { get; }
         void ReadInfoSettings(ref string PhysicalName, ref int PhysicalNameConflict, ref string SerialNumber, ref int SerialNumberConflict, ref string Type, ref int TypeConflict, ref string SoftwareVersion, ref int SoftwareVersionConflict);
+        /// <summary>The input range in effect (limits in the channel's units; Offset is minus the centre of the range).</summary>
+        void GetScInputRangeSettings(PlazaScMode ScMode, int Mask, out double UpperValue, out int UpperValueConflict, out double LowerValue, out int LowerValueConflict, out double ActualUpperValue, out int ActualUpperValueConflict, out double ActualLowerValue, out int ActualLowerValueConflict, out double Span, out int SpanConflict, out double Offset, out int OffsetConflict, out double Gain, out int GainConflict, out bool VariableGain, out int VariableGainConflict);
+        /// <summary>Writes the input-range items in Mask (PlazaScInputRangeItem); the driver may clip them and derives the others.</summary>
+        void SetScInputRangeSettings(PlazaScMode ScMode, int Mask, double UpperValue, double LowerValue, double ActualUpperValue, double ActualLowerValue, double Span, double Offset, double Gain, bool VariableGain);
     }
 
     [Guid("3E8A1C52-6B7D-4F20-9C31-7D8E9F0A1B08")]
