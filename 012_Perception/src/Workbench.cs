@@ -571,7 +571,7 @@ namespace Perception
 			}
 
 			// GetType still works on the disposed sheet, so the trace can name its type.
-			if (state != InitializeState.Initialized)
+			if (state != InitializeState.Open)
 			{
 				if (Sheet is IDisposable) ((IDisposable)Sheet).Dispose();
 

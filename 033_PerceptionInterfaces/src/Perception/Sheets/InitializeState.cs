@@ -8,12 +8,13 @@ namespace Perception.Sheets
         /// <summary>Not initialized yet.</summary>
         None = 0,
 
+        /// <summary>Initialized: the sheet goes into an open workbook.</summary>
         Initialized = 1,
 
-        InitializationFailed = 2,
+        /// <summary>The program's name for Initialized.</summary>
+        Open = Initialized,
 
-        /// <summary>The sheet goes into an open workbook.</summary>
-        Open = 3,
+        InitializationFailed = 2,
 
         /// <summary>The sheet leaves a workbook that closes.</summary>
         Close = 4,
