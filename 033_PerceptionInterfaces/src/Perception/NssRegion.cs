@@ -7,7 +7,8 @@ namespace Perception
     /// <summary>
     /// The regions of a workbench file (.pvwb, a compound file) and of the experiment storage of a
     /// recording, as flags. Each region names its storage and stream; NssRegionTypeConverter turns a
-    /// region into its NssRegionDescriptionAttribute and back.
+    /// region into its NssRegionDescriptionAttribute and back. Names the callers give one region
+    /// stand for one value.
     /// </summary>
     [Flags]
     [TypeConverter(typeof(NssRegionTypeConverter))]
@@ -16,7 +17,8 @@ namespace Perception
         [NssRegionDescription("Options", "Options.xml")]
         Settings = 0x1,
 
-        [NssRegionDescription("Workbench", "Workbench.data")]
+        /// <summary>The workbooks and sheets, in the current (V6) format.</summary>
+        [NssRegionDescription("Workbench", "WorkbenchV6.data")]
         Workbench = 0x2,
 
         [NssRegionDescription("RecordingManager", "RecordingManager.xml")]
@@ -46,8 +48,9 @@ namespace Perception
         [NssRegionDescription("Workbench", "WorkbenchV3.data")]
         WorkbenchV3 = 0x400,
 
+        /// <summary>The current workbench format: the Workbench region.</summary>
         [NssRegionDescription("Workbench", "WorkbenchV6.data")]
-        WorkbenchV6 = 0x800,
+        WorkbenchV6 = Workbench,
 
         [NssRegionDescription("Password", "Password.dpw")]
         PASSWORD_DPW = 0x1000,
@@ -64,8 +67,9 @@ namespace Perception
         [NssRegionDescription("Experiment", "HardwareSetup.xml")]
         HardwareSetup = 0x10000,
 
-        [NssRegionDescription("Experiment", "Experiment.xml")]
-        Experiment = 0x20000,
+        /// <summary>A file holds an experiment setup when it holds a workbench: the Workbench region.</summary>
+        [NssRegionDescription("Workbench", "WorkbenchV6.data")]
+        Experiment = Workbench,
 
         [NssRegionDescription("ExperimentCSI", "ExperimentCSI.xml")]
         ExperimentCSI = 0x40000,
