@@ -24,6 +24,13 @@ namespace Perception.Sheets
         public SheetBase()
         {
             InitializeState = InitializeState.None;
+            // A new sheet is named after its type's information provider (the workbench numbers a
+            // name that is taken); a loaded sheet takes its saved name.
+            var info = (SheetInformationProviderAttribute)Attribute.GetCustomAttribute(GetType(), typeof(SheetInformationProviderAttribute));
+            if (info != null && info.InformationProvider != null)
+            {
+                m_strUserName = info.InformationProvider.Name ?? string.Empty;
+            }
         }
 
         protected SheetBase(SerializationInfo info, StreamingContext context)
