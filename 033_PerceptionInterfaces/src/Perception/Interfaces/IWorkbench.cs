@@ -56,6 +56,11 @@ namespace Perception.Interfaces
     /// </summary>
     ISheet NewSheet(ISheet Neighbour, Type NewSheetType);
 
+        /// <summary>
+        /// Creates a sheet of that type in the workbook.
+        /// </summary>
+        ISheet NewSheet(IWorkbook Parent, Type NewSheetType);
+
         void DuplicateSheet(ISheet Sheet, IWorkbook Parent);
 
         void ToggleTabVisibility(ISheet Sheet, bool Visible);

@@ -68,8 +68,8 @@ namespace Perception.Dialogs
         }
 
         /// <summary>
-        /// Puts a new sheet (of the program's first plain user sheet type) beside the workbook's active
-        /// sheet, named after the recording, with a display on it; null when the program has no such sheet.
+        /// Puts a new sheet (of the program's first plain user sheet type) in the workbook, named after
+        /// the recording, with a display on it; null when the program has no such sheet.
         /// </summary>
         public static IDisplay AddNewDisplayToNewSheet(IWorkbook workbook, string name)
         {
@@ -81,7 +81,7 @@ namespace Perception.Dialogs
 
             Type sheetType = program.SheetManager.GetAllLoadedTypes<ISheet>()
                 .FirstOrDefault(t => typeof(IUserSheet).IsAssignableFrom(t) && !typeof(IActiveSheet).IsAssignableFrom(t));
-            IUserSheet sheet = sheetType == null ? null : program.Workbench.NewSheet(workbook.ActiveSheet, sheetType) as IUserSheet;
+            IUserSheet sheet = sheetType == null ? null : program.Workbench.NewSheet(workbook, sheetType) as IUserSheet;
             if (sheet == null)
             {
                 return null;
@@ -91,6 +91,11 @@ namespace Perception.Dialogs
             if (display != null && program.ComponentManager != null)
             {
                 display.UserName = program.ComponentManager.CreateUniqueName(name);
+            }
+            if (display != null)
+            {
+                // The new sheet's one display is its active display (what File > Export recording exports from).
+                display.IsActive = true;
             }
             return display;
         }
