@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Perception.ManagedExport.ExportFramework.Helpers;
 using Perception.ManagedExport.ExportFramework.Interfaces;
 using RecordingInterface;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace Perception.Tests.Part10
 {
-    /// <summary>Export (File > Export recording and the export script action): the ASCII format writes the sources between two times.</summary>
+    /// <summary>Export (File > Export recording and the export script action): the ASCII format writes the sources between two times, after the Perception text header.</summary>
     public sealed class ExportTests : IDisposable
     {
         private readonly string m_Folder = Path.Combine(Path.GetTempPath(), "Perception.Tests.Export." + Guid.NewGuid().ToString("N"));
@@ -63,7 +64,9 @@ namespace Perception.Tests.Part10
             Assert.True(exporter.Result.Success, exporter.Result.LocalDescription);
             Assert.Equal(ExportStatus.Finished, exporter.Status);
             Assert.Equal(Path.Combine(m_Folder, "run1.txt"), exporter.OutputFileName);
-            Assert.Equal(new[] { "Time\tA\tB", "0.5\t5\t5", "1\t10\t10", "1.5\t15\t15" }, File.ReadAllLines(exporter.OutputFileName));
+            string[] lines = File.ReadAllLines(exporter.OutputFileName);
+            Assert.Equal("Sample rate: 2 Hz", lines[2]);
+            Assert.Equal(new[] { "Time\tA\tB", "s\tV\tV", "0.5\t5\t5", "1\t10\t10", "1.5\t15\t15" }, lines.Skip(6));
             Assert.Equal(100, completion[completion.Count - 1]);
 
             // Without overwrite an existing file is refused; an unknown format has no exporter.

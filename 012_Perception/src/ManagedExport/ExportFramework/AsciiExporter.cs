@@ -11,9 +11,12 @@ using RecordingInterface;
 namespace Perception.ManagedExport.ExportFramework
 {
     /// <summary>
-    /// The ASCII export format: a tab-separated text file, a time column and one column per data
-    /// source, one line per time step between the export's begin and end. Without resampling the
-    /// step is the smallest sample interval of the sources; with it, the synchronous export step.
+    /// The ASCII export format: a tab-separated text file in the Perception text layout that the
+    /// text-recording loader reads: eight header lines (file, created, sample rate, start time as
+    /// year, day of the year and UTC time of day, title, channel order, names, units), then a time
+    /// column and one column per data source, one line per time step between the export's begin and
+    /// end. Without resampling the step is the smallest sample interval of the sources; with it, the
+    /// synchronous export step.
     /// </summary>
     public class AsciiExporter : IExporterEx
     {
@@ -131,7 +134,7 @@ namespace Perception.ManagedExport.ExportFramework
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(file)));
                 using (StreamWriter writer = new StreamWriter(file, false, new UTF8Encoding(false)))
                 {
-                    writer.WriteLine("Time\t" + string.Join("\t", sources.Select(s => s.Name)));
+                    WriteHeader(writer, recording, sources, Path.GetFullPath(file), step);
                     int lastPercent = -1;
                     for (long i = 0; i < count; i++)
                     {
@@ -154,6 +157,34 @@ namespace Perception.ManagedExport.ExportFramework
             {
                 Finish(ExportStatus.Error, false, e.Message);
             }
+        }
+
+        /// <summary>
+        /// The start time is the sources' (the recording's) UTC time; without one, the time of the
+        /// export, as the loader takes a file's creation time.
+        /// </summary>
+        private static void WriteHeader(StreamWriter writer, IRecording recording, IDataSrc[] sources, string file, double step)
+        {
+            int year, day;
+            double seconds;
+            bool valid;
+            sources[0].GetUTCTime(out year, out day, out seconds, out valid);
+            if (!valid)
+            {
+                DateTime now = DateTime.UtcNow;
+                year = now.Year;
+                day = now.DayOfYear;
+                seconds = now.TimeOfDay.TotalSeconds;
+            }
+            CultureInfo invariant = CultureInfo.InvariantCulture;
+            writer.WriteLine("File: " + file);
+            writer.WriteLine("Created: " + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", invariant));
+            writer.WriteLine("Sample rate: " + (1 / step).ToString("G9", invariant) + " Hz");
+            writer.WriteLine(string.Format(invariant, "Start time: {0} {1} {2:00}:{3:00}:{4:00.#########}", year, day, (int)(seconds / 3600), (int)(seconds % 3600 / 60), seconds % 60));
+            writer.WriteLine("Title: " + (recording != null ? recording.Title : Path.GetFileNameWithoutExtension(file)));
+            writer.WriteLine("Channel order:\t" + string.Join("\t", Enumerable.Range(1, sources.Length)));
+            writer.WriteLine("Time\t" + string.Join("\t", sources.Select(s => s.Name)));
+            writer.WriteLine(sources[0].XUnit + "\t" + string.Join("\t", sources.Select(s => s.YUnit)));
         }
 
         private void Finish(ExportStatus status, bool success, string text)
