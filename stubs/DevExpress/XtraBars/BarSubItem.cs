@@ -46,12 +46,6 @@ namespace DevExpress.XtraBars
 
 		public LinksInfo LinksPersistInfo { get; private set; }
 
-		/// <summary>The links that show now.</summary>
-		public BarItemLinkReadOnlyCollection VisibleLinks
-		{
-			get { return new BarItemLinkReadOnlyCollection(ItemLinks.m_Links.FindAll(link => link.IsShown)); }
-		}
-
 		public event EventHandler GetItemData;
 		public event EventHandler Popup;
 		public event EventHandler CloseUp;

@@ -2,7 +2,7 @@
 namespace DevExpress.XtraBars
 {
 	/// <summary>
-	/// The link of a sub-menu item; its visible links are those of the sub-menu.
+	/// The link of a sub-menu item; its visible links are all the sub-menu's links, hidden ones too.
 	/// </summary>
 	public class BarSubItemLink : BarItemLink
 	{
@@ -12,6 +12,6 @@ namespace DevExpress.XtraBars
 
 		public new BarSubItem Item { get { return (BarSubItem)base.Item; } }
 
-		public BarItemLinkReadOnlyCollection VisibleLinks { get { return Item.VisibleLinks; } }
+		public BarItemLinkReadOnlyCollection VisibleLinks { get { return new BarItemLinkReadOnlyCollection(Item.ItemLinks.m_Links); } }
 	}
 }
