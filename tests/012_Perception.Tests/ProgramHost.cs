@@ -141,6 +141,10 @@ namespace Perception.Tests
                     {
                         new Thread(() => Scenarios.Run(s_Scenario, (PrimaryWorkbook)form)) { IsBackground = true }.Start();
                     }
+                    else if (form is ManagedExport.ExportFramework.Interfaces.ExportDialog)
+                    {
+                        form.BeginInvoke(new Action(() => WorkbenchScenario.Export((ManagedExport.ExportFramework.Interfaces.ExportDialog)form)));
+                    }
                     else if (form.GetType().Name == "DialogForm")
                     {
                         form.BeginInvoke(new Action(() => Scenarios.ChooseFile(form)));

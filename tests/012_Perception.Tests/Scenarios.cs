@@ -20,7 +20,7 @@ namespace Perception.Tests
         public static void Run(string scenario, PrimaryWorkbook workbook)
         {
             Thread.Sleep(3000);
-            if (scenario != "main")
+            if (scenario != "main" && scenario != "workbench")
             {
                 return;
             }
@@ -29,6 +29,11 @@ namespace Perception.Tests
             Directory.CreateDirectory(folder);
             try
             {
+                if (scenario == "workbench")
+                {
+                    WorkbenchScenario.Run(folder);
+                    return;
+                }
                 OnWindow(workbook, () => MainWindow(workbook));
                 OnWindow(workbook, () => ProgramModes());
                 OnWindow(workbook, () => Sheets());

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using Perception.ManagedExport.ExportFramework.Interfaces;
+using Perception.Sheets;
+using RecordingInterface;
+using Xunit;
+
+namespace Perception.Tests
+{
+    /// <summary>
+    /// The workbench and its sheets through the program in free mode (one start, scenario "workbench"):
+    /// new sheets, Save as / New / Open, Load recording, Export recording, and the menu walk of definer mode.
+    /// </summary>
+    public sealed class WorkbenchSheetsTests : IClassFixture<WorkbenchSheetsTests.Start>
+    {
+        private readonly Dictionary<string, List<string>> m_Facts;
+
+        public WorkbenchSheetsTests(Start start)
+        {
+            m_Facts = start.Facts;
+        }
+
+        public sealed class Start
+        {
+            public readonly Dictionary<string, List<string>> Facts;
+
+            public Start()
+            {
+                using (var tests = new ProgramTests())
+                {
+                    Facts = tests.Host("workbench", "/NoDirect3dTest");
+                }
+            }
+        }
+
+        private string Fact(string name)
+        {
+            Assert.False(m_Facts.ContainsKey("scenario.error"), string.Join(" ", m_Facts.ContainsKey("scenario.error") ? m_Facts["scenario.error"] : new List<string>()));
+            return m_Facts[name].Single();
+        }
+
+        [Fact]
+        public void NewSheet_ShowsAsTheActiveWindow()
+        {
+            Assert.Equal("True,True,True", Fact("new.shown"));
+        }
+
+        [Fact]
+        public void NewSheets_AreNamedAfterTheirSheetInformation()
+        {
+            Assert.Equal("Sheet,Sheet_1", Fact("new.names"));
+        }
+
+        [Fact]
+        public void SaveAsNewOpen_ReadsTheWorkbenchTheSaveWrote()
+        {
+            Assert.Equal("True", Fact("open.workbench"));
+        }
+
+        [Fact]
+        public void FileOpen_TakesAWorkbenchTheProgramSaved()
+        {
+            string[] noVwb = Properties.Resources.IDS_MSG_LOADWORKBENCH_NOVWB.Split(new[] { "{0}" }, StringSplitOptions.None);
+            Assert.DoesNotContain(m_Facts["dialog"], d => d.Contains(noVwb[0]));
+            Assert.Contains("LoadVWBProgressDialog", m_Facts["form"]);
+        }
+
+        [Fact]
+        public void LoadRecording_InAnEmptyWorkbench_ShowsItOnADisplayOnANewSheet()
+        {
+            Assert.Equal("ramp|True|ramp.*", Fact("load.sheet"));
+            Assert.Equal("A[V],B[A]:12", Fact("load.channels"));
+        }
+
+        [Fact]
+        public void ExportRecording_WritesTheTextLayoutThatLoadRecordingReadsBack()
+        {
+            Assert.Equal(Fact("load.channels"), Fact("reload.channels"));
+            Assert.Equal(Fact("load.samples"), Fact("reload.samples"));
+        }
+
+        [Fact]
+        public void DefinerMode_MenuWalk_ShowsARestrictedItemGreyed()
+        {
+            Assert.Equal("Never", Fact("restricted.visibility"));
+            Assert.Equal("Always,Color [LightGray]", Fact("definer.item"));
+        }
+    }
+
+    /// <summary>The steps of the "workbench" scenario, on the main window's thread.</summary>
+    internal static class WorkbenchScenario
+    {
+        private static string s_ExportFile;
+        private static int s_Runs;
+
+        /// <summary>Runs once (File > Open brings a new main window, which starts the scenarios again), then closes the main window.</summary>
+        public static void Run(string folder)
+        {
+            if (Interlocked.Increment(ref s_Runs) > 1)
+            {
+                return;
+            }
+
+            try
+            {
+                Steps(folder);
+            }
+            catch (Exception e)
+            {
+                ProgramHost.Fact("scenario.error", e);
+            }
+            var primary = (PrimaryWorkbook)GlobalManager.Instance.InternalWorkbench.PrimaryWorkbook;
+            primary.BeginInvoke(new System.Action(primary.Close));
+        }
+
+        private static void Steps(string folder)
+        {
+            Type userSheet = SheetManager.Instance.GetAllLoadedTypes<ISheet>().First(t => t.FullName == "Perception.Sheets.UserSheet");
+            Step(workbook =>
+            {
+                // Sheets > New Sheet, twice.
+                SheetManager.Instance.Create(userSheet);
+                SheetManager.Instance.Create(userSheet);
+                ProgramHost.Fact("new.names", Names());
+                ProgramHost.Fact("new.shown", string.Join(",", Sheets().Select(s => ((UserControl)s).ParentForm.Visible)) + "," + (workbook.ActiveMdiChild != null));
+            });
+
+            // File > Load recording of a text recording in an empty workbench.
+            string ramp = Path.Combine(folder, "ramp.txt");
+            File.WriteAllLines(ramp, new[] { "File: " + ramp, "Created: now", "Sample rate: 10 Hz", "Start time: 2024 60 10:00:00", "Title: ramp", "Channel order:\t1\t2", "Time\tA\tB", "s\tV\tA" }
+                .Concat(Enumerable.Range(0, 12).Select(i => (i * 0.1).ToString("R") + "\t" + i + "\t" + (-i * 0.5).ToString("R"))));
+            Step(workbook => workbook.Menu_File_New(null));
+            Scenarios.FileToChoose = ramp;
+            Step(workbook => workbook.Menu_File_LoadRecording(null));
+            Step(workbook =>
+            {
+                ISheet sheet = SheetManager.Instance.GetActiveSheet();
+                var display = ((IUserSheet)sheet).ActiveDisplay as Components.Display;
+                var pages = display == null ? new TimeView.DPage[0] : ((TimeDisplayLib.TimeDisplayClass)display.ComInterface).Layout.Pages.Cast<TimeView.DPage>();
+                string traces = string.Join(",", pages.SelectMany(p => p.Panes.Cast<TimeView.DPane>()).SelectMany(p => p.Traces.Cast<TimeView.DTrace>()).Select(t => t.TraceProp.DataSourceName));
+                ProgramHost.Fact("load.sheet", sheet.UserName + "|" + ((UserControl)sheet).ParentForm.Visible + "|" + traces);
+                Channels("load", ramp);
+            });
+
+            // File > Load experiment of a copy of it (the active recording), File > Export recording, and File > Load
+            // recording of the export.
+            Scenarios.FileToChoose = Path.Combine(folder, "run.txt");
+            File.Copy(ramp, Scenarios.FileToChoose);
+            Step(workbook => workbook.Menu_File_LoadExperiment(null));
+            s_ExportFile = Path.Combine(folder, "exported.txt");
+            Step(workbook => workbook.DXperience.MenuBars.GetMenuItem(Perception.Sheets.MenuItemType.MIT_File_ExportRecording).PerformClick());
+            for (int i = 0; i < 50 && !File.Exists(s_ExportFile); i++)
+            {
+                Thread.Sleep(200);
+            }
+            Thread.Sleep(1000);
+            if (File.Exists(s_ExportFile))
+            {
+                Scenarios.FileToChoose = s_ExportFile;
+                Step(workbook => workbook.Menu_File_LoadRecording(null));
+                Step(workbook => Channels("reload", s_ExportFile));
+            }
+
+            // Definer mode needs a licence option the refusing key never grants: the menu walk it runs on
+            // DefinerModeChanged is run as MenuBars.UpdateMenusAndToolbarRestrictions runs it, with definer mode on.
+            Step(workbook =>
+            {
+                BarItem releaseNotes = workbook.DXperience.MenuBars.GetMenuItem(Perception.Sheets.MenuItemType.MIT_Help_Release_Notes);
+                var restrictions = PerceptionObjectManager.Instance.RestrictionsObjectManager;
+                restrictions.SetRestriction(releaseNotes.Id, RestrictionsType.RESTRICTION_RESTRICTED);
+                ProgramHost.Fact("restricted.visibility", releaseNotes.Visibility);
+                typeof(DXperience.MenuBars).GetMethod("SetRestrictions", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(BarItemLinkReadOnlyCollection), typeof(bool) }, null)
+                    .Invoke(workbook.DXperience.MenuBars, new object[] { workbook.DXperience.BarManager.MainMenu.ItemLinks, true });
+                ProgramHost.Fact("definer.item", releaseNotes.Visibility + "," + releaseNotes.ItemInMenuAppearance.Normal.BackColor);
+                restrictions.RemoveRestrictions(releaseNotes.Id, releaseNotes.Id);
+            });
+
+            // File > New, File > Save as, File > New, File > Open. The workbench holds no user sheet: 027's UserSheet
+            // has no deserialization constructor yet, and a workbench with one does not load back.
+            Scenarios.FileToChoose = Path.Combine(folder, "recordings.pvwb");
+            Step(workbook => workbook.Menu_File_New(null));
+            Scenarios.FileToChoose = Path.Combine(folder, "bench.pvwb");
+            Step(workbook => workbook.Menu_File_SaveAs(null));
+            Step(workbook => workbook.Menu_File_New(null));
+            Step(workbook =>
+            {
+                var read = new List<string>();
+                EventHandler<XmlTools.ProgressEventArgs> progress = (sender, e) => read.Add(e.LocalizedActionInfo);
+                Vwb.Instance.Initializing += progress;
+                workbook.Menu_File_Open(null);
+                Vwb.Instance.Initializing -= progress;
+                ProgramHost.Fact("open.workbench", read.Contains(VwbProgress.Resources.IDS_OPEN_WORKBENCHV6));
+            });
+        }
+
+        /// <summary>The export dialog: ASCII into the scenario's file.</summary>
+        public static void Export(ExportDialog dialog)
+        {
+            dialog.Controls.OfType<ComboBox>().First(c => c.Items.Contains("ASCII")).SelectedItem = "ASCII";
+            dialog.Controls.OfType<TextBox>().Single().Text = s_ExportFile;
+            dialog.Controls.OfType<CheckBox>().Single().Checked = true;
+            ((Button)dialog.AcceptButton).PerformClick();
+        }
+
+        private static void Channels(string prefix, string file)
+        {
+            var recording = (IRecording)GlobalManager.Instance.RecordingManager.OpenRecordings.GetItemByPath(file).RecordingInterface;
+            var channels = Enumerable.Range(1, recording.Channels.Count).Select(i => recording.Channels[i]).ToList();
+            var sources = channels.Select(c => c.get_DataSource(DataSourceSelect.Active)).ToList();
+            object data;
+            sources[0].Data(sources[0].Sweeps.StartTime, sources[0].Sweeps.EndTime, out data);
+            ProgramHost.Fact(prefix + ".channels", string.Join(",", channels.Select((c, i) => c.Name + "[" + sources[i].YUnit + "]")) + ":" + ((IDataSegments)data).Cast<IDataSegment>().Sum(s => s.NumberOfSamples));
+            ProgramHost.Fact(prefix + ".samples", string.Join(";", sources.Select(s => string.Join(",", Enumerable.Range(0, 12).Select(i => s.GetValueAtTime(i * 0.1))))));
+        }
+
+        private static IEnumerable<ISheet> Sheets()
+        {
+            return SheetManager.Instance.GetAllOfType<ISheet>().Where(s => s.GetType().FullName == "Perception.Sheets.UserSheet");
+        }
+
+        private static string Names()
+        {
+            return string.Join(",", Sheets().Select(s => s.UserName));
+        }
+
+        /// <summary>A step on the main window of the moment, as the user would take it.</summary>
+        private static void Step(System.Action<PrimaryWorkbook> step)
+        {
+            var workbook = (PrimaryWorkbook)GlobalManager.Instance.InternalWorkbench.PrimaryWorkbook;
+            workbook.Invoke(new System.Action(() => step(workbook)));
+            Thread.Sleep(500);
+        }
+    }
+}
