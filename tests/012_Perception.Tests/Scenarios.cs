@@ -16,11 +16,13 @@ namespace Perception.Tests
     internal static class Scenarios
     {
         internal static string FileToChoose;
+        private static int s_Runs;
 
         public static void Run(string scenario, PrimaryWorkbook workbook)
         {
             Thread.Sleep(3000);
-            if (scenario != "main" && scenario != "workbench")
+            // Opening a saved workbench brings a new main window, which must not start the scenario again.
+            if ((scenario != "main" && scenario != "workbench") || Interlocked.Increment(ref s_Runs) > 1)
             {
                 return;
             }
@@ -40,6 +42,7 @@ namespace Perception.Tests
                 // File > Print settings > from the active settings: the engine's settings as tables (ProgramHost reads them).
                 OnWindow(workbook, () => workbook.Menu_File_PrintSettingsFromActiveSettings(null));
                 OnWindow(workbook, () => Workbench(folder));
+                workbook = (PrimaryWorkbook)GlobalManager.Instance.InternalWorkbench.PrimaryWorkbook;
                 // Behind the licence gate: the test connects a simulated mainframe itself (free mode connects none).
                 // Control > Run goes to the acquisition system; while it runs, File > New answers with the busy message.
                 OnWindow(workbook, () =>
@@ -194,6 +197,11 @@ namespace Perception.Tests
             sheets.Create(userSheet);
             var names = sheets.GetAllOfType<Perception.Sheets.ISheet>().Where(s => s.GetType() == userSheet).Select(s => s.UserName).ToList();
             ProgramHost.Fact("sheets.usersheets", names.Count + "," + names.Distinct().Count());
+            // They go again: a saved workbench does not read 027's UserSheet back yet (it has no deserialization constructor).
+            foreach (var sheet in sheets.GetAllOfType<Perception.Sheets.ISheet>().Where(s => s.GetType() == userSheet).ToList())
+            {
+                sheets.Destroy(sheet);
+            }
 
             // A sheet type's startup behaviour is kept in SheetStartupSettings.xml.
             sheets.SetStartupBehavior(userSheet, SheetStartupBehavior.DontLoad);

@@ -97,16 +97,10 @@ namespace Perception.Tests
     internal static class WorkbenchScenario
     {
         private static string s_ExportFile;
-        private static int s_Runs;
 
-        /// <summary>Runs once (File > Open brings a new main window, which starts the scenarios again), then closes the main window.</summary>
+        /// <summary>Runs the steps, then closes the main window of the moment.</summary>
         public static void Run(string folder)
         {
-            if (Interlocked.Increment(ref s_Runs) > 1)
-            {
-                return;
-            }
-
             try
             {
                 Steps(folder);

@@ -7,8 +7,7 @@ namespace Perception
     /// <summary>
     /// The regions of a workbench file (.pvwb, a compound file) and of the experiment storage of a
     /// recording, as flags. Each region names its storage and stream; NssRegionTypeConverter turns a
-    /// region into its NssRegionDescriptionAttribute and back. Names the callers give one region
-    /// stand for one value.
+    /// region into its NssRegionDescriptionAttribute and back. Several regions may name one stream.
     /// </summary>
     [Flags]
     [TypeConverter(typeof(NssRegionTypeConverter))]
@@ -48,9 +47,9 @@ namespace Perception
         [NssRegionDescription("Workbench", "WorkbenchV3.data")]
         WorkbenchV3 = 0x400,
 
-        /// <summary>The current workbench format: the Workbench region.</summary>
+        /// <summary>The current workbench format: the Workbench region's stream.</summary>
         [NssRegionDescription("Workbench", "WorkbenchV6.data")]
-        WorkbenchV6 = Workbench,
+        WorkbenchV6 = 0x800,
 
         [NssRegionDescription("Password", "Password.dpw")]
         PASSWORD_DPW = 0x1000,
@@ -67,9 +66,9 @@ namespace Perception
         [NssRegionDescription("Experiment", "HardwareSetup.xml")]
         HardwareSetup = 0x10000,
 
-        /// <summary>A file holds an experiment setup when it holds a workbench: the Workbench region.</summary>
+        /// <summary>A file holds an experiment setup when it holds a workbench: the Workbench region's stream.</summary>
         [NssRegionDescription("Workbench", "WorkbenchV6.data")]
-        Experiment = Workbench,
+        Experiment = 0x20000,
 
         [NssRegionDescription("ExperimentCSI", "ExperimentCSI.xml")]
         ExperimentCSI = 0x40000,
