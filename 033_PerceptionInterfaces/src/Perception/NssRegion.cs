@@ -7,7 +7,7 @@ namespace Perception
     /// <summary>
     /// The regions of a workbench file (.pvwb, a compound file) and of the experiment storage of a
     /// recording, as flags. Each region names its storage and stream; NssRegionTypeConverter turns a
-    /// region into its NssRegionDescriptionAttribute and back.
+    /// region into its NssRegionDescriptionAttribute and back. Several regions may name one stream.
     /// </summary>
     [Flags]
     [TypeConverter(typeof(NssRegionTypeConverter))]
@@ -16,7 +16,8 @@ namespace Perception
         [NssRegionDescription("Options", "Options.xml")]
         Settings = 0x1,
 
-        [NssRegionDescription("Workbench", "Workbench.data")]
+        /// <summary>The workbooks and sheets, in the current (V6) format.</summary>
+        [NssRegionDescription("Workbench", "WorkbenchV6.data")]
         Workbench = 0x2,
 
         [NssRegionDescription("RecordingManager", "RecordingManager.xml")]
@@ -46,6 +47,7 @@ namespace Perception
         [NssRegionDescription("Workbench", "WorkbenchV3.data")]
         WorkbenchV3 = 0x400,
 
+        /// <summary>The current workbench format: the Workbench region's stream.</summary>
         [NssRegionDescription("Workbench", "WorkbenchV6.data")]
         WorkbenchV6 = 0x800,
 
@@ -64,7 +66,8 @@ namespace Perception
         [NssRegionDescription("Experiment", "HardwareSetup.xml")]
         HardwareSetup = 0x10000,
 
-        [NssRegionDescription("Experiment", "Experiment.xml")]
+        /// <summary>A file holds an experiment setup when it holds a workbench: the Workbench region's stream.</summary>
+        [NssRegionDescription("Workbench", "WorkbenchV6.data")]
         Experiment = 0x20000,
 
         [NssRegionDescription("ExperimentCSI", "ExperimentCSI.xml")]
