@@ -1,6 +1,6 @@
 // Stand-in for the acquisition engine (Perception.ILO): the names real-time formulas on a mainframe can use: the
 // mainframe's channels (instrument channels) and its named formulas (formula results), with the node IDs the
-// formula database hands out.
+// formula database hands out. Names are case-sensitive, as in the formula tables (i and I are two formulas).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,7 +31,7 @@ namespace Perception.ILO.Engine
                 for (int c = 0; c < channels.Count; c++)
                 {
                     string name = channels[c].Name.Replace(' ', '_');
-                    if (m_Entries.Any(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase)))
+                    if (m_Entries.Any(e => e.Name == name))
                         name = recorders[r].Name.Replace(' ', '_') + "_" + name;
                     m_Entries.Add(new RTFSourceEntry(this, name,
                         new RTFSource(name, RTFSourceType.InstrumentChannel, r + 1, c + 1, channels[c].Color)));
@@ -47,7 +47,7 @@ namespace Perception.ILO.Engine
                 lock (m_Entries)
                 {
                     if (NameOrIndex is string name)
-                        return m_Entries.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+                        return m_Entries.FirstOrDefault(e => e.Name == name);
                     int index = Convert.ToInt32(NameOrIndex);
                     return index >= 1 && index <= m_Entries.Count ? m_Entries[index - 1] : null;
                 }
@@ -127,7 +127,7 @@ namespace Perception.ILO.Engine
             bool added = false;
             lock (m_Entries)
             {
-                entry = m_Entries.FirstOrDefault(e => string.Equals(e.Name, name, StringComparison.OrdinalIgnoreCase));
+                entry = m_Entries.FirstOrDefault(e => e.Name == name);
                 if (entry == null)
                 {
                     entry = new RTFSourceEntry(this, name, null);
@@ -154,7 +154,7 @@ namespace Perception.ILO.Engine
         {
             lock (m_Entries)
             {
-                newEntry = m_Entries.FirstOrDefault(e => string.Equals(e.Name, newName, StringComparison.OrdinalIgnoreCase));
+                newEntry = m_Entries.FirstOrDefault(e => e.Name == newName);
                 if (newEntry == null)
                 {
                     newEntry = new RTFSourceEntry(this, newName, null);

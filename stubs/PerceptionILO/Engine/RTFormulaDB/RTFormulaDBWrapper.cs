@@ -2,7 +2,9 @@
 // It keeps the formula table's text lines and the formulas' calculation nodes (scalars, physical inputs of the
 // mainframe's channels, aliases of other formulas and function nodes). Deploying checks every node (inputs that
 // exist, channels the mainframe has, no cycles) and reports each node's status, result type and CPU load, then
-// the deployment result, through _ICtrlRTFormulaDBEvents. Each named formula becomes a source other formulas use.
+// the deployment result, through _ICtrlRTFormulaDBEvents: a deployment after several of the table's text lines were
+// rewritten (a formula file loaded, a Power Wizard region written) is a file load, else a formula change. Each named
+// formula becomes a source other formulas use.
 // The simulated mainframe has no EtherCAT or CAN-out publishing, so no field-bus index is reserved.
 using System;
 using System.Collections.Generic;
@@ -22,6 +24,7 @@ namespace Perception.ILO.Engine
         readonly Dictionary<int, Node> m_Nodes = new Dictionary<int, Node>();
         readonly Dictionary<int, FormulaInfo> m_Formulas = new Dictionary<int, FormulaInfo>();
         readonly Dictionary<int, NodeStatus> m_Statuses = new Dictionary<int, NodeStatus>();
+        readonly HashSet<int> m_RewrittenLines = new HashSet<int>();
 
         internal RTFormulaDBWrapper(CtrlMainFrame mainFrame)
         {
@@ -59,7 +62,11 @@ namespace Perception.ILO.Engine
         public CtrlRTFormulaDBResult SetTextLine(int LineNr, string Text)
         {
             lock (m_Lock)
+            {
+                if (!m_Lines.TryGetValue(LineNr, out string old) || old != (Text ?? string.Empty))
+                    m_RewrittenLines.Add(LineNr);
                 m_Lines[LineNr] = Text ?? string.Empty;
+            }
             Fire(s => s.TextLineChanged(LineNr, Text ?? string.Empty));
             return CtrlRTFormulaDBResult.ok;
         }
@@ -68,7 +75,11 @@ namespace Perception.ILO.Engine
         {
             bool removed;
             lock (m_Lock)
+            {
                 removed = m_Lines.Remove(LineNr);
+                if (removed)
+                    m_RewrittenLines.Add(LineNr);
+            }
             if (removed)
                 Fire(s => s.TextLineCleared(LineNr));
             return CtrlRTFormulaDBResult.ok;
@@ -194,8 +205,10 @@ namespace Perception.ILO.Engine
             if (!m_MainFrame.AcquisitionSystem.Groups.GroupAll.AcquisitionIdle)
                 return CtrlRTFormulaDBResult.notAllowedWhileAcquiringData;
             CtrlRTFormulaDBResult overall = CtrlRTFormulaDBResult.ok;
+            CtrlRTFormulaDBDeploymentReason reason;
             lock (m_Lock)
             {
+                reason = m_RewrittenLines.Count > 1 ? CtrlRTFormulaDBDeploymentReason.FileLoad : CtrlRTFormulaDBDeploymentReason.formulaChange;
                 m_Statuses.Clear();
                 foreach (var node in m_Nodes.Values.OrderBy(n => n.Id))
                 {
@@ -207,11 +220,14 @@ namespace Perception.ILO.Engine
             }
             UpdateSources();
             ResendDeploymentStatuses();
-            Fire(s => s.RTFDBDeploymentFinished(CtrlRTFormulaDBDeploymentReason.formulaChange, overall));
+            Fire(s => s.RTFDBDeploymentFinished(reason, overall));
             int used;
             lock (m_Lock)
                 used = m_Formulas.Values.Count(f => f.StorageEnabled);
             Fire(s => s.RTFDBStorageInfoChanged(used, 256));
+            // Lines the formula tables store again for the results (their result types) rewrite nothing.
+            lock (m_Lock)
+                m_RewrittenLines.Clear();
             return overall;
         }
 
@@ -301,14 +317,17 @@ namespace Perception.ILO.Engine
             }
         }
 
-        /// <summary>Each named formula is a source whose channel index is its top node (the node no other node of it uses).</summary>
-        void UpdateSources()
+        /// <summary>
+        /// Each named formula (the one of the ID, or all) is a source whose channel index is its top node (the node no other
+        /// node of it uses).
+        /// </summary>
+        void UpdateSources(int? formulaId = null)
         {
             List<KeyValuePair<string, int>> formulas;
             lock (m_Lock)
             {
                 formulas = new List<KeyValuePair<string, int>>();
-                foreach (var formula in m_Formulas.Values.Where(f => !string.IsNullOrEmpty(f.Name)))
+                foreach (var formula in m_Formulas.Values.Where(f => !string.IsNullOrEmpty(f.Name) && (formulaId == null || f.Id == formulaId)))
                 {
                     var nodes = m_Nodes.Values.Where(n => n.FormulaId == formula.Id).ToList();
                     var used = new HashSet<int>(nodes.SelectMany(n => n.Inputs));
@@ -387,7 +406,7 @@ namespace Perception.ILO.Engine
             }
             if (!string.IsNullOrEmpty(oldName) && oldName != Name)
                 m_MainFrame.RTFSources.RemoveFormula(oldName);
-            UpdateSources();
+            UpdateSources(FormulaId);
         }
 
         public void SetFormulaCommonProperty(int FormulaId, string PropertyName, string PropertyValue)
