@@ -266,6 +266,9 @@ namespace Perception.Controls.Engine.Tests
             Assert.Contains(nameof(vm.SampleRate), changes);
             vm.SampleRate = null;
             Assert.Equal(group.SampleRates.Last(), group.SampleRate);
+            vm.ReducedSampleRate = new SampleRate(group.ReducedSampleRates.First());
+            Assert.Equal(group.ReducedSampleRates.First(), vm.ReducedSampleRate.Rate);
+            Assert.Contains(nameof(vm.ReducedSampleRate), changes);
 
             vm.IsReducedRateSelected = true;
             vm.IsSampleRateSelected = false;

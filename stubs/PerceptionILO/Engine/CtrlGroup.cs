@@ -36,6 +36,9 @@ namespace Perception.ILO.Engine
         bool m_StorageActive;
         int m_TriggerCount;
         CtrlRateStorageSelection m_RateStorage = CtrlRateStorageSelection.StorageSampleRate;
+        readonly ObservableCollection<double> m_SampleRates = new ObservableCollection<double>();
+        readonly ObservableCollection<double> m_ReducedSampleRates = new ObservableCollection<double>();
+        double m_ReducedSampleRate = double.NaN;
 
         internal CtrlGroup(CtrlAcquisitionSystem system, string name, bool isGroupAll)
         {
@@ -216,7 +219,7 @@ namespace Perception.ILO.Engine
             var caps = Engine.Capabilities.NotSupported;
             if (SettingItem == CtrlGroupCapabilities.CTRL_GROUP_CAPABILITIES_SAMPLINGRATE)
                 caps = Engine.Capabilities.List(CtrlSettingUsage.CtrlSettingUsage_Idle, CtrlSettingType.CtrlSettingType_Float,
-                    Recorders.SelectMany(r => r.SampleRates).Distinct().OrderBy(v => v).Cast<object>().ToArray());
+                    m_SampleRates.Cast<object>().ToArray());
             Capabilities = CapabilityUpdaters<CtrlGroupCapabilities>.Apply(SettingItem, this, caps);
         }
 
@@ -241,17 +244,24 @@ namespace Perception.ILO.Engine
             }
         }
 
+        /// <summary>The reduced rate set (one of the reduced rates), else a tenth of the sample rate.</summary>
         public double ReducedSampleRate
         {
-            get => SampleRate / 10;
-            set { }
+            get => m_ReducedSampleRates.Contains(m_ReducedSampleRate) ? m_ReducedSampleRate : SampleRate / 10;
+            set
+            {
+                if (!m_ReducedSampleRates.Contains(value))
+                    return;
+                m_ReducedSampleRate = value;
+                Notify(nameof(ReducedSampleRate));
+            }
         }
 
-        public ObservableCollection<double> SampleRates =>
-            new ObservableCollection<double>(Recorders.SelectMany(r => r.SampleRates).Distinct().OrderBy(v => v));
+        /// <summary>The rates the group's recorders offer; the list follows the recorders that come and go.</summary>
+        public ObservableCollection<double> SampleRates => m_SampleRates;
 
-        public ObservableCollection<double> ReducedSampleRates =>
-            new ObservableCollection<double>(SampleRates.Select(r => r / 10));
+        /// <summary>The reduced rates: a tenth of each sample rate.</summary>
+        public ObservableCollection<double> ReducedSampleRates => m_ReducedSampleRates;
 
         public CtrlRateStorageSelection RateStorageSelection
         {
@@ -271,16 +281,34 @@ namespace Perception.ILO.Engine
 
         internal void AddRecorder(CtrlRecorder recorder)
         {
-            if (Recorders.Add(recorder))
-                RecorderAdded?.Invoke(this, recorder);
+            if (!Recorders.Add(recorder))
+                return;
+            UpdateSampleRates();
+            RecorderAdded?.Invoke(this, recorder);
         }
 
         internal void RemoveRecorder(CtrlRecorder recorder)
         {
             if (recorder.RunState != RecorderRunState.Idle)
                 Stop();
-            if (Recorders.Remove(recorder))
-                RecorderRemoved?.Invoke(this, recorder);
+            if (!Recorders.Remove(recorder))
+                return;
+            UpdateSampleRates();
+            RecorderRemoved?.Invoke(this, recorder);
+        }
+
+        void UpdateSampleRates()
+        {
+            var rates = Recorders.SelectMany(r => r.SampleRates).Distinct().OrderBy(v => v).ToList();
+            if (rates.SequenceEqual(m_SampleRates))
+                return;
+            m_SampleRates.Clear();
+            m_ReducedSampleRates.Clear();
+            foreach (var rate in rates)
+            {
+                m_SampleRates.Add(rate);
+                m_ReducedSampleRates.Add(rate / 10);
+            }
         }
 
         /// <summary>Raises the acquisition-state event, and the storage event when storage started or ended.</summary>
