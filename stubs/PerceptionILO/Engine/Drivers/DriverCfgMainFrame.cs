@@ -1,6 +1,7 @@
 // Stand-in for the acquisition engine (Perception.ILO): a mainframe a hosted driver reported as available.
-// Connecting it asks the driver for the mainframe, connects it and builds the engine's mainframe from the
-// driver's recorders and channels (names, enabled state, sample rate).
+// Connecting it asks the driver for the mainframe's connection status (by the connection arguments the driver
+// reported), then for the mainframe, connects it and builds the engine's mainframe from the driver's recorders and
+// channels (names, enabled state, sample rate).
 using System;
 using System.Collections.Generic;
 using Perception.ILO.Engine.Simulation;
@@ -22,7 +23,7 @@ namespace Perception.ILO.Engine.Drivers
 
         internal override CtrlMainFrame CreateMainFrame()
         {
-            m_Host.Monitor.GetConnectionStatus(Name, out PlazaCommunicationStatus status);
+            m_Host.Monitor.GetConnectionStatus(m_Arguments, out PlazaCommunicationStatus status);
             if (status == PlazaCommunicationStatus.PLAZACOMMSTATE_INVALID_FIRMWARE)
             {
                 // The driver does not support the mainframe's firmware: the program asks the user, and it is not connected.
