@@ -15,10 +15,11 @@ namespace Perception.NSS
             if (!File.Exists(FileName))
                 return;
             // Access flags do not bind the elements (the program writes into storages it opened
-            // read-only), so the file is opened for writing wherever it may be written.
+            // read-only), so the file is opened for writing wherever it may be written; where it
+            // may not (no rights, or another reader shares it only for reading) it is opened for reading.
             FileStream fs;
             try { fs = new FileStream(FileName, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite | FileShare.Delete); }
-            catch (UnauthorizedAccessException) { fs = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete); }
+            catch (Exception e) when (e is UnauthorizedAccessException || e is IOException) { fs = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete); }
             try
             {
                 Root = new NssStorage(RootStorage.Open(fs));
