@@ -1,16 +1,13 @@
 // Part of the RecordingLoaders stand-in: saves a copy of a recording (all of it, time areas or
 // sweeps) as a structured-storage file in the layout the acquisition-engine stand-in writes and
-// opens again: System/RecordingInfo.xml (<Recording Name Start Duration> with <Channel Index
-// Mainframe Recorder Name Units SampleRate Samples Upper Lower Color/> and <Trigger Time/>) and
-// Data/<Index> holding each channel's samples as little-endian doubles. The copy starts at the
-// first saved sample.
+// opens again (see RecordingFile): each recorder's channels with their samples, and the triggers.
+// The copy starts at the first saved sample.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Text;
 using System.Xml.Linq;
 using Perception.NSS;
 using RecordingInterface;
@@ -30,7 +27,6 @@ namespace RecordingLoaders
 
     public class SaveRecordingClass : SaveRecording
     {
-        private const nssFlags WriteFlags = nssFlags.nssACCESS_READ_WRITE | nssFlags.nssCREATE_NEW | nssFlags.nssSIZE_64;
         private readonly List<Segment> m_Segments = new List<Segment>();
         private volatile bool m_Abort;
         private SaveStatus m_Status = SaveStatus.Idle;
@@ -120,20 +116,15 @@ namespace RecordingLoaders
             m_Done = 0;
             double t0 = channels.Count == 0 ? 0 : channels.Min(t => t.Item4[1].StartTime);
 
-            INSSStorage root, system, dataStorage;
-            new NSSFiles().CreateStorage(Filename, WriteFlags, out root);
-            root.CreateStorage("System", WriteFlags, out system);
-            root.CreateStorage("Data", WriteFlags, out dataStorage);
-            XElement info = new XElement("Recording");
-            int index = 0;
+            var copies = new List<RecordingFile.Channel>();
+            var triggers = new List<double>();
             double duration = 0;
             foreach (var t in channels)
             {
                 if (m_Abort)
                     break;
                 IDataSegment first = t.Item4[1];
-                INSSStream stream;
-                dataStorage.CreateStream(index.ToString(CultureInfo.InvariantCulture), WriteFlags, out stream);
+                var data = new MemoryStream();
                 long samples = 0;
                 double lower = double.MaxValue, upper = double.MinValue;
                 foreach (IDataSegment seg in t.Item4)
@@ -143,8 +134,7 @@ namespace RecordingLoaders
                     double[] values = w as double[] ?? new double[0];
                     byte[] bytes = new byte[values.Length * sizeof(double)];
                     Buffer.BlockCopy(values, 0, bytes, 0, bytes.Length);
-                    int written = 0;
-                    stream.Write(bytes, bytes.Length, ref written);
+                    data.Write(bytes, 0, bytes.Length);
                     samples += values.Length;
                     m_Done += values.Length;
                     double from = double.NaN, to = double.NaN;
@@ -158,36 +148,34 @@ namespace RecordingLoaders
                 IProperty p = t.Item3.Properties == null ? null : t.Item3.Properties["PrimaryColor"];
                 if (p != null)
                     color = p.Value;
-                info.Add(new XElement("Channel", new XAttribute("Index", index++), new XAttribute("Mainframe", string.Empty),
-                    new XAttribute("Recorder", t.Item1 ?? string.Empty), new XAttribute("Name", t.Item3.Name ?? string.Empty),
+                copies.Add(new RecordingFile.Channel(string.Empty, t.Item1 ?? string.Empty, new XElement("Channel", new XAttribute("Index", copies.Count),
+                    new XAttribute("Name", t.Item3.Name ?? string.Empty),
                     new XAttribute("Units", t.Item3.YUnit ?? string.Empty), new XAttribute("SampleRate", rate.ToString("R", CultureInfo.InvariantCulture)),
                     new XAttribute("Samples", samples), new XAttribute("Upper", upper.ToString("R", CultureInfo.InvariantCulture)),
-                    new XAttribute("Lower", lower.ToString("R", CultureInfo.InvariantCulture)), new XAttribute("Color", Convert.ToUInt32(color ?? 0u))));
+                    new XAttribute("Lower", lower.ToString("R", CultureInfo.InvariantCulture)), new XAttribute("Color", Convert.ToUInt32(color ?? 0u))))
+                {
+                    Samples = data.ToArray()
+                });
                 IDataSweeps sweeps = t.Item3.Sweeps;
-                if (index == 1)
+                if (copies.Count == 1)
                     for (int s = 1; s <= sweeps.Count; s++)
                         if (sweeps[s].TriggerSource != TriggerSourceInfo.C_TRIGGER_SOURCE_NONE && sweeps[s].TriggerTime >= t0 && sweeps[s].TriggerTime <= t0 + duration)
-                            info.Add(new XElement("Trigger", new XAttribute("Time", (sweeps[s].TriggerTime - t0).ToString("R", CultureInfo.InvariantCulture))));
+                            triggers.Add(sweeps[s].TriggerTime - t0);
+            }
+            if (m_Abort)
+            {
+                m_Status = SaveStatus.Aborted;
+                return;
             }
             int year, day;
             double seconds;
             Recording.GetUTCTime(out year, out day, out seconds);
             DateTime startUtc = double.IsNaN(seconds) ? DateTime.UtcNow : new DateTime(year, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddDays(day - 1).AddSeconds(seconds + t0);
-            info.Add(new XAttribute("Name", Path.GetFileName(Filename)), new XAttribute("Start", startUtc.ToString("o", CultureInfo.InvariantCulture)),
-                new XAttribute("Duration", duration.ToString("R", CultureInfo.InvariantCulture)));
-            INSSStream infoStream;
-            system.CreateStream("RecordingInfo.xml", WriteFlags, out infoStream);
-            byte[] xml = Encoding.UTF8.GetBytes(info.ToString());
-            int n = 0;
-            infoStream.Write(xml, xml.Length, ref n);
-            root.Flush();
+            INSSStorage root, system;
+            new NSSFiles().CreateStorage(Filename, RecordingFile.WriteFlags, out root);
+            root.CreateStorage("System", RecordingFile.WriteFlags, out system);
+            RecordingFile.Write(root, system, startUtc, Recording.Title, copies, triggers, new double[0], mainframe => null, null);
             ((IDisposable)root).Dispose();
-            if (m_Abort)
-            {
-                File.Delete(Filename);
-                m_Status = SaveStatus.Aborted;
-                return;
-            }
             m_Status = SaveStatus.Finished;
         }
     }

@@ -3,37 +3,32 @@
 //
 // The recording is a structured-storage file (.pnrf, through the NSS stand-in) from its start: the program saves
 // its workbench into the root and System storages it gets with RecordingStarted. While the acquisition stores,
-// each channel's samples go to a temporary file; when storage ends they are written into the file:
-//   System/RecordingInfo.xml   <Recording Name Start(UTC, round-trip) Duration>
-//                                <Channel Index Mainframe Recorder Name Units SampleRate Samples Upper Lower Color/>...
-//                                <Trigger Time(seconds from start)/>...</Recording>
-//   Data/<Index>               the channel's samples, little-endian doubles
-// Opening such a file again gives the same recorders, channels and samples.
+// each channel's samples go to a temporary file; when storage ends they are written into the file in the layout
+// of RecordingLoaders' RecordingFile (the one the PNRF merge reads): the recording information, each mainframe's
+// settings blob, the engine's settings, the triggers, the sweep starts and the samples of each recorder's channels.
+// Opening such a file again (also one merged from several) gives the same recorders, channels, samples and sweeps.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
-using System.Xml.Linq;
 using Perception.NSS;
 using RecordingInterface;
+using RecordingLoaders;
 
 namespace Perception.ILO.Engine.Recording
 {
     internal class EngineRecording : IRecording, IExperiment, IDisposable
     {
         internal const string SystemStorageName = "System";
-        internal const string InfoStream = "RecordingInfo.xml";
-        internal const string DataStorageName = "Data";
 
         /// <summary>What formula channels give as their mainframe, so that their pool names are reference.RTFormulas.recorder.formula.</summary>
         internal const string FormulaMainframe = "RTFormulas";
-        const nssFlags ReadFlags = nssFlags.nssACCESS_READ_ONLY | nssFlags.nssOPEN_EXISTING | nssFlags.nssSIZE_64;
-        const nssFlags WriteFlags = nssFlags.nssACCESS_READ_WRITE | nssFlags.nssCREATE_NEW | nssFlags.nssSIZE_64;
 
         readonly List<RecordedChannel> m_Channels = new List<RecordedChannel>();
         readonly List<double> m_Triggers = new List<double>();
+        readonly List<double> m_Sweeps = new List<double>();
+        readonly List<CtrlMainFrame> m_MainFrames = new List<CtrlMainFrame>();
         readonly object m_Lock = new object();
         INSSStorage m_Root, m_System;
 
@@ -61,6 +56,24 @@ namespace Perception.ILO.Engine.Recording
 
         /// <summary>Seconds after which the acquisition ends the recording, 0 for none.</summary>
         internal double StopAfterSeconds { get; private set; }
+
+        /// <summary>Seconds of one sweep while a recording stores sweeps, else 0.</summary>
+        double SweepLength { get; set; }
+
+        /// <summary>The start of each sweep the recording holds (seconds from the start); empty for continuous data.</summary>
+        internal IReadOnlyList<double> Sweeps
+        {
+            get
+            {
+                lock (m_Lock)
+                {
+                    double end = StopAfterSeconds > 0 ? Math.Min(Duration, StopAfterSeconds) : Duration;
+                    while (SweepLength > 0 && m_Sweeps.Count * SweepLength < end)
+                        m_Sweeps.Add(m_Sweeps.Count * SweepLength);
+                    return m_Sweeps.ToList();
+                }
+            }
+        }
 
         /// <summary>Seconds of data stored so far (the longest channel).</summary>
         internal double Duration
@@ -99,13 +112,16 @@ namespace Perception.ILO.Engine.Recording
 
         #region Writing
 
-        /// <summary>Creates the recording file for the enabled channels of the recorders.</summary>
-        internal static EngineRecording Create(string path, CtrlGroup group, IEnumerable<CtrlRecorder> recorders, double stopAfterSeconds)
+        /// <summary>Creates the recording file for the enabled channels of the recorders; sweepLength is 0 for continuous data.</summary>
+        internal static EngineRecording Create(string path, CtrlGroup group, IEnumerable<CtrlRecorder> recorders, double stopAfterSeconds, double sweepLength)
         {
-            var recording = new EngineRecording(path) { Writing = true, Group = group, StopAfterSeconds = stopAfterSeconds, StartUtc = DateTime.UtcNow };
+            var recording = new EngineRecording(path)
+            {
+                Writing = true, Group = group, StopAfterSeconds = stopAfterSeconds, SweepLength = sweepLength, StartUtc = DateTime.UtcNow
+            };
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            new NSSFiles().CreateStorage(path, WriteFlags, out recording.m_Root);
-            recording.m_Root.CreateStorage(SystemStorageName, WriteFlags, out recording.m_System);
+            new NSSFiles().CreateStorage(path, RecordingFile.WriteFlags, out recording.m_Root);
+            recording.m_Root.CreateStorage(SystemStorageName, RecordingFile.WriteFlags, out recording.m_System);
             recording.AddChannels(recorders);
             return recording;
         }
@@ -117,6 +133,7 @@ namespace Perception.ILO.Engine.Recording
         void AddChannels(IEnumerable<CtrlRecorder> recorders)
         {
             var list = recorders.ToList();
+            m_MainFrames.AddRange(list.Select(r => r.MainFrame).Distinct());
             foreach (var recorder in list)
             {
                 foreach (CtrlChannel channel in recorder.Channels)
@@ -191,34 +208,19 @@ namespace Perception.ILO.Engine.Recording
                 Writing = false;
                 if (IsPreview)
                     return;
-                WriteStream(m_System, InfoStream, Encoding.UTF8.GetBytes(CreateInfo().ToString()));
-                m_Root.CreateStorage(DataStorageName, WriteFlags, out INSSStorage data);
-                foreach (var channel in m_Channels)
+                var channels = m_Channels.Select(c => new RecordingFile.Channel(c.Mainframe, c.Recorder, c.CreateInfo()) { Samples = c.TakeTemporary() }).ToList();
+                RecordingFile.Write(m_Root, m_System, StartUtc, Group.Name, channels, m_Triggers, Sweeps,
+                    name => m_MainFrames.FirstOrDefault(m => m.Name == name)?.GetSettings(), stream => m_MainFrames[0].AcquisitionSystem.Save(stream, false));
+                for (int i = 0; i < m_Channels.Count; i++)
                 {
-                    WriteStream(data, channel.Index.ToString(CultureInfo.InvariantCulture), channel.TakeTemporary());
-                    channel.Source = null;
-                    channel.Clock = null;
+                    m_Channels[i].Storage = channels[i].Storage;
+                    m_Channels[i].Source = null;
+                    m_Channels[i].Clock = null;
                 }
-                m_Root.Flush();
             }
             foreach (var channel in m_Channels)
                 channel.DataSource.FireDataChanged();
         }
-
-        static void WriteStream(INSSStorage storage, string name, byte[] bytes)
-        {
-            storage.CreateStream(name, WriteFlags, out INSSStream stream);
-            int written = 0;
-            stream.Write(bytes, bytes.Length, ref written);
-        }
-
-        XElement CreateInfo() =>
-            new XElement("Recording",
-                new XAttribute("Name", Path.GetFileName(FullPath)),
-                new XAttribute("Start", StartUtc.ToString("o", CultureInfo.InvariantCulture)),
-                new XAttribute("Duration", Duration.ToString("R", CultureInfo.InvariantCulture)),
-                m_Channels.Select(c => c.CreateInfo()),
-                m_Triggers.Select(t => new XElement("Trigger", new XAttribute("Time", t.ToString("R", CultureInfo.InvariantCulture)))));
 
         #endregion
 
@@ -227,48 +229,21 @@ namespace Perception.ILO.Engine.Recording
         /// <summary>Opens a recording this engine wrote, or gives null when the file is none.</summary>
         internal static EngineRecording TryOpen(string path)
         {
-            new NSSFiles().OpenStorage(path, ReadFlags, out INSSStorage root);
+            new NSSFiles().OpenStorage(path, RecordingFile.ReadFlags, out INSSStorage root);
             if (root == null)
                 return null;
-            XElement info = null;
-            root.OpenStorage(SystemStorageName, ReadFlags, out INSSStorage system);
-            if (system != null)
-            {
-                system.OpenStream(InfoStream, ReadFlags, out INSSStream stream);
-                if (stream != null)
-                {
-                    try { info = XElement.Parse(Encoding.UTF8.GetString(ReadAll(stream))); }
-                    catch (System.Xml.XmlException) { }
-                }
-            }
-            if (info == null || info.Name != "Recording")
+            root.OpenStorage(SystemStorageName, RecordingFile.ReadFlags, out INSSStorage system);
+            var recording = new EngineRecording(path) { m_Root = root, m_System = system };
+            var channels = RecordingFile.Read(root, system, out DateTime start, recording.m_Triggers, recording.m_Sweeps);
+            if (channels == null)
             {
                 (root as IDisposable)?.Dispose();
                 return null;
             }
-            var recording = new EngineRecording(path)
-            {
-                m_Root = root,
-                m_System = system,
-                StartUtc = DateTime.Parse((string)info.Attribute("Start"), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
-            };
-            foreach (var element in info.Elements("Channel"))
-                recording.m_Channels.Add(RecordedChannel.FromInfo(recording, element));
-            foreach (var element in info.Elements("Trigger"))
-                recording.m_Triggers.Add(double.Parse((string)element.Attribute("Time"), CultureInfo.InvariantCulture));
+            recording.StartUtc = start;
+            foreach (var channel in channels)
+                recording.m_Channels.Add(RecordedChannel.FromInfo(recording, channel));
             return recording;
-        }
-
-        static byte[] ReadAll(INSSStream stream)
-        {
-            string name = null;
-            nssFlags flags = 0;
-            long size = 0, compressed = 0;
-            stream.GetInfo(ref name, ref flags, ref size, ref compressed);
-            var bytes = new byte[size];
-            stream.Seek(0, nssSeekFlags.nssSEEK_SET, out long _);
-            stream.Read(bytes, bytes.Length, out int read);
-            return bytes;
         }
 
         /// <summary>
@@ -285,14 +260,7 @@ namespace Perception.ILO.Engine.Recording
                     return new double[0];
                 if (Writing || IsPreview)
                     return channel.ReadTemporary(first, count);
-                m_Root.OpenStorage(DataStorageName, ReadFlags, out INSSStorage data);
-                data.OpenStream(channel.Index.ToString(CultureInfo.InvariantCulture), ReadFlags, out INSSStream stream);
-                var bytes = new byte[count * sizeof(double)];
-                stream.Seek(first * sizeof(double), nssSeekFlags.nssSEEK_SET, out long _);
-                stream.Read(bytes, bytes.Length, out int read);
-                var samples = new double[read / sizeof(double)];
-                Buffer.BlockCopy(bytes, 0, samples, 0, samples.Length * sizeof(double));
-                return samples;
+                return RecordingFile.ReadSamples(m_Root, channel.Storage, channel.Index.ToString(CultureInfo.InvariantCulture), first, count);
             }
         }
 

@@ -58,6 +58,9 @@ namespace Perception.ILO.Engine.Recording
         internal FormulaChannel Formula { get; set; }
         internal CtrlRecorder Clock { get; set; }
 
+        /// <summary>The storage of the channel's recorder in the file, once the samples are there.</summary>
+        internal string Storage { get; set; }
+
         /// <summary>The engine channel the samples come from while the recording is written.</summary>
         internal CtrlChannel Source { get; set; }
 
@@ -126,21 +129,22 @@ namespace Perception.ILO.Engine.Recording
 
         internal XElement CreateInfo() =>
             new XElement("Channel",
-                new XAttribute("Index", Index), new XAttribute("Mainframe", Mainframe), new XAttribute("Recorder", Recorder),
-                new XAttribute("Name", Name), new XAttribute("Units", Units),
+                new XAttribute("Index", Index), new XAttribute("Name", Name), new XAttribute("Units", Units),
                 new XAttribute("SampleRate", SampleRate.ToString("R", CultureInfo.InvariantCulture)),
                 new XAttribute("Samples", Samples),
                 new XAttribute("Upper", Upper.ToString("R", CultureInfo.InvariantCulture)),
                 new XAttribute("Lower", Lower.ToString("R", CultureInfo.InvariantCulture)),
                 new XAttribute("Color", Color));
 
-        internal static RecordedChannel FromInfo(EngineRecording recording, XElement e)
+        internal static RecordedChannel FromInfo(EngineRecording recording, RecordingLoaders.RecordingFile.Channel channel)
         {
+            XElement e = channel.Info;
             double D(string n) => double.Parse((string)e.Attribute(n), CultureInfo.InvariantCulture);
-            return new RecordedChannel(recording, (int)e.Attribute("Index"), (string)e.Attribute("Mainframe"), (string)e.Attribute("Recorder"),
+            return new RecordedChannel(recording, (int)e.Attribute("Index"), channel.Mainframe, channel.Recorder,
                 (string)e.Attribute("Name"), (string)e.Attribute("Units"), D("SampleRate"), D("Upper"), D("Lower"), (uint)e.Attribute("Color"))
             {
-                Samples = (long)e.Attribute("Samples")
+                Samples = (long)e.Attribute("Samples"),
+                Storage = channel.Storage
             };
         }
     }

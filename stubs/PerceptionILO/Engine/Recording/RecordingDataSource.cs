@@ -1,10 +1,11 @@
-// Stand-in for the acquisition engine (Perception.ILO): the data source of a recorded channel: one sweep of
+// Stand-in for the acquisition engine (Perception.ILO): the data source of a recorded channel: its sweeps of
 // equidistant samples from the start of the recording, its display range and properties. While the recording is
 // written it raises DataAdded to the sinks advised through IConnectionPointContainer, and hands out live
 // subscriptions (ISubscribeMonitor, ISubscribeParameter; see LiveSubscription); a finished recording hands out none.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 using PerceptionCommon;
 using RecordingInterface;
@@ -174,22 +175,29 @@ namespace Perception.ILO.Engine.Recording
         public IEnumerator GetEnumerator() => m_Items.GetEnumerator();
     }
 
-    /// <summary>The sweep of a recording: all its data, triggered at the first manual trigger when there was one.</summary>
-    internal class RecordingSweeps : IDataSweeps, IDataSweep
+    /// <summary>
+    /// The sweeps of a recording: one from each sweep's start to the next one's (or the end of the data), a single one
+    /// for continuous data.
+    /// </summary>
+    internal class RecordingSweeps : IDataSweeps
     {
         readonly RecordingDataSource m_Source;
+        readonly List<RecordingSweep> m_Items = new List<RecordingSweep>();
 
         internal RecordingSweeps(RecordingDataSource source)
         {
             m_Source = source;
+            var starts = source.Channel.Recording.Sweeps.Where(t => t < source.EndTime).DefaultIfEmpty(source.StartTime).ToList();
+            for (int i = 0; i < starts.Count; i++)
+                m_Items.Add(new RecordingSweep(source.Channel.Recording, Math.Max(starts[i], source.StartTime), i + 1 < starts.Count ? starts[i + 1] : source.EndTime));
         }
 
-        public int Count => 1;
-        public IDataSweep this[long Index] => Index == 1 ? this : null;
+        public int Count => m_Items.Count;
+        public IDataSweep this[long Index] => Index >= 1 && Index <= m_Items.Count ? m_Items[(int)Index - 1] : null;
         public double StartTime => m_Source.StartTime;
         public double EndTime => m_Source.EndTime;
 
-        public IDataSweep FindLastStartingBefore(double Time) => Time >= StartTime ? this : null;
+        public IDataSweep FindLastStartingBefore(double Time) => m_Items.LastOrDefault(s => s.StartTime <= Time);
 
         public void GetStartAndEndTime(out double StartTime, out double EndTime)
         {
@@ -197,23 +205,28 @@ namespace Perception.ILO.Engine.Recording
             EndTime = this.EndTime;
         }
 
-        public double TriggerTime
+        public IEnumerator GetEnumerator() => m_Items.GetEnumerator();
+    }
+
+    /// <summary>One sweep, triggered at the first manual trigger in it when there was one.</summary>
+    internal class RecordingSweep : IDataSweep
+    {
+        readonly EngineRecording m_Recording;
+
+        internal RecordingSweep(EngineRecording recording, double start, double end)
         {
-            get
-            {
-                var triggers = m_Source.Channel.Recording.Triggers;
-                return triggers.Count > 0 ? triggers[0] : 0;
-            }
+            m_Recording = recording;
+            StartTime = start;
+            EndTime = end;
         }
 
-        public bool Finished => !m_Source.Channel.Recording.Writing;
+        public double StartTime { get; }
+        public double EndTime { get; }
 
-        public TriggerSourceInfo TriggerSource =>
-            m_Source.Channel.Recording.Triggers.Count > 0 ? TriggerSourceInfo.Manual : TriggerSourceInfo.C_TRIGGER_SOURCE_NONE;
+        double? Trigger => m_Recording.Triggers.Where(t => t >= StartTime && t < EndTime).Cast<double?>().FirstOrDefault();
 
-        public IEnumerator GetEnumerator()
-        {
-            yield return this;
-        }
+        public double TriggerTime => Trigger ?? StartTime;
+        public bool Finished => !m_Recording.Writing;
+        public TriggerSourceInfo TriggerSource => Trigger.HasValue ? TriggerSourceInfo.Manual : TriggerSourceInfo.C_TRIGGER_SOURCE_NONE;
     }
 }

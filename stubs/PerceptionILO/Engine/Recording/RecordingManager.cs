@@ -123,7 +123,7 @@ namespace Perception.ILO.Engine
                 path = CurrentRecordingPath;
             }
             var setup = (Setup.AcquisitionSetup)CtrlAcquisitionSystemFactory.Create().AcquisitionSetup;
-            var recording = EngineRecording.Create(path, group, recorders, setup.StopAfterSeconds);
+            var recording = EngineRecording.Create(path, group, recorders, setup.StopAfterSeconds, setup.SweepLength);
             Writing = recording;
             m_Number++;
             OpenRecordings.OpenActive(recording);

@@ -36,7 +36,7 @@ namespace Perception.ILO.Engine.Simulation
             {
                 bool acquiring = Recorders().Any(r => r.RunState != RecorderRunState.Idle);
                 if (acquiring && m_Timer == null)
-                    m_Timer = new Timer(_ => Tick(), null, TickMilliseconds, TickMilliseconds);
+                    m_Timer = new Timer(_ => OnTimer(), null, TickMilliseconds, TickMilliseconds);
                 else if (!acquiring && m_Timer != null)
                 {
                     m_Timer.Dispose();
@@ -48,7 +48,6 @@ namespace Perception.ILO.Engine.Simulation
         /// <summary>Takes the samples of every acquiring recorder up to now (also called before storage stops).</summary>
         internal void Tick()
         {
-            CtrlGroup stopGroup = null;
             lock (m_Lock)
             {
                 double now = Now;
@@ -57,12 +56,19 @@ namespace Perception.ILO.Engine.Simulation
                     host.Monitor.PrepareData();
                 foreach (var recorder in acquiring)
                     recorder.Acquire(now);
-                var recording = RecordingManagerFactory.Create().Writing;
-                if (recording != null && recording.StopAfterSeconds > 0 && recording.Duration >= recording.StopAfterSeconds)
-                    stopGroup = recording.Group;
             }
-            // A recording that reached its length ends the acquisition, as a stop command would.
-            stopGroup?.Stop();
+        }
+
+        /// <summary>
+        /// The clock's tick: a recording that reached its length then ends the acquisition, as a stop command would
+        /// (which takes the samples up to now itself).
+        /// </summary>
+        void OnTimer()
+        {
+            Tick();
+            var recording = RecordingManagerFactory.Create().Writing;
+            if (recording != null && recording.StopAfterSeconds > 0 && recording.Duration >= recording.StopAfterSeconds)
+                recording.Group.Stop();
         }
 
         System.Collections.Generic.IEnumerable<CtrlRecorder> Recorders() =>
