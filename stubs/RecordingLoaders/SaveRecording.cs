@@ -149,7 +149,7 @@ namespace RecordingLoaders
                 if (p != null)
                     color = p.Value;
                 copies.Add(new RecordingFile.Channel(string.Empty, t.Item1 ?? string.Empty, new XElement("Channel", new XAttribute("Index", copies.Count),
-                    new XAttribute("Name", t.Item3.Name ?? string.Empty),
+                    new XAttribute("Name", t.Item2.Name ?? string.Empty),
                     new XAttribute("Units", t.Item3.YUnit ?? string.Empty), new XAttribute("SampleRate", rate.ToString("R", CultureInfo.InvariantCulture)),
                     new XAttribute("Samples", samples), new XAttribute("Upper", upper.ToString("R", CultureInfo.InvariantCulture)),
                     new XAttribute("Lower", lower.ToString("R", CultureInfo.InvariantCulture)), new XAttribute("Color", Convert.ToUInt32(color ?? 0u))))
