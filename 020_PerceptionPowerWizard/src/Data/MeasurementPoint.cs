@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Runtime.Serialization;
 using Perception.Core.Extensions;
 using Perception.Core.Property;
@@ -163,6 +164,32 @@ namespace Perception.PowerWizard.Data
             {
                 NotifyPropertyChanged(nameof(IPWMeasurementPoint.Valid));
             }
+            else if (e.PropertyName == nameof(IPWMeasurementMethod.ConfigSetup))
+            {
+                HandConfigSetup();
+            }
+        }
+
+        /// <summary>
+        /// A cycle provider that takes its source from a config setup (the voltage or current
+        /// cycle detector, the reference pulse) takes it from this point's method; a provider that
+        /// several points use takes it from the first, the point it was made for.
+        /// </summary>
+        private void HandConfigSetup()
+        {
+            if (_cycleProvider?.RegisteredUsers.FirstOrDefault() != this)
+            {
+                return;
+            }
+            IPWConfigSetup configSetup = _measurementMethod?.ConfigSetup;
+            if (_cycleProvider is IPWCycleDetectorConfigSetup detector)
+            {
+                detector.ConfigSetup = configSetup;
+            }
+            if (_cycleProvider is IPWCycleEventConfigSetup referencePulse)
+            {
+                referencePulse.ConfigSetup = configSetup;
+            }
         }
 
         private void OnCycleProviderPropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -217,6 +244,7 @@ namespace Perception.PowerWizard.Data
             }
             _measurementMethod = measurementMethodInfo?.CreateMeasurementMethod(powerwizardChannelManager, this);
             (_measurementMethod as INotifyPropertyChanged).HookPropertyChanged(OnMeasurementMethodPropertyChanged);
+            HandConfigSetup();
             NotifyPropertyChanged(nameof(IPWMeasurementPoint.MeasurementMethod));
             NotifyPropertyChanged(nameof(IPWMeasurementPoint.Valid));
             old?.Dispose();
@@ -258,6 +286,7 @@ namespace Perception.PowerWizard.Data
                 _cycleProvider = value;
                 _cycleProvider?.RegisterUser(this);
                 (_cycleProvider as INotifyPropertyChanged).HookPropertyChanged(OnCycleProviderPropertyChanged);
+                HandConfigSetup();
                 NotifyPropertyChanged(nameof(IPWMeasurementPoint.CycleProvider));
                 NotifyPropertyChanged(nameof(IPWMeasurementPoint.Valid));
             }

@@ -234,9 +234,13 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
             return infos;
         }
 
+        /// <summary>
+        /// Without a provider (the template and the classic conversion ask so), the configuration
+        /// is of the first one: the config setup made from it takes its formula databases from it.
+        /// </summary>
         IPWConfigSetupInfo IPWHardwareManager.CreateEmptyConfiguration(IPWConfigurationSetupRequirements request, IPWHardwareProvider provider)
         {
-            return new ConfigSetupInfo(this, provider, request);
+            return new ConfigSetupInfo(this, provider ?? _providers.FirstOrDefault(), request);
         }
 
         /// <summary>
