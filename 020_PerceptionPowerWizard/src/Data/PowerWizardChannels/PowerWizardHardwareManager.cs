@@ -315,6 +315,8 @@ namespace Perception.PowerWizard.Data.PowerWizardChannels
 
         private static void ApplyConfig(IPWHardwareProvider provider, Dictionary<string, string> config)
         {
+            // Reading takes the keys out; the pending settings stay for the providers that come later.
+            config = new Dictionary<string, string>(config);
             double rate = config.GetDouble(cfgSampleRateFast, double.NaN);
             if (rate > 0)
             {
