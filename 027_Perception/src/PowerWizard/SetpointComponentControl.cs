@@ -58,8 +58,20 @@ namespace Perception.PowerWizard
         public void SetupControl(IeDriveSetupSheet eDriveSetupSheet)
         {
             _eDriveSetupSheet = eDriveSetupSheet;
-            SetpointProcessor.RemoveAllSetpoints();
-            SetpointProcessor.AddSetpoints(SetpointManager.Instance.Setpoints.ToList());
+            ShowAllSetpoints(SetpointProcessor);
+        }
+
+        /// <summary>
+        /// The processor starts over with the manager's setpoints; an empty list is not handed on (a
+        /// processor builds its columns from the first setpoint of a list).
+        /// </summary>
+        private static void ShowAllSetpoints(IPWSetpointProcessor processor)
+        {
+            processor.RemoveAllSetpoints();
+            if (SetpointManager.Instance.Setpoints.Count > 0)
+            {
+                processor.AddSetpoints(SetpointManager.Instance.Setpoints.ToList());
+            }
         }
 
         private void OnSetpointsChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -74,8 +86,7 @@ namespace Perception.PowerWizard
                     processor.RemoveSetpoints(e.OldItems.Cast<IPWSetpoint>().ToList());
                     break;
                 default:
-                    processor.RemoveAllSetpoints();
-                    processor.AddSetpoints(SetpointManager.Instance.Setpoints.ToList());
+                    ShowAllSetpoints(processor);
                     break;
             }
         }

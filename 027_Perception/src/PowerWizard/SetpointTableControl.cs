@@ -16,7 +16,7 @@ namespace Perception.PowerWizard
 
         public SetpointTableControl()
         {
-            _efficiencyTable = new EfficiencyTable { Dock = DockStyle.Fill, Name = "efficiencyTable" };
+            _efficiencyTable = new EfficiencyTable { Dock = DockStyle.Fill, MinimumRowCount = 1, Name = "efficiencyTable" };
             ContentPanel.Controls.Add(_efficiencyTable);
             _efficiencyTable.BringToFront();
 
