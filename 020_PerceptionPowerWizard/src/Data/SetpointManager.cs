@@ -289,7 +289,8 @@ namespace Perception.PowerWizard.Data
         /// <summary>
         /// A header line (trigger time, then each value name with its unit in brackets) and one
         /// line a setpoint: its time as the preferences format it, its time in seconds and its
-        /// values, separated by commas. The first line holds the start time.
+        /// values, separated by commas. The first line holds the start time, the second the role
+        /// (X, Y, Z or none) of each value column.
         /// </summary>
         internal static List<string> CreateCsv(IReadOnlyList<IPWSetpoint> setpoints, DateTime startTimeUtc)
         {
@@ -306,6 +307,7 @@ namespace Perception.PowerWizard.Data
             List<string> lines = new List<string>
             {
                 "% " + atStartTimeUtc + "=" + startTimeUtc.ToString("o", CultureInfo.InvariantCulture),
+                "% " + atRoles + "=" + string.Join(",", names.Select(n => setpoints.Select(s => SetpointXMLFileWriter.Role(s, s[n])).FirstOrDefault(r => r.Length > 0))),
                 string.Join(",", new[] { Quote(Resources.IDS_SETPOINT_TRIGGERTIME), "t [s]" }.Concat(names.Select((n, i) => Quote(n + " [" + units[i] + "]"))))
             };
             foreach (IPWSetpoint setpoint in setpoints)
@@ -322,6 +324,7 @@ namespace Perception.PowerWizard.Data
         }
 
         private const string atStartTimeUtc = "StartTimeUtc";
+        private const string atRoles = "Roles";
 
         private static string Quote(string text) => "\"" + (text ?? string.Empty).Replace("\"", "\"\"") + "\"";
 
@@ -329,7 +332,7 @@ namespace Perception.PowerWizard.Data
         {
             startTimeUtc = DateTime.MinValue;
             List<IPWSetpoint> setpoints = new List<IPWSetpoint>();
-            if (lines.Length < 2)
+            if (lines.Length < 3)
             {
                 return setpoints;
             }
@@ -338,8 +341,9 @@ namespace Perception.PowerWizard.Data
             {
                 startTimeUtc = DateTime.Parse(lines[0].Substring(prefix.Length), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind);
             }
-            List<string> header = SplitCsv(lines[1]);
-            for (int l = 2; l < lines.Length; l++)
+            List<string> roles = SplitCsv(lines[1].Substring(lines[1].IndexOf('=') + 1));
+            List<string> header = SplitCsv(lines[2]);
+            for (int l = 3; l < lines.Length; l++)
             {
                 List<string> fields = SplitCsv(lines[l]);
                 if (fields.Count < 2)
@@ -353,7 +357,7 @@ namespace Perception.PowerWizard.Data
                     int bracket = column.LastIndexOf(" [", StringComparison.Ordinal);
                     string name = bracket >= 0 ? column.Substring(0, bracket) : column;
                     string unit = bracket >= 0 ? column.Substring(bracket + 2).TrimEnd(']') : string.Empty;
-                    setpoint.AddValue(new SetpointSingleValue(name, double.Parse(fields[f], CultureInfo.InvariantCulture), unit));
+                    SetpointXMLFileWriter.AddValue(setpoint, new SetpointSingleValue(name, double.Parse(fields[f], CultureInfo.InvariantCulture), unit), f - 2 < roles.Count ? roles[f - 2] : null);
                 }
                 setpoints.Add(setpoint);
             }

@@ -14,7 +14,7 @@ namespace Perception.PowerWizard.Data
     /// <summary>
     /// Writes setpoints as XML: a Setpoints element with the start time, one Setpoint element a
     /// setpoint (its time in seconds and as the preferences format it) holding one Value element a
-    /// value. The same XML goes into an XML file, into the stream Setpoints of a structured-storage
+    /// value (with its role on the setpoint map). The same XML goes into an XML file, into the stream Setpoints of a structured-storage
     /// file, and into the workbench file a recording is saved with.
     /// </summary>
     public class SetpointXMLFileWriter : ISetpointFileWriter
@@ -33,6 +33,7 @@ namespace Perception.PowerWizard.Data
         private const string atName = "Name";
         private const string atUnit = "Unit";
         private const string atValue = "Value";
+        private const string atRole = "Role";
 
         public SetpointXMLFileWriter(string fileName)
         {
@@ -125,7 +126,8 @@ namespace Perception.PowerWizard.Data
                     element.Add(new XElement(elValue,
                         new XAttribute(atName, value.Name ?? string.Empty),
                         new XAttribute(atUnit, value.Unit ?? string.Empty),
-                        new XAttribute(atValue, value.Value.ToString("R", CultureInfo.InvariantCulture))));
+                        new XAttribute(atValue, value.Value.ToString("R", CultureInfo.InvariantCulture)),
+                        new XAttribute(atRole, Role(setpoint, value))));
                 }
                 root.Add(element);
             }
@@ -150,12 +152,43 @@ namespace Perception.PowerWizard.Data
                 Setpoint setpoint = new Setpoint(double.Parse((string)element.Attribute(atTime), CultureInfo.InvariantCulture), startTimeUtc);
                 foreach (XElement value in element.Elements(elValue))
                 {
-                    setpoint.AddValue(new SetpointSingleValue((string)value.Attribute(atName),
-                        double.Parse((string)value.Attribute(atValue), CultureInfo.InvariantCulture), (string)value.Attribute(atUnit)));
+                    AddValue(setpoint, new SetpointSingleValue((string)value.Attribute(atName),
+                        double.Parse((string)value.Attribute(atValue), CultureInfo.InvariantCulture), (string)value.Attribute(atUnit)), (string)value.Attribute(atRole));
                 }
                 setpoints.Add(setpoint);
             }
             return setpoints;
+        }
+
+        /// <summary>
+        /// The role (X, Y or Z: its axis on the setpoint map) the setpoint gives the value, or an
+        /// empty text.
+        /// </summary>
+        internal static string Role(IPWSetpoint setpoint, IPWSetpointSingleValue value)
+        {
+            foreach (PWSetpointValue role in Enum.GetValues(typeof(PWSetpointValue)))
+            {
+                if (value != null && setpoint[role] == value)
+                {
+                    return role.ToString();
+                }
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Adds the value to the setpoint, in its role when it has one.
+        /// </summary>
+        internal static void AddValue(Setpoint setpoint, IPWSetpointSingleValue value, string role)
+        {
+            if (Enum.TryParse(role, out PWSetpointValue setpointValue))
+            {
+                setpoint.AddValue(value, setpointValue);
+            }
+            else
+            {
+                setpoint.AddValue(value);
+            }
         }
     }
 }

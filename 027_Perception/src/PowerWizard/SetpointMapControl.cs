@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Perception.Common.ExtensionMethods;
 using Perception.PowerWizard.Interfaces;
+using Perception.PowerWizard.Properties;
 
 namespace Perception.PowerWizard
 {
@@ -15,12 +16,14 @@ namespace Perception.PowerWizard
         private readonly ContourPlot _contourPlot = new ContourPlot();
         private readonly PictureBox pbMap;
         private SetpointMapDropDownSetupControl _setupControl;
+        private IPWDataProvider _xDataProvider, _yDataProvider, _zDataProvider;
 
         public SetpointMapControl()
         {
             pbMap = new PictureBox { Dock = DockStyle.Fill, Name = "pbMap", SizeMode = PictureBoxSizeMode.Zoom };
             ContentPanel.Controls.Add(pbMap);
             pbMap.BringToFront();
+            ShowAxisLabels();
 
             ((INotifyPropertyChanged)_contourPlot).PropertyChanged += OnContourPlotPropertyChanged;
             pbMap.SizeChanged += (sender, e) => _contourPlot.SetImageSize((ushort)Math.Max(1, pbMap.Width), (ushort)Math.Max(1, pbMap.Height));
@@ -54,11 +57,21 @@ namespace Perception.PowerWizard
 
         #region IPWSetpointMapSetup
 
-        public IPWDataProvider XDataProvider { get; set; }
+        public IPWDataProvider XDataProvider { get { return _xDataProvider; } set { _xDataProvider = value; ShowAxisLabels(); } }
 
-        public IPWDataProvider YDataProvider { get; set; }
+        public IPWDataProvider YDataProvider { get { return _yDataProvider; } set { _yDataProvider = value; ShowAxisLabels(); } }
 
-        public IPWDataProvider ZDataProvider { get; set; }
+        public IPWDataProvider ZDataProvider { get { return _zDataProvider; } set { _zDataProvider = value; ShowAxisLabels(); } }
+
+        /// <summary>
+        /// Each axis of the map is labelled with its quantity, the name of its provider and its unit.
+        /// </summary>
+        private void ShowAxisLabels()
+        {
+            _contourPlot.XAxisLabel = string.Format(Resources.IDS_CONTOURPLOT_XAXIS, _xDataProvider?.Name);
+            _contourPlot.YAxisLabel = string.Format(Resources.IDS_CONTOURPLOT_YAXIS, _yDataProvider?.Name);
+            _contourPlot.ZAxisLabel = string.Format(Resources.IDS_CONTOURPLOT_ZAXIS, _zDataProvider?.Name);
+        }
 
         public double FixedXMin { get { return _contourPlot.FixedXMin; } set { _contourPlot.FixedXMin = value; } }
 
