@@ -13,7 +13,7 @@ namespace Perception.Sheets
     /// <summary>
     /// A sheet the user (or the Power Wizard's result sheets) fills with components: AddComponent
     /// creates the component that stands for the asked contract (time display, Power Wizard meter
-    /// and display, setpoint map and table, harmonic analysis and phasor displays), registers it with
+    /// and display, setpoint map and table, harmonic analysis, phasor and XY displays), registers it with
     /// the program's components and stacks it on the sheet, each taking an equal share of the
     /// height.
     /// </summary>
@@ -33,6 +33,7 @@ namespace Perception.Sheets
             { typeof(ISetpointTable), typeof(SetpointTableControl) },
             { typeof(IHarmonicAnalysisDisplay), typeof(HarmonicAnalysisDisplay) },
             { typeof(IPhasorDisplay), typeof(PhasorDisplay) },
+            { typeof(IXYDisplay), typeof(XYDisplay) },
         };
 
         private readonly List<ISheetComponent> _components = new List<ISheetComponent>();
