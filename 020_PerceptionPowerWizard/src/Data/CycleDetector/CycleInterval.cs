@@ -69,7 +69,9 @@ namespace Perception.PowerWizard.Data.CycleDetector
                 formulaHelper.AddRegionStart("Cycle computation and Cycle check");
                 formulaHelper.AddComment("START of Computing the CYCLE MASTER");
                 _intervalAlias = formulaHelper.AddAlias(Identifier + ".Cycle_interval", Identifier, _interval);
-                _cycleMaster = formulaHelper.AddCycleInterval(Identifier + c_CycleMaster, Identifier, _intervalAlias);
+                // The interval and its reference signal: it has none of its own, so the post-processing
+                // database takes its reference channel.
+                _cycleMaster = formulaHelper.AddCycleInterval(Identifier + c_CycleMaster, Identifier, _intervalAlias, null);
                 formulaHelper.AddComment("END of Computing the CYCLE MASTER");
                 formulaHelper.AddCommentSeperator(GenericFormulaHelper.Seperators.dash);
                 _cycleCheck = formulaHelper.AddCycleFrequency(Identifier + c_CycleCheck, Identifier, _cycleMaster);
