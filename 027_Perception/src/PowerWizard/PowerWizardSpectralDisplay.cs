@@ -128,7 +128,20 @@ namespace Perception.PowerWizard
             ((BaseLinePlotViewModel)_display.ActiveViewModel.LiveViewModel)?.FreezeLive();
         }
 
+        /// <summary>
+        /// 029's line plot is WPF: it is loaded (DefrostLive) only when there is a live plot, so
+        /// that without one this runs where WPF does not load (Mono).
+        /// </summary>
         internal void Defrost()
+        {
+            if (_display.ActiveViewModel.LiveViewModel != null)
+            {
+                DefrostLive();
+            }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void DefrostLive()
         {
             ((BaseLinePlotViewModel)_display.ActiveViewModel.LiveViewModel)?.Defrost();
         }

@@ -298,6 +298,16 @@ namespace Perception.Sheets.eDrive
                 CreateApplicationUserControl(_eDriveApplicationMode);
             }
 
+            ShowGettingStartedAtStart();
+        }
+
+        /// <summary>
+        /// The getting-started window holds WPF (its video player): in a call of its own, so that
+        /// OnHandleCreated compiles where WPF does not load (Mono), and only this call fails there.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ShowGettingStartedAtStart()
+        {
             GettingStartedForm.ShowAtStart(this);
         }
 
