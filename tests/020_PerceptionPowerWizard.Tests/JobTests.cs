@@ -317,9 +317,7 @@ namespace Perception.PowerWizard.Data.Tests
             block.Name = "Inverter";
             IPWMeasurementPoint input = SetupBuilder.AddPoint(setup, block, "in", "DC1PhaseMM");
             IPWMeasurementPoint output = SetupBuilder.AddPoint(setup, block, "out", "AC3Phase_Phase2NeutralMM");
-            IPWCycleDetectorConfigSetup detector = (IPWCycleDetectorConfigSetup)SetupBuilder.AddCycleProvider<IPWCycleDetectorConfigSetupVoltageInfo>(setup, output);
-            detector.ConfigSetup = output.MeasurementMethod.ConfigSetup;
-            input.CycleProvider = detector;
+            input.CycleProvider = SetupBuilder.AddCycleProvider<IPWCycleDetectorConfigSetupVoltageInfo>(setup, output);
             output.MeasurementMethod.OptionalFormulas.Add(PWOptionalFormulas.HarmonicAnlysis);
             output.MeasurementMethod.SelectedHarmonicsChannels.Add(output.MeasurementMethod.ConfigSetup.GetChannels(PWChannelType.Current)[1]);
             IPWEfficiencyBlock efficiency = setup.Diagram.CreateEfficiencyBlock();

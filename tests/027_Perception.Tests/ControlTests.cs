@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Moq;
+using Perception.Components;
 using Perception.Interfaces;
+using Perception.PowerWizard.Data;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.RPC;
 using Perception.RPC_Callback;
@@ -119,6 +123,92 @@ namespace Perception.PowerWizard.Tests
                 Assert.Equal(RPC_CallbackResult.Ok, rpc.GetItem(RPC_CallBackItem.RPC_CID_CREATOR_CONFIG_STRINGS, ref strings));
                 var keys = ((StringPairs)strings).Keys.ToList();
                 Assert.Contains("Grid.out!IPWElectricalConfigSetup.VoltageSpan", keys);
+
+                // A creator string set is applied and answered OK.
+                IStringPairs set = new StringPairs();
+                set.SetValue("Grid.out!IPWElectricalConfigSetup.VoltageSpan", "400");
+                Assert.Equal(RPC_CallbackResult.Ok, rpc.SetItem(RPC_CallBackItem.RPC_CID_CREATOR_CONFIG_STRINGS, set));
+                Assert.Equal(400, ((IPWElectricalConfigSetup)control.PowerWizardSetup.Diagram.Blocks[0].Outputs[0].MeasurementPoint.MeasurementMethod.ConfigSetup).VoltageSpan);
+            }
+        }
+
+        /// <summary>The setpoint sheet the user creates for the active item ("Create mapping").</summary>
+        private static UserSheet MappingSheet(Host host, PowerWizardUserControl control)
+        {
+            SetpointManager.Instance.RemoveAllSetpoints();
+            control.CreateMappingSheet("Setpoints", " \"Grid\"", null);
+            return (UserSheet)host.SheetList.Last();
+        }
+
+        private static Setpoint Setpoint(double time, double speed, double torque, double efficiency)
+        {
+            var setpoint = new Setpoint(time, DateTime.UtcNow);
+            setpoint.AddValue(new SetpointSingleValue("Motor.n", speed, "rpm"), PWSetpointValue.X);
+            setpoint.AddValue(new SetpointSingleValue("Motor.M", torque, "N*m"), PWSetpointValue.Y);
+            setpoint.AddValue(new SetpointSingleValue("Eff.η", efficiency, "%"), PWSetpointValue.Z);
+            return setpoint;
+        }
+
+        [Fact]
+        public void MappingSheet_FillsItsTableWithTheCollectedSetpoints()
+        {
+            var host = new Host();
+            using (new Engine())
+            using (PowerWizardUserControl control = Create(host))
+            {
+                Table table = MappingSheet(host, control).Components.OfType<SetpointTableControl>().Single().Controls.Find("efficiencyTable", true).OfType<Table>().Single();
+                SetpointManager.Instance.AddSetpoint(Setpoint(1.5, 1500, 100, 91.5));
+                var texts = table.dataGridView.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => c.Value as string).ToList();
+                Assert.Contains("Motor.n", texts);
+                Assert.Contains("1500rpm", texts);
+                SetpointManager.Instance.RemoveAllSetpoints();
+            }
+        }
+
+        [Fact]
+        public void SetpointFile_SavedAndLoaded_KeepsTheRolesThatPlaceItOnTheMap()
+        {
+            var host = new Host();
+            using (new Engine())
+            using (PowerWizardUserControl control = Create(host))
+            {
+                ContourPlot map = Host.Field<ContourPlot>(MappingSheet(host, control).Components.OfType<SetpointMapControl>().Single(), "_contourPlot");
+                Assert.DoesNotContain("{0}", map.XAxisLabel + map.YAxisLabel + map.ZAxisLabel);
+                SetpointManager.Instance.AddSetpoints(new[] { Setpoint(1, 1500, 100, 91), Setpoint(2, 3000, 50, 93) });
+                foreach (var type in new[] { PWSetpointManagerOutputFileType.CSV_Matlab, PWSetpointManagerOutputFileType.XML })
+                {
+                    string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".setpoints");
+                    Assert.True(SetpointManager.Instance.SaveToFile(file, type));
+                    Assert.True(SetpointManager.Instance.LoadFromFile(file, type));
+                    File.Delete(file);
+                    IPWSetpoint loaded = SetpointManager.Instance.Setpoints[1];
+                    Assert.Equal(new[] { "Motor.n", "Motor.M", "Eff.η" }, new[] { PWSetpointValue.X, PWSetpointValue.Y, PWSetpointValue.Z }.Select(r => loaded[r].Name));
+                    Assert.Equal(2, map.SetpointCount);
+                }
+                SetpointManager.Instance.RemoveAllSetpoints();
+            }
+        }
+
+        [Fact]
+        public void SpaceVectorSheet_HoldsItsDisplay_AndTheXYDisplayLinkedToIt()
+        {
+            var host = new Host();
+            using (new Engine())
+            using (PowerWizardUserControl control = Create(host))
+            {
+                var signals = new[] { "Grid.out.i_alpha", "Grid.out.i_beta" }.Select(name =>
+                {
+                    var signal = new Mock<IPWDataProvider>();
+                    signal.As<ISourceNamesProvider>().Setup(n => n.DataSourceName).Returns(name);
+                    return signal.Object;
+                }).ToList();
+                var pages = new Dictionary<string, List<List<IPWDataProvider>>> { ["Grid.out"] = new List<List<IPWDataProvider>> { signals } };
+                var sheet = (UserSheet)typeof(PowerWizardUserControl).GetMethod("CreateReviewSheet", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(control, new object[] { "SpaceVectors", "Display - SpaceVectors", pages, true, new string[0] });
+                var xy = sheet.Components.OfType<XYDisplay>().Single();
+                Assert.Same(sheet.Components.OfType<Display>().Single().ComInterface, xy.Layout.LinkedDisplay);
+                var pair = Host.Field<ListView>(xy, "lvPairs").Items.Cast<ListViewItem>().Single();
+                Assert.Equal(new[] { "Grid.out", "Grid.out.i_alpha", "Grid.out.i_beta" }, pair.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
             }
         }
     }

@@ -38,7 +38,8 @@ namespace Perception.PowerWizard.Tests
     /// <summary>
     /// What the program hands the sheet: an IProgram whose component manager records the components,
     /// whose sheet manager holds the sheets in SheetList and whose restrictions are those in Restricted; a workbench
-    /// holding the data saved in Files, an RPC callback manager whose registered handlers stand in Rpc; the engine
+    /// holding the data saved in Files and making the new user sheets (added to SheetList), an RPC callback manager
+    /// whose registered handlers stand in Rpc; the engine
     /// stand-in's mainframes connected (021 is the Power Wizard's hardware provider over them). Silent mode: no
     /// getting-started window.
     /// </summary>
@@ -64,6 +65,8 @@ namespace Perception.PowerWizard.Tests
             Sheets.Setup(m => m.GetAllOfType<IInfoSheet>()).Returns(new ReadOnlyCollection<IInfoSheet>(new List<IInfoSheet>()));
             Sheets.Setup(m => m.GetAllLoadedTypes<IInfoSheet>()).Returns(new List<Type>());
             Sheets.As<IEnumerable<ISheet>>().Setup(m => m.GetEnumerator()).Returns(() => SheetList.GetEnumerator());
+            Sheets.Setup(m => m.GetAllLoadedTypes<ISheet>()).Returns(new List<Type> { typeof(UserSheet) });
+            Sheets.Setup(m => m.CreateUniqueName(It.IsAny<string>(), It.IsAny<string>())).Returns<string, string>((prefix, postFix) => prefix + postFix);
             Program.Setup(p => p.SheetManager).Returns(Sheets.Object);
             Program.Setup(p => p.ComponentManager).Returns(components.Object);
             Program.Setup(p => p.RestrictionsManager).Returns(restrictions.Object);
@@ -78,6 +81,13 @@ namespace Perception.PowerWizard.Tests
                     data = Files.TryGetValue(file + "/" + name, out bytes) ? new MemoryStream(bytes) : null;
                     return data != null;
                 }));
+            workbench.Setup(w => w.NewSheet(It.IsAny<ISheet>(), It.IsAny<Type>())).Returns(() =>
+            {
+                var sheet = new UserSheet();
+                sheet.Initialize(Program.Object);
+                SheetList.Add(sheet);
+                return sheet;
+            });
             Program.Setup(p => p.Workbench).Returns(workbench.Object);
             var rpc = new Mock<IRPC_CallbackManager>();
             rpc.Setup(m => m.RegisterHandler(It.IsAny<IRPC_CallbackHandler>())).Callback<IRPC_CallbackHandler>(Rpc.Add).Returns(true);

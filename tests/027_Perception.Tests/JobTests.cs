@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Core.Binding;
+using Perception.FormulaDatabase;
 using Perception.Interfaces;
 using Perception.PluginManager;
 using Perception.PowerWizard.Data;
@@ -49,6 +52,25 @@ namespace Perception.PowerWizard.Tests
         }
 
         [Fact]
+        public void Sheet_Shown_CreatesItsPowerWizard_WhichTellsAllItsListeners()
+        {
+            var host = new Host();
+            var errors = new List<Exception>();
+            ThreadExceptionEventHandler record = (sender, e) => errors.Add(e.Exception);
+            Application.ThreadException += record;
+            using (new Engine())
+            using (var sheet = new eDriveSetupSheet())
+            {
+                sheet.Initialize(host.Program.Object);
+                Assert.NotEqual(IntPtr.Zero, sheet.Handle);
+                Application.ThreadException -= record;
+                Assert.NotNull(((IeDriveSetupSheet)sheet).PowerWizardSetup);
+                // Mono has no WPF: only the getting-started window fails, in a call of its own.
+                Assert.All(errors, e => Assert.Contains("GettingStartedForm", e.Message));
+            }
+        }
+
+        [Fact]
         public void FirstStart_ShowsThisSheet_HidesTheInfoSheets_AndRemovesTheOthers()
         {
             var host = new Host();
@@ -90,9 +112,7 @@ namespace Perception.PowerWizard.Tests
             new Host();
             using (new Engine())
             {
-                IPWSetup setup = new PowerWizardSetup();
-                TemplateHelper.CreateDiagram(PWTemplateType.Basic_eMachine, setup);
-                TemplateHelper.AssignChannels(PWTemplateType.Basic_eMachine, setup);
+                IPWSetup setup = FromTemplate(PWTemplateType.Basic_eMachine);
                 Assert.Equal(2, setup.Diagram.Blocks.Count);
                 IPWMeasurementPoint inverter = setup.Diagram.Blocks[0].Outputs[0].MeasurementPoint;
                 IPWMeasurementPoint motor = setup.Diagram.Blocks[1].Outputs[0].MeasurementPoint;
@@ -104,6 +124,37 @@ namespace Perception.PowerWizard.Tests
                 IPWChannel u1 = inverter.MeasurementMethod.ConfigSetup.GetChannels(PWChannelType.Voltage)[0];
                 Assert.Equal("Power", u1.ChannelGroup.RecorderName);
                 Assert.True(u1.InUse);
+            }
+        }
+
+        [Fact]
+        public void Template_CycleDetectorTakesItsPointsVoltage_ThePointIsValid_AndGeneratesItsFormulas()
+        {
+            new Host();
+            using (new Engine())
+            using (PowerWizardSetup setup = FromTemplate(PWTemplateType.eGrid_Mains_Load))
+            {
+                IPWSetup pw = setup;
+                IPWMeasurementPoint mains = pw.Diagram.Blocks.Single(b => b.Name == "Mains").Outputs[0].MeasurementPoint;
+                Assert.True(mains.Valid, string.Join("; ", mains.InvalidReasons));
+                Assert.Same(mains.MeasurementMethod.ConfigSetup.GetChannels(PWChannelType.Voltage)[0], ((IPWCycleDetector)mains.CycleProvider).Source);
+                pw.GenerateFormulas(false, false, null);
+                Assert.Contains(FormulaDB.Instance.Formulas.Cast<Formula>(), f => f.Name == "Mains.out.U" && f.Expression.Contains(mains.CycleProvider.Identifier + "_Cycle_Master"));
+            }
+        }
+
+        [Fact]
+        public void PostProcessingFormulas_OfAnIntervalCycle_CutTheIntervalOnAReferenceChannel()
+        {
+            new Host();
+            using (new Engine())
+            using (PowerWizardSetup setup = FromTemplate(PWTemplateType.Basic_Mains))
+            {
+                IPWSetup pw = setup;
+                var interval = Assert.IsAssignableFrom<IPWCycleInterval>(pw.Diagram.Blocks[0].Outputs[0].MeasurementPoint.CycleProvider);
+                pw.GenerateFormulas(false, false, null);
+                Formula master = FormulaDB.Instance.Formulas.Cast<Formula>().Single(f => f.Name == interval.Identifier + ".Cycle_Master");
+                Assert.Equal("@CycleInterval ( Active.MF1.Power.U1 ; Formula." + interval.Identifier + "_Cycle_interval )", master.Expression);
             }
         }
 
@@ -237,6 +288,15 @@ namespace Perception.PowerWizard.Tests
                 Assert.Equal(new[] { kept }, setup.Diagram.Blocks);
                 Assert.Empty(cycles.ExistingCycleProviders);
             }
+        }
+
+        /// <summary>A setup of the template's diagram with the template's channels, as the control makes it.</summary>
+        private static PowerWizardSetup FromTemplate(PWTemplateType template)
+        {
+            var setup = new PowerWizardSetup();
+            TemplateHelper.CreateDiagram(template, setup);
+            TemplateHelper.AssignChannels(template, setup);
+            return setup;
         }
 
         private static IPWBlock AddBlock(IPWSetup setup)
