@@ -14,8 +14,9 @@ namespace Perception.PowerWizard.Data
     /// <summary>
     /// Writes setpoints as XML: a Setpoints element with the start time, one Setpoint element a
     /// setpoint (its time in seconds and as the preferences format it) holding one Value element a
-    /// value (with its role on the setpoint map). The same XML goes into an XML file, into the stream Setpoints of a structured-storage
-    /// file, and into the workbench file a recording is saved with.
+    /// value (with its role on the setpoint map). The same XML goes into an XML file, into the
+    /// stream Setpoints of a structured-storage file, and into the workbench file a recording is
+    /// saved with.
     /// </summary>
     public class SetpointXMLFileWriter : ISetpointFileWriter
     {

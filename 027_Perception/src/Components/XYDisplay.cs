@@ -7,9 +7,8 @@ using TimeView;
 namespace Perception.Components
 {
     /// <summary>
-    /// The XY display component (the space vector result sheet): it plots, pane by pane of its
-    /// linked time display, the first trace (X) against the second (Y); it lists those pairs with
-    /// the page they are on.
+    /// The XY display component (the space vector result sheet): pane by pane of its linked time
+    /// display, the first trace is X and the second Y; it lists those pairs with their page.
     /// </summary>
     public class XYDisplay : SheetComponentControl, IXYDisplay, IBaseDisplayLayout
     {
