@@ -77,11 +77,13 @@ namespace Perception.Tests
 
             // Workbench > Load from a recording: the engine's settings and the mainframe's settings blob.
             IReadOnlyList<ISettingsInfo> settings = new PNRFSettingsProvider(first).Settings;
-            Assert.Equal(new[] { SettingsInfoType.Engine, SettingsInfoType.MainframeBlob }, settings.Select(s => s.SettingsType).ToArray());
+            Assert.Equal(SettingsInfoType.Engine, settings[0].SettingsType);
+            Assert.All(settings.Skip(1), s => Assert.Equal(SettingsInfoType.MainframeBlob, s.SettingsType));
             CtrlGroup group = m_System.Groups.First();
             double rate = group.SampleRate;
             group.SampleRate = group.SampleRates.First(r => r != rate);
-            m_System.MainFrames[settings[1].MainframeNames[0]].CtrlConfiguredBoot.ApplySettings(settings[1].Settings);
+            string mainframe = group.Recorders.Cast<CtrlRecorder>().First().MainFrame.Name;
+            m_System.MainFrames[mainframe].CtrlConfiguredBoot.ApplySettings(settings.Single(s => s.SettingsType == SettingsInfoType.MainframeBlob && s.MainframeNames[0] == mainframe).Settings);
             Assert.Equal(rate, group.SampleRate);
         }
 

@@ -197,11 +197,6 @@ namespace Perception.Tests
             sheets.Create(userSheet);
             var names = sheets.GetAllOfType<Perception.Sheets.ISheet>().Where(s => s.GetType() == userSheet).Select(s => s.UserName).ToList();
             ProgramHost.Fact("sheets.usersheets", names.Count + "," + names.Distinct().Count());
-            // They go again: a saved workbench does not read 027's UserSheet back yet (it has no deserialization constructor).
-            foreach (var sheet in sheets.GetAllOfType<Perception.Sheets.ISheet>().Where(s => s.GetType() == userSheet).ToList())
-            {
-                sheets.Destroy(sheet);
-            }
 
             // A sheet type's startup behaviour is kept in SheetStartupSettings.xml.
             sheets.SetStartupBehavior(userSheet, SheetStartupBehavior.DontLoad);

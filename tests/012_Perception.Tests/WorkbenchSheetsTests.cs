@@ -61,6 +61,7 @@ namespace Perception.Tests
         public void SaveAsNewOpen_ReadsTheWorkbenchTheSaveWrote()
         {
             Assert.Equal("True", Fact("open.workbench"));
+            Assert.Equal("Sheet,Sheet_1", Fact("open.names"));
         }
 
         [Fact]
@@ -175,10 +176,14 @@ namespace Perception.Tests
                 restrictions.RemoveRestrictions(releaseNotes.Id, releaseNotes.Id);
             });
 
-            // File > New, File > Save as, File > New, File > Open. The workbench holds no user sheet: 027's UserSheet
-            // has no deserialization constructor yet, and a workbench with one does not load back.
+            // File > New, two new sheets, File > Save as, File > New, File > Open.
             Scenarios.FileToChoose = Path.Combine(folder, "recordings.pvwb");
             Step(workbook => workbook.Menu_File_New(null));
+            Step(workbook =>
+            {
+                SheetManager.Instance.Create(userSheet);
+                SheetManager.Instance.Create(userSheet);
+            });
             Scenarios.FileToChoose = Path.Combine(folder, "bench.pvwb");
             Step(workbook => workbook.Menu_File_SaveAs(null));
             Step(workbook => workbook.Menu_File_New(null));
@@ -191,6 +196,7 @@ namespace Perception.Tests
                 Vwb.Instance.Initializing -= progress;
                 ProgramHost.Fact("open.workbench", read.Contains(VwbProgress.Resources.IDS_OPEN_WORKBENCHV6));
             });
+            Step(workbook => ProgramHost.Fact("open.names", Names()));
         }
 
         /// <summary>The export dialog: ASCII into the scenario's file.</summary>

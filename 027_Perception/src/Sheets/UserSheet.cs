@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Perception.Common;
 using Perception.Components;
@@ -40,6 +41,16 @@ namespace Perception.Sheets
         private Icon _icon;
 
         public UserSheet()
+        {
+            AutoScroll = true;
+            Resize += (sender, e) => LayoutComponents();
+        }
+
+        /// <summary>
+        /// A sheet read back from a saved workbench.
+        /// </summary>
+        protected UserSheet(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             AutoScroll = true;
             Resize += (sender, e) => LayoutComponents();
