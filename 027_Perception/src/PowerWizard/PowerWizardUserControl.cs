@@ -1227,7 +1227,7 @@ namespace Perception.PowerWizard
             var program = ProgramProvider.Program;
             if (program != null)
             {
-                m_RpcServer = new PowerWizardRPC(RPCCallbackManagerProvider.GetRPCCallbackManager(program), this);
+                m_RpcServer = new PowerWizardRPC(program.RPC_CallbackManager, this);
             }
 
             if (_powerWizardSetup != null)
@@ -3115,7 +3115,7 @@ namespace Perception.PowerWizard
                 var program = ProgramProvider.Program;
                 if (program != null)
                 {
-                    m_RpcServer = new PowerWizardRPC(RPCCallbackManagerProvider.GetRPCCallbackManager(program), this);
+                    m_RpcServer = new PowerWizardRPC(program.RPC_CallbackManager, this);
                 }
             }
 

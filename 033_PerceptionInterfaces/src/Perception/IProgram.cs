@@ -3,6 +3,7 @@ namespace Perception
     using System;
     using System.Globalization;
     using Perception.Interfaces;
+    using Perception.RPC_Callback;
     using Perception.Sheets;
 
     /// <summary>
@@ -30,6 +31,8 @@ namespace Perception
         bool DefinerMode { get; }
 
         IRestrictionsManager RestrictionsManager { get; }
+
+        IRPC_CallbackManager RPC_CallbackManager { get; }
 
         /// <summary>
         /// An object manager a sheet installs to allow or hide menus, toolbars and panes; null when
