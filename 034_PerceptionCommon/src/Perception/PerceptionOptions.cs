@@ -29,6 +29,7 @@ namespace Perception
         CsiDemo = 0x00400000,
         eDrive = 0x00800000,
         Beckhoff = 0x01000000,
+        eDriveIntegrationSuite = 0x02000000,
 
         Options = MultiWorkbook | MultiMainframe | Analysis | Reporting | BasicFFT | RemoteControl | VideoPlayback | Info,
 
