@@ -119,6 +119,7 @@ namespace Perception.Sheets.ProbeStatus.Tests
         public ApplicationMode ApplicationMode => default(ApplicationMode);
         public bool DefinerMode => false;
         public IRestrictionsManager RestrictionsManager => null;
+        public Perception.RPC_Callback.IRPC_CallbackManager RPC_CallbackManager => null;
         public IPerceptionObjectManager ExternalObjectManager { get; set; }
         public void RegisterResetCallback(IResetCallback resetCallback) { }
         public bool UnregisterResetCallback(IResetCallback resetCallback) => true;

@@ -52,6 +52,7 @@ namespace Perception.UserKeys.Tests
         public ApplicationMode ApplicationMode => default(ApplicationMode);
         public bool DefinerMode => false;
         public IRestrictionsManager RestrictionsManager => null;
+        public Perception.RPC_Callback.IRPC_CallbackManager RPC_CallbackManager => null;
         public IPerceptionObjectManager ExternalObjectManager { get; set; }
         public T GetManager<T>(ManagerInterfaceType eManager) where T : class => null;
         public event EventHandler<GenericEventArgs<IDisplay>> ActiveDisplayChanged { add { } remove { } }
