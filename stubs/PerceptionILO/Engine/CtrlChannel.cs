@@ -1,11 +1,13 @@
 // Stand-in for the acquisition engine (Perception.ILO): an analog channel of a simulated recorder. It samples the
 // signal the simulated-hardware file gives it, clipped to its input range (offset +/- span/2), and reports the
-// status of a healthy, directly connected channel (link good, power okay, no optical SFP, no batteries).
+// status of a healthy, directly connected channel (link good, power okay, no optical SFP, no batteries). A driver's
+// channel keeps its input range in the driver: a change is handed to it and the range it keeps is taken back.
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Perception.ILO.Engine.Simulation;
+using PerceptionDriver;
 
 namespace Perception.ILO.Engine
 {
@@ -97,6 +99,7 @@ namespace Perception.ILO.Engine
                 if (value <= 0 || value == m_Span)
                     return;
                 m_Span = value;
+                WriteDriverRange();
                 FireInputRange(CtrlInputRangeSettingItem.Span);
             }
         }
@@ -282,6 +285,8 @@ namespace Perception.ILO.Engine
             m_Span = m_Spec.Span;
             m_Offset = 0;
             m_Units = m_Spec.Units;
+            if (m_Spec.Driver != null)
+                ReadDriverRange();
         }
 
         internal XElement CreateSettings() =>
@@ -297,9 +302,32 @@ namespace Perception.ILO.Engine
             if (offset != m_Offset)
             {
                 m_Offset = offset;
+                WriteDriverRange();
                 FireInputRange(CtrlInputRangeSettingItem.Offset);
             }
             ScalingUnits = (string)element.Attribute("Units") ?? m_Units;
+        }
+
+        /// <summary>
+        /// For a driver's channel: hands the range's limits to the driver's channel, which may clip them, and keeps
+        /// the range it then holds.
+        /// </summary>
+        void WriteDriverRange()
+        {
+            if (m_Spec.Driver == null)
+                return;
+            m_Spec.Driver.SetScInputRangeSettings(PlazaScMode.Normal, (int)(PlazaScInputRangeItem.PlazaScInputRangeUpperValue | PlazaScInputRangeItem.PlazaScInputRangeLowerValue),
+                UpperValue, LowerValue, double.NaN, double.NaN, double.NaN, double.NaN, double.NaN, false);
+            ReadDriverRange();
+        }
+
+        /// <summary>Takes the driver channel's range: its span, and its centre as the offset.</summary>
+        void ReadDriverRange()
+        {
+            m_Spec.Driver.GetScInputRangeSettings(PlazaScMode.Normal, -1, out double upper, out _, out double lower, out _, out _, out _, out _, out _,
+                out _, out _, out _, out _, out _, out _, out _, out _);
+            m_Span = upper - lower;
+            m_Offset = (upper + lower) / 2;
         }
 
         void FireInputRange(CtrlInputRangeSettingItem mask) =>

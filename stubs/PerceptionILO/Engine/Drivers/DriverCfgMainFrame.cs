@@ -1,7 +1,7 @@
 // Stand-in for the acquisition engine (Perception.ILO): a mainframe a hosted driver reported as available.
 // Connecting it asks the driver for the mainframe's connection status (by the connection arguments the driver
 // reported), then for the mainframe, connects it and builds the engine's mainframe from the driver's recorders and
-// channels (names, enabled state, sample rate).
+// channels (names, enabled state, sample rate); each engine channel keeps its input range in its driver channel.
 using System;
 using System.Collections.Generic;
 using Perception.ILO.Engine.Simulation;
@@ -64,7 +64,7 @@ namespace Perception.ILO.Engine.Drivers
                 for (int c = 0; c < recorder.NumChannels; c++)
                 {
                     var channel = recorder.GetChannel(c);
-                    recorderSpec.Channels.Add(new ChannelSpec { Name = channel.Name, Enabled = channel.Enabled, Signal = SignalShape.Constant, Amplitude = 0 });
+                    recorderSpec.Channels.Add(new ChannelSpec { Name = channel.Name, Enabled = channel.Enabled, Signal = SignalShape.Constant, Amplitude = 0, Driver = channel });
                 }
                 spec.Recorders.Add(recorderSpec);
             }

@@ -176,6 +176,9 @@ namespace Perception.ILO.Engine.Simulation
         internal SignalShape Signal;
         internal bool Enabled = true;
 
+        /// <summary>The driver's channel that keeps the channel's input range (null for a simulated channel).</summary>
+        internal PerceptionDriver.IDrvCtrlChannel Driver;
+
         /// <summary>The value at time t seconds after the start of the acquisition.</summary>
         internal double ValueAt(double t)
         {
