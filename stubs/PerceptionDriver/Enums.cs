@@ -15,7 +15,7 @@ namespace PerceptionDriver
     public enum PlazaCalibrationStatus { plazaNoInternetReferenceUsed }
     public enum PlazaChPowerStatus { plazaUnknown, Off }
     public enum PlazaClockSource { plcsInternal }
-    public enum PlazaCommunicationStatus { PLAZACOMMSTATE_OK, PLAZACOMMSTATE_ERROR, PLAZACOMMSTATE_DUPLICATED, PLAZACOMMSTATE_INVALID_FIRMWARE, PLAZACOMMSTATE_INVALID_IPADDRESS }
+    [Flags] public enum PlazaCommunicationStatus { PLAZACOMMSTATE_OK = 0, PLAZACOMMSTATE_ERROR = 1, PLAZACOMMSTATE_DUPLICATED = 2, PLAZACOMMSTATE_INVALID_FIRMWARE = 4, PLAZACOMMSTATE_INVALID_IPADDRESS = 8 }
     public enum PlazaCompletionType { ctClosedBridge }
     public enum PlazaConnectionType { PlazaConnectionTypeComputerInterface }
     public enum PlazaEntryEnabled { PlazaEntryDisabled, PlazaEntryEnabled, PlazaEntryDefault }

@@ -81,6 +81,9 @@ namespace Perception.Driver.CommonAPI.Tests
             Assert.Equal(PlazaCommunicationStatus.PLAZACOMMSTATE_INVALID_FIRMWARE, status);
             m_Driver.Monitor.GetConnectionStatus("00-09-E5-00-00-07", out status);
             Assert.Equal(PlazaCommunicationStatus.PLAZACOMMSTATE_DUPLICATED, status);
+            // The states are flags: an unsupported module with a taken name is both, and no error.
+            m_Driver.Monitor.GetConnectionStatus("00-09-E5-00-00-10", out status);
+            Assert.Equal("PLAZACOMMSTATE_DUPLICATED, PLAZACOMMSTATE_INVALID_FIRMWARE", status.ToString());
         }
     }
 }

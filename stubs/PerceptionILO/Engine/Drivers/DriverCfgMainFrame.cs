@@ -24,7 +24,7 @@ namespace Perception.ILO.Engine.Drivers
         internal override CtrlMainFrame CreateMainFrame()
         {
             m_Host.Monitor.GetConnectionStatus(m_Arguments, out PlazaCommunicationStatus status);
-            if (status == PlazaCommunicationStatus.PLAZACOMMSTATE_INVALID_FIRMWARE)
+            if ((status & PlazaCommunicationStatus.PLAZACOMMSTATE_INVALID_FIRMWARE) != 0)
             {
                 // The driver does not support the mainframe's firmware: the program asks the user, and it is not connected.
                 CtrlAcquisitionSystem.RequestMessageBox(MessageBoxAction.UnsupportedMainframe, new object[] { Name }, new object[] { status, Name }, null);
