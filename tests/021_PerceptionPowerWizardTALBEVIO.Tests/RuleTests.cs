@@ -9,7 +9,7 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
 {
     /// <summary>
     /// The rules the jobs rest on: span clipping and overlap, KeyByValue, region search at the edge of a
-    /// full table, and how the recorders' channels are sorted into kinds.
+    /// full table, which recorders are allowed and how their channels are sorted into kinds.
     /// </summary>
     [Collection("Engine")]
     public class RuleTests
@@ -73,6 +73,9 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             Assert.True(RecorderObserver.IsRecorderAllowed(power));
             Assert.True(RecorderObserver.IsRecorderAllowed(bus));
             Assert.False(RecorderObserver.IsRecorderAllowed(iso));
+            // A GN610B is allowed by the power-measurement option the engine reports installed on it.
+            Assert.True(RecorderObserver.IsRecorderAllowed(E.MainFrame.Recorders[4]));
+            Assert.False(RecorderObserver.IsRecorderAllowed(E.MainFrame.Recorders[5]));
 
             CtrlChannel u1 = power.Channels[1], t1 = power.Channels[3], u9 = iso.Channels[1], i9 = iso.Channels[2];
             Assert.True(RecorderObserver.SupportsVoltage(u1) && !RecorderObserver.VoltageOnly(u1) && !RecorderObserver.CurrentOnly(u1));

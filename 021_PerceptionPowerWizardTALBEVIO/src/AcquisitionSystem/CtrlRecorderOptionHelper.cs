@@ -1,25 +1,16 @@
+using System.Linq;
 using Perception.ILO.Engine;
 
 namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 {
     /// <summary>
-    /// The installable options of a recorder the wizard asks about.
-    /// </summary>
-    internal enum CtrlRecorderOption
-    {
-        icrcoWmt
-    }
-
-    /// <summary>
-    /// Whether a recorder carries an option. The engine reports no options for its recorders (its
-    /// recorder object has none to list), so none is enabled, and a recorder is allowed by its part
-    /// number or type (RecorderObserver.IsRecorderAllowed).
+    /// Whether a recorder carries an option, as the engine reports the options installed on it.
     /// </summary>
     internal static class CtrlRecorderOptionHelper
     {
         internal static bool IsOptionEnabled(CtrlRecorder recorder, CtrlRecorderOption option)
         {
-            return false;
+            return recorder.Options.Contains(option);
         }
     }
 }

@@ -41,6 +41,8 @@ namespace Perception.ILO.Engine
         public string PhysicalName => MainFrame.Name + "." + m_Spec.Name;
         public string RecorderType => m_Spec.Type;
         public CtrlRecorderPartNumberType RecorderPartNumberEnum => m_Spec.PartNumber;
+        /// <summary>The options installed on the recorder.</summary>
+        public CtrlRecorderOption[] Options => m_Spec.Options;
         public bool Enabled { get; set; } = true;
         public bool IsDisposed { get; private set; }
 

@@ -13,6 +13,7 @@
 //     <Recorder Name="Card 1"          the recorder's name (required)
 //               Type="GN610B"          the recorder type (default "GN610B")
 //               PartNumber="MX1601"    a CtrlRecorderPartNumberType name (default icNPN_Unknown)
+//               Options="icrcoWmt"     the installed options, CtrlRecorderOption names separated by commas (default none)
 //               SampleRate="1000"      samples per second (default 1000)
 //               SampleRates="100,1000,10000"  the rates the recorder offers (default 100,1000,10000,100000)
 //               EventBits="16"         bits of its one event channel (default 0: no event channel)
@@ -92,6 +93,8 @@ namespace Perception.ILO.Engine.Simulation
                     TimerCounters = (int)Number(r, "TimerCounters", 0)
                 };
                 Enum.TryParse(Text(r, "PartNumber", "icNPN_Unknown"), out rec.PartNumber);
+                rec.Options = Text(r, "Options", "").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0)
+                    .Select(s => (CtrlRecorderOption)Enum.Parse(typeof(CtrlRecorderOption), s)).ToArray();
                 string rates = Text(r, "SampleRates", null);
                 if (rates != null)
                     rec.SampleRates = rates.Split(',').Select(s => double.Parse(s.Trim(), CultureInfo.InvariantCulture)).ToArray();
@@ -116,16 +119,21 @@ namespace Perception.ILO.Engine.Simulation
             return mf;
         }
 
-        /// <summary>The built-in system: one GEN3i with a voltage card (three phases and a square wave) and a current card.</summary>
+        /// <summary>
+        /// The built-in system: one GEN3i with a voltage card (three phases and a square wave) and a current card, both
+        /// power cards (Part_V1_I1_H1) with the power-measurement option.
+        /// </summary>
         internal static List<MainframeSpec> Default()
         {
             var mf = new MainframeSpec { Name = "SimGEN3i", Type = "GEN3i", Address = "127.0.0.2", Serial = "SIM0001" };
-            var voltage = new RecorderSpec { Name = "Card 1", Type = "GN610B", PartNumber = CtrlRecorderPartNumberType.Part_V1_I1_H1, EventBits = 16 };
+            var voltage = new RecorderSpec { Name = "Card 1", Type = "GN610B", PartNumber = CtrlRecorderPartNumberType.Part_V1_I1_H1, EventBits = 16,
+                Options = new[] { CtrlRecorderOption.icrcoWmt } };
             voltage.Channels.Add(new ChannelSpec { Name = "U1", Units = "V", Span = 800, Amplitude = 325, Frequency = 50, Phase = 0 });
             voltage.Channels.Add(new ChannelSpec { Name = "U2", Units = "V", Span = 800, Amplitude = 325, Frequency = 50, Phase = -120 });
             voltage.Channels.Add(new ChannelSpec { Name = "U3", Units = "V", Span = 800, Amplitude = 325, Frequency = 50, Phase = 120 });
             voltage.Channels.Add(new ChannelSpec { Name = "Sync", Units = "V", Span = 20, Amplitude = 5, Frequency = 10, Signal = SignalShape.Square });
-            var current = new RecorderSpec { Name = "Card 2", Type = "GN610B", PartNumber = CtrlRecorderPartNumberType.Part_V1_I1_H1 };
+            var current = new RecorderSpec { Name = "Card 2", Type = "GN610B", PartNumber = CtrlRecorderPartNumberType.Part_V1_I1_H1,
+                Options = new[] { CtrlRecorderOption.icrcoWmt } };
             current.Channels.Add(new ChannelSpec { Name = "I1", Units = "A", Span = 40, Amplitude = 14, Frequency = 50, Phase = -30 });
             current.Channels.Add(new ChannelSpec { Name = "I2", Units = "A", Span = 40, Amplitude = 14, Frequency = 50, Phase = -150 });
             current.Channels.Add(new ChannelSpec { Name = "I3", Units = "A", Span = 40, Amplitude = 14, Frequency = 50, Phase = 90 });
@@ -160,6 +168,7 @@ namespace Perception.ILO.Engine.Simulation
     {
         internal string Name, Type;
         internal CtrlRecorderPartNumberType PartNumber;
+        internal CtrlRecorderOption[] Options = new CtrlRecorderOption[0];
         internal double SampleRate = 1000;
         internal double[] SampleRates = { 100, 1000, 10000, 100000 };
         internal int EventBits, TimerCounters;
