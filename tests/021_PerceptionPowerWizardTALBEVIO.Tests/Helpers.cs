@@ -5,10 +5,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using System.Threading;
-using System.Threading.Tasks;
-using Perception.ILO.Engine;
-using Perception.ILO.Interops.Engine;
 using Perception.Interfaces.InfoComment;
 using Perception.PowerWizard.Interfaces;
 using Perception.RTFormulaDatabase;
@@ -35,26 +31,11 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             table.GetRTFormulas().Where(f => !string.IsNullOrEmpty(f.Expression) || !string.IsNullOrEmpty(f.Name))
                 .Select(f => string.IsNullOrEmpty(f.Name) ? f.Expression : f.Name + "=" + f.Expression).ToArray();
 
-        /// <summary>
-        /// EndDefer of the real-time database, which waits until the engine reports the rewritten table as
-        /// deployed (FileLoad). The engine stand-in reports every deployment as a formula change, so the
-        /// test reports the table's deployment the way the engine does while EndDefer waits.
-        /// </summary>
-        internal static void EndDefer(IPWFormulaDatabase db, RTFormulas table)
+        /// <summary>EndDefer of the real-time database, which waits until the engine reports the rewritten table as deployed.</summary>
+        internal static void EndDefer(IPWFormulaDatabase db)
         {
-            bool done = false;
-            var report = Task.Run(() =>
-            {
-                while (!Volatile.Read(ref done))
-                {
-                    Thread.Sleep(200);
-                    ((_ICtrlRTFormulaDBEvents)table).RTFDBDeploymentFinished(CtrlRTFormulaDBDeploymentReason.FileLoad, CtrlRTFormulaDBResult.ok);
-                }
-            });
             var watch = Stopwatch.StartNew();
             Assert.True(db.EndDefer());
-            Volatile.Write(ref done, true);
-            report.Wait();
             Assert.True(watch.Elapsed.TotalSeconds < 30);
         }
     }

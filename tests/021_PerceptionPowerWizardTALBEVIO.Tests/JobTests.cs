@@ -109,7 +109,7 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             // A deferral that deploys nothing takes the generated lines out; the user's line stays.
             db.BeginDefer();
             db.AddRegionToRemove("Drive");
-            Helpers.EndDefer(db, table);
+            Helpers.EndDefer(db);
             Assert.Equal(new[] { "User=Drive.P * 2" }, Helpers.Lines(table));
         }
 
@@ -122,7 +122,7 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             var p = f.Op(PWFormulas.Multiply, region + ".P", provider.Input("U1"), provider.Input("I1"));
             ((IPWFormulaOperation)p).StorageEnabled = true;
             db.DeployRegion(region, new[] { (IPWFormulaOperation)p, (IPWFormulaOperation)f.Op(PWFormulas.Add, region + ".S", p, provider.Input("U1")) });
-            Helpers.EndDefer(db, E.Table);
+            Helpers.EndDefer(db);
         }
 
         // Job 3
@@ -187,7 +187,7 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             var p = db.FormulaFactory.Op(PWFormulas.Multiply, "Live.P", provider.Input("U1"), provider.Input("I1"));
             ((IPWFormulaOperation)p).StorageEnabled = true;
             db.DeployRegion("Live", new[] { (IPWFormulaOperation)p });
-            Helpers.EndDefer(db, E.Table);
+            Helpers.EndDefer(db);
             var data = (IPWDataProvider)p;
             // The stored formulas of the mainframe's table are also offered as real-time formula data.
             Assert.Contains(((IPWAdditionalDataProvider)provider).AdditionalDataProviders, d => d.Name == "Live_P" && d.SignalType == PWSignalType.RTFDB);

@@ -62,7 +62,7 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             db.BeginDefer();
             var op = db.FormulaFactory.Op(PWFormulas.Alias, "Edge.U", provider.Input("U1"));
             db.DeployRegion("Edge", new[] { (IPWFormulaOperation)op });
-            Helpers.EndDefer(db, table);
+            Helpers.EndDefer(db);
             Assert.Equal(new[] { "u18=18", table[19].Expression, "#region Edge", "Edge_U=U1", "#endregion Edge", table[23].Expression }, Helpers.Lines(table).Skip(17));
         }
 
