@@ -41,7 +41,7 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             IPWSetup setup = new PowerWizardSetup();
             IPWHardwareProvider provider = Assert.Single(setup.PowerWizardHardwareManager.Providers);
             Assert.IsType<TALBEVIOPowerWizardHardwareProvider>(provider);
-            Assert.Equal(18, provider.Channels.Count);
+            Assert.Equal(24, provider.Channels.Count);
 
             var u1 = provider.Channel("U1");
             Assert.True(u1 is IPWVoltageChannel && u1 is IPWCurrentChannel && u1 is IPWAnalogSpeedChannel && u1 is IPWAnalogTorqueChannel);
@@ -78,7 +78,7 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             E.MainFrame.Disconnect();
             Assert.Empty(provider.Channels);
             E.Connect();
-            Assert.Equal(18, provider.Channels.Count);
+            Assert.Equal(24, provider.Channels.Count);
             Assert.Equal(u1.Identification.Identifier, provider.Channel("U1").Identification.Identifier);
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -190,25 +189,36 @@ namespace Perception.PowerWizard.Tests
         }
 
         [Fact]
-        public void SpaceVectorSheet_HoldsItsDisplay_AndTheXYDisplayLinkedToIt()
+        public void Deployment_OfAThreePhasePoint_EndsInSeconds_AndCreatesTheResultSheets_TheSpaceVectorsWithTheirXYDisplay()
         {
             var host = new Host();
-            using (new Engine())
+            using (var engine = new Engine())
             using (PowerWizardUserControl control = Create(host))
             {
-                var signals = new[] { "Grid.out.i_alpha", "Grid.out.i_beta" }.Select(name =>
+                // The grid's three phases go to the GN610B's inputs, in one batch as the template's channels go.
+                IPWConfigSetupInfo info = control.PowerWizardSetup.Diagram.Blocks[0].Outputs[0].MeasurementPoint.MeasurementMethod.ConfigSetup.ConfigSetupInfo;
+                var channels = control.PowerWizardSetup.PowerWizardHardwareManager.Channels.Where(c => c.ChannelGroup.RecorderName == "Wmt").ToList();
+                // A refresh of the mainframes that an earlier batch started holds the deployment back until it ends.
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                Deployer.Instance.BeginDeferDeploy();
+                for (int phase = 1; phase <= 3; phase++)
                 {
-                    var signal = new Mock<IPWDataProvider>();
-                    signal.As<ISourceNamesProvider>().Setup(n => n.DataSourceName).Returns(name);
-                    return signal.Object;
-                }).ToList();
-                var pages = new Dictionary<string, List<List<IPWDataProvider>>> { ["Grid.out"] = new List<List<IPWDataProvider>> { signals } };
-                var sheet = (UserSheet)typeof(PowerWizardUserControl).GetMethod("CreateReviewSheet", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(control, new object[] { "SpaceVectors", "Display - SpaceVectors", pages, true, new string[0] });
+                    info.SetChannel((IPWVoltageChannel)channels[phase - 1], phase);
+                    info.SetChannel((IPWCurrentChannel)channels[phase + 2], phase);
+                }
+                Deployer.Instance.EndDeferDeploy();
+                while (host.SheetList.Count < 5 && watch.Elapsed.TotalSeconds < 20)
+                    Application.DoEvents();
+                Assert.InRange(watch.Elapsed.TotalSeconds, 0, 20);
+                Assert.Equal("A1", engine.Table["Grid_out_i_1"].Expression);
+                Assert.Empty(engine.Table["Grid_out_P"].ErrorInfos.GetErrors());
+
+                Assert.Equal(new[] { "Input Signals", "CycleCheck", "Power", "SpaceVectors", "Phasors" }, host.SheetList.Select(s => s.UserName));
+                var sheet = (UserSheet)host.SheetList[3];
                 var xy = sheet.Components.OfType<XYDisplay>().Single();
                 Assert.Same(sheet.Components.OfType<Display>().Single().ComInterface, xy.Layout.LinkedDisplay);
                 var pair = Host.Field<ListView>(xy, "lvPairs").Items.Cast<ListViewItem>().Single();
-                Assert.Equal(new[] { "Grid.out", "Grid.out.i_alpha", "Grid.out.i_beta" }, pair.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
+                Assert.Equal(new[] { "Grid.out", "Active.RTFormulas.MF1_Formulas.Grid_out_i_alpha", "Active.RTFormulas.MF1_Formulas.Grid_out_i_beta" }, pair.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(i => i.Text));
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -14,28 +13,6 @@ using Perception.Sheets;
 namespace Perception.PowerWizard.Tests
 {
     /// <summary>
-    /// The program as the parts find it: IProgram and the RPC callback manager the program (012) adds.
-    /// </summary>
-    public abstract class TestProgram : IProgram
-    {
-        public abstract IRPC_CallbackManager RPC_CallbackManager { get; }
-        public abstract IComponentManager ComponentManager { get; }
-        public abstract ISheetManager SheetManager { get; }
-        public abstract IWorkbench Workbench { get; }
-        public abstract IExperiment Experiment { get; }
-        public abstract ISettings ApplicationSettings { get; }
-        public abstract CultureInfo UICulture { get; }
-        public abstract UserMode UserMode { get; set; }
-        public abstract ApplicationMode ApplicationMode { get; }
-        public abstract bool DefinerMode { get; }
-        public abstract IRestrictionsManager RestrictionsManager { get; }
-        public abstract IPerceptionObjectManager ExternalObjectManager { get; set; }
-        public abstract void RegisterResetCallback(IResetCallback resetCallback);
-        public abstract bool UnregisterResetCallback(IResetCallback resetCallback);
-        public abstract T GetManager<T>(ManagerInterfaceType eManager) where T : class;
-    }
-
-    /// <summary>
     /// What the program hands the sheet: an IProgram whose component manager records the components,
     /// whose sheet manager holds the sheets in SheetList and whose restrictions are those in Restricted; a workbench
     /// holding the data saved in Files and making the new user sheets (added to SheetList), an RPC callback manager
@@ -45,7 +22,7 @@ namespace Perception.PowerWizard.Tests
     /// </summary>
     internal sealed class Host
     {
-        internal readonly Mock<TestProgram> Program = new Mock<TestProgram>();
+        internal readonly Mock<IProgram> Program = new Mock<IProgram>();
         internal readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         internal readonly List<IRPC_CallbackHandler> Rpc = new List<IRPC_CallbackHandler>();
         internal readonly List<ISheetComponent> Components = new List<ISheetComponent>();
