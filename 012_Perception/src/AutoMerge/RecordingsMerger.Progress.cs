@@ -17,6 +17,8 @@ namespace Perception.AutoMerge
                 return;
 
             progress.UnhookPropertyChanged(new PropertyChangedEventHandler(OnProgressChanged));
+            if (System.Threading.Interlocked.Exchange(ref _finishReported, 1) != 0)
+                return;
             MergeFinished?.Invoke(this, new AutoMergeProgressEventArgs(RecordingName, !progress.State.HasFlag(ProgressState.Error)));
         }
     }

@@ -34,6 +34,7 @@ namespace Perception.AutoMerge
     {
         #region members
         private bool _disposedValue = false; // To detect redundant calls
+        private int _finishReported;
         #endregion
 
         #region ctors/dtor
@@ -74,6 +75,7 @@ namespace Perception.AutoMerge
                 // SingleFile is copied onto the merge object before any file is added, so changing
                 // the property afterwards does not affect a merge already started.
                 var pnrfMerge = new PNRFMerge() { SingleFile = this.SingleFile };
+                _finishReported = 0;
 
                 // Files are added in list order. An empty list still reaches SaveInto.
                 foreach (string file in files)
@@ -88,6 +90,11 @@ namespace Perception.AutoMerge
                 // Progress changes are reported through OnProgressChanged once SaveInto has
                 // returned its progress object.
                 mergeProgress.HookPropertyChanged(new PropertyChangedEventHandler(OnProgressChanged));
+                // A merge that ended before the hook (e.g. an unreadable file) is reported from the MTA.
+                if (mergeProgress.State.HasFlag(ProgressState.Finished))
+                {
+                    System.Threading.Tasks.Task.Factory.StartNewInMta(() => OnProgressChanged(mergeProgress, new PropertyChangedEventArgs("State")));
+                }
             }
             catch (Exception ex)
             {
