@@ -198,7 +198,8 @@ namespace Perception.PowerWizard.Tests
                 // The grid's three phases go to the GN610B's inputs, in one batch as the template's channels go.
                 IPWConfigSetupInfo info = control.PowerWizardSetup.Diagram.Blocks[0].Outputs[0].MeasurementPoint.MeasurementMethod.ConfigSetup.ConfigSetupInfo;
                 var channels = control.PowerWizardSetup.PowerWizardHardwareManager.Channels.Where(c => c.ChannelGroup.RecorderName == "Wmt").ToList();
-                // A refresh of the mainframes that an earlier batch started holds the deployment back until it ends.
+                // A refresh of the mainframes that an earlier batch started holds the deployment back until it ends;
+                // 021's 60 s wait for deployment notices that never come would overrun the bound.
                 var watch = System.Diagnostics.Stopwatch.StartNew();
                 Deployer.Instance.BeginDeferDeploy();
                 for (int phase = 1; phase <= 3; phase++)
@@ -207,9 +208,9 @@ namespace Perception.PowerWizard.Tests
                     info.SetChannel((IPWCurrentChannel)channels[phase + 2], phase);
                 }
                 Deployer.Instance.EndDeferDeploy();
-                while (host.SheetList.Count < 5 && watch.Elapsed.TotalSeconds < 20)
+                while (host.SheetList.Count < 5 && watch.Elapsed.TotalSeconds < 40)
                     Application.DoEvents();
-                Assert.InRange(watch.Elapsed.TotalSeconds, 0, 20);
+                Assert.InRange(watch.Elapsed.TotalSeconds, 0, 40);
                 Assert.Equal("A1", engine.Table["Grid_out_i_1"].Expression);
                 Assert.Empty(engine.Table["Grid_out_P"].ErrorInfos.GetErrors());
 
