@@ -149,8 +149,10 @@ namespace Perception
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             // A user close only hides the form so the instance and its settings can be reused.
-            // Other close reasons, such as shutdown, go through the normal closing path.
-            if (e.CloseReason == CloseReason.UserClosing)
+            // Other close reasons, such as shutdown, go through the normal closing path. So does the
+            // close of the modal window (Automation > Merge recordings): it hides the window, where
+            // hiding it instead leaves its owner disabled under Mono.
+            if (e.CloseReason == CloseReason.UserClosing && !Modal)
             {
                 e.Cancel = true;
                 Hide();
@@ -272,6 +274,8 @@ namespace Perception
                         if (!fExists)
                         {
                             dgvFiles.Rows.Add(fileName, sizeInMB.ToString("F") + " MB");
+                            // Mono gives the added row a cell style without a font: the row starts regular.
+                            dgvFiles.Rows[dgvFiles.Rows.Count - 1].DefaultCellStyle.Font = m_ftRegular;
 
                             // The first file added becomes the reference automatically by reusing
                             // the double-click handler on the newly selected row.

@@ -22,7 +22,11 @@ namespace Perception.Tests
         {
             Thread.Sleep(3000);
             // Opening a saved workbench brings a new main window, which must not start the scenario again.
-            if ((scenario != "main" && scenario != "workbench") || Interlocked.Increment(ref s_Runs) > 1)
+            var steps = new System.Collections.Generic.Dictionary<string, Action<string>>
+            {
+                { "workbench", WorkbenchScenario.Steps }, { "merger", MergerScenario.Steps },
+            };
+            if ((scenario != "main" && !steps.ContainsKey(scenario)) || Interlocked.Increment(ref s_Runs) > 1)
             {
                 return;
             }
@@ -31,9 +35,9 @@ namespace Perception.Tests
             Directory.CreateDirectory(folder);
             try
             {
-                if (scenario == "workbench")
+                if (steps.ContainsKey(scenario))
                 {
-                    WorkbenchScenario.Run(folder);
+                    WorkbenchScenario.Run(folder, steps[scenario]);
                     return;
                 }
                 OnWindow(workbook, () => MainWindow(workbook));
@@ -43,17 +47,10 @@ namespace Perception.Tests
                 OnWindow(workbook, () => workbook.Menu_File_PrintSettingsFromActiveSettings(null));
                 OnWindow(workbook, () => Workbench(folder));
                 workbook = (PrimaryWorkbook)GlobalManager.Instance.InternalWorkbench.PrimaryWorkbook;
-                // Behind the licence gate: the test connects a simulated mainframe itself (free mode connects none).
                 // Control > Run goes to the acquisition system; while it runs, File > New answers with the busy message.
                 OnWindow(workbook, () =>
                 {
-                    var system = GlobalManager.Instance.AcquisitionSystem;
-                    ILO.Engine.CtrlMainFrame connected = null;
-                    system.Configuration.CfgMainFrames.First().Connect(string.Empty, string.Empty, string.Empty, null, ref connected);
-                    foreach (ILO.Engine.CtrlRecorder recorder in connected.Recorders)
-                    {
-                        system.Groups.AddRecorderToGroup(recorder);
-                    }
+                    ConnectMainframe();
                     workbook.Menu_Control_Run(null);
                 });
                 Thread.Sleep(2000);
@@ -113,6 +110,18 @@ namespace Perception.Tests
 
             // The user closes the window: the exit prompt follows, and Application.Run ends.
             workbook.BeginInvoke(new Action(workbook.Close));
+        }
+
+        /// <summary>Behind the licence gate: the test connects a simulated mainframe itself (free mode connects none) and groups its recorders.</summary>
+        public static void ConnectMainframe()
+        {
+            var system = GlobalManager.Instance.AcquisitionSystem;
+            ILO.Engine.CtrlMainFrame connected = null;
+            system.Configuration.CfgMainFrames.First().Connect(string.Empty, string.Empty, string.Empty, null, ref connected);
+            foreach (ILO.Engine.CtrlRecorder recorder in connected.Recorders)
+            {
+                system.Groups.AddRecorderToGroup(recorder);
+            }
         }
 
         public static void ChooseFile(Form dialog)

@@ -100,11 +100,11 @@ namespace Perception.Tests
         private static string s_ExportFile;
 
         /// <summary>Runs the steps, then closes the main window of the moment.</summary>
-        public static void Run(string folder)
+        public static void Run(string folder, Action<string> steps)
         {
             try
             {
-                Steps(folder);
+                steps(folder);
             }
             catch (Exception e)
             {
@@ -114,7 +114,7 @@ namespace Perception.Tests
             primary.BeginInvoke(new System.Action(primary.Close));
         }
 
-        private static void Steps(string folder)
+        public static void Steps(string folder)
         {
             Type userSheet = SheetManager.Instance.GetAllLoadedTypes<ISheet>().First(t => t.FullName == "Perception.Sheets.UserSheet");
             Step(workbook =>
@@ -208,7 +208,7 @@ namespace Perception.Tests
             ((Button)dialog.AcceptButton).PerformClick();
         }
 
-        private static void Channels(string prefix, string file)
+        internal static void Channels(string prefix, string file)
         {
             var recording = (IRecording)GlobalManager.Instance.RecordingManager.OpenRecordings.GetItemByPath(file).RecordingInterface;
             var channels = Enumerable.Range(1, recording.Channels.Count).Select(i => recording.Channels[i]).ToList();
@@ -230,7 +230,7 @@ namespace Perception.Tests
         }
 
         /// <summary>A step on the main window of the moment, as the user would take it.</summary>
-        private static void Step(System.Action<PrimaryWorkbook> step)
+        internal static void Step(System.Action<PrimaryWorkbook> step)
         {
             var workbook = (PrimaryWorkbook)GlobalManager.Instance.InternalWorkbench.PrimaryWorkbook;
             workbook.Invoke(new System.Action(() => step(workbook)));
