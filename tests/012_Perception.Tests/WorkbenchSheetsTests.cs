@@ -75,7 +75,7 @@ namespace Perception.Tests
         [Fact]
         public void LoadRecording_InAnEmptyWorkbench_ShowsItOnADisplayOnANewSheet()
         {
-            Assert.Equal("ramp|True|ramp.*", Fact("load.sheet"));
+            Assert.Equal("ramp|True|ramp.A,ramp.B", Fact("load.sheet"));
             Assert.Equal("A[V],B[A]:12", Fact("load.channels"));
         }
 

@@ -8,6 +8,7 @@ namespace Perception.Components
     using System.IO;
     using System.Windows.Forms;
     using AxTimeDisplayLib;
+    using DataSrcManager;
     using Perception.Interfaces.DisplayLink;
     using TimeDisplayLib;
     using TimeView;
@@ -181,8 +182,8 @@ namespace Perception.Components
         }
 
         /// <summary>
-        /// Shows each recording on a page of its own, the reference recording first; its data
-        /// sources are the recording's channels in the data pool ("name.*"). A display keeps no
+        /// Shows each recording on a page of its own, the reference recording first, a trace for each
+        /// of the recording's channels in the data pool ("name.channel"). A display keeps no
         /// layouts of recordings, so asking for them sets ShowDisplaySetupWarning.
         /// </summary>
         public bool LoadRecordings(List<string> FileNames, string ReferenceName, bool UseRecordingLayout, ref bool ShowDisplaySetupWarning)
@@ -211,8 +212,13 @@ namespace Perception.Components
                 string name = Path.GetFileNameWithoutExtension(file);
                 DPage page = Ocx.Layout.Pages.AddPage();
                 page.Name = name;
-                DTrace trace;
-                ActivePane(page).Traces.AddDataSource(out trace, name + ".*");
+                Array channels;
+                new DataManagerClass().PoolEntries.GetNames(name + ".*", PoolEntryType.Invalid, out channels);
+                foreach (string channel in channels)
+                {
+                    DTrace trace;
+                    ActivePane(page).Traces.AddDataSource(out trace, channel);
+                }
                 loaded = true;
             }
 
