@@ -24,7 +24,7 @@ namespace Perception.Tests
             // Opening a saved workbench brings a new main window, which must not start the scenario again.
             var steps = new System.Collections.Generic.Dictionary<string, Action<string>>
             {
-                { "workbench", WorkbenchScenario.Steps }, { "merger", MergerScenario.Steps },
+                { "workbench", WorkbenchScenario.Steps }, { "merger", MergerScenario.Steps }, { "export", ExportScenario.Steps },
             };
             if ((scenario != "main" && !steps.ContainsKey(scenario)) || Interlocked.Increment(ref s_Runs) > 1)
             {

@@ -99,6 +99,9 @@ namespace Perception.Tests
     {
         private static string s_ExportFile;
 
+        /// <summary>The channel and part choices of the next export; none leaves the dialog's own.</summary>
+        internal static string[] ExportChoices = new string[0];
+
         /// <summary>Runs the steps, then closes the main window of the moment.</summary>
         public static void Run(string folder, Action<string> steps)
         {
@@ -127,12 +130,7 @@ namespace Perception.Tests
             });
 
             // File > Load recording of a text recording in an empty workbench.
-            string ramp = Path.Combine(folder, "ramp.txt");
-            File.WriteAllLines(ramp, new[] { "File: " + ramp, "Created: now", "Sample rate: 10 Hz", "Start time: 2024 60 10:00:00", "Title: ramp", "Channel order:\t1\t2", "Time\tA\tB", "s\tV\tA" }
-                .Concat(Enumerable.Range(0, 12).Select(i => (i * 0.1).ToString("R") + "\t" + i + "\t" + (-i * 0.5).ToString("R"))));
-            Step(workbook => workbook.Menu_File_New(null));
-            Scenarios.FileToChoose = ramp;
-            Step(workbook => workbook.Menu_File_LoadRecording(null));
+            string ramp = LoadRamp(folder);
             Step(workbook =>
             {
                 ISheet sheet = SheetManager.Instance.GetActiveSheet();
@@ -148,13 +146,7 @@ namespace Perception.Tests
             Scenarios.FileToChoose = Path.Combine(folder, "run.txt");
             File.Copy(ramp, Scenarios.FileToChoose);
             Step(workbook => workbook.Menu_File_LoadExperiment(null));
-            s_ExportFile = Path.Combine(folder, "exported.txt");
-            Step(workbook => workbook.DXperience.MenuBars.GetMenuItem(Perception.Sheets.MenuItemType.MIT_File_ExportRecording).PerformClick());
-            for (int i = 0; i < 50 && !File.Exists(s_ExportFile); i++)
-            {
-                Thread.Sleep(200);
-            }
-            Thread.Sleep(1000);
+            ExportRecording(Path.Combine(folder, "exported.txt"));
             if (File.Exists(s_ExportFile))
             {
                 Scenarios.FileToChoose = s_ExportFile;
@@ -199,9 +191,37 @@ namespace Perception.Tests
             Step(workbook => ProgramHost.Fact("open.names", Names()));
         }
 
-        /// <summary>The export dialog: ASCII into the scenario's file.</summary>
+        /// <summary>File > New, then File > Load recording of a text recording of two channels (A, B) over 1.1 s at 10 Hz.</summary>
+        internal static string LoadRamp(string folder)
+        {
+            string ramp = Path.Combine(folder, "ramp.txt");
+            File.WriteAllLines(ramp, new[] { "File: " + ramp, "Created: now", "Sample rate: 10 Hz", "Start time: 2024 60 10:00:00", "Title: ramp", "Channel order:\t1\t2", "Time\tA\tB", "s\tV\tA" }
+                .Concat(Enumerable.Range(0, 12).Select(i => (i * 0.1).ToString("R") + "\t" + i + "\t" + (-i * 0.5).ToString("R"))));
+            Step(workbook => workbook.Menu_File_New(null));
+            Scenarios.FileToChoose = ramp;
+            Step(workbook => workbook.Menu_File_LoadRecording(null));
+            return ramp;
+        }
+
+        /// <summary>File > Export recording into the file; waits for it a while.</summary>
+        internal static void ExportRecording(string file)
+        {
+            s_ExportFile = file;
+            Step(workbook => workbook.DXperience.MenuBars.GetMenuItem(Perception.Sheets.MenuItemType.MIT_File_ExportRecording).PerformClick());
+            for (int i = 0; i < 50 && !File.Exists(s_ExportFile); i++)
+            {
+                Thread.Sleep(200);
+            }
+            Thread.Sleep(1000);
+        }
+
+        /// <summary>The export dialog: ASCII into the scenario's file, with the scenario's choices.</summary>
         public static void Export(ExportDialog dialog)
         {
+            foreach (string choice in ExportChoices)
+            {
+                dialog.Controls.OfType<ComboBox>().First(c => c.Items.Contains(choice)).SelectedItem = choice;
+            }
             dialog.Controls.OfType<ComboBox>().First(c => c.Items.Contains("ASCII")).SelectedItem = "ASCII";
             dialog.Controls.OfType<TextBox>().Single().Text = s_ExportFile;
             dialog.Controls.OfType<CheckBox>().Single().Checked = true;

@@ -197,30 +197,10 @@ namespace Perception.Scripting
       // active-recording case checked above.
       ITimeDisplay itfDisplay = display?.ComInterface as ITimeDisplay;
 
-      if (_channelsStyle == ExportChannelsStyle.AllChannelsOnTheActiveRecording)
-        dataSources = Perception.Common.Automation.CommonAutomation.CreateDataSourceArrayFromActiveRecording();
-      else
-        dataSources = GetDataSourceArrayFromDisplay(itfDisplay, _channelsStyle);
-
       string strErrorMsg = string.Empty;
-      // Runs before the null check on dataSources so that a specific error from the time lookup,
-      // such as missing cursors or zoom, is reported first.
-      if (!GetRecordingStartEndTime(itfDisplay, _partStyle,
-        dataSources, out dStartTime, out dEndTime, out strErrorMsg, ref sweepIndex))
+      if (!GetExportDataSourcesAndTimes(itfDisplay, out dataSources, out dStartTime, out dEndTime, out strErrorMsg, ref sweepIndex))
       {
         return HandleError(context, strErrorMsg, ScriptActionResult.Error);
-      }
-
-      if (dataSources == null)
-        return HandleError(context, Resources.USERKEY_EXPORT_NoDataFound, ScriptActionResult.Error);
-
-      // The exporter expects start <= end. A zoom view reported in reverse order, for example 5.0
-      // to 2.0, becomes 2.0 to 5.0.
-      if(dStartTime > dEndTime)
-      {
-        double temp = dStartTime;
-        dStartTime = dEndTime;
-        dEndTime = temp;
       }
 
       var exportInfo = new ExportInfo(
@@ -270,6 +250,45 @@ namespace Perception.Scripting
       return ScriptActionResult.Success;
     }
 
+
+    /// <summary>
+    /// The channels and the time span of the chosen channel and part styles on the display, as the
+    /// action exports them (and the export dialog of File > Export recording); false with the
+    /// message when a choice can't be met.
+    /// </summary>
+    internal bool GetExportDataSourcesAndTimes(ITimeDisplay itfDisplay, out string[] dataSources,
+      out double dStartTime, out double dEndTime, out string strErrorMsg, ref int sweepIndex)
+    {
+      if (_channelsStyle == ExportChannelsStyle.AllChannelsOnTheActiveRecording)
+        dataSources = Perception.Common.Automation.CommonAutomation.CreateDataSourceArrayFromActiveRecording();
+      else
+        dataSources = GetDataSourceArrayFromDisplay(itfDisplay, _channelsStyle);
+
+      // Runs before the null check on dataSources so that a specific error from the time lookup,
+      // such as missing cursors or zoom, is reported first.
+      if (!GetRecordingStartEndTime(itfDisplay, _partStyle,
+        dataSources, out dStartTime, out dEndTime, out strErrorMsg, ref sweepIndex))
+      {
+        return false;
+      }
+
+      if (dataSources == null)
+      {
+        strErrorMsg = Resources.USERKEY_EXPORT_NoDataFound;
+        return false;
+      }
+
+      // The exporter expects start <= end. A zoom view reported in reverse order, for example 5.0
+      // to 2.0, becomes 2.0 to 5.0.
+      if(dStartTime > dEndTime)
+      {
+        double temp = dStartTime;
+        dStartTime = dEndTime;
+        dEndTime = temp;
+      }
+
+      return true;
+    }
 
     /// <summary>
     /// Thread entry point. It reports its outcome through m_bExportSuccessful and

@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Windows.Forms;
-using Perception.Common.Automation;
 using Perception.ManagedExport.ExportFramework.Helpers;
+using Perception.Scripting;
 using RecordingInterface;
 
 namespace Perception.ManagedExport.ExportFramework.Interfaces
@@ -12,7 +11,7 @@ namespace Perception.ManagedExport.ExportFramework.Interfaces
     /// <summary>
     /// The export dialog (File > Export recording): format, file name (with the %recname% and
     /// %recstore% placeholders), overwrite, part and channel choice. SaveSettings keeps the choices
-    /// in the callback and the exporter; DoExport exports the active recording's channels.
+    /// in the callback and the exporter; DoExport exports the chosen channels and part.
     /// </summary>
     public class ExportDialog : Form
     {
@@ -81,23 +80,23 @@ namespace Perception.ManagedExport.ExportFramework.Interfaces
         }
 
         /// <summary>
-        /// Exports the recording's channels (the complete recording, or between the display's
-        /// cursors) with the saved choices; false with the reason when it fails.
+        /// Exports the chosen channels and part of the recording, found on the display as the export
+        /// script action finds them; false with the reason (the action's message where a choice
+        /// can't be met) when it fails.
         /// </summary>
         public bool DoExport(IRecording recording, Dictionary<string, string> placeHolders, IWin32Window owner, out string errorMessage)
         {
             IExporterEx exporter = ExportToHelper.Instance.GetExporter(m_Callback.SelectedExportFormat) as IExporterEx;
             if (exporter == null) { errorMessage = "Unknown export format: " + m_Callback.SelectedExportFormat; return false; }
-            string[] names = CommonAutomation.CreateDataSourceArrayFromActiveRecording() ?? new string[0];
-            if (m_Callback.ChannelsStyle == ExportChannelsStyle.AllSelectedChannels && m_Callback.SelectedChannels.Count > 0)
-                names = names.Where(n => m_Callback.SelectedChannels.Contains(n)).ToArray();
-            double begin = double.MinValue, end = double.MaxValue;
-            if (m_Callback.PartStyle == ExportPartStyle.BetweenCursors && m_Display != null)
-            {
-                double c1 = double.NaN, c2 = double.NaN;
-                try { c1 = m_Display.Cursors.get_time((int)TimeView.CursorActiveType.C_CURSOR_1_ACTIVE); c2 = m_Display.Cursors.get_time((int)TimeView.CursorActiveType.C_CURSOR_2_ACTIVE); } catch (Exception) { }
-                if (!double.IsNaN(c1) && !double.IsNaN(c2)) { begin = Math.Min(c1, c2); end = Math.Max(c1, c2); }
-            }
+            var action = new ExportToScriptAction();
+            IExportSerializationCallback choices = action;
+            choices.PartStyle = m_Callback.PartStyle;
+            choices.ChannelsStyle = m_Callback.ChannelsStyle;
+            choices.SelectedChannels = m_Callback.SelectedChannels;
+            string[] names;
+            double begin, end;
+            int sweepIndex = -1;
+            if (!action.GetExportDataSourcesAndTimes(m_Display, out names, out begin, out end, out errorMessage, ref sweepIndex)) return false;
             exporter.Export(recording, DataSourceHelper.GetDataSrcFromDataSourceArray(names), begin, end, placeHolders);
             errorMessage = exporter.Result.LocalDescription;
             return exporter.Result.Success;
