@@ -1,5 +1,8 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
+using Perception.Common;
 using Perception.ILO.Engine;
 using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.TALBEVIO.AcquisitionSystem;
@@ -9,7 +12,8 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
 {
     /// <summary>
     /// The rules the jobs rest on: span clipping and overlap, KeyByValue, region search at the edge of a
-    /// full table, which recorders are allowed and how their channels are sorted into kinds.
+    /// full table, which recorders are allowed and how their channels are sorted into kinds, which deferred
+    /// updates the mainframes observer refreshes on.
     /// </summary>
     [Collection("Engine")]
     public class RuleTests
@@ -83,6 +87,41 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             Assert.True(RecorderObserver.SupportsTemperature(t1) && RecorderObserver.SupportsVoltage(t1));
             Assert.True(RecorderObserver.VoltageOnly(u9) && !RecorderObserver.CurrentOnly(u9));
             Assert.True(RecorderObserver.CurrentOnly(i9) && !RecorderObserver.VoltageOnly(i9));
+        }
+
+        [Fact]
+        public void MainframesObserver_RefreshesOnADeferredUpdate_NotOnTheEndOfAnotherObserversRefresh()
+        {
+            // With two providers (two eDrive sheets), each refresh's end would start the other's, without end.
+            const UpdatePerformanceManager.Action Busy = UpdatePerformanceManager.Action.Load | UpdatePerformanceManager.Action.Busy;
+            int refreshes = 0;
+            UpdatePerformanceManagerEventHandler begun = action =>
+            {
+                if ((action & UpdatePerformanceManager.Action.Busy) != 0)
+                    Interlocked.Increment(ref refreshes);
+            };
+            using (new TALBEVIOPowerWizardHardwareProvider())
+            {
+                UpdatePerformanceManager.FireBeginDeferUpdatesEvent(Busy);
+                UpdatePerformanceManager.BeginDeferUpdates += begun;
+                try
+                {
+                    UpdatePerformanceManager.FireEndDeferUpdatesEvent(Busy);
+                    Thread.Sleep(1000);
+                    Assert.Equal(0, refreshes);
+
+                    UpdatePerformanceManager.FireBeginDeferUpdatesEvent(UpdatePerformanceManager.Action.Load);
+                    UpdatePerformanceManager.FireEndDeferUpdatesEvent(UpdatePerformanceManager.Action.Load);
+                    var watch = Stopwatch.StartNew();
+                    while (refreshes == 0 && watch.Elapsed.TotalSeconds < 30)
+                        Thread.Sleep(50);
+                    Assert.NotEqual(0, refreshes);
+                }
+                finally
+                {
+                    UpdatePerformanceManager.BeginDeferUpdates -= begun;
+                }
+            }
         }
     }
 }

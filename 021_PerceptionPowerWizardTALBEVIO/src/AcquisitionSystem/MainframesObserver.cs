@@ -94,11 +94,11 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         private void UpdatePerformanceManager_EndDeferUpdates(UpdatePerformanceManager.Action action)
         {
             // Acts only when no deferred update is still pending, and never for the end of a
-            // replay start.
+            // replay start or of a background refresh (Busy), its own or another observer's.
             if (UpdatePerformanceManager.CurrentAction != UpdatePerformanceManager.Action.None)
                 return;
 
-            if (action == UpdatePerformanceManager.Action.ReplayStarted)
+            if (action == UpdatePerformanceManager.Action.ReplayStarted || (action & UpdatePerformanceManager.Action.Busy) != 0)
                 return;
             bool initialize = action == UpdatePerformanceManager.Action.ApplicationInitializing;
             // At most one background refresh runs at a time; a request while one is running is
