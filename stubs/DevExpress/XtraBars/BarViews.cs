@@ -14,9 +14,13 @@ namespace DevExpress.XtraBars
 		/// <summary>
 		/// Runs an action once the current event is over (links often change from a click on one of
 		/// them, whose view must not be disposed inside its own Click); at once when the control has no window.
+		/// Not at all once the runtime shuts down: the finalizers of windows still open (a status bar's items)
+		/// run then, when the window system may have gone.
 		/// </summary>
 		internal static void Defer(Control control, Action action)
 		{
+			if (Environment.HasShutdownStarted)
+				return;
 			if (control.IsHandleCreated && !control.IsDisposed)
 				control.BeginInvoke((MethodInvoker)(() => { if (!control.IsDisposed) action(); }));
 			else
