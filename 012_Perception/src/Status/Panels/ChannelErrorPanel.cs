@@ -96,13 +96,10 @@ namespace Perception.Status.Panels
         m_IProgram = null;
       }
 
-      // Set before Close so a thread blocked in WaitOne leaves its loop instead of waiting on a
-      // closed handle.
+      // Set and kept: an updater thread still in UpdateStatus reads it at its next wait.
       if (m_bExitThreadHandle != null)
       {
         m_bExitThreadHandle.Set();
-        m_bExitThreadHandle.Close();
-        m_bExitThreadHandle = null;
       }
 
       base.Dispose(disposing);

@@ -79,8 +79,6 @@ namespace Perception.Status.Panels
 			if(m_bExitThreadHandle != null)
 			{
 				m_bExitThreadHandle.Set();
-				m_bExitThreadHandle.Close();
-				m_bExitThreadHandle = null;
 			}
 
 			base.Dispose( disposing );
