@@ -197,6 +197,7 @@ namespace Perception.Cloud.Tests
 					("ProgressForm", f => progress = f),
 					("Error", f =>
 					{
+						Assert.False(f.InvokeRequired, "The error box is not on the progress form's thread.");
 						Dialogs.Press(f, "OK");
 						shown = Dialogs.Text(progress);
 						progress.Close();

@@ -179,7 +179,7 @@ namespace Perception.Cloud.GUI
 				}
 				else
 				{
-					MessageBox.Show(owner, "Error occured during upload", "Error");
+					progress.BeginInvoke(new MethodInvoker(() => MessageBox.Show(owner, "Error occured during upload", "Error")));
 				}
 			}
 			if (SaveTask != null && SaveTask.Wait(1))
@@ -197,7 +197,7 @@ namespace Perception.Cloud.GUI
 				}
 				else
 				{
-					MessageBox.Show(owner, "Error saving data", "Error");
+					progress.BeginInvoke(new MethodInvoker(() => MessageBox.Show(owner, "Error saving data", "Error")));
 				}
 			}
 		}
