@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Perception.Common;
 using Perception.Interfaces;
 using Perception.SystemPerformanceTests.CustomEventArgs;
+using Perception.SystemPerformanceTests.Logger;
 using Perception.SystemPerformanceTests.Managers;
 using Perception.SystemPerformanceTests.Resources;
 
@@ -46,6 +47,9 @@ namespace Perception.Dialogs
         {
             base.OnShown(e);
             SystemPerformanceTestManager manager = SystemPerformanceTestManager.Instance;
+            // The logger writes results.xml on TestsFinished and subscribes when it is first made; made
+            // here, before the dialog subscribes, it has written the file when the dialog reports the end.
+            TestResultLogger logger = TestResultLogger.Instance;
             manager.TestStarted += Manager_TestStarted;
             manager.TestFinished += Manager_TestFinished;
             manager.TestsFinished += Manager_TestsFinished;
