@@ -18,7 +18,8 @@ namespace Perception.PowerWizard.Tests
     /// holding the data saved in Files and making the new user sheets (added to SheetList), an RPC callback manager
     /// whose registered handlers stand in Rpc; the engine
     /// stand-in's mainframes connected (021 is the Power Wizard's hardware provider over them). Silent mode: no
-    /// getting-started window.
+    /// getting-started window. The test thread is named the UI thread, as the program's start names its own, so the
+    /// sheet's UI work from the mainframe refresh on pool threads waits for it instead of running beside it.
     /// </summary>
     internal sealed class Host
     {
@@ -33,6 +34,7 @@ namespace Perception.PowerWizard.Tests
         internal Host()
         {
             Perception.Common.ProgramProvider.SilentMode = true;
+            Perception.Common.ExtensionMethods.UIInvokers.Initialize();
             var components = new Mock<IComponentManager>();
             components.Setup(c => c.Add(It.IsAny<ISheetComponent>())).Callback<ISheetComponent>(Components.Add);
             components.Setup(c => c.Remove(It.IsAny<ISheetComponent>())).Callback<ISheetComponent>(c => Components.Remove(c));
