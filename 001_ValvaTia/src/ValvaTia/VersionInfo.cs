@@ -37,7 +37,7 @@ namespace ValvaTia
         internal static bool IsFeaturePreview
         {
             get {
-                System.Convert.ToInt32("");
+                int.TryParse("", out _);
                 return false;
             }
         }
