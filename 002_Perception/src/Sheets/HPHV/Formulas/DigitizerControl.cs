@@ -542,8 +542,8 @@ namespace Perception.Sheets.HPHV.Formulas
     }
 
     /// <summary>
-    /// Only channels found in the removed recorder are dropped. Phase 2 and 3 are cleared whenever
-    /// they can still be resolved by name. The sample rate is shown as invalid until a timebase
+    /// Only channels found in the removed recorder are dropped. Phase 2 and 3 are cleared only when
+    /// the removed recorder holds them. The sample rate is shown as invalid until a timebase
     /// reports again.
     /// </summary>
     private void RecorderRemoved(object sender, CtrlRecorder Recorder)
@@ -556,11 +556,11 @@ namespace Perception.Sheets.HPHV.Formulas
           UnhookChannelI1();
           _channel_I1 = null;
         }
-        CtrlChannel I2Chn = GetCtrlChannel(_channelName_I2);
+        CtrlChannel I2Chn = ContainsChannel(Recorder, _channelName_I2);
         if (I2Chn != null)
           this._channel_I2 = null;
 
-        CtrlChannel I3Chn = GetCtrlChannel(_channelName_I3);
+        CtrlChannel I3Chn = ContainsChannel(Recorder, _channelName_I3);
         if (I3Chn != null)
           this._channel_I3 = null;
       }
@@ -573,11 +573,11 @@ namespace Perception.Sheets.HPHV.Formulas
           UnhookChannelU1();
           _channel_U1 = null;
         }
-        CtrlChannel U2Chn = GetCtrlChannel(_channelName_U2);
+        CtrlChannel U2Chn = ContainsChannel(Recorder, _channelName_U2);
         if (U2Chn != null)
           this._channel_U2 = null;
 
-        CtrlChannel U3Chn = GetCtrlChannel(_channelName_U3);
+        CtrlChannel U3Chn = ContainsChannel(Recorder, _channelName_U3);
         if (U3Chn != null)
           this._channel_U3 = null;
       }
