@@ -749,7 +749,10 @@ namespace Perception.Sheets.HPHV.Formulas
 
             // Passing the document as root means a newly created sheet node is added directly
             // under the document.
-            this.SaveToXml(xmlDoc, xmlDoc);
+            if (!this.SaveToXml(xmlDoc, xmlDoc))
+            {
+                return false;
+            }
 
             xmlDoc.Save(stream);
 
