@@ -1185,12 +1185,16 @@ namespace Perception.Sheets.HPHV.Formulas
                 // The closed position is sampled 2 periods before the close action, and the second
                 // open rest position half a period before its action.
                 lstReviewFormulas.Add(new HPHVFormula("TravelClose", "@Value(Formula.TravelSmooth; Formula.C_ActionTime - 2 * Formula.WaveLength)"));
-                lstReviewFormulas.Add(new HPHVFormula("TravelOpen2", "@Value(Formula.TravelSmooth; Formula.O2_ActionTime - 0.5 * Formula.WaveLength)"));
-
                 if (SwitchingSequence == HPHV_SwitchingSequence.OCO)
                 {
+                    lstReviewFormulas.Add(new HPHVFormula("TravelOpen2", "@Value(Formula.TravelSmooth; Formula.O2_ActionTime - 0.5 * Formula.WaveLength)"));
                     lstReviewFormulas.Add(new HPHVFormula("TravelOpen1LargerClose", "@GreaterThan(Formula.TravelOpen1; Formula.TravelClose)"));
                     lstReviewFormulas.Add(new HPHVFormula("TravelClose2", "@IIF(Formula.TravelOpen1LargerClose; @Min( Formula.TravelSmooth; Formula.O2_ActionTime); @Max( Formula.Travel; Formula.O2_ActionTime))"));
+                }
+                else
+                {
+                    lstReviewFormulas.Add(new HPHVFormula("TravelOpen1LargerClose", "@GreaterThan(Formula.TravelOpen1; Formula.TravelClose)"));
+                    lstReviewFormulas.Add(new HPHVFormula("TravelOpen2", "@IIF(Formula.TravelOpen1LargerClose; @Max( Formula.TravelSmooth; Formula.C_CCTime); @Min( Formula.TravelSmooth; Formula.C_CCTime))"));
                 }
             }
             else if (TimeControlMethod == HPHV_TimeControlMethod.Travel)
