@@ -334,7 +334,6 @@ namespace Perception.Sheets.HPHV.Formulas
 		{
 			if (_bDistroyed)
 				return;
-			// Set first: disposing the parent below comes back here through the parent's child controls.
 			_bDistroyed = true;
 
 			try
@@ -352,7 +351,6 @@ namespace Perception.Sheets.HPHV.Formulas
 			{
 				if (_parentHPHVSheetControl != null)
 				{
-					_parentHPHVSheetControl.Dispose();
 					_parentHPHVSheetControl = null;
 				}
 			}
