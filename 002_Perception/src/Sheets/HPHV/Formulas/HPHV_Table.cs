@@ -194,8 +194,8 @@ namespace Perception.Sheets.HPHV.Formulas
 
         internal bool LoadFromFile(string TableFileName, out string errorMsg)
         {
-            // A missing file or a missing "TableRoot" node is reported in errorMsg. Parse errors
-            // from Load are not caught here.
+            // A missing file, a missing "TableRoot" node or a parse error from Load is reported
+            // in errorMsg.
             errorMsg = String.Empty;
             if (!File.Exists(TableFileName))
             {
@@ -206,7 +206,15 @@ namespace Perception.Sheets.HPHV.Formulas
             // With no resolver set, DTDs and external entities referenced by the file are not
             // fetched.
             xmlDocIn.XmlResolver = null;
-            xmlDocIn.Load(TableFileName);
+            try
+            {
+                xmlDocIn.Load(TableFileName);
+            }
+            catch (System.Xml.XmlException ex)
+            {
+                errorMsg = ex.Message;
+                return false;
+            }
             var xmlNode = xmlDocIn.GetNode("TableRoot");
             if (xmlNode == null)
             {
