@@ -64,7 +64,7 @@ namespace Perception.Sheets.HPHV.Formulas
             // Reads only the three-phase radio. OnPhaseSelectionChanged reports the single-phase
             // radio, which is the opposite sense.
             get { return radioThreePhase.Checked ? true : false; }
-            set { radioThreePhase.Checked = value; }
+            set { if (value) radioThreePhase.Checked = true; else radioSinglePhase.Checked = true; }
         }
         public bool UseTravelSignal
         {
