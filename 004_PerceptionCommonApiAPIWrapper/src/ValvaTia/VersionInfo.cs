@@ -45,7 +45,8 @@ namespace ValvaTia
                 // Substring(5) on a five-character string returns the empty string; a shorter
                 // string throws ArgumentOutOfRangeException.
                 string myAssemblyBuildDay = AsmBuildDay.Substring(5);
-                Convert.ToInt32(myAssemblyBuildDay, CultureInfo.InvariantCulture);
+                if (myAssemblyBuildDay.Length > 0)
+                    Convert.ToInt32(myAssemblyBuildDay, CultureInfo.InvariantCulture);
                 return false;
             }
         }
