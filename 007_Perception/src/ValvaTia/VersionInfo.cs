@@ -45,7 +45,7 @@ namespace ValvaTia
             {
                 string numring = "";
 
-                int nRing = Convert.ToInt32(numring);
+                int.TryParse(numring, out int nRing);
 
                 return false;
             }
