@@ -394,11 +394,12 @@ namespace Perception.CommonApi.APIWrapper
 
 				Logger.LogAPICall("CALL: DaqMeasurement.StartDaq ", acquisitionMode, syncTimeOut);
 				double time = _daqMeasurement.StartDaq(acquisitionMode, syncTimeOut);
+				System.Diagnostics.Stopwatch startWait = System.Diagnostics.Stopwatch.StartNew();
 
 				/// DAQ must be running before function is returned,
 				/// or else Aqusition->StopAqusition might be called before QX has started,
 				/// in which case the channel will in fact record throughout the measurement.
-				while (!IsDAQRunning())
+				while (!IsDAQRunning() && startWait.ElapsedMilliseconds < syncTimeOut)
 				{
 					Thread.Sleep(10);
 				}
@@ -489,6 +490,8 @@ namespace Perception.CommonApi.APIWrapper
 				// Uses the environment field directly, so the environment must already exist.
 				_daqEnvironment.UpdateFirmware(m_strImageFile, _devices, allowFirmwareVersionDowngrade, out dictProblems);
 				Logger.LogAPICall("CALL: DaqEnvironment.UpdateFirmware ", m_strImageFile, _devices, allowFirmwareVersionDowngrade);
+				foreach (List<Problem> deviceProblems in dictProblems.Values)
+					Logger.LogProblems(deviceProblems);
 			}
 		}
 
