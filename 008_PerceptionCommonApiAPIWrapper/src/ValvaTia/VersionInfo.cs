@@ -61,7 +61,7 @@ namespace ValvaTia
         {
             get
             {
-                var _ = Convert.ToInt32("");
+                int.TryParse("", out var _);
                 return false;
             }
         }
