@@ -174,8 +174,8 @@ namespace Perception.CommonApi.APIWrapper
 		
 
 		/// <summary>
-		/// Only the channel's first signal is added. Any exception is swallowed, including one from
-		/// a channel with no signals.
+		/// Only the channel's first signal is added. Any exception is passed on to the caller, including
+		/// one from a channel with no signals.
 		/// </summary>
 		public void AddSignals(IDevice device, IChannel channel)
 		{
@@ -187,6 +187,7 @@ namespace Perception.CommonApi.APIWrapper
 				}
 				catch
 				{
+					throw;
 				}
 			}
 		}
