@@ -413,7 +413,10 @@ namespace Perception.Cloud.GUI
 						Guid sessionToken = Guid.NewGuid();
 						targetReport = new SELDAVIKReport(azureURL, sessionToken.ToString());
 						targetReport.AddFileEntry(dataPath);
+						currentState = EState.Contact;
 						targetReport = ShowCustomerDataDialog(targetReport);
+						if (targetReport == null || currentState != EState.Upload)
+							return;
 					}
 					using (var uploader = new ReportUploader(targetReport))
 					{
