@@ -768,9 +768,12 @@ namespace Perception.Driver.CommonAPI
             if (values == null) // can happen if device was unplugged
                 return null;
 
-            // Unlike the sync path, there is no NaN check on StartTime or EndTime here, so a NaN
-            // start passes into the UTC conversion.
+            // As in the sync path, a buffer with a NaN start time yields no block, since that
+            // start cannot be converted to UTC.
             if (values.Count <= 0)
+                return null;
+
+            if (double.IsNaN(values.StartTime))
                 return null;
 
             percLib32.PERC_ASSERT_INFO(values.OverrunOccured == false, "GetLastAsyncData::OverrunOccured");
