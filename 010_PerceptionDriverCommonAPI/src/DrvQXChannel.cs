@@ -787,9 +787,9 @@ namespace Perception.Driver.CommonAPI
             ReadFilterSettings(ref Type, ref IGNORE, ref Mode, ref IGNORE, ref dblIGNORE, ref IGNORE,
                 ref Frequency, ref IGNORE, ref dblIGNORE, ref IGNORE, ref dblIGNORE, ref IGNORE);
 
-            // The new rate is searched for in the list of filter frequencies. The cut-off is
-            // clipped and written back only when the rate itself is not one of the list values.
-            if (Array.Exists(theNewList.FilterFrequencies, delegate( double value) { return value == NewRate; }) == false)
+            // The current cut-off is searched for in the new list of filter frequencies. It is
+            // clipped and written back only when a new list exists and the cut-off is not one of its values.
+            if (theNewList != null && Array.Exists(theNewList.FilterFrequencies, delegate( double value) { return value == Frequency; }) == false)
             {
                 // We need an update of the filter frequency 
                 // check it to new filter frequencies
