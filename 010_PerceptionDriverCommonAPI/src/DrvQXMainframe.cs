@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Perception.Win32;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
@@ -35,7 +36,7 @@ namespace Perception.Driver.CommonAPI
         private string m_strConnectionParameters = string.Empty;
         private bool m_bIdentificationStarted = false;
         /// <summary>
-        /// Set as soon as a name, DHCP, subnet mask or gateway write succeeds, and never cleared in
+        /// Set as soon as a name, DHCP, IP address, subnet mask or gateway write succeeds, and never cleared in
         /// this class. While it is set, PTP polling, sync-status reads and PTP updates are skipped.
         /// Disconnect then waits for the unit to reappear instead of disconnecting normally.
         /// </summary>
@@ -632,9 +633,9 @@ namespace Perception.Driver.CommonAPI
             }
 
             double dMasterOffset = Double.NaN;
-            // Double.TryParse uses the current culture, so the device's offset text must match the
+            // The device's offset text is parsed with the invariant culture, independent of the
             // host number format.
-            if (!Double.TryParse(ptpQuality.MasterOffset, out dMasterOffset))
+            if (!Double.TryParse(ptpQuality.MasterOffset, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out dMasterOffset))
             {
                 percLib32.PERC_ASSERT_FAILURE_MSG("Parsing of ptpQuality.MasterOffset failed: " + ptpQuality.MasterOffset);
                 return quantumXSyncStatus;
@@ -870,9 +871,10 @@ namespace Perception.Driver.CommonAPI
             {
                 try
                 {
-                    // A successful IP write alone does not set m_bNetworkSettingsAreChanged,
-                    // unlike the name, DHCP, mask and gateway writes.
+                    // Like the name, DHCP, mask and gateway writes, a successful IP write sets
+                    // m_bNetworkSettingsAreChanged.
                     Device.IpAddress = IpAddress;
+                    m_bNetworkSettingsAreChanged = true;
                 }
                 catch (Exception ex)
                 {
