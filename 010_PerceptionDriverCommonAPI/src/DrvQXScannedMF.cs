@@ -439,8 +439,11 @@ namespace Perception.Driver.CommonAPI
                         }
                         else
                         {
-                            // This disconnects even if the unit was connected before this call.
-                            QXDevice.Disconnect();
+                            // Only a temporary connection made by this call is closed.
+                            if (!wasConnected)
+                            {
+                                QXDevice.Disconnect();
+                            }
                             supported = SupportedFlag.NotSupported;
                         }
                     }
