@@ -545,7 +545,7 @@ namespace Perception.Driver.CommonAPI
             // Computed in Celsius as half the span minus the maximum. With the defaults, (1300 -
             // (-100)) / 2 - 1300 = -600.
             double dOffsetC = ((m_dmaxDegreesC - m_dminDegreesC) / 2) - m_dmaxDegreesC;
-            Offset = ConvertUnits(dOffsetC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value); ;
+            Offset = -ConvertUnits(-dOffsetC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value);
             OffsetConflict = 0;
             Gain = 1;
             GainConflict = 0;
