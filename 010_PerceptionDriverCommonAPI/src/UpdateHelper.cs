@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Diagnostics;
+using System.Globalization;
 using Perception.CommonApi.APIWrapper.Interfaces.Enums;
 
 namespace Perception.Driver.CommonAPI
@@ -269,12 +270,12 @@ namespace Perception.Driver.CommonAPI
         private static int GetDevIdFromUuid(string uuid)
         {
             ulong id;
-            try { id = uint.Parse(uuid); }
-            catch { id = 0; }
+            try { id = ulong.Parse(uuid); }
+            catch { if (!ulong.TryParse(uuid, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out id)) id = 0; }
 
-            // Parses the whole string as a decimal uint, so a non-numeric or out-of-range UUID
-            // becomes 0; the mask keeps the low 32 bits and the cast reinterprets them as a signed
-            // device id. For example "4294967295" gives -1.
+            // Parses the whole string as a decimal ulong, falling back to hex notation, so only a
+            // UUID that is neither becomes 0; the mask keeps the low 32 bits and the cast
+            // reinterprets them as a signed device id. For example "4294967295" gives -1.
             return (int)(id & 0xffffffff);
         }
 
