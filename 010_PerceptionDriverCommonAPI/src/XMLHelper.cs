@@ -420,14 +420,14 @@ namespace Perception.Driver.CommonAPI
 
         private static XmlNode GetRecorderConfigNode(XmlDocument xmlDoc, bool CreateIfNotExists = true)
         {
-            //// check if we got the recorder config node under the first node
-            var node = xmlDoc.FirstChild.SelectSingleNode(m_strRecorderConfig);
+            //// check if we got the recorder config node under the root element
+            var node = xmlDoc.DocumentElement.SelectSingleNode(m_strRecorderConfig);
 
             if (node == null & CreateIfNotExists)
             {
                 //need to create it, adding a new recorder config node
                 node = xmlDoc.CreateElement(m_strRecorderConfig);
-                xmlDoc.FirstChild.AppendChild(node);
+                xmlDoc.DocumentElement.AppendChild(node);
             }
 
             //return, it can be null
