@@ -101,8 +101,8 @@ namespace Perception.PhasorData.Model
             if (disposing)
             {
                 // Disposes the grid, legend and plots this object owns.
-                _grid.Dispose();
-                _legend.Dispose();
+                _grid?.Dispose();
+                _legend?.Dispose();
                 _plots.Dispose();
             }
             base.DisposeInternal(disposing);
