@@ -368,6 +368,8 @@ namespace Perception.AutoMerge
             // If the recording was split into multiple files then a directory will be created with a running number appended at the end.
             // Get the original mainframe directory name by removing the running number
             var folderNameLength = archiveFolder.Name?.LastIndexOf('_') ?? 0;
+            if (folderNameLength < 0)
+                folderNameLength = archiveFolder.Name.Length;
             var mainframeName = archiveFolder.Name?.Substring(0, folderNameLength);
             // The split base name is used as the target recording, so every part of a split
             // recording is grouped under one merge.
