@@ -84,7 +84,7 @@ namespace Perception
             ISheetComponent component = Find(delegate(ISheetComponent temp)
             {
                 // Returns the first component with that name, or null when none matches.
-                return temp != null && temp.UserName.CompareTo(Name) == 0;
+                return temp != null && temp.UserName != null && temp.UserName.CompareTo(Name) == 0;
             });
             return component;
         }
