@@ -173,7 +173,7 @@ namespace Perception.DXperience
         {
             if (neighbour == null) return;
 
-            AttachTo(neighbour, neighbour.Index + 1);
+            AttachTo(neighbour, (neighbour.ParentPanel == null) ? neighbour.Index + 1 : 1);
         }
 
         internal void AttachTo(DockPanelPlus neighbour, int relativeIndex)
