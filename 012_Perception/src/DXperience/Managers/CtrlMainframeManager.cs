@@ -106,7 +106,10 @@ namespace Perception.DXperience.Managers
                 RemoveAllSubscribers();
             }
 
-            m_lstMainframes = null;
+            lock (m_Lock)
+            {
+                m_lstMainframes = null;
+            }
             m_CtrlMainFrames = null;
 
             m_bIsDisposed = true;
@@ -147,9 +150,21 @@ namespace Perception.DXperience.Managers
             Hook(subscr);
 
             // Add to list of subscribers
+            bool bAdded = false;
             lock (m_Lock)
             {
-                m_lstMainframes.Add(subscr);
+                if (m_lstMainframes != null)
+                {
+                    m_lstMainframes.Add(subscr);
+                    bAdded = true;
+                }
+            }
+
+            if (!bAdded)
+            {
+                Unhook(subscr);
+                subscr.Dispose();
+                return;
             }
 
             FireMainframeConnected(MainFrame);
@@ -161,7 +176,7 @@ namespace Perception.DXperience.Managers
             lock (m_Lock)
             {
                 CtrlMainframeEventSubscriber subscr;
-                int count = m_lstMainframes.Count;
+                int count = m_lstMainframes != null ? m_lstMainframes.Count : 0;
                 for (int i = 0; i < count; i++)
                 {
                     subscr = m_lstMainframes[i];
