@@ -101,8 +101,12 @@ namespace Perception.DXperience
 
         private void Instance_AutoMergeSettingChanged(object sender, bool value)
         {
-            m_itemAutoMergeStatus.Visibility = value ? DevExpress.XtraBars.BarItemVisibility.Always : DevExpress.XtraBars.BarItemVisibility.Never;
-            m_itemAutoMergeStatusValue.Visibility = value ? DevExpress.XtraBars.BarItemVisibility.Always : DevExpress.XtraBars.BarItemVisibility.Never;
+            // make sure we have not yet finsished loading the statusbar, or it's not setup yet
+            if (m_itemAutoMergeStatus != null && m_itemAutoMergeStatusValue != null)
+            {
+                m_itemAutoMergeStatus.Visibility = value ? DevExpress.XtraBars.BarItemVisibility.Always : DevExpress.XtraBars.BarItemVisibility.Never;
+                m_itemAutoMergeStatusValue.Visibility = value ? DevExpress.XtraBars.BarItemVisibility.Always : DevExpress.XtraBars.BarItemVisibility.Never;
+            }
 
             // When auto-merge is switched off, the details dialog is closed as well, since its
             // status pane is now hidden.
