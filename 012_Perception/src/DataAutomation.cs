@@ -103,7 +103,8 @@ namespace Perception
             Perception.Core.Property.PropertyChanged.HookPropertyChanged(_acquisitionSetup, new PropertyChangedEventHandler(OnAcquisitionStateChanged));
             // The value log file is named after the current recording user name with an .XML
             // suffix.
-            ValueLogger.Instance.FileName = GlobalManager.Instance.RecordingManager.RecordingUserName + ".XML";
+            if (GlobalManager.Instance.RecordingManager != null)
+                ValueLogger.Instance.FileName = GlobalManager.Instance.RecordingManager.RecordingUserName + ".XML";
             //clear the settings to make sure they are not loaded for next start
             RestoreDefaultSettings();
 
