@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Diagnostics;
 using System.Security.Principal;
 
@@ -22,8 +23,20 @@ namespace Perception.Helpers
                 commandLine_arguments += " \"" + args[n] + "\"";
             }
             commandLine_arguments = commandLine_arguments.Trim();
-            Process.Start(new ProcessStartInfo(filename, commandLine_arguments) { Verb = "runas" });
-            return true;
+            try
+            {
+                using (Process process = Process.Start(new ProcessStartInfo(filename, commandLine_arguments) { Verb = "runas" }))
+                {
+                    if (process == null)
+                        return false;
+                    process.WaitForExit();
+                    return process.ExitCode == 0;
+                }
+            }
+            catch (Win32Exception)
+            {
+                return false;
+            }
         }
     }
 }
