@@ -740,7 +740,7 @@ namespace Perception
             // 750 of TotalSize 3000 gives 750*100/3000 = 25. The multiply comes first so integer
             // division does not truncate to zero, and the clamp keeps the value inside the bar's
             // Minimum..Maximum range so the int cast and Value setter stay valid.
-            long curProgress = progress.Processed * 100 / progress.TotalSize;
+            long curProgress = progress.TotalSize == 0 ? prgMerge.Minimum : progress.Processed * 100 / progress.TotalSize;
             if (curProgress < prgMerge.Minimum) curProgress = prgMerge.Minimum;
             if (curProgress > prgMerge.Maximum) curProgress = prgMerge.Maximum;
             prgMerge.Value = (int)curProgress;
