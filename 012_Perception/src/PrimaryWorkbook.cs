@@ -1381,8 +1381,17 @@ namespace Perception
 			// The saved file starts with the 17-character "---System text---" marker plus a
 			// 2-character line break, so skipping 19 characters lands on the first character of
 			// the system message.
+			if (readIn.Length < 19)
+			{
+				return;
+			}
+
 			readInInstallString = readIn.Substring(19, readIn.Length - 19);
 			int locIndex = readInInstallString.IndexOf("---Local text");
+			if (locIndex < 2 || readIn.Length < locIndex + 19 + 18)
+			{
+				return;
+			}
 			// The system message ends with its own line break before the "---Local text---"
 			// marker, so two characters are dropped from the end to leave only the message text.
 			readInInstallString = readInInstallString.Substring(0, locIndex - 2);
