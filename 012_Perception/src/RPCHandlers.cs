@@ -460,6 +460,11 @@ namespace Perception
         /// </summary>
         private bool m_bListen = true;
 
+        /// <summary>
+        /// Signalled by the progress thread once its handlers are attached.
+        /// </summary>
+        private System.Threading.ManualResetEvent m_ListenerReady = new System.Threading.ManualResetEvent(false);
+
         // Huge pain in the behind to make sure that we have this from the same thread.
         private PerceptionCommon.RPC_CallbackResult SaveSettings(ref object Value)
         {
@@ -521,7 +526,9 @@ namespace Perception
                 m_bListen = true;
                 
                 thd.Name = "RPCHandler_LoadVWB";
+                m_ListenerReady.Reset();
                 thd.Start();
+                m_ListenerReady.WaitOne();
                 /// Turn on batch mode for this load
                 Common.ProgramProvider.SilentMode = true;
                 /// Load the file -- WARNING -- invoke or begin invoke here -- In the next step, we can get this from the Vwb objects directly.
@@ -581,7 +588,9 @@ namespace Perception
                 m_bListen = true;
 
                 thd.Name = "RPCHandlers_LoadSettings";
+                m_ListenerReady.Reset();
                 thd.Start();
+                m_ListenerReady.WaitOne();
                 /// Turn on batch mode for this load
                 Common.ProgramProvider.SilentMode = true;
                 /// Load the file -- WARNING -- invoke or begin invoke here -- In the next step, we can get this from the Vwb objects directly.
@@ -641,6 +650,7 @@ namespace Perception
 
             Vwb.Instance.Initializing += new EventHandler<ProgressEventArgs>(Vwb_Loading);
             Vwb.Instance.InitializingFinished += new EventHandler(Vwb_Loading_Done);
+            m_ListenerReady.Set();
 
             while (m_bListen)
             {
