@@ -109,13 +109,14 @@ namespace Perception.Restrictions
             try
             {
                 XmlFormatter formatter = new XmlFormatter();
-                UnhookRestrictor(m_DefinerRestrictor);
-                m_DefinerRestrictor = formatter.Deserialize(stream) as DefinerRestrictor;
-                if (m_DefinerRestrictor == null)
+                DefinerRestrictor definerRestrictor = formatter.Deserialize(stream) as DefinerRestrictor;
+                if (definerRestrictor == null)
                 {
                     throw new NullReferenceException();
                 }
 
+                UnhookRestrictor(m_DefinerRestrictor);
+                m_DefinerRestrictor = definerRestrictor;
                 HookRestrictor(m_DefinerRestrictor);
 
                 return true;
