@@ -982,8 +982,8 @@ namespace Perception.Scripting
       }
 
       ExportActionDialog dialog = new ExportActionDialog(isConfigurationDialog: true);
-      // Throws when there is no active display, because ActiveDisplay is then null.
-      dialog.Setup((ITimeDisplay)ActiveDisplay.ComInterface, this, this, 
+      // Passes null when there is no active display, because ActiveDisplay is then null.
+      dialog.Setup(ActiveDisplay?.ComInterface as ITimeDisplay, this, this, 
         string.Format(Resources.IDS_CONFIGURE_SCRIPTACTION_CAPTION, ((IScriptActionInfo)this).Text));
 
       dialog.HideFinishingDialog = m_bHideFinishingDialog;
