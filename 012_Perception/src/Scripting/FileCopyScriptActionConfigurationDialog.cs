@@ -253,12 +253,14 @@ namespace Perception.Scripting
 		private void chkWait_CheckedChanged(object sender, System.EventArgs e)
 		{
 			m_bWaitForCompletion = chkWait.Checked;
+			UpDateBuiders( );
 			UpdateUI( );
 		}
 
 		private void chkTimeout_CheckedChanged(object sender, System.EventArgs e)
 		{
 			m_bWaitWithTimeout = chkTimeout.Checked;
+			UpDateBuiders( );
 			UpdateUI( );
 		}
 
