@@ -56,8 +56,8 @@ namespace Perception.Scripting
 		/// </summary>
 		private void CheckEnabled()
 		{
-			// All inputs stay disabled while the list is empty or nothing is selected.
-			bool bEnable = this.cmbSheetName.Items.Count > 0 && this.SelectedObject != null;
+			// All inputs stay disabled while the list is empty.
+			bool bEnable = this.cmbSheetName.Items.Count > 0;
 			this.cmbSheetName.Enabled = bEnable;
 			this.tbConfigFile.Enabled = bEnable;
 			this.btnBrowse.Enabled = bEnable;
