@@ -246,9 +246,9 @@ namespace Perception.Scripting
                         {
                             if (String.IsNullOrEmpty(formula[i].Name))
                             {
-                                return true;
+                                continue;
                             }
-                            if (String.IsNullOrEmpty(formula[i].Expression))
+                            if (!String.IsNullOrEmpty(formula[i].Expression))
                             {
                                 return true;
                             }
