@@ -244,6 +244,7 @@ namespace Perception.Scripting
 			// display on first use.
 			if (!string.IsNullOrEmpty(m_LoadedDisplayName))
 			{
+				m_strLastValidDisplayName = m_LoadedDisplayName;
 				Display = GetDisplayByName(m_LoadedDisplayName);
 				m_LoadedDisplayName = string.Empty;
 			}
