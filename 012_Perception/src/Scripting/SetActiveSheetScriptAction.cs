@@ -118,10 +118,10 @@ namespace Perception.Scripting {
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context) {
           ISheet activeSheet = m_Sheet;
           Control activeControl = m_Sheet as Control;
-          // The control name is stored as the lookup key alongside the user name. Both are written
-          // empty when no sheet is resolved.
-          string sheetName = (activeControl != null) ? activeControl.Name : string.Empty;
-          string sheetUserName = (activeSheet != null) ? activeSheet.UserName : string.Empty;
+          // The control name is stored as the lookup key alongside the user name. The still-held
+          // loaded names are written when no sheet is resolved.
+          string sheetName = (activeControl != null) ? activeControl.Name : m_LoadedSheetName;
+          string sheetUserName = (activeSheet != null) ? activeSheet.UserName : m_LoadedSheetUserName;
 
           info.AddValue(FieldSheetName, sheetName);
           info.AddValue(FieldSheetUserName, sheetUserName);
@@ -160,9 +160,12 @@ namespace Perception.Scripting {
                     }
                 }
 				dlg.SetSheets( sheetNames );
-				// Uses the property, so the dialog preselects the active sheet when nothing is
-				// chosen yet.
-				ISheet activeSheet = Sheet;
+				// The dialog preselects the active sheet when nothing is chosen yet, without
+				// storing it.
+				if (null == m_Sheet) {
+					GetSheet();
+				}
+				ISheet activeSheet = m_Sheet ?? SheetManager.Instance.GetActiveSheet();
 				dlg.SelectedSheet = (activeSheet != null) ? activeSheet.UserName : string.Empty;
 
 				DialogResult result = dlg.ShowDialog(owner);
