@@ -108,6 +108,7 @@ namespace Perception.Scripting
             {
                 this.m_TraceInfo.DisplayName = sDispSelected;
                 UpdatePagesBox();
+                this.m_TraceInfo.TraceName = cmbTraceName.SelectedItem as string ?? string.Empty;
             }
         }
 
@@ -120,6 +121,7 @@ namespace Perception.Scripting
             {
                 this.m_TraceInfo.PageName = sPageSelected;
                 UpdatePanesBox();
+                this.m_TraceInfo.TraceName = cmbTraceName.SelectedItem as string ?? string.Empty;
             }
         }
 
@@ -130,6 +132,7 @@ namespace Perception.Scripting
             {
                 this.m_TraceInfo.PaneName = sPaneSelected;
                 UpdateTracesBox();
+                this.m_TraceInfo.TraceName = cmbTraceName.SelectedItem as string ?? string.Empty;
             }
         }
 
