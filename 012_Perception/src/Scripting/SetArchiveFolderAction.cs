@@ -190,9 +190,12 @@ namespace Perception.Scripting
                 do
                 {
                     //on result == true && repeat == true, reshow the same dialog
-                    if( ShowArchiveSelectionDialog( owner, recordingManager.RemoteStorageLocation, 
-                                                    out cError, out newLocation, out repeat ) &&
-                        !repeat )
+                    if( !ShowArchiveSelectionDialog( owner, recordingManager.RemoteStorageLocation, 
+                                                     out cError, out newLocation, out repeat ) )
+                    {
+                        return false;
+                    }
+                    if( !repeat )
                     {
                         break;
                     }
@@ -378,7 +381,14 @@ namespace Perception.Scripting
                 // The character substitution is reversed to test whether the last folder was
                 // produced by this method. If it was, that folder is replaced; otherwise the new
                 // folder is appended beneath it.
-                if( DateTime.TryParse( currentFolders[currentFolders.Length - 1].Replace( '.', ':' ).Replace( '_', ' ' ), out foundDate ) )
+                String lastFolder = currentFolders[currentFolders.Length - 1];
+                int timeStart = lastFolder.IndexOf( '_' );
+                String datePart = timeStart < 0 ? lastFolder : lastFolder.Substring( 0, timeStart );
+                String timePart = timeStart < 0 ? String.Empty : lastFolder.Substring( timeStart );
+                System.Globalization.DateTimeFormatInfo dtfi = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
+                String restored = datePart.Replace( ".", dtfi.DateSeparator ) +
+                                  timePart.Replace( ".", dtfi.TimeSeparator ).Replace( '_', ' ' );
+                if( DateTime.TryParse( restored, out foundDate ) )
                 {
                     // last subfolder is a DateTime
                     storagePath = currentFolders[0];    //append root name (RemoteStorage)                    
