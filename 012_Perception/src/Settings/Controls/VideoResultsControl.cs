@@ -71,6 +71,7 @@ namespace Perception.Settings.Controls
             {
                 // results don't exist or can't be shown, so display message
                 m_lstResults.Columns.Clear();
+                m_lstResults.Items.Clear();
                 m_lstResults.Columns.Add("");   // I need this value for next statement to set string (lst.Columns[0].Width doesn't work
                 ListViewItem lvi = new ListViewItem(SettingsResources.IDS_VIDEO_NORESULTS);
                 m_lstResults.Items.Add(lvi);
