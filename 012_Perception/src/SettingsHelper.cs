@@ -248,6 +248,8 @@ namespace Perception
 					continue;
 				if(!di.Exists)
 					continue;
+				if(StringLogicalComparer.Default.Compare(di.Name, diLocal.Name) >= 0)
+					continue;
 				if(!System.IO.File.Exists(System.IO.Path.Combine(di.FullName, m_strUserConfigFileName)))
 					continue;
 
