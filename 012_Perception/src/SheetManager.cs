@@ -172,15 +172,15 @@ namespace Perception
                 percLib32.PERCRegisterThreadName();
 
                 // Plug-ins are discovered first, and unlicensed types are removed before anything
-                // can be created from them. FinishedLoading is set after that, and the startup
-                // settings are read only after the flag is already true.
+                // can be created from them. The startup settings are read next, and FinishedLoading
+                // is set only after that.
                 m_pManager.Start();
 
                 Instance.RemoveNonSecuredSheets();
 
-                m_bFinishedLoading = true;
-
                 LoadSheetStartupSettings();
+
+                m_bFinishedLoading = true;
 
                 percLib32.PERCUnregisterThreadName();
             },"Thread_SheetManager.LoadSheets");
@@ -343,7 +343,7 @@ namespace Perception
                 // or the swap throws.
                 string sheetType = m_pManager.Types[i];
                 SheetInformationProviderAttribute[] info = m_pManager.GetAttributes<SheetInformationProviderAttribute>(sheetType);
-                if (info.Length == 0)
+                if ((info == null) || (info.Length == 0) || (info[0].InformationProvider == null))
                     continue;
 
                 if (info[0].InformationProvider.PreferredSheetIndex > -1)
