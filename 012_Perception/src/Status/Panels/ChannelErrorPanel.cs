@@ -127,7 +127,7 @@ namespace Perception.Status.Panels
       // Only channels reachable from the all-channels group are checked.
       m_GroupAll = IProgram.AcquisitionSystem.Groups.GroupAll;
 
-      // Manual reset keeps the exit signal raised until StartUpdater resets it, so every wait
+      // Manual reset keeps the exit signal raised until StartUpdater replaces it, so every wait
       // after a stop returns at once.
       m_bExitThreadHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
 
@@ -175,22 +175,24 @@ namespace Perception.Status.Panels
 
 		private void StartUpdater()
 		{
-			// Clear the exit signal before starting the thread, or the new loop would exit on its
-			// first wait.
-			m_bExitThreadHandle.Reset();
+			// Stop any previous loop and give the new thread its own exit signal, so the old one
+			// still sees its stop.
+			m_bExitThreadHandle.Set();
+			EventWaitHandle exitHandle = new EventWaitHandle(false, EventResetMode.ManualReset);
+			m_bExitThreadHandle = exitHandle;
 
-      PerceptionThread.CreateUIThread(Updater, "ChannelErrorPanel.Updater").Start();
+      PerceptionThread.CreateUIThread(() => Updater(exitHandle), "ChannelErrorPanel.Updater").Start();
 		}
 
 		/// <summary>
 		/// Method Updater Periodically updates the status of the panel even when
 		/// the status bar is not visible and the Perception System is busy.
 		/// </summary>
-		private void Updater()
+		private void Updater(EventWaitHandle exitHandle)
 		{
 			// The wait comes before each check, so the first update happens one full interval
 			// after the start, and a Set ends the loop within one wait.
-			while (!m_bExitThreadHandle.WaitOne(m_iSeconds * 1000, false)
+			while (!exitHandle.WaitOne(m_iSeconds * 1000, false)
 				&& !this.IsDisposed)
 			{
         UpdateStatus();
