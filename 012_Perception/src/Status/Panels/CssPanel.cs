@@ -45,6 +45,9 @@ namespace Perception.Status.Panels
 		/// </summary>
 		private EventWaitHandle m_bExitThreadHandle;
 
+		private readonly object m_UpdaterLock = new object();
+		private bool m_bUpdaterRunning;
+
         #region -- Protected Methods -------------------------
 
         private void UnHook()
@@ -129,17 +132,36 @@ namespace Perception.Status.Panels
 
     private void StartUpdater()
     {
-      m_bExitThreadHandle.Reset();
+      lock (m_UpdaterLock)
+      {
+        m_bExitThreadHandle.Reset();
+        if (m_bUpdaterRunning)
+          return;
+        m_bUpdaterRunning = true;
+      }
 
       PerceptionThread.CreateUIThread(Updater, "CssPanel_Updater").Start();
     }
 
     private void Updater()
 		{
-			while(!m_bExitThreadHandle.WaitOne(m_iSeconds * 1000, false)
-				&& !this.IsDisposed)
+			for (;;)
 			{
+				while(!m_bExitThreadHandle.WaitOne(m_iSeconds * 1000, false)
+					&& !this.IsDisposed)
+				{
         UpdateStatus();
+				}
+
+				// A restart that reset the signal while this loop was stopping keeps it running.
+				lock (m_UpdaterLock)
+				{
+					if (this.IsDisposed || m_bExitThreadHandle.WaitOne(0, false))
+					{
+						m_bUpdaterRunning = false;
+						return;
+					}
+				}
 			}
 		}
 
