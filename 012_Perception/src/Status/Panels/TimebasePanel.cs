@@ -58,7 +58,7 @@ namespace Perception.Status.Panels
 
             // The initial display depends on whether any recorders exist yet. Without recorders
             // the panel shows the neutral "none" state.
-            if (m_GroupAll.Recorders.Count > 0)
+            if (m_GroupAll != null && m_GroupAll.Recorders.Count > 0)
                 UpdateStatus();
             else
                 ResetStatus();
