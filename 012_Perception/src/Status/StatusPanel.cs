@@ -483,14 +483,12 @@ namespace Perception.Status
 				return;
 
 			 
+			//update led
+			this.m_ActiveLed = Led;
+
 			//is active?
 			if(!this.IsHandleCreated)
 				return;
-
-
-
-			//update led
-			this.m_ActiveLed = Led;
 
 
 			//invalidate indicator rectangle
