@@ -460,8 +460,9 @@ namespace Perception
 			finally
 			{
 				Misc.SupressDialogs = false;
-				// This runs even when the load threw. The recovery file is deleted only on the
-				// success path, so a load that throws leaves it for the next startup.
+				this.RemoveRecoveryFile();
+				// This runs even when the load threw. The recovery file is deleted in every case,
+				// so a load that throws is not retried on the next startup.
 				Workbench.FinalizeOpenWorkbook( this.RecoveryFile );
 				if( frm != null)
 				{
