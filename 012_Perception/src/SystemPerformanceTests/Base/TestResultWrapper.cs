@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using System.Xml;
 using System.Drawing;
+using System.Globalization;
 
 using Perception.SystemPerformanceTests.Enumerations;
 
@@ -29,8 +30,9 @@ namespace Perception.SystemPerformanceTests.Base {
       this.m_strName = reader["name"];
 
       String strCurrentElement = null;
-      // Each text node goes to the last element opened. Elements not listed, such as resultCode,
-      // are ignored.
+      bool bHasResultCode = false;
+      // Each text node goes to the last element opened. Elements not listed are ignored. The
+      // numeric resultCode takes precedence over the result text.
       while (reader.Read()) {
         if (reader.NodeType == XmlNodeType.Element) {
           strCurrentElement = reader.Name;
@@ -43,7 +45,13 @@ namespace Perception.SystemPerformanceTests.Base {
               this.ResultDescription = reader.Value;
               break;
             case "result":
-              this.Result = new TestResult(this.ConvertResult(reader.Value));
+              if (!bHasResultCode) {
+                this.Result = new TestResult(this.ConvertResult(reader.Value));
+              }
+              break;
+            case "resultCode":
+              this.Result = new TestResult((TestResults)int.Parse(reader.Value, CultureInfo.InvariantCulture));
+              bHasResultCode = true;
               break;
             case "image":
               this.m_Icon = ConvertImage(reader.Value);
