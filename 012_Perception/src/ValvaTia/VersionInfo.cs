@@ -72,7 +72,7 @@ namespace ValvaTia
         {
             get
             {
-                Convert.ToInt32("");
+                int.TryParse("", out int _);
                 return false;
             }
         }
