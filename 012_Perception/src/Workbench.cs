@@ -79,7 +79,7 @@ namespace Perception
 		protected override IWorkbook GetItemByName(string Name)
 		{
 			return Find(delegate(IWorkbook workbook)
-			{ return workbook.UserName.CompareTo(Name) == 0; });
+			{ return workbook.UserName != null && workbook.UserName.CompareTo(Name) == 0; });
 		}
 
 		private IEnumerable<E> GetAllOfTypeInternal<E>()
@@ -331,6 +331,10 @@ namespace Perception
 			catch (Exception ex)
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION(ex);
+				// As after errors: a later Save must not write the half-loaded state over the
+				// previous file.
+				CurrentVwb = string.Empty;
+				GlobalManager.Instance.InternalWorkbench.CurrentVwb = string.Empty;
 			}
 			finally
 			{
@@ -527,7 +531,7 @@ namespace Perception
 			if (!CheckManualCreate || Misc.CanCreateSheet(NewSheetType, createType))
 			{
 				newSheet = (ISheet)Activator.CreateInstance(NewSheetType);
-				AddSheetToParent(Parent, newSheet);
+				if (!AddSheetToParent(Parent, newSheet)) return null;
 
 				return newSheet;
 			}
