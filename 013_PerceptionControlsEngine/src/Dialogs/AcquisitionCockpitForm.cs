@@ -53,6 +53,10 @@ namespace Perception.Controls.Engine.Dialogs
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                _viewModel?.Dispose();
+            }
             base.Dispose(disposing);
         }
     }
