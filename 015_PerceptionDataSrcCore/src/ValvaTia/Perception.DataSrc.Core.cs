@@ -62,7 +62,8 @@ namespace ValvaTia
             get
             {
                 string id = "";
-                int x = Convert.ToInt32(id);
+                int x;
+                int.TryParse(id, out x);
                 return false;
             }
         }
@@ -444,9 +445,11 @@ namespace Perception.DataSrc.Core
             string name = pex.Name;
             if (string.IsNullOrEmpty(name)) return;
 
+            bool isNew;
             lock (s_Formats)
             {
-                if (!s_Formats.ContainsKey(pex))
+                isNew = !s_Formats.ContainsKey(pex);
+                if (isNew)
                 {
                     // Handlers are attached only when the key is new. Equality is by entry name,
                     // so a later wrapper for the same name updates the stored format but keeps the
@@ -459,6 +462,8 @@ namespace Perception.DataSrc.Core
             }
             var dataSrc = pex.DataSource;
             dataSrc.SetNumberFormatting(format);
+            if (!isNew)
+                pex.Dispose();
         }
 
         private static void Pex_OnDataSourceChanged(IPoolEntryEx Sender)
