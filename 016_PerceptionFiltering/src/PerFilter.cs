@@ -150,10 +150,10 @@ namespace Perception.Filtering {
             //process samples
             for (int i = m_NumberOfPoles - 1; i < nSamples; i++) {
                 //update kernel state
-                for (int k = m_NumberOfPoles - 1; k > 0; k--) {
+                for (int k = m_NumberOfZeros - 1; k > 0; k--) {
                     // Shifts the history up by one slot, from the end down, so that no value is
-                    // overwritten before it is copied. This loop is sized by the pole count but
-                    // indexes kernelState, which is sized by the zero count.
+                    // overwritten before it is copied. This loop is sized by the zero count, as
+                    // kernelState is.
                     kernelState[k] = kernelState[k - 1];//kernel delay iterations
                 }
                 kernelState[0] = samples[i]; //fill kernel state with sample
