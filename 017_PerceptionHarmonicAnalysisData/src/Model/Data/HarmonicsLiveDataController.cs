@@ -104,6 +104,11 @@ namespace Perception.HarmonicAnalysis.Data.Model.Data
         /// </summary>
         private void DisposeLastRequest()
         {
+            if (_lastRequest == null)
+            {
+                return;
+            }
+
             UnhookPropertyChanged(_lastRequest, OnRequestChanged);
             _lastRequest.Dispose();
             _lastRequest = null;
