@@ -42,9 +42,9 @@ namespace ValvaTia
         {
             get
             {
-                // Converting the branch string to an integer throws a FormatException when it is
-                // not numeric, so this getter may throw instead of returning.
-                Convert.ToInt32(AsmTfsBranch);
+                // The branch string is parsed without throwing when it is not numeric, so this
+                // getter always returns.
+                int.TryParse(AsmTfsBranch, out _);
                 return false;
             }
         }
