@@ -122,7 +122,7 @@ namespace Perception.HarmonicAnalysis.Data.ViewModel.BarChart
                 // bars this unhook has nothing to remove.
                 UnhookPropertyChanged(_bars, OnBarsPropertiesChanged);
 
-                _bars.Dispose();
+                _bars?.Dispose();
             }
 
             base.DisposeInternal(disposing);
@@ -285,10 +285,10 @@ namespace Perception.HarmonicAnalysis.Data.ViewModel.BarChart
         {
             get
             {
-                if (_isSelected)
+                if (_isSelected && _parent != null)
                 {
-                    // This reads the parent without a null check, so a selected series must have a
-                    // parent.
+                    // The fill is derived from the parent's background, so a series without a
+                    // parent stays transparent.
                     Color rval = _parent.ChartBackgroundColor;
 
                     // The fill is shifted away from the background's luminance so that the
