@@ -172,6 +172,8 @@ namespace Perception.HarmonicAnalysis.Data.ViewModel.Data
         _yScale?.Dispose();
         _replayControl?.Dispose();
         _controller?.Dispose();
+        _liveController?.Dispose();
+        _liveController = null;
         UnhookPropertyChanged(_model.DisplaySetup, OnSetupChanged);
         UnhookPropertyChanged(_model.DisplaySetup.YScale, OnYScaleChanged);
         UnhookPropertyChanged(_model.SpectralSetup, OnSpectralSetupChanged);
