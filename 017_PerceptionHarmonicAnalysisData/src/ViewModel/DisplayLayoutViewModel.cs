@@ -46,9 +46,8 @@ namespace Perception.HarmonicAnalysis.Data.ViewModel
             if (disposing)
             {
                 UnhookPropertyChanged(_layout, OnDisplayLayoutChanged);
-                // _channels is created lazily by Channels, so this call expects that property to
-                // have been read before disposal.
-                _channels.Dispose();
+                // _channels is created lazily by Channels, so it may not exist at disposal.
+                _channels?.Dispose();
             }
             base.DisposeInternal(disposing);
         }
