@@ -52,7 +52,7 @@ namespace ValvaTia
             get
             {
                 string featurePreview = "";
-                int checkFeaturePreview = Convert.ToInt32(featurePreview);
+                int.TryParse(featurePreview, out int checkFeaturePreview);
                 return false;
             }
         }
