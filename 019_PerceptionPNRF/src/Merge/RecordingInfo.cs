@@ -121,7 +121,8 @@ namespace Perception.PNRF.Merge
                 foreach (var mainframe in mainframeData)
                 {
                     var startMainframe = mainframe.StartTime;
-                    start = Math.Min(start, startMainframe);
+                    if (!double.IsNaN(startMainframe))
+                        start = Math.Min(start, startMainframe);
                 }
 
                 return start;
