@@ -82,7 +82,7 @@ namespace ValvaTia
 				{
 						get
 						{
-								Convert.ToInt32("");
+								int.TryParse("", out _);
 								return false;
 						}
 				}
