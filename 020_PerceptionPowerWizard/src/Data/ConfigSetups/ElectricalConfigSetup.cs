@@ -997,7 +997,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             get
             {
                 // The list is built once and then reused; only the AvailableFilterFrequencies
-                // channel event rebuilds it.
+                // channel event and ReApplyHardwareChannels rebuild it.
                 if (_voltageFilterFrequencies == null)
                     _voltageFilterFrequencies = GetSupportedVoltageFilterFrequencies();
                 return _voltageFilterFrequencies;
@@ -1016,7 +1016,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             get
             {
                 // The list is built once and then reused; only the AvailableFilterFrequencies
-                // channel event rebuilds it.
+                // channel event and ReApplyHardwareChannels rebuild it.
                 if (_currentFilterFrequencies == null)
                     _currentFilterFrequencies = GetSupportedCurrentFilterFrequencies();
                 return _currentFilterFrequencies;
@@ -1345,6 +1345,8 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             SetCurrentSpan(_currentSpan_Requested);
             // Filter frequency is set before filter enabled, so a filter switched on here starts
             // at the requested frequency.
+            _voltageFilterFrequencies = GetSupportedVoltageFilterFrequencies();
+            _currentFilterFrequencies = GetSupportedCurrentFilterFrequencies();
             SetVoltageFilterFrequency(_voltageFilterFrequency_Requested);
             SetCurrentFilterFrequency(_currentFilterFrequency_Requested);
             SetVoltageFilterEnabled(_voltageFilterEnabled);
