@@ -213,6 +213,41 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             info.AddValue(serSpeedFilterEnabled, _speedFilterEnabled);
             info.AddValue(serTorqueMinimumPulseWidth, _torqueMinimumPulseWidth);
             info.AddValue(serSpeedMinimumPulseWidth, _speedMinimumPulseWidth);
+
+            // Reference pulse and invert settings are taken from the loaded value while it still
+            // waits to be replayed onto the channels, else from the first channel. Unknown values
+            // are left out.
+            IPWDigitalSpeedChannel digitalSpeed = this.ConfigSetupInfo?.GetFirstChannel(PWChannelType.DigitalSpeed) as IPWDigitalSpeedChannel;
+            IPWAnalogSpeedChannel analogSpeed = this.ConfigSetupInfo?.GetFirstChannel(PWChannelType.AnalogSpeed) as IPWAnalogSpeedChannel;
+            IPWDigitalTorqueChannel digitalTorque = this.ConfigSetupInfo?.GetFirstChannel(PWChannelType.DigitalTorque) as IPWDigitalTorqueChannel;
+            IPWAnalogTorqueChannel analogTorque = this.ConfigSetupInfo?.GetFirstChannel(PWChannelType.AnalogTorque) as IPWAnalogTorqueChannel;
+
+            bool? useReferencePulse = _loadedUseReferencePulse ?? digitalSpeed?.UseReferencePulse;
+            bool? invertReferencePulse = _loadedInvertReferencePulse ?? digitalSpeed?.InvertReferencePulse;
+            double? referencePulseAngleOffset = _loadedReferencePulseAngleOffset ?? digitalSpeed?.ReferencePulseAngleOffset;
+            bool? invertSpeed = _loadedInvertSpeed ?? digitalSpeed?.InvertSpeed ?? analogSpeed?.InvertSpeed;
+            bool? invertTorque = _loadedInvertTorque ?? digitalTorque?.InvertTorque ?? analogTorque?.InvertTorque;
+
+            if (useReferencePulse.HasValue)
+            {
+                info.AddValue(serUseReferencePulse, useReferencePulse.Value);
+            }
+            if (invertReferencePulse.HasValue)
+            {
+                info.AddValue(serInvertReferencePulse, invertReferencePulse.Value);
+            }
+            if (referencePulseAngleOffset.HasValue)
+            {
+                info.AddValue(serReferencePulseAngleOffset, referencePulseAngleOffset.Value);
+            }
+            if (invertTorque.HasValue)
+            {
+                info.AddValue(serInvertTorque, invertTorque.Value);
+            }
+            if (invertSpeed.HasValue)
+            {
+                info.AddValue(serInvertSpeed, invertSpeed.Value);
+            }
         }
 
         #endregion Serialization
