@@ -413,7 +413,7 @@ namespace Perception.PowerWizard.Data.CycleDetector
             base.GetObjectData(info, context);
 
             /// With properly implemented serialization, _source will always be null, and _loadedChannelSourceID will have the object we want for serialization
-            info.AddValue(serCycleDetectSource, _source?.Identification, typeof(IPWChannelID));
+            info.AddValue(serCycleDetectSource, _source?.Identification ?? _loadedChannelSourceID, typeof(IPWChannelID));
             info.AddValue(serCycleDetectCycles, _cycles);
             info.AddValue(serCycleDetectLevel, _level);
             info.AddValue(serUseCycleDetectHysteresisDynamic, _useHysteresisDynamic);
@@ -691,10 +691,11 @@ namespace Perception.PowerWizard.Data.CycleDetector
                 {
                     _hysteresisDynamic = value;
 
-                    // Pushed into the live alias whichever mode is active. With static mode on,
-                    // this overwrites the static value in the chain until the mode is toggled.
+                    // Pushed into the live alias only while dynamic mode is active. Otherwise the
+                    // UseHysteresisDynamic setter pushes it when the mode is toggled.
                     IPWUpdateValue i = _cycle_detector_hysteresis as IPWUpdateValue;
-                    i?.Update(_hysteresisDynamic);
+                    if (_useHysteresisDynamic)
+                        i?.Update(_hysteresisDynamic);
 
                     NotifyPropertyChanged(nameof(HysteresisDynamic));
                 }
@@ -713,9 +714,10 @@ namespace Perception.PowerWizard.Data.CycleDetector
                 {
                     _hysteresisStatic = value;
 
-                    // Same as HysteresisDynamic: pushed whatever the active mode is.
+                    // Same as HysteresisDynamic: pushed only while static mode is active.
                     IPWUpdateValue i = _cycle_detector_hysteresis as IPWUpdateValue;
-                    i?.Update(_hysteresisStatic);
+                    if (!_useHysteresisDynamic)
+                        i?.Update(_hysteresisStatic);
 
                     NotifyPropertyChanged(nameof(HysteresisStatic));
                 }
