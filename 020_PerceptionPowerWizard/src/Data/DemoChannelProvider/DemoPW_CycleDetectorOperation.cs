@@ -12,7 +12,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
 
 		protected override string GetSubExpression()
 		{
-			return string.Format("@CycleDetect(" + Inputs[0].RealTimeExpression + ";" + Inputs[1].RealTimeExpression + Inputs[2].RealTimeExpression + ";" + Inputs[3].RealTimeExpression + ")");
+			return string.Format("@CycleDetect(" + Inputs[0].RealTimeExpression + ";" + Inputs[1].RealTimeExpression + ";" + Inputs[2].RealTimeExpression + ";" + Inputs[3].RealTimeExpression + ")");
 		}
 	}
 }
