@@ -13,7 +13,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
 		{
 			// Operand order matters here: the first input is the dividend and the second is the
 			// divisor.
-			return Inputs[0].RealTimeExpression + " / " + Inputs[1].RealTimeExpression;
+			return Inputs[0].RealTimeExpression + " / (" + Inputs[1].RealTimeExpression + ")";
 		}
 	}
 }
