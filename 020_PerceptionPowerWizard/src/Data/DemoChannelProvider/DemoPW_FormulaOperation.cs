@@ -53,7 +53,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
 			set { _name = value; }
 		}
 
-		IPWFormulaInput[] IPWFormulaOperation.Inputs { get; }
+		IPWFormulaInput[] IPWFormulaOperation.Inputs { get { return _inputs; } }
 
 		internal bool SetInputs(params IPWFormulaInput[] inputs)
 		{
