@@ -11,7 +11,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
 
 		protected override string GetSubExpression()
 		{
-			return string.Format("@Power3Phase(" + Inputs[0].RealTimeExpression + ";" + Inputs[1].RealTimeExpression + Inputs[2].RealTimeExpression + ";" + Inputs[3].RealTimeExpression + Inputs[4].RealTimeExpression + ";" + Inputs[5].RealTimeExpression + ")");
+			return string.Format("@Power3Phase(" + Inputs[0].RealTimeExpression + ";" + Inputs[1].RealTimeExpression + ";" + Inputs[2].RealTimeExpression + ";" + Inputs[3].RealTimeExpression + ";" + Inputs[4].RealTimeExpression + ";" + Inputs[5].RealTimeExpression + ")");
 		}
 	}
 }
