@@ -7,7 +7,7 @@ namespace Perception.PowerWizard.Data.DemoChannelProvider
 	[ExcludeFromCodeCoverage]
 	internal class DemoPW_PowerLossOperation : DemoPW_FormulaOperation
 	{
-		public DemoPW_PowerLossOperation(IPWFormulaInput[] inputs) : base(2, inputs) { }
+		public DemoPW_PowerLossOperation(IPWFormulaInput[] inputs) : base(3, inputs) { }
 
 		protected override string GetSubExpression()
 		{
