@@ -1309,9 +1309,6 @@ namespace Perception.PowerWizard.Data
             // Verify selected data providers (they may no-longer apply)
             DataProviderHelper.UpdatePowerWizardDataProviders(_setup.MeterDataProvidersSetup.SelectedDataProviders, this.GetAllAvailableMeterDataProviders());
 
-            // Verify selected data providers (they may no-longer apply)
-            DataProviderHelper.UpdatePowerWizardDataProviders(_setup.MeterDataProvidersSetup.SelectedDataProviders, GetAvailableDisplayPowerWizardDataProviders());
-
             // Also update our main meters setup with all meter providers we know about (which includes all async providers)
             DataProviderHelper.UpdatePowerWizardDataProviders(_mainMetersSetup.MeterDataProvidersSetup.SelectedDataProviders, GetAvailableMeterPowerWizardDataProviders());
         }
