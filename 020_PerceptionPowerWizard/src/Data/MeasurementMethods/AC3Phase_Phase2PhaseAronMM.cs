@@ -242,12 +242,12 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                     // Selection is checked against the raw channel inputs from the config setup,
                     // not against the aliases created above.
                     if (!this.SelectedHarmonicsFormulas.Contains(currents[x]))
-                        inputChannelsToBuffer[x] = null;
+                        inputChannelsToBuffer[x == 1 ? 2 : x] = null;
                 }
                 for (int x = 0; x < voltages.Count; x++)
                 {
                     if (!this.SelectedHarmonicsFormulas.Contains(voltages[x]))
-                        voltageChannelsToBuffer[x] = null;
+                        voltageChannelsToBuffer[x == 1 ? 2 : x] = null;
                 }
 
                 #region NPhase Harmonic analysis
