@@ -84,6 +84,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             base.OnSizeChanged(e);
 
             this.PositionLabels();
+            this.Invalidate();
         }
 
         protected override void OnPaint(PaintEventArgs e)
