@@ -24,9 +24,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             SetStyle(ControlStyles.SupportsTransparentBackColor |
                 ControlStyles.AllPaintingInWmPaint |
                 ControlStyles.OptimizedDoubleBuffer, true);
-            // Resize repainting is switched off here; OnSizeChanged repositions the controls
-            // instead, so the drawing is refreshed only by whatever else triggers a paint.
-            SetStyle(ControlStyles.ResizeRedraw, false);
+            // Resize repainting is switched on here; OnSizeChanged repositions the controls
+            // and the drawing is repainted to match the new size.
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
             DiagramHelper.InitControls(lbl_i_1, cmb_i_1_Channel);
             DiagramHelper.InitControls(lbl_i_2, cmb_i_2_Channel);
