@@ -175,8 +175,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
                 }
                 combo.Items.Add(new ChannelSelectionItem(null));
                 // availableChannels is null when no measurement method or hardware manager is set,
-                // and the foreach would then throw.
-                foreach(var channel in availableChannels)
+                // and then no further channels are listed.
+                foreach(var channel in availableChannels ?? Enumerable.Empty<IPWChannel>())
                 {
                     combo.Items.Add(new ChannelSelectionItem(channel));
                 }
