@@ -26,9 +26,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             InitializeComponent();
 
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            // With ResizeRedraw off, OnSizeChanged only repositions controls; the axle is
-            // repainted only when something else invalidates the control.
-            SetStyle(ControlStyles.ResizeRedraw, false);
+            // With ResizeRedraw on, the whole control is repainted on resize so the axle and
+            // markers follow the new size; OnSizeChanged repositions the controls.
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
             DiagramHelper.InitControls(lbl_M,  cmb_M_Channel);
             DiagramHelper.InitControls(lbl_n,  cmb_n_Channel);
