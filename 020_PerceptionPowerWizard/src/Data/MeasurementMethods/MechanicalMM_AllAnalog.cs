@@ -291,6 +291,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
                 StoreFormula(ref _intermediates, i, h);
                 // Store computed formulas in non serialized data members for the ease of access
                 StoreFormula(ref _torque_raw, M_raw, h);
+                StoreFormula(ref _speed_raw, n_raw, h);
                 StoreFormula(ref _torque, M, h);
                 StoreFormula(ref _torque_mean, M_mean, h);
                 StoreFormula(ref _torque_stddev, M_stddev, h);
