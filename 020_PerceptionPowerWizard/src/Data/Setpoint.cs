@@ -159,9 +159,9 @@ namespace Perception.PowerWizard.Data
         {
             AddValue( value );
 
-            // The index points at the last list entry. When the name already existed, AddValue
-            // added nothing, and the type is mapped to whatever value was added last instead.
-            _setpointValues[setpointValueType] = ( _values.Count - 1 );
+            // The index points at the list entry stored under this name. When the name already
+            // existed, AddValue added nothing, and the type is mapped to the value kept earlier.
+            _setpointValues[setpointValueType] = _values.IndexOf( _dictValues[value.Name] );
         }
 
         private static double GetLastValue( double[] samples )
