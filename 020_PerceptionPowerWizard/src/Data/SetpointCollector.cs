@@ -1240,7 +1240,7 @@ namespace Perception.PowerWizard.Data
             bool returnValue = false;
             lastValidTriggerTime = double.NaN;
 
-            foreach (double triggerTime in triggerTimes)
+            foreach (double triggerTime in triggerTimes ?? new double[0])
             {
                 if (double.IsNaN(_lastHandledSetpoint) || triggerTime > (_lastHandledSetpoint + TRIGGERDELTA))
                 {
