@@ -24,9 +24,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             // arrows from flickering under the combo boxes.
             SetStyle(ControlStyles.SupportsTransparentBackColor |
                 ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer, true);
-            // Resizing alone does not force a full repaint; OnSizeChanged repositions the controls
-            // instead.
-            SetStyle(ControlStyles.ResizeRedraw, false);
+            // Resizing forces a full repaint, since the diagram geometry depends on size;
+            // OnSizeChanged repositions the controls.
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
             DiagramHelper.InitControls(lbl_i_1, cmb_i_1_Channel);
             DiagramHelper.InitControls(lbl_i_2, cmb_i_2_Channel);
