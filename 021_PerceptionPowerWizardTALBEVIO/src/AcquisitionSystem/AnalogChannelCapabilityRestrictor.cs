@@ -25,16 +25,22 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         }
         internal void RegisterChannel(CtrlChannel channel)
         {
-            if (_registeredChannels.Contains(channel) == false)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Add(channel);
+                if (_registeredChannels.Contains(channel) == false)
+                {
+                    _registeredChannels.Add(channel);
+                }
             }
         }
         internal void UnregisterChannel(CtrlChannel channel)
         {
-            if (_registeredChannels.Contains(channel) == true)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Remove(channel);
+                if (_registeredChannels.Contains(channel) == true)
+                {
+                    _registeredChannels.Remove(channel);
+                }
             }
         }
 
