@@ -117,7 +117,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 
             // enable hw trigger-in
             trigger.TriggerSourceMask |= CtrlTriggerSourceMask.External;
-            acquisition.ExternalTriggerIn = new ExternalInput(CtrlDirection.icDigitalOut, acquisition.ExternalTriggerIn.DebounceTime, acquisition.ExternalTriggerIn.Behavior);
+            acquisition.ExternalTriggerIn = new ExternalInput(CtrlDirection.icDigitalIn, acquisition.ExternalTriggerIn.DebounceTime, acquisition.ExternalTriggerIn.Behavior);
 
             return true;
         }
