@@ -263,9 +263,9 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 
         void IPWDataNotifier.StopProviding()
         {
-            // Returns early when temperature mode is off, so a subscription made earlier stays
-            // alive if the mode changes before stopping.
-            if (!(this as IPWDataProvider).Enabled)
+            // Returns early when temperature mode is off and nothing is subscribed; a subscription
+            // made earlier is released even if the mode changed before stopping.
+            if (!(this as IPWDataProvider).Enabled && _subscription == null)
                 return;
 
             if (_subscription == null)
