@@ -380,8 +380,8 @@ namespace Perception.PowerWizard.TALBEVIO
           string exp = formula.Expression;
           if (string.IsNullOrEmpty(exp))
             continue;
-          // The end marker uses Contains, while the start marker needs exact equality.
-          if (exp.Contains(findEndRegion))
+          // The end marker needs exact equality, like the start marker.
+          if (exp.Equals(findEndRegion))
           {
             regionEnd = formula.LineNumber;
             break;
