@@ -15,7 +15,7 @@ namespace Perception.PowerWizard.TALBEVIO
   [Export(typeof(IPWCommentHandler))]
   public class TALBEVIOPowerWizardCommentHandler : PropertyChanged, IPWCommentHandler
   {
-    private string _comment = string.Empty;
+    private string _comment;
     private ICommentDataSource _commentDataSource;
 
     public TALBEVIOPowerWizardCommentHandler()
@@ -36,7 +36,8 @@ namespace Perception.PowerWizard.TALBEVIO
       CommentDataSource = infoSheet?.CommentDataSource;
 
       // Pushes any comment set before the data source became available.
-      SetCommentDataSourceComment(_comment);
+      if (_comment != null)
+        SetCommentDataSourceComment(_comment);
     }
 
     /// <summary>
@@ -136,11 +137,11 @@ namespace Perception.PowerWizard.TALBEVIO
 
     private string Comment
     {
-      get { return _comment; }
+      get { return _commentDataSource != null ? _commentDataSource.OriginalText : _comment ?? string.Empty; }
       set
       {
         // Unchanged values neither write to the data source nor raise notifications.
-        if (_comment == value)
+        if (Comment == value)
           return;
         _comment = value;
         SetCommentDataSourceComment(_comment);
