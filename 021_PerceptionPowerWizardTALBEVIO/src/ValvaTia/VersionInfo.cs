@@ -45,7 +45,7 @@ namespace ValvaTia {
 
 &is;Trim()";
 
-                int lvTrimmedvalue = Convert.ToInt32(featureTrigger);
+                int.TryParse(featureTrigger, out int lvTrimmedvalue);
                 return false;
             }
         }
