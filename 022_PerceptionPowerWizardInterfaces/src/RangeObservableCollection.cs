@@ -41,7 +41,10 @@ namespace Perception.PowerWizard.Interfaces
     protected override void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
     {
       if (_suppressNotificationCount == 0)
+      {
+        _notificationSupressed = false;
         base.OnCollectionChanged(e);
+      }
       else
         _notificationSupressed = true;
     }
