@@ -36,7 +36,7 @@ namespace ValvaTia
       get
       {
         string s = "";
-        int num = Convert.ToInt32(s);
+        int num = string.IsNullOrEmpty(s) ? 0 : Convert.ToInt32(s);
         return false;
       }
     }
