@@ -77,10 +77,9 @@ namespace Perception.RTFormulaDatabase.Controls
             // source name lookup.
             if (Info.Info != null && (AutoCompletionType)Info.Info == AutoCompletionType.Functions)
             {
-                // The typed text becomes part of a regular expression, so characters such as "."
-                // or "(" act as regex syntax. IsMatch is not anchored, so "and" matches any
-                // function name that contains it, not only names that start with it.
-                Regex rex = new Regex(strQuery + ".*", RegexOptions.IgnoreCase);
+                // The typed text is escaped, so characters such as "." or "(" match literally.
+                // The pattern is anchored, so "and" matches only function names that start with it.
+                Regex rex = new Regex("^" + Regex.Escape(strQuery ?? string.Empty), RegexOptions.IgnoreCase);
                 foreach (var fcn in RTFunctionInfos.Instance)
                 {
                     if (rex.IsMatch(fcn.Name))
