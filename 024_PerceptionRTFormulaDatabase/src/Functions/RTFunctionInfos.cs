@@ -522,8 +522,9 @@ namespace Perception.RTFormulaDatabase.Functions
                     {
                         if (g_Singleton == null)
                         {
-                            g_Singleton = new RTFunctionInfos();
-                            g_Singleton.Load();
+                            RTFunctionInfos instance = new RTFunctionInfos();
+                            instance.Load();
+                            g_Singleton = instance;
                         }
                     }
                 }
