@@ -191,7 +191,7 @@ namespace Perception.RTFormulaDatabase
 		{
 			IRTFSourceEntryManaged entry = ((IRTFSourcesManaged)this)[nameOrIndex];
 
-			source = entry.Source;
+			source = entry != null ? entry.Source : null;
 		}
 
 		void IRTFSourcesManaged.MakeValidName(ref string name, RTFSourcesValidateName flags)
