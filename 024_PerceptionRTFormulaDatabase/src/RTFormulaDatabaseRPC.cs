@@ -46,7 +46,8 @@ namespace Perception.RTFormulaDatabase
 		{
 			if(disposing)
 			{
-				m_RPC_CallbackManager.UnregisterHandler(this);
+				StopSyncRTFDB();
+				m_RPC_CallbackManager?.UnregisterHandler(this);
 			}
 		}
 
