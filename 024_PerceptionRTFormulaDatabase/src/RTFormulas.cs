@@ -511,6 +511,7 @@ namespace Perception.RTFormulaDatabase
 
                     if (_mainframe != null)
                     {
+                        _mainframe.FieldBusSettingsChanged -= mainframe_FieldBusSettingsChanged;
                         _mainframe.FieldBusSettingsChanged += mainframe_FieldBusSettingsChanged;
 
                         CtrlFieldBusConfigurationMode configMode = default(CtrlFieldBusConfigurationMode);
@@ -523,9 +524,14 @@ namespace Perception.RTFormulaDatabase
                         CheckMaxAllowedEtherCATOutputs(configMode);
                         CheckPublishToEtherCATAllowed();
 
+                        if (_CANOutAdapter != null)
+                            _CANOutAdapter.CANOutSettingsChanged -= CANOutAdapter_CANOutSettingsChanged;
                         _CANOutAdapter = _mainframe.CANOutAdapter;
                         if (_CANOutAdapter != null)
+                        {
+                            _CANOutAdapter.CANOutSettingsChanged -= CANOutAdapter_CANOutSettingsChanged;
                             _CANOutAdapter.CANOutSettingsChanged += CANOutAdapter_CANOutSettingsChanged;
+                        }
                         CheckPublishToCANAllowed();
                     }
                     // Asks the mainframe to send the node statuses again, so the freshly loaded
