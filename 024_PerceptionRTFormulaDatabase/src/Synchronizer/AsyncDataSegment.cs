@@ -304,7 +304,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
                 offset = 0;
             }
 
-            m_Count += data.Length - offset;
+            m_Count += Math.Max(0, data.Length - offset);
             m_Data.Add(new AsyncPartialSegmentData(displayFrom, displayTo, data, times, offset, triggerTimes));
         }
 
