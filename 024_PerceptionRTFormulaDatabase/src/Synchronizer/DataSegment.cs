@@ -300,7 +300,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
                 offset = 0;
             }
 
-            m_Count += data.Length - offset;
+            m_Count += Math.Max(0, data.Length - offset);
             m_Data.Add(new PartialSegmentData(start, xstep, displayFrom, displayTo, data, offset, triggerTimes));
         }
 
@@ -319,8 +319,8 @@ namespace Perception.RTFormulaDatabase.Synchronizer
         }
 
         /// <summary>
-        /// Gives the number of leading samples to drop: (End + XStep - start) / XStep, truncated
-        /// and never below zero. For example, End 10, XStep 1 and start 8 give 3.
+        /// Gives the number of leading samples to drop: (End - start) / XStep, truncated
+        /// and never below zero. For example, End 10, XStep 1 and start 8 give 2.
         /// </summary>
         private int GetOffset(double startOfNewSection)
         {
@@ -329,7 +329,7 @@ namespace Perception.RTFormulaDatabase.Synchronizer
                 return 0;
             }
 
-            return (int)(Math.Max(0, m_Data.Last().Section.End + m_XStep - startOfNewSection) / m_XStep);
+            return (int)(Math.Max(0, m_Data.Last().Section.End - startOfNewSection) / m_XStep);
         }
     }
 }
