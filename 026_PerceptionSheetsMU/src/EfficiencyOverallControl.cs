@@ -108,14 +108,14 @@ namespace Perception.Sheets.MU
             try
             {
                 _updateUIBusy = true;
-                // Width 843 and border 10 give w = 277. Panels 331 wide are then placed at Left
-                // 112, 389 and 250. A narrow control gives negative Left values.
-                int w = (this.Width - _rightBorderSize) / 3;
+                // Width 843 and border 10 give w = 208. Panels 331 wide are then placed at Left
+                // 43, 459 and 251. A narrow control gives negative Left values.
+                int w = (this.Width - _rightBorderSize) / 4;
 
                 //Horizontal positioning
                 int l_ResultOutpu0 = w;
-                int l_ResultOutput2 = 2 * w;
-                // Midpoint of the other two centres (about 1.5 w), so DC to mechanical sits
+                int l_ResultOutput2 = 3 * w;
+                // Midpoint of the other two centres (about 2 w), so DC to mechanical sits
                 // between them. Only Left changes, and Top keeps the designer value.
                 int l_ResultOutpu1 = (l_ResultOutput2 + l_ResultOutpu0) / 2;
 
