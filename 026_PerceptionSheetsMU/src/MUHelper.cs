@@ -120,8 +120,8 @@ namespace Perception.Sheets.MU
                         // An uncertainty value is always rounded up, never down, so the shown
                         // figure does not understate it. Example: 1.231 becomes 1.24 here, while a
                         // plain value would round to 1.23.
-                        roundNumberWithTwoPrecisionNumber = Math.Ceiling(originalNumber * Math.Pow(10, 2)) / Math.Pow(10, 2);
-                        roundNumberWithMaxPrecisiondNumber = Math.Ceiling(originalNumber * Math.Pow(10, maxDecimalDigitsDisplayed)) / Math.Pow(10, maxDecimalDigitsDisplayed);
+                        roundNumberWithTwoPrecisionNumber = Math.Ceiling(Math.Round(originalNumber * Math.Pow(10, 2), 6)) / Math.Pow(10, 2);
+                        roundNumberWithMaxPrecisiondNumber = Math.Ceiling(Math.Round(originalNumber * Math.Pow(10, maxDecimalDigitsDisplayed), 6)) / Math.Pow(10, maxDecimalDigitsDisplayed);
                     }
                     else
                     {
