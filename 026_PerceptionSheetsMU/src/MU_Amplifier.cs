@@ -255,7 +255,7 @@ namespace Perception.Sheets.MU
             getGN610FreqAmplifierError(rangeCurr, _f, out amplifierReading, out rangeError);
             double I_Error_Ampl_Reading = amplifierReading * Distribution.Rectangular * _R_In / 100.0;
             double I_Error_I_Rn = rangeError * Distribution.Rectangular * rangeCurr / 100.0;
-            double I_Error = MUHelper.SQRT(I_Error_Ampl_Reading, I_Error_I_Rn, 0, 0, 0, 0) / _I_burden;
+            double I_Error = MUHelper.SQRT(I_Error_Ampl_Reading, I_Error_I_Rn, 0, 0, 0, 0) / _R_In;
 
             
             getGN610FreqAmplifierError(rangeVolt, _f, out amplifierReading, out rangeError);
