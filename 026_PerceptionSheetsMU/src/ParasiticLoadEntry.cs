@@ -157,9 +157,9 @@ namespace Perception.Sheets.MU
             try
             {
                 _maxLoadRel = muRelLoad.DoubleValue;
-                // Example: 5 % of a 5000 limit gives 5 * 5000 / 100 = 250. A relative value of
-                // zero leaves the absolute value as it was.
-                if (_maxLoadRel != 0)
+                // Example: 5 % of a 5000 limit gives 5 * 5000 / 100 = 250.
+                // A zero limit leaves the absolute value as it was.
+                if (_loadLimit != 0)
                 { _maxLoadAbs = _maxLoadRel * _loadLimit / 100; }
 
                 UpdateUI();
