@@ -48,7 +48,7 @@ namespace Perception.Sheets.MU
         /// </summary>
         public string GetValue(int i)
         {
-            if (i > -1 && i < _values.Length)
+            if (i > -1 && i < Count)
             {
                 return _values[i].ToString() + _unit;
             }
