@@ -161,14 +161,14 @@ namespace Perception.Sheets.MU
 
         /// <summary>
         /// Bounds are stored in Celsius so a unit change leaves them fixed. They reach the entry
-        /// boxes only when SetEntryLimits runs, in the constructor or on a unit change.
+        /// boxes only when SetEntryLimits runs, in the constructor, on a unit change or when a bound is set.
         /// </summary>
         [Category("Custom")]
         [Description("The minimum allowable temperature in selected units")]
         public double MinimumTemperaturValue
         {
             get { return C2T(_minimumTemperaturValue, _temperatureUnits);}
-            set { _minimumTemperaturValue = T2C(value, _temperatureUnits);} // Saved Celsius
+            set { _minimumTemperaturValue = T2C(value, _temperatureUnits); SetEntryLimits(); } // Saved Celsius
         }
 
         [Category("Custom")]
@@ -176,7 +176,7 @@ namespace Perception.Sheets.MU
         public double MaximumTemperatureValue
         {
             get { return C2T(_maximumTemperatureValue, _temperatureUnits); }
-            set { _maximumTemperatureValue = T2C(value, _temperatureUnits);} // Save Celsius
+            set { _maximumTemperatureValue = T2C(value, _temperatureUnits); SetEntryLimits(); } // Save Celsius
         }
 
 
