@@ -14,6 +14,7 @@ namespace Perception.Sheets.MU
 		private	bool								_markMissingInformation = false;
 		private BaseVoltageCurrentSensor            _selectedSensor;
 		private bool								_isBusy;
+		private bool								_selectable = true;
 
 		private double                              _factorCT = 1;
 		private double                              _factorBurden = 1;
@@ -250,15 +251,15 @@ namespace Perception.Sheets.MU
 		{
 			set 
 			{
-				// The combo box and the read-only label are always toggled as opposites, and the
-				// getter relies on that.
+				// The combo box and the read-only label are always toggled as opposites.
+				_selectable				= value;
 				lblRangeValue.Visible	= (!value);
 				cbxRange.Visible		= (value);
 				UpdateUI();
 			}
 			get 
 			{
-				return (!lblRangeValue.Visible);
+				return _selectable;
 			}
 		}
 
