@@ -12,6 +12,7 @@ namespace Perception.Sheets.MU
         private ToolTip _toolTip = new ToolTip();
         private string _units = "";
         private double _speed;
+        private bool _editable = true;
 
         #region Description_of_properties_and_methods
 
@@ -41,11 +42,12 @@ namespace Perception.Sheets.MU
         [DefaultValue(true), Description("Defines if the speed value is editable"), Category("Custom")]
         public bool Editable
         {
-            // Editable has no field of its own. It is inferred from which of the two value
-            // controls is visible, so the setter below must keep them mutually exclusive.
-            get { return !lblSpeedValue.Visible; }
+            // Editable is kept in its own field. The setter below keeps the two value controls
+            // mutually exclusive to match it.
+            get { return _editable; }
             set
             {
+                _editable = value;
                 lblSpeedValue.Visible = !value;
                 txtSpeedValue.Visible = value;
                 UpdateUI();
