@@ -322,9 +322,12 @@ namespace Perception.PowerWizard
       RemoveControls();
 
       // RemoveControls and AddControls also rebuild the block's connector controls, not only the
-      // efficiency control. SetNeededSize here resets the tile to a single row.
+      // efficiency control. SetNeededSize here sizes the tile for an efficiency block only.
       _efficiencyBlock = efficiencyBlock;
-      SetNeededSize(_efficiencyBlock);
+      if (_efficiencyBlock != null)
+      {
+        SetNeededSize(_efficiencyBlock);
+      }
 
       AddControls();
     }
