@@ -116,7 +116,8 @@ namespace Perception.PowerWizard
         /// </summary>
         private static Image BytesToImage(byte[] imageInBytes)
         {
-            using (MemoryStream memStream = new MemoryStream(imageInBytes))
+            // The stream is not disposed here, because the image reads from it for its whole lifetime.
+            MemoryStream memStream = new MemoryStream(imageInBytes);
             {
                 try
                 {
@@ -266,7 +267,7 @@ namespace Perception.PowerWizard
                     double factor = ((double)croppedHeight / (double)imageHeight);
 
                     int targetWidth = (int)(imageWidth * factor);
-                    targetWidth -= croppedWidth;
+                    targetWidth = Math.Max(0, targetWidth - croppedWidth);
 
                     firstColumn -= targetWidth / 2;
                     lastColumn += targetWidth / 2;
@@ -290,7 +291,7 @@ namespace Perception.PowerWizard
                     double factor = ((double)croppedWidth / (double)imageWidth);
 
                     int targetHeight = (int)(imageHeight * factor);
-                    targetHeight -= croppedHeight;
+                    targetHeight = Math.Max(0, targetHeight - croppedHeight);
 
                     firstLine -= targetHeight / 2;
                     lastLine += targetHeight / 2;
