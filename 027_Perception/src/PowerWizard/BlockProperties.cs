@@ -340,10 +340,7 @@ namespace Perception.PowerWizard
             {
                 Image image = null;
                 if (block != null && block.LargeImage != null && block.LargeImage.Length > 0)
-                    using (MemoryStream ms = new MemoryStream(block.LargeImage))
-                    {
-                        image = Image.FromStream(ms); 
-                    }
+                    image = Image.FromStream(new MemoryStream(block.LargeImage));
 
                 // An equal image leaves Value alone, because its change handler writes the image
                 // back into the block, and that change raises LargeImage again.
