@@ -1158,8 +1158,8 @@ namespace Perception.PowerWizard
 
             #region Cycle Provider
 
-            // This control's own Location is passed as the offset.
-            PaintLinkedCycleProviderLines(e, Location);
+            // The rectangles are already in this control's coordinates, so no offset is passed.
+            PaintLinkedCycleProviderLines(e, Point.Empty);
 
             #endregion
 
