@@ -179,7 +179,7 @@ namespace Perception.PowerWizard
                         var identifier = receiverChannel?.Identification?.Identifier;
                         string logicalModule = string.Empty;
                         string key1 = string.Empty;
-                        string key2 = identifier;
+                        string key2 = identifier ?? string.Empty;
                         if (!string.IsNullOrEmpty(identifier))
                         {
                             // The identifier splits on '~' into mainframe, card and channel, e.g.
