@@ -276,12 +276,15 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
-        /// This re-routes only the channel hooks; SetupUI is not called here.
+        /// This re-routes the channel hooks and rebuilds the table with SetupUI.
         /// </summary>
         private void OnConfigSetupPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == (nameof(IPWMechanicalConfigSetup.ConfigSetupInfo)))
+            {
                 SetConfigSetupChannels(_configSetup);
+                SetupUI(_configSetup, _powerWizardHardwareManager);
+            }
         }
 
         /// <summary>
