@@ -1037,10 +1037,10 @@ namespace Perception.PowerWizard.Classic
                             if (inverterOutput_Setup.InputSpan_Voltage.HasValue)
                                 config.VoltageSpan = inverterOutput_Setup.InputSpan_Voltage.Value;
 
-                        // The filter is switched on when InputFilter_Enabled has any value,
-                        // whether that value is true or false. Frequency_Requested.Value throws if
+                        // The filter is switched on only when InputFilter_Enabled is true.
+                        // Frequency_Requested.Value throws if
                         // no frequency was requested.
-                        if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled.HasValue)
+                        if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled == true)
                         {
                             config.CurrentFilterEnabled = true;
                             config.CurrentFilterFrequency = eDriveSetup.InputFilter_Current.Frequency_Requested.Value;
@@ -1076,7 +1076,7 @@ namespace Perception.PowerWizard.Classic
                             if (inverterOutput_Setup.InputSpan_Voltage.HasValue)
                                 config1.VoltageSpan = inverterOutput_Setup.InputSpan_Voltage.Value;
 
-                        if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled.HasValue)
+                        if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled == true)
                         {
                             config1.CurrentFilterEnabled = true;
                             config1.CurrentFilterFrequency = eDriveSetup.InputFilter_Current.Frequency_Requested.Value;
@@ -1222,7 +1222,7 @@ namespace Perception.PowerWizard.Classic
 
                         // Reached for DC types only when no DC filter value is set. They then fall
                         // back to the general filter, or to no filter.
-                        if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled.HasValue)
+                        if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled == true)
                         {
                             config.CurrentFilterEnabled = true;
                             config.CurrentFilterFrequency = eDriveSetup.InputFilter_Current.Frequency_Requested.Value;
@@ -1268,7 +1268,7 @@ namespace Perception.PowerWizard.Classic
                                 if (power_Setup.InputSpan_Voltage.HasValue)
                                     config1.VoltageSpan = power_Setup.InputSpan_Voltage.Value;
 
-                            if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled.HasValue)
+                            if (eDriveSetup != null && eDriveSetup.InputFilter_Enabled == true)
                             {
                                 config1.CurrentFilterEnabled = true;
                                 config1.CurrentFilterFrequency = eDriveSetup.InputFilter_Current.Frequency_Requested.Value;
