@@ -684,16 +684,16 @@ namespace Perception.PowerWizard
         {
             if (selectableObject is IPWBlock block)
             {
-                return string.Format(Properties.Resources.IDS_OBJECT_BLOCK + ":" + block?.Name);
+                return string.Format("{0}:{1}", Properties.Resources.IDS_OBJECT_BLOCK, block?.Name);
             }
             else if (selectableObject is IPWMeasurementPoint mp)
             {
                 // Measurement points are indented with a tab, so they list under their block.
-                return string.Format("\t" + Properties.Resources.IDS_OBJECT_MEASUREMENTPOINT + ":" + mp?.Name);
+                return string.Format("\t{0}:{1}", Properties.Resources.IDS_OBJECT_MEASUREMENTPOINT, mp?.Name);
             }
             else if (selectableObject is IPWEfficiencyBlock efBlock)
             {
-                return string.Format(Properties.Resources.IDS_OBJECT_EFFICIENCYBLOCK + ":" + efBlock?.Name);
+                return string.Format("{0}:{1}", Properties.Resources.IDS_OBJECT_EFFICIENCYBLOCK, efBlock?.Name);
             }
             else if (selectableObject is IPWDiagram)
             {
