@@ -514,6 +514,7 @@ namespace Perception.PowerWizard
                 using (MemoryStream ms = new MemoryStream(byteStream, 0, byteStream.Length))
                 {
                     ms.Write(byteStream, 0, byteStream.Length);
+                    ms.Position = 0;
                     if (Image.FromStream(ms, true) is Image image)
                     {
                         return image.Clone() as Image;
