@@ -113,46 +113,69 @@ namespace Perception.PowerWizard.Controls
             // shunt response. It takes 13 seconds in all: 5 s with the shunt on, 3 s hold, then 5
             // s after the shunt is switched off. Each countdown shows i = 5..1 (or 3..1) and then
             // sleeps one second.
-            Task.Factory.StartNew(() =>
-            {
-                digitalShuntChannel.Shunt(true);
-
-                for (int i = 5; i > 0; i--)
-                {
-                    // Called from the worker thread, so the text change is queued to the UI thread
-                    // by SetShuntButtonText.
-                    SetShuntButtonText(string.Format(Properties.Resources.IDS_SHUNT_ON, i));
-
-                    Thread.Sleep(1000);
-                }
-
-                for (int i = 3; i > 0; i--)
-                {
-                    SetShuntButtonText(string.Format(Properties.Resources.IDS_SHUNT_HOLD, i));
-
-                    Thread.Sleep(1000);
-                }
-
-                // The shunt is switched off only after both the "on" and "hold" countdowns have
-                // finished.
-                digitalShuntChannel.Shunt(false);
-
-                for (int i = 5; i > 0; i--)
-                {
-                    SetShuntButtonText(string.Format(Properties.Resources.IDS_SHUNT_OFF, i));
-
-                    Thread.Sleep(1000);
-                }
-
-                // The dialog is enabled again only here, after the last countdown. Closing,
-                // zeroing and changing channel stay blocked for the whole sequence.
-                SetShuntDialogEnabled(true);
-                SetShuntButtonText(Properties.Resources.IDS_SHUNT_NOW);
-            });
-
             // The whole form is disabled, not just the button, so no other operation can start
             // while the shunt is active.
             SetShuntDialogEnabled(false);
+
+            Task.Factory.StartNew(() =>
+            {
+                var shuntOn = false;
+                try
+                {
+                    shuntOn = true;
+                    digitalShuntChannel.Shunt(true);
+
+                    for (int i = 5; i > 0; i--)
+                    {
+                        // Called from the worker thread, so the text change is queued to the UI thread
+                        // by SetShuntButtonText.
+                        SetShuntButtonText(string.Format(Properties.Resources.IDS_SHUNT_ON, i));
+
+                        Thread.Sleep(1000);
+                    }
+
+                    for (int i = 3; i > 0; i--)
+                    {
+                        SetShuntButtonText(string.Format(Properties.Resources.IDS_SHUNT_HOLD, i));
+
+                        Thread.Sleep(1000);
+                    }
+
+                    // The shunt is switched off only after both the "on" and "hold" countdowns have
+                    // finished.
+                    digitalShuntChannel.Shunt(false);
+                    shuntOn = false;
+
+                    for (int i = 5; i > 0; i--)
+                    {
+                        SetShuntButtonText(string.Format(Properties.Resources.IDS_SHUNT_OFF, i));
+
+                        Thread.Sleep(1000);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (shuntOn)
+                    {
+                        try
+                        {
+                            digitalShuntChannel.Shunt(false);
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+
+                    this.QueueOnUI(() => MessageBox.Show(ex.Message));
+                }
+                finally
+                {
+                    // The dialog is enabled again only here, after the last countdown or an error.
+                    // Closing, zeroing and changing channel stay blocked for the whole sequence.
+                    SetShuntDialogEnabled(true);
+                    SetShuntButtonText(Properties.Resources.IDS_SHUNT_NOW);
+                }
+            });
         }
 
         private void ZeroBalanceChannel(IPWZeroChannel zeroChannel)
