@@ -130,6 +130,12 @@ namespace Perception.PowerWizard
         {
             this.InvokeOnUI(() =>
             {
+                if (cycleDetector == null)
+                {
+                    SetEnabledUI(cycleDetector, powerWizardHardwareManager);
+                    return;
+                }
+
                 // React to events on the cycle detector and don't assume it's only changed here
                 SetCycleSource(cycleDetector.Source);
                 SetSelectedCycleSourceUI(cycleDetector.Source);
@@ -381,7 +387,7 @@ namespace Perception.PowerWizard
                             // With span 10 the fixed hysteresis runs from 0 to 10 in steps of 0.5,
                             // and GetNumberOfDecimalPlaces gives 2 places.
                             nudHysteresis.Increment = ui_span / 20;
-                            nudHysteresis.Value = hysteresis;
+                            nudHysteresis.Value = Math.Min(ui_span, hysteresis);
                             nudHysteresis.DecimalPlaces = GetNumberOfDecimalPlaces(nudHysteresis);
                         }
 
@@ -627,11 +633,13 @@ namespace Perception.PowerWizard
                     break;
 
                 case "HysteresisStatic":
-                    SetHysteresisUI(cycleDetector.HysteresisStatic);
+                    if (!cycleDetector.UseHysteresisDynamic)
+                        SetHysteresisUI(cycleDetector.HysteresisStatic);
                     break;
 
                 case "HysteresisDynamic":
-                    SetHysteresisUI(cycleDetector.HysteresisDynamic);
+                    if (cycleDetector.UseHysteresisDynamic)
+                        SetHysteresisUI(cycleDetector.HysteresisDynamic);
                     break;
 
                 case "UseHysteresisDynamic":
