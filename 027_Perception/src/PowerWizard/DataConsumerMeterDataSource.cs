@@ -274,7 +274,7 @@ namespace Perception.PowerWizard
 					if (this._dataSource != null && this._originalDataProvider != null)
 					{
 						// copy the color
-						this._dataSource.SetProperty("NumberFormatting", this._originalDataProvider.Color);
+						this._dataSource.SetProperty("Color", this._originalDataProvider.Color);
 						this.NotifyPropertyChanged("Color");
 					}
 					break;
