@@ -22,7 +22,7 @@ namespace Perception.PowerWizard
         [Browsable(true)]
         [DefaultValue(1)]
         [Description("Row count after clearing all results")]
-        public int MinimumRowCount { get; set; }
+        public int MinimumRowCount { get; set; } = 1;
 
         private bool IsInitialized { get; set; }
 
