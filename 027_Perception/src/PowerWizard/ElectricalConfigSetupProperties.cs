@@ -199,6 +199,10 @@ namespace Perception.PowerWizard
                     searchControl?.SearchControlInfoProvider?.Dispose();
                     tlpTransducer_Current.Controls.Remove(label);
                     tlpTransducer_Current.Controls.Remove(searchControl);
+                    Font labelFont = label?.Font;
+                    label?.Dispose();
+                    labelFont?.Dispose();
+                    searchControl?.Dispose();
                 }
                 scTransducersCurrents.SearchControlInfoProvider?.Dispose();
 
@@ -252,6 +256,10 @@ namespace Perception.PowerWizard
                     searchControl?.SearchControlInfoProvider?.Dispose();
                     tlpTransducer_Voltage.Controls.Remove(label);
                     tlpTransducer_Voltage.Controls.Remove(searchControl);
+                    Font labelFont = label?.Font;
+                    label?.Dispose();
+                    labelFont?.Dispose();
+                    searchControl?.Dispose();
                 }
                 scTransducersVoltages.SearchControlInfoProvider?.Dispose();
 
