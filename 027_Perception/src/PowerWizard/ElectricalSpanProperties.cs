@@ -357,6 +357,7 @@ namespace Perception.PowerWizard
                 case nameof(IPWElectricalConfigSetup.ConfigSetupInfo):
                     {
                         SetConfigSetupChannels(_electricalConfigSetup);
+                        SetupUI(_electricalConfigSetup);
                         break;
                     }
                 // Either property change can alter which entry should be shown, so both reselect
