@@ -116,6 +116,7 @@ namespace Perception.PowerWizard
             this.InvokeOnUI(() =>
             {
                 FillCycleProviderComboUI(diagram, cycleProviderLink);
+                SetSelectedCycleProviderComboUI(cycleProviderLink?.Link);
                 SetCycleProviderUI(cycleProviderLink?.Link);
                 SetErrorProvidersUI(cycleProviderLink, _measurementPoint);
                 SetEnabledUI(cycleProviderLink, powerWizardHardwareManager);
