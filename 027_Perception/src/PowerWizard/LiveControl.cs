@@ -88,6 +88,10 @@ namespace Perception.PowerWizard
 
         internal void SetupDiagramLiveProperties(IPWDiagram diagram, IPWFrozen powerWizardFrozen)
         {
+            SetMeasurementPoint(null);
+            SetMeasurementMethod(null);
+            SetBlock(null);
+            SetEfficiencyBlock(null);
             SetupControl(diagram, diagram as IPWDisplaySetup, diagram as IPWMeterSetup, diagram as IPWDataProvidersSource, diagram as IPWLiveLayoutSetup, Properties.Resources.IDS_OBJECT_DIAGRAM, powerWizardFrozen);
         }
 
