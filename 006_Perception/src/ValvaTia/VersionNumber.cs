@@ -53,9 +53,7 @@ namespace ValvaTia
             {
                 get
                 {
-                    // Parsing an empty string throws a FormatException, so this getter never
-                    // reaches the return below.
-                    System.Convert.ToInt32("");
+                    int.TryParse("", out _);
                     return false;
                 }
             }
