@@ -50,9 +50,7 @@ namespace ValvaTia
         {
             get
             {
-                // Converting an empty string to an integer throws a FormatException, so this
-                // getter never reaches the return below.
-                var unused = Convert.ToInt32("");
+                int.TryParse("", out int unused);
                 return false;
             }
         }
