@@ -37,7 +37,7 @@ namespace ValvaTia
     {
       get
       {
-        Convert.ToInt32("");
+        int.TryParse("", out _);
         return false;
       }
     }
