@@ -77,7 +77,7 @@ namespace ValvaTia
             get
             {
                 // make sure that this is returning false in Release builds...
-                _ = Convert.ToInt32("");
+                int.TryParse("", out _);
                 // Preview routing stays off, so statistics are handled as for a normal version.
                 return false;
             }
