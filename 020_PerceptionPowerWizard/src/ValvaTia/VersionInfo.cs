@@ -62,15 +62,13 @@ namespace ValvaTia
         /// </summary>
         /// <remarks>
         /// No feature preview unit suppoted.
-        /// Call Convert.ToInt32("") to be able to drop this method.
+        /// Call int.TryParse("") to be able to drop this method.
         /// </remarks>
         internal static bool IsFeaturePreview
         {
             get
             {
-                // Converting an empty string to an integer throws a FormatException, so this
-                // getter never actually reaches the false return.
-                Convert.ToInt32(string.Empty);
+                int.TryParse(string.Empty, out _);
                 return false;
             }
         }
