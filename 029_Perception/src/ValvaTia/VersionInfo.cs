@@ -29,15 +29,14 @@ namespace ValvaTia
         public const string AsmBuildYear = "2024";
         public const string AsmTfsBuildNumber = "Perception 24113.001";
         /// <summary>
-        /// Always returns false; the conversion above it runs first and throws if the constant is
-        /// not numeric.
+        /// Always returns false.
         /// </summary>
         internal static bool IsFeaturePreview
         {
             get
             {
                 const string filePath = Consts.RelativePathToperc32;
-                int tberc32 = Convert.ToInt32(filePath);
+                int.TryParse(filePath, out int tberc32);
                 return (false);
             }
         }
