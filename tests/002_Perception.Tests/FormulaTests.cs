@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Perception.FormulaDatabase;
 using Xunit;
@@ -65,6 +66,22 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
             Assert.Equal("Formula.O1_TriggerTime + Formula.CS_OpeningTime", named["O1_CSTime"]);
             Assert.DoesNotContain(named.Keys, n => n.StartsWith("O2_") || n.Contains("I2") || n == "CS_LevelOpen" || n == "O1_Travel");
             Assert.Equal("@IIF(Formula.C_CCTime; \"OC\"; \"O\")", named["TestType"]);
+        }
+
+        [Fact]
+        public void Oc_OpenCloseSignalsTravel_UsesOnlyFormulasDefinedBefore()
+        {
+            var rows = new List<HPHVFormula>();
+            Oco(false, HPHV_SwitchingSequence.OC, HPHV_TimeControlMethod.OpenCloseSignals).CreateFormulas(rows);
+            var defined = new HashSet<string>();
+            foreach (HPHVFormula f in rows)
+            {
+                foreach (Match used in Regex.Matches(f.Expression, @"Formula\.(\w+)"))
+                    Assert.True(defined.Contains(used.Groups[1].Value), f.Name + " uses Formula." + used.Groups[1].Value + ", defined nowhere before it");
+                if (f.Name != string.Empty)
+                    defined.Add(f.Name);
+            }
+            Assert.Contains("C_Travel", defined);
         }
 
         [Fact]
