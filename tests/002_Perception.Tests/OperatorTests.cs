@@ -152,6 +152,9 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
                 Assert.Equal("Quantity", table.table1.UserTable.Columns[1].Cells[1].OriginalText);
                 File.WriteAllText(file, "<Other />");
                 Assert.False(table.LoadFromFile(file, out error));
+                File.WriteAllText(file, "Quantity;Travel O1");
+                Assert.False(table.LoadFromFile(file, out error));
+                Assert.NotEmpty(error);
                 File.Delete(file);
                 Assert.False(table.LoadFromFile(file, out error));
             }
