@@ -185,6 +185,23 @@ namespace Perception.Cloud.Tests
 		}
 
 		[Fact]
+		public void Retry_WithoutSavedArguments_CancelledAtTheContactData_UploadsNothing()
+		{
+			using (var folders = new CloudFolders())
+			{
+				Environment.CurrentDirectory = folders.Root;
+				File.WriteAllText("CloudDataset.zip", "dataset");
+
+				Dialogs.Run(() => new UserInterface(null).RetryUpload(Path.Combine(folders.Root, "CloudDataset.zip")),
+					(c_Uncompleted, f => Dialogs.Press(f, "Yes")),
+					("CustomerDataForm", f => Dialogs.Press(f, "Cancel")));
+
+				Assert.Empty(folders.Uploads);
+				Assert.True(File.Exists("CloudDataset.zip"));
+			}
+		}
+
+		[Fact]
 		public void Upload_Failing_ShowsTheErrorState()
 		{
 			using (var folders = new CloudFolders())
