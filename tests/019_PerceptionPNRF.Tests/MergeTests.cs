@@ -115,6 +115,20 @@ namespace Perception.PNRF.Tests
         }
 
         [Fact]
+        public void AMainframeWithoutAStartLeavesTheOrderToTheOthers()
+        {
+            string xml = Xml().Replace("</Mainframe></Mainframes>",
+                "</Mainframe><Mainframe><Name>MF2</Name><NetworkName>mf2</NetworkName><StorageInfo><Storage>Mainframe 2</Storage></StorageInfo></Mainframe></Mainframes>");
+            var idle = ("Mainframe 2/Administration/MainframeInfo.xml", Text("<MainframeInfo/>"), 0);
+            string earlier = Write("idleEarlier.pnrf", xml, 10.0, idle);
+            string later = Write("idleLater.pnrf", xml, 20.0, idle);
+
+            RunMerge("idle.pnrf", false, earlier, later);
+
+            Assert.Equal(Bytes(10.0, 20.0), Read("idle.pnrf", Rec + "Administration/ContinuousDataInfo"));
+        }
+
+        [Fact]
         public void BrokenRecordTailsAreLeftOut()
         {
             string file = Write("brokenTails.pnrf", Xml(), 10.0,
