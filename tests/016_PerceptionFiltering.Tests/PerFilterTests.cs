@@ -197,6 +197,26 @@ namespace Perception.Filtering.Tests
         }
 
         [Fact]
+        public void FilterData_FileWithMorePolesThanZeros()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                // y = (x + x[-1])/8 + y[-1]/2 + y[-2]/4: a smoothing with a gain of one at DC.
+                File.WriteAllLines(file, new[] { "Smooth", "Gain=1", "Zeros=1", "0.125", "0.125", "Poles=2", "0.25", "0.5", "-1" });
+                var filter = new PerFilter();
+                Assert.True(filter.ReadCoefficients(file));
+                double[] samples = Enumerable.Repeat(1.0, 20).ToArray();
+                filter.FilterData(samples);
+                Assert.All(samples, s => Assert.Equal(1, s, 12));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ReadCoefficients_MissingFileOrUnreadableValue()
         {
             string file = Path.GetTempFileName();
