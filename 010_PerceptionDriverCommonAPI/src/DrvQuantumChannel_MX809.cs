@@ -641,9 +641,9 @@ namespace Perception.Driver.CommonAPI {
 			// Offset is the negative of the range midpoint in Celsius. Example for type K (-100 to
 			// 1372): (1472 / 2) - 1372 = -636.
 			double xOffsetC = ((dMax - dMin) / 2) - dMax;
-			// The offset goes through the full scale conversion rather than a difference
-			// conversion, so in Kelvin or Fahrenheit the zero-point shift is added to it as well.
-			Offset = ConvertUnits( xOffsetC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
+			// The midpoint is converted and negated again, so the offset matches the limits in
+			// every scale.
+			Offset = -ConvertUnits( -xOffsetC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value );
 			OffsetConflict = 0;
 			Gain = 1;
 			GainConflict = 0;
