@@ -25,6 +25,8 @@ namespace Perception.Tests
             var steps = new System.Collections.Generic.Dictionary<string, Action<string>>
             {
                 { "workbench", WorkbenchScenario.Steps }, { "merger", MergerScenario.Steps }, { "export", ExportScenario.Steps },
+                // "window": the main window alone, closed once it shows.
+                { "window", folder => { } },
             };
             if ((scenario != "main" && !steps.ContainsKey(scenario)) || Interlocked.Increment(ref s_Runs) > 1)
             {
