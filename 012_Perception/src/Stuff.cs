@@ -189,6 +189,9 @@ namespace Perception
 			catch( Exception exc )
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION( exc );
+				// A later Save must not write the half-loaded state over the workbench file.
+				workbench.CurrentVwb = string.Empty;
+				GlobalManager.Instance.InternalWorkbench.CurrentVwb = string.Empty;
 			}
 			finally
 			{
@@ -456,6 +459,9 @@ namespace Perception
 			catch( Exception exc )
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION( exc );
+				// Also on failure: a later Save must not write the half-loaded state over a file
+				// opened before, such as one given on the command line.
+				GlobalManager.Instance.InternalWorkbench.CurrentVwb = string.Empty;
 			}
 			finally
 			{
