@@ -5,8 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml;
 using DevExpress.XtraBars;
 using Perception.ManagedExport.ExportFramework.Interfaces;
+using Perception.NSS;
 using Perception.Sheets;
 using RecordingInterface;
 using Xunit;
@@ -70,6 +72,12 @@ namespace Perception.Tests
             string[] noVwb = Properties.Resources.IDS_MSG_LOADWORKBENCH_NOVWB.Split(new[] { "{0}" }, StringSplitOptions.None);
             Assert.DoesNotContain(m_Facts["dialog"], d => d.Contains(noVwb[0]));
             Assert.Contains("LoadVWBProgressDialog", m_Facts["form"]);
+        }
+
+        [Fact]
+        public void FileOpen_OfAWorkbenchThatFailsToLoad_LeavesNoFileForSaveToWriteOver()
+        {
+            Assert.Equal(string.Empty, Fact("failed.currentvwb"));
         }
 
         [Fact]
@@ -189,6 +197,33 @@ namespace Perception.Tests
                 ProgramHost.Fact("open.workbench", read.Contains(VwbProgress.Resources.IDS_OPEN_WORKBENCHV6));
             });
             Step(workbook => ProgramHost.Fact("open.names", Names()));
+
+            // File > Open of a workbench saved with several workbooks, which the refusing key does not allow: the load
+            // fails, and File > Save must not write what was loaded over the workbench opened before.
+            Scenarios.FileToChoose = SeveralWorkbooks(Path.Combine(folder, "bench.pvwb"));
+            Step(workbook => workbook.Menu_File_Open(null));
+            Step(workbook => ProgramHost.Fact("failed.currentvwb", GlobalManager.Instance.InternalWorkbench.CurrentVwb));
+        }
+
+        /// <summary>A copy of the saved workbench whose options mark several workbooks, as a save with two of them writes.</summary>
+        private static string SeveralWorkbooks(string saved)
+        {
+            string several = Path.Combine(Path.GetDirectoryName(saved), "several.pvwb");
+            File.Copy(saved, several);
+            using (Nss nss = Nss.OpenNssFile(several))
+            {
+                Stream stream;
+                nss.Open(NssRegion.Settings, out stream);
+                var options = new XmlDocument();
+                options.Load(stream);
+                stream.Close();
+                options.DocumentElement.AppendChild(options.CreateElement("ContainsMultipleWorkbooks"));
+                var changed = new MemoryStream();
+                options.Save(changed);
+                changed.Position = 0;
+                nss.Save(NssRegion.Settings, changed);
+            }
+            return several;
         }
 
         /// <summary>File > New, then File > Load recording of a text recording of two channels (A, B) over 1.1 s at 10 Hz.</summary>
