@@ -28,9 +28,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             // flickering behind the child controls.
             this.SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.AllPaintingInWmPaint
                           | ControlStyles.OptimizedDoubleBuffer, true);
-            // Resize repainting is switched off here; OnSizeChanged re-lays out the controls
-            // instead, and the diagram repaints through the normal paint cycle.
-            this.SetStyle(ControlStyles.ResizeRedraw, false);
+            // Resize repainting is switched on here, since the diagram geometry depends on size;
+            // OnSizeChanged re-lays out the controls.
+            this.SetStyle(ControlStyles.ResizeRedraw, true);
 
             DiagramHelper.InitControls(this.lbl_i_1, this.cmb_i_1_Channel);
             DiagramHelper.InitControls(this.lbl_i_2, this.cmb_i_2_Channel);
