@@ -18,9 +18,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
         {
             InitializeComponent();
             SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.SupportsTransparentBackColor, true);
-            // ResizeRedraw is switched off here, so a resize alone does not trigger a repaint.
-            // Repainting after a resize depends on the label moves done in OnSizeChanged.
-            SetStyle(ControlStyles.ResizeRedraw, false);
+            // ResizeRedraw is switched on here, so a resize repaints the lines and arrows at the
+            // new size; OnSizeChanged moves the labels.
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
             //Initialize the controls
             DiagramHelper.InitControls(lbl_i_1, cmb_i_1_Channel);
