@@ -38,9 +38,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             // Double buffering with AllPaintingInWmPaint keeps the gearbox image from flickering
             // when OnPaint redraws it.
             SetStyle(ControlStyles.SupportsTransparentBackColor | ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
-            // ResizeRedraw is off; OnSizeChanged repositions the labels instead of forcing a full
-            // repaint on every resize.
-            SetStyle(ControlStyles.ResizeRedraw, false);
+            // ResizeRedraw is on, so the centred gearbox image is repainted on every resize;
+            // OnSizeChanged repositions the labels.
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
             // The B-side labels get no channel combo, so they pass null.
             DiagramHelper.InitControls(lbl_M_A, cmb_M_Channel);
