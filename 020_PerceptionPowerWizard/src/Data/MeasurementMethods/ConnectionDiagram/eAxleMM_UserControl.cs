@@ -40,8 +40,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
 				| ControlStyles.AllPaintingInWmPaint
 				| ControlStyles.OptimizedDoubleBuffer, true);
 
-			// Set to false to eliminate flicker when the actuator changes.
-			this.SetStyle(ControlStyles.ResizeRedraw, false);
+			// Repaint on resize, since the images are centred on the control.
+			this.SetStyle(ControlStyles.ResizeRedraw, true);
 
 			// Each call also forces the matching combo box into drop-down-list mode.
 			DiagramHelper.InitControls(lbl_M_A, cmb_M_Channel_A);
