@@ -791,7 +791,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         /// <summary>
         /// Returns a new empty list for digital speed, so clipping against it yields no usable
         /// frequency. The cache is filled lazily and refreshed on AvailableFilterFrequencies
-        /// events.
+        /// events and by ReApplyHardwareChannels.
         /// </summary>
         private IReadOnlyList<double> AvailableSpeedFilterFrequencies
         {
@@ -1886,6 +1886,8 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             SetAutoRangeEnabledTorque(_autoRange_Requested_Torque);
             SetTorqueSpan(_torqueSpan_Requested);
             SetSpeedSpan(_speedSpan_Requested);
+            _torqueFilterFrequencies = GetSupportedTorqueFilterFrequencies();
+            _speedFilterFrequencies = GetSupportedSpeedFilterFrequencies();
             SetTorqueFilterFrequency(_torqueFilterFrequency_Requested);
             SetSpeedFilterFrequency(_speedFilterFrequency_Requested);
             SetTorqueFilterEnabled(_torqueFilterEnabled);
