@@ -75,7 +75,10 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             CreateSlots();
             HookParent();
-            ResolveChannels();
+            if (ResolveChannels())
+            {
+                NotifyChannelsChanged();
+            }
         }
 
         void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
