@@ -143,6 +143,30 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Contains("Eff.P_loss_I>O = Subtract(Eff.P_in;Eff.P_out)", efficiency);
         }
 
+        // Job 3
+        [Fact]
+        public void CycleDetectorHysteresisOfTheInactiveModeLeavesTheLiveChainAlone()
+        {
+            IPWSetup setup = new PowerWizardSetup();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
+            block.Name = "Drive";
+            IPWMeasurementPoint point = SetupBuilder.AddPoint(setup, block, "in", "AC3Phase_Phase2NeutralMM");
+            IPWCycleDetector detector = (IPWCycleDetector)SetupBuilder.AddCycleProvider<IPWCycleDetectorConfigSetupVoltageInfo>(setup, point);
+            detector.UseHysteresisDynamic = false;
+            detector.HysteresisStatic = 2;
+            setup.GenerateFormulas(true, false, null);
+            List<IPWFormulaOperation> region = SetupBuilder.Hardware(setup).RealTime.Regions["Drive.in"];
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(2)", SetupBuilder.Named(region));
+
+            // The value of the mode that is off waits until the mode is switched.
+            detector.HysteresisDynamic = 15;
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(2)", SetupBuilder.Named(region));
+            detector.UseHysteresisDynamic = true;
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(15)", SetupBuilder.Named(region));
+            detector.HysteresisStatic = 3;
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(15)", SetupBuilder.Named(region));
+        }
+
         // Job 4
         [Fact]
         public void SetupSavesAndLoads()

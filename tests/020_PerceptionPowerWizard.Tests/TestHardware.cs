@@ -148,9 +148,10 @@ namespace Perception.PowerWizard.Data.Tests
     }
 
     /// <summary>
-    /// An operation; named, it stands for its name, else for "Formula(input;input)".
+    /// An operation; named, it stands for its name, else for "Formula(input;input)". A live
+    /// value update goes to its first input, as the database's alias passes it on.
     /// </summary>
-    public class FakeOperation : IPWFormulaOperation, IPWFormulaInput
+    public class FakeOperation : IPWFormulaOperation, IPWFormulaInput, IPWUpdateValue
     {
         public FakeOperation(PWFormulas formula, IPWFormulaInput[] inputs)
         {
@@ -181,6 +182,8 @@ namespace Perception.PowerWizard.Data.Tests
         public string PostProcessingExpression => RealTimeExpression;
 
         public PWSignalType SignalType { get; set; }
+
+        public void Update(double value) => (Inputs.FirstOrDefault() as IPWUpdateValue)?.Update(value);
     }
 }
 
