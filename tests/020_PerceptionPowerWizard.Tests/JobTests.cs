@@ -145,6 +145,30 @@ namespace Perception.PowerWizard.Data.Tests
 
         // Job 3
         [Fact]
+        public void AronHarmonicsLeaveOutThePhaseOfADeselectedChannel()
+        {
+            IPWSetup setup = new PowerWizardSetup();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
+            block.Name = "Grid";
+            IPWMeasurementPoint point = SetupBuilder.AddPoint(setup, block, "in", "AC3Phase_Phase2PhaseAronMM");
+            SetupBuilder.AddCycleProvider<IPWCycleIntervalInfo>(setup, point);
+            IPWMeasurementMethod method = point.MeasurementMethod;
+            method.OptionalFormulas.Add(PWOptionalFormulas.HarmonicAnlysis);
+            // The second current and line voltage channels (phase 3: i_3 and u_32) are not chosen.
+            method.SelectedHarmonicsChannels.Add(method.ConfigSetup.GetChannels(PWChannelType.Current)[0]);
+            method.SelectedHarmonicsChannels.Add(method.ConfigSetup.GetChannels(PWChannelType.Voltage)[0]);
+
+            setup.GenerateFormulas(true, false, null);
+
+            List<string> harmonics = SetupBuilder.Named(SetupBuilder.Hardware(setup).RealTime.Regions["Grid.in"]).Where(f => f.Contains("CycleHarmonicsIEC61000(")).ToList();
+            Assert.Contains(harmonics, f => f.Contains("(Grid.in.i_1;"));
+            Assert.Contains(harmonics, f => f.Contains("(Grid.in.u_1;"));
+            Assert.DoesNotContain(harmonics, f => f.Contains("(Grid.in.i_3;"));
+            Assert.DoesNotContain(harmonics, f => f.Contains("(Grid.in.u_3;"));
+        }
+
+        // Job 3
+        [Fact]
         public void CycleDetectorHysteresisOfTheInactiveModeLeavesTheLiveChainAlone()
         {
             IPWSetup setup = new PowerWizardSetup();
