@@ -220,6 +220,37 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Equal(before, after);
         }
 
+        // Job 4
+        [Fact]
+        public void MechanicalSetupKeepsInvertAndReferencePulseOverSaveAndLoad()
+        {
+            IPWSetup setup = new PowerWizardSetup();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
+            block.Name = "Motor";
+            IPWConfigSetup configSetup = SetupBuilder.AddPoint(setup, block, "out", "MechanicalMM_AllDigital").MeasurementMethod.ConfigSetup;
+            IPWDigitalSpeedChannel speed = (IPWDigitalSpeedChannel)configSetup.GetChannels(PWChannelType.DigitalSpeed).Single();
+            speed.UseReferencePulse = true;
+            speed.InvertReferencePulse = true;
+            speed.ReferencePulseAngleOffset = 30;
+            speed.InvertSpeed = true;
+            ((IPWDigitalTorqueChannel)configSetup.GetChannels(PWChannelType.DigitalTorque).Single()).InvertTorque = true;
+
+            // The loaded setup finds new channels of the same names and gives them the settings.
+            MemoryStream stream = new MemoryStream();
+            new XmlFormatter { DocumentElementName = "PowerWizard", ObjectRootName = "setup" }.Serialize(stream, setup);
+            stream.Position = 0;
+            IPWSetup loaded = (IPWSetup)new XmlFormatter().Deserialize(stream);
+
+            IPWConfigSetup loadedSetup = Assert.Single(loaded.Diagram.Blocks).Outputs.Single().MeasurementPoint.MeasurementMethod.ConfigSetup;
+            IPWDigitalSpeedChannel loadedSpeed = (IPWDigitalSpeedChannel)loadedSetup.GetChannels(PWChannelType.DigitalSpeed).Single();
+            Assert.NotSame(speed, loadedSpeed);
+            Assert.True(loadedSpeed.UseReferencePulse);
+            Assert.True(loadedSpeed.InvertReferencePulse);
+            Assert.Equal(30, loadedSpeed.ReferencePulseAngleOffset);
+            Assert.True(loadedSpeed.InvertSpeed);
+            Assert.True(((IPWDigitalTorqueChannel)loadedSetup.GetChannels(PWChannelType.DigitalTorque).Single()).InvertTorque);
+        }
+
         // Job 5
         [Fact]
         public void AveragerHandsOnIntervalBlocks()
