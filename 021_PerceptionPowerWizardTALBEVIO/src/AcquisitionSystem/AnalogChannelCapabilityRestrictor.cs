@@ -115,16 +115,22 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         }
         internal void RegisterChannel(CtrlEventBit bit)
         {
-            if (_registeredChannels.Contains(bit) == false)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Add(bit);
+                if (_registeredChannels.Contains(bit) == false)
+                {
+                    _registeredChannels.Add(bit);
+                }
             }
         }
         internal void UnregisterChannel(CtrlEventBit bit)
         {
-            if (_registeredChannels.Contains(bit) == true)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Remove(bit);
+                if (_registeredChannels.Contains(bit) == true)
+                {
+                    _registeredChannels.Remove(bit);
+                }
             }
         }
 
