@@ -33,10 +33,13 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         internal void RegisterChannel(CtrlTimerCounterChannel channel)
         {
             // Registering or unregistering a channel fires no capability change.
-            if (!_registeredChannels.Contains(channel))
+            lock (m_objCapslock)
             {
-                //Add to the restrction
-                _registeredChannels.Add(channel);
+                if (!_registeredChannels.Contains(channel))
+                {
+                    //Add to the restrction
+                    _registeredChannels.Add(channel);
+                }
             }
         }
 
@@ -46,10 +49,13 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         /// <param name="channel"></param>
         internal void UnregisterChannel(CtrlTimerCounterChannel channel)
         {
-            if (_registeredChannels.Contains(channel))
+            lock (m_objCapslock)
             {
-                //Remove from the restrction
-                _registeredChannels.Remove(channel);
+                if (_registeredChannels.Contains(channel))
+                {
+                    //Remove from the restrction
+                    _registeredChannels.Remove(channel);
+                }
             }
         }
         #endregion Internal / Public members
