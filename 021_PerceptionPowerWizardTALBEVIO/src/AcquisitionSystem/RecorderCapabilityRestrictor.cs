@@ -55,10 +55,13 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         {
             // Registering or unregistering a recorder fires no capability change, so open views
             // keep their state until the next query.
-            if (!_registeredRecorders.Contains(recorder))
+            lock (m_objCapslock)
             {
-                //Add to the restrction
-                _registeredRecorders.Add(recorder);
+                if (!_registeredRecorders.Contains(recorder))
+                {
+                    //Add to the restrction
+                    _registeredRecorders.Add(recorder);
+                }
             }
         }
 
@@ -68,10 +71,13 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         /// <param name="recorder"></param>
         internal void UnregisterRecorder(CtrlRecorder recorder)
         {
-            if (_registeredRecorders.Contains(recorder))
+            lock (m_objCapslock)
             {
-                //Remove from the restrction
-                _registeredRecorders.Remove(recorder);
+                if (_registeredRecorders.Contains(recorder))
+                {
+                    //Remove from the restrction
+                    _registeredRecorders.Remove(recorder);
+                }
             }
         }
         #endregion Internal / Public members
