@@ -34,12 +34,14 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         internal void RegisterMainframe(CtrlMainFrame mainframe)
         {
             // Only registration refreshes the other updaters; unregistering does not.
-            if (!_registeredMainframes.Contains(mainframe))
-            {       
+            lock (m_objCapslock)
+            {
+                if (_registeredMainframes.Contains(mainframe))
+                    return;
                 //Add to the restrction
                 _registeredMainframes.Add(mainframe);
-                RestrictionHelper.UpdateRegisteredCapabilitiesUpdaters();
             }
+            RestrictionHelper.UpdateRegisteredCapabilitiesUpdaters();
         }
 
         /// <summary>
@@ -48,10 +50,13 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         /// <param name="mainframe"></param>
         internal void UnregisterMainframe(CtrlMainFrame mainframe)
         {
-            if (_registeredMainframes.Contains(mainframe))
+            lock (m_objCapslock)
             {
-                //Remove from the restrction
-                _registeredMainframes.Remove(mainframe);
+                if (_registeredMainframes.Contains(mainframe))
+                {
+                    //Remove from the restrction
+                    _registeredMainframes.Remove(mainframe);
+                }
             }
         }
         #endregion Internal / Public members
