@@ -39,30 +39,33 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         internal void RegisterGroup(CtrlGroup group, double lowerValue, double upperValue)
         {
             // A group registered twice keeps its first limits; use UpdateGroup to change them.
-            if (!_registeredGroups.ContainsKey(group))
+            lock (m_objCapslock)
             {
+                if (_registeredGroups.ContainsKey(group))
+                    return;
                 //Add to the restrction
                 _registeredGroups.Add(group, new Tuple<double, double>(lowerValue, upperValue));
-                // Other updaters are refreshed before the group fires its change, so the new
-                // restriction is in place when the capabilities are queried again.
-                RestrictionHelper.UpdateRegisteredCapabilitiesUpdaters();
-                group?.FireAllCapabilitesChanged();
             }
+            // Other updaters are refreshed before the group fires its change, so the new
+            // restriction is in place when the capabilities are queried again.
+            RestrictionHelper.UpdateRegisteredCapabilitiesUpdaters();
+            group?.FireAllCapabilitesChanged();
         }
 
         internal void UpdateGroup(CtrlGroup group, double lowerValue, double upperValue)
         {
-            if(_registeredGroups.ContainsKey(group))
+            lock (m_objCapslock)
             {
+                if(!_registeredGroups.ContainsKey(group))
+                    return;
                 // Only a change in either limit fires a capability update, which avoids needless
                 // UI refreshes.
                 var oldValue = _registeredGroups[group];
-                if(oldValue.Item1 != lowerValue || oldValue.Item2 != upperValue)
-                {
-                    _registeredGroups[group] = new Tuple<double, double>(lowerValue, upperValue);
-                    group?.FireAllCapabilitesChanged();
-                }
+                if(oldValue.Item1 == lowerValue && oldValue.Item2 == upperValue)
+                    return;
+                _registeredGroups[group] = new Tuple<double, double>(lowerValue, upperValue);
             }
+            group?.FireAllCapabilitesChanged();
         }
 
         /// <summary>
@@ -71,12 +74,14 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         /// <param name="group"></param>
         internal void UnregisterGroup(CtrlGroup group)
         {
-            if(_registeredGroups.ContainsKey(group))
+            lock (m_objCapslock)
             {
+                if(!_registeredGroups.ContainsKey(group))
+                    return;
                 //Remove from the restrction
                 _registeredGroups.Remove(group);
-                group?.FireAllCapabilitesChanged();
             }
+            group?.FireAllCapabilitesChanged();
         }
         #endregion Internal / Public members
 
