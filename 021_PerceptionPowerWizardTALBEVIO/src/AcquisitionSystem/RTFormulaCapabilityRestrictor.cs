@@ -108,19 +108,25 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         {
             // A formula already registered by another region keeps its first region and is hooked
             // only once.
-            if (_registeredFormulas.ContainsKey(formula) == false)
+            lock (m_objCapslock)
             {
-                Perception.Core.Property.PropertyChanged.HookPropertyChanged(formula, formulaChanged);
-                _registeredFormulas.Add(formula, region);
+                if (_registeredFormulas.ContainsKey(formula) == false)
+                {
+                    Perception.Core.Property.PropertyChanged.HookPropertyChanged(formula, formulaChanged);
+                    _registeredFormulas.Add(formula, region);
+                }
             }
         }
 
         private void RemoveFormula(RTFormula formula)
         {
-            if (_registeredFormulas.ContainsKey(formula) == true)
+            lock (m_objCapslock)
             {
-                Perception.Core.Property.PropertyChanged.UnhookPropertyChanged(formula, formulaChanged);
-                _registeredFormulas.Remove(formula);
+                if (_registeredFormulas.ContainsKey(formula) == true)
+                {
+                    Perception.Core.Property.PropertyChanged.UnhookPropertyChanged(formula, formulaChanged);
+                    _registeredFormulas.Remove(formula);
+                }
             }
         }
 
@@ -128,7 +134,9 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         {
             // Works on a copy because RemoveFormula changes the dictionary while it is being
             // enumerated.
-            var copy = new Dictionary<RTFormula, string>(_registeredFormulas);
+            Dictionary<RTFormula, string> copy;
+            lock (m_objCapslock)
+                copy = new Dictionary<RTFormula, string>(_registeredFormulas);
             foreach(var kvp in copy)
             {
                 if(region == kvp.Value)
