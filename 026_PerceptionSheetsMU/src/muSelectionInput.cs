@@ -20,6 +20,7 @@ namespace Perception.Sheets.MU
         /// </summary>
         private const string SELECT = "Select";
         private bool _autoEnableQuestionmarkButton = true;
+        private bool _showQuestionmarkButton = true;
         private bool _markMissingInformation = false;
         private bool _isBusy = false;
         private bool _isValid = true;
@@ -127,10 +128,11 @@ namespace Perception.Sheets.MU
         {
             get
             {
-                return pictureBox1.Visible;
+                return _showQuestionmarkButton;
             }
             set
             {
+                _showQuestionmarkButton = value;
                 pictureBox1.Visible = value;
                 UpdateUI();
             }
@@ -379,9 +381,9 @@ namespace Perception.Sheets.MU
                 {
                     // Valid information
                     lblInputLabel.ForeColor = System.Drawing.SystemColors.ControlText;
-                    // Only in auto mode and while visible. Otherwise the button keeps the enabled
+                    // Only in auto mode and while shown. Otherwise the button keeps the enabled
                     // state set through EnableQuestionmarkButton.
-                    if (_autoEnableQuestionmarkButton && pictureBox1.Visible)
+                    if (_autoEnableQuestionmarkButton && _showQuestionmarkButton)
                     {
                         pictureBox1.Enabled = true;
                         pictureBox1.Image = Properties.Resources.Question16x16;
@@ -400,7 +402,7 @@ namespace Perception.Sheets.MU
                     {
                         lblInputLabel.ForeColor = System.Drawing.SystemColors.ControlText;
                     }
-                    if (_autoEnableQuestionmarkButton && pictureBox1.Visible)
+                    if (_autoEnableQuestionmarkButton && _showQuestionmarkButton)
                     {
                         pictureBox1.Enabled = false;
                         pictureBox1.Image = Properties.Resources.Question_Disabled_16x16;
