@@ -271,6 +271,30 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
                 ProgramProvider.Program = null;
             }
         }
+
+        // Job 6
+        [Fact]
+        public void CommentHandler_KeepsTheCommentOfAnInfoSheetThatHoldsOne()
+        {
+            var comments = new CommentSource { OriginalText = "stored on the sheet" };
+            var info = Host<IInfoSheet>.Create(new Dictionary<string, Func<object[], object>> { ["get_CommentDataSource"] = a => comments });
+            var sheetManager = Host<ISheetManager>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["GetAllOfType"] = a => new List<IInfoSheet> { info }.AsReadOnly()
+            });
+            ProgramProvider.Program = Host<IProgram>.Create(new Dictionary<string, Func<object[], object>> { ["get_SheetManager"] = a => sheetManager });
+            try
+            {
+                IPWCommentHandler handler = new TALBEVIOPowerWizardCommentHandler();
+                Assert.Equal("stored on the sheet", comments.OriginalText);
+                Assert.Equal("stored on the sheet", handler.Comment);
+            }
+            finally
+            {
+                ProgramProvider.Program = null;
+            }
+        }
+
         /// <summary>Gives every capability device scope, the scope the restrictors narrow to user scope.</summary>
         class DeviceScope : ICapabilitiesUpdater<CtrlChannelCapabilities>, ICapabilitiesUpdater<RTFormulaCapabilities>
         {
