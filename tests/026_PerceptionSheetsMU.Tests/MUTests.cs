@@ -110,6 +110,17 @@ namespace Perception.Sheets.MU.Tests
             ac.BurdenResistor = new BurdenResistors().Resistors.Single(r => r.Resistance == 5);
             Assert.True(ac.Execute());
             Assert.True(ac.P_Uncertainty_Rel > 0);
+            // The card reads the voltage over the burden resistor: 94 A over 1 Ω and 18.8 A over 5 Ω give it the
+            // same reading, so its uncertainty is the same.
+            Func<double, double, double> gn610 = (current, ohm) =>
+            {
+                var amplifier = new MU_Amplifier(RecorderModel.GN610) { Uin = 280, Iin = current, F = 400, DeltaT = 10, U_Range = 500, I_RangeCard = 2,
+                    CurrentFactor = 500, BurdenResistor = new BurdenResistors().Resistors.Single(r => r.Resistance == ohm) };
+                string msg = null, title = null;
+                Assert.True(amplifier.Calculate(ref msg, ref title));
+                return amplifier.Wp_GN610;
+            };
+            Assert.Equal(gn610(94, 1), gn610(94 / 5.0, 5), 12);
             ac.BurdenResistor = null;
             string error = null;
             ac.onCalculationFinished += (sender, failed, msg, title) => error = failed ? msg : null;
