@@ -87,5 +87,16 @@ namespace Perception.RTFormulaDatabase.Tests
             Assert.True(provider.IsValueExact("Active.RTFormulas.F2"));
             Assert.StartsWith("Add(", provider.GetDescription("Add", functions));
         }
+
+        [Fact]
+        public void FunctionCompletion_ListsTheFunctionsStartingWithTheTypedText()
+        {
+            IDataProvider provider = new RTFDBDataProvider(E.MainFrame, E.Fill("F1", "U1"));
+            var functions = provider.GetPrefixes().Single(p => p.Prefix == '@');
+            var sin = provider.GetValuesStartingWith("sin", functions);
+            Assert.Contains("Sine", sin);
+            Assert.DoesNotContain("Cosine", sin);
+            Assert.Empty(provider.GetValuesStartingWith("Sine[", functions));
+        }
     }
 }
