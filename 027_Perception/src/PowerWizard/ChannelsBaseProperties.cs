@@ -123,6 +123,9 @@ namespace Perception.PowerWizard
                     var oldChannelProperties = tlpChannelProperties.GetControlFromPosition(1, rowIndex);
                     tlpChannelProperties.Controls.Remove(oldLabel);
                     tlpChannelProperties.Controls.Remove(oldChannelProperties);
+                    Font oldLabelFont = oldLabel?.Font;
+                    oldLabel?.Dispose();
+                    oldLabelFont?.Dispose();
                     oldChannelProperties?.Dispose();
                 }
 
