@@ -268,6 +268,10 @@ namespace Perception.PowerWizard
 
 					this.tlpTransducer_Torque.Controls.Remove(label);
 					this.tlpTransducer_Torque.Controls.Remove(search);
+					var labelFont = label?.Font;
+					label?.Dispose();
+					labelFont?.Dispose();
+					search?.Dispose();
 				}
 
 				// The shared provider is disposed here because a new one always replaces it at the
@@ -348,6 +352,10 @@ namespace Perception.PowerWizard
 
 					this.tlpTransducer_Speed.Controls.Remove(label);
 					this.tlpTransducer_Speed.Controls.Remove(search);
+					var labelFont = label?.Font;
+					label?.Dispose();
+					labelFont?.Dispose();
+					search?.Dispose();
 				}
 
 				this.scTransducersSpeeds.SearchControlInfoProvider?.Dispose();
