@@ -821,13 +821,14 @@ namespace Perception.PowerWizard
 
 		/// <summary>
 		/// When the info changes, the four channel lists are re-read so the sensor handlers follow
-		/// the channels the new info yields.
+		/// the channels the new info yields, and the transducer rows are rebuilt for them.
 		/// </summary>
 		private void OnMechanicalConfigSetupPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == nameof(IPWConfigSetup.ConfigSetupInfo))
 			{
 				this.SetConfigSetupChannels(this._mechanicalConfigSetup);
+				this.SetupUI(this._mechanicalConfigSetup, this._powerWizardHardwareManager);
 			}
 		}
 
