@@ -672,8 +672,9 @@ namespace Perception.PowerWizard
                 case nameof(IPWMechanicalConfigSetup.ConfigSetupInfo):
                     {
                         // Re-reads and rehooks the channel lists, since a new setup info can
-                        // change which channels the setup returns.
+                        // change which channels the setup returns, and refills the spans from them.
                         SetConfigSetupChannels(_mechanicalConfigSetup);
+                        SetupUI(_mechanicalConfigSetup);
                         break;
                     }
 
