@@ -344,10 +344,13 @@ namespace Perception.PowerWizard
 
         private void OnElectricalConfigSetupPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Rebuilds the channel hooks from the stored setup, because the channel lists may have
-            // changed with ConfigSetupInfo.
+            // Rebuilds the channel hooks and the transducer rows from the stored setup, because the
+            // channel lists may have changed with ConfigSetupInfo.
             if (e.PropertyName == nameof(IPWElectricalConfigSetup.ConfigSetupInfo))
+            {
                 SetConfigSetupChannels(_electricalConfigSetup);
+                SetupUI(_electricalConfigSetup, _powerWizardHardwareManager);
+            }
         }
 
         private void OnConfigSetupDisposing(object sender, EventArgs e)
