@@ -290,6 +290,31 @@ namespace Perception.PowerWizard.Tests
             }
         }
 
+        [Fact]
+        public void CycleDetectorPanel_ChangesOnlyTheHysteresisOfTheDetectorsMode()
+        {
+            new Host();
+            using (new Engine())
+            using (PowerWizardSetup setup = FromTemplate(PWTemplateType.eGrid_Mains_Load))
+            {
+                IPWSetup pw = setup;
+                IPWMeasurementPoint mains = pw.Diagram.Blocks.Single(b => b.Name == "Mains").Outputs[0].MeasurementPoint;
+                var detector = (IPWCycleDetector)mains.CycleProvider;
+                // The panel shows the hysteresis of the detector's mode; a change of the other one must not reach it.
+                using (new CycleDetectorSetup(detector, pw, mains))
+                {
+                    detector.UseHysteresisDynamic = true;
+                    detector.HysteresisDynamic = 5;
+                    detector.HysteresisStatic = 0.2;
+                    Assert.Equal(5, detector.HysteresisDynamic);
+
+                    detector.UseHysteresisDynamic = false;
+                    detector.HysteresisDynamic = 7;
+                    Assert.Equal(0.2, detector.HysteresisStatic);
+                }
+            }
+        }
+
         /// <summary>A setup of the template's diagram with the template's channels, as the control makes it.</summary>
         private static PowerWizardSetup FromTemplate(PWTemplateType template)
         {
