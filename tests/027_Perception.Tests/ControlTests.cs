@@ -165,6 +165,22 @@ namespace Perception.PowerWizard.Tests
         }
 
         [Fact]
+        public void SetpointTable_AddedToASheet_ListsTheFirstCollectedSetpoint()
+        {
+            new Host();
+            SetpointManager.Instance.RemoveAllSetpoints();
+            // A table that the user adds to a sheet takes the setpoints as they come, without a mapping sheet's set-up.
+            using (var component = new SetpointTableControl())
+            {
+                Table table = component.Controls.Find("efficiencyTable", true).OfType<Table>().Single();
+                SetpointManager.Instance.AddSetpoint(Setpoint(1.5, 1500, 100, 91.5));
+                var texts = table.dataGridView.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()).Select(c => c.Value as string).ToList();
+                Assert.Contains("1500rpm", texts);
+                SetpointManager.Instance.RemoveAllSetpoints();
+            }
+        }
+
+        [Fact]
         public void SetpointFile_SavedAndLoaded_KeepsTheRolesThatPlaceItOnTheMap()
         {
             var host = new Host();
