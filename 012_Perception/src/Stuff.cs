@@ -189,6 +189,9 @@ namespace Perception
 			catch( Exception exc )
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION( exc );
+				// A later Save must not write the half-loaded state over the workbench file.
+				workbench.CurrentVwb = string.Empty;
+				GlobalManager.Instance.InternalWorkbench.CurrentVwb = string.Empty;
 			}
 			finally
 			{
@@ -456,12 +459,16 @@ namespace Perception
 			catch( Exception exc )
 			{
 				percLib32.PERC_ASSERT_FAILURE_EXCEPTION( exc );
+				// Also on failure: a later Save must not write the half-loaded state over a file
+				// opened before, such as one given on the command line.
+				GlobalManager.Instance.InternalWorkbench.CurrentVwb = string.Empty;
 			}
 			finally
 			{
 				Misc.SupressDialogs = false;
-				// This runs even when the load threw. The recovery file is deleted only on the
-				// success path, so a load that throws leaves it for the next startup.
+				this.RemoveRecoveryFile();
+				// This runs even when the load threw. The recovery file is deleted in every case,
+				// so a load that throws is not retried on the next startup.
 				Workbench.FinalizeOpenWorkbook( this.RecoveryFile );
 				if( frm != null)
 				{

@@ -143,6 +143,54 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Contains("Eff.P_loss_I>O = Subtract(Eff.P_in;Eff.P_out)", efficiency);
         }
 
+        // Job 3
+        [Fact]
+        public void AronHarmonicsLeaveOutThePhaseOfADeselectedChannel()
+        {
+            IPWSetup setup = new PowerWizardSetup();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
+            block.Name = "Grid";
+            IPWMeasurementPoint point = SetupBuilder.AddPoint(setup, block, "in", "AC3Phase_Phase2PhaseAronMM");
+            SetupBuilder.AddCycleProvider<IPWCycleIntervalInfo>(setup, point);
+            IPWMeasurementMethod method = point.MeasurementMethod;
+            method.OptionalFormulas.Add(PWOptionalFormulas.HarmonicAnlysis);
+            // The second current and line voltage channels (phase 3: i_3 and u_32) are not chosen.
+            method.SelectedHarmonicsChannels.Add(method.ConfigSetup.GetChannels(PWChannelType.Current)[0]);
+            method.SelectedHarmonicsChannels.Add(method.ConfigSetup.GetChannels(PWChannelType.Voltage)[0]);
+
+            setup.GenerateFormulas(true, false, null);
+
+            List<string> harmonics = SetupBuilder.Named(SetupBuilder.Hardware(setup).RealTime.Regions["Grid.in"]).Where(f => f.Contains("CycleHarmonicsIEC61000(")).ToList();
+            Assert.Contains(harmonics, f => f.Contains("(Grid.in.i_1;"));
+            Assert.Contains(harmonics, f => f.Contains("(Grid.in.u_1;"));
+            Assert.DoesNotContain(harmonics, f => f.Contains("(Grid.in.i_3;"));
+            Assert.DoesNotContain(harmonics, f => f.Contains("(Grid.in.u_3;"));
+        }
+
+        // Job 3
+        [Fact]
+        public void CycleDetectorHysteresisOfTheInactiveModeLeavesTheLiveChainAlone()
+        {
+            IPWSetup setup = new PowerWizardSetup();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
+            block.Name = "Drive";
+            IPWMeasurementPoint point = SetupBuilder.AddPoint(setup, block, "in", "AC3Phase_Phase2NeutralMM");
+            IPWCycleDetector detector = (IPWCycleDetector)SetupBuilder.AddCycleProvider<IPWCycleDetectorConfigSetupVoltageInfo>(setup, point);
+            detector.UseHysteresisDynamic = false;
+            detector.HysteresisStatic = 2;
+            setup.GenerateFormulas(true, false, null);
+            List<IPWFormulaOperation> region = SetupBuilder.Hardware(setup).RealTime.Regions["Drive.in"];
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(2)", SetupBuilder.Named(region));
+
+            // The value of the mode that is off waits until the mode is switched.
+            detector.HysteresisDynamic = 15;
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(2)", SetupBuilder.Named(region));
+            detector.UseHysteresisDynamic = true;
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(15)", SetupBuilder.Named(region));
+            detector.HysteresisStatic = 3;
+            Assert.Contains("Cycles1.Cycle_hyst = Alias(15)", SetupBuilder.Named(region));
+        }
+
         // Job 4
         [Fact]
         public void SetupSavesAndLoads()
@@ -170,6 +218,37 @@ namespace Perception.PowerWizard.Data.Tests
             loaded.GenerateFormulas(true, false, null);
             Dictionary<string, List<string>> after = SetupBuilder.Hardware(loaded).RealTime.Regions.ToDictionary(r => r.Key, r => SetupBuilder.Named(r.Value));
             Assert.Equal(before, after);
+        }
+
+        // Job 4
+        [Fact]
+        public void MechanicalSetupKeepsInvertAndReferencePulseOverSaveAndLoad()
+        {
+            IPWSetup setup = new PowerWizardSetup();
+            IPWBlock block = SetupBuilder.AddBlock(setup);
+            block.Name = "Motor";
+            IPWConfigSetup configSetup = SetupBuilder.AddPoint(setup, block, "out", "MechanicalMM_AllDigital").MeasurementMethod.ConfigSetup;
+            IPWDigitalSpeedChannel speed = (IPWDigitalSpeedChannel)configSetup.GetChannels(PWChannelType.DigitalSpeed).Single();
+            speed.UseReferencePulse = true;
+            speed.InvertReferencePulse = true;
+            speed.ReferencePulseAngleOffset = 30;
+            speed.InvertSpeed = true;
+            ((IPWDigitalTorqueChannel)configSetup.GetChannels(PWChannelType.DigitalTorque).Single()).InvertTorque = true;
+
+            // The loaded setup finds new channels of the same names and gives them the settings.
+            MemoryStream stream = new MemoryStream();
+            new XmlFormatter { DocumentElementName = "PowerWizard", ObjectRootName = "setup" }.Serialize(stream, setup);
+            stream.Position = 0;
+            IPWSetup loaded = (IPWSetup)new XmlFormatter().Deserialize(stream);
+
+            IPWConfigSetup loadedSetup = Assert.Single(loaded.Diagram.Blocks).Outputs.Single().MeasurementPoint.MeasurementMethod.ConfigSetup;
+            IPWDigitalSpeedChannel loadedSpeed = (IPWDigitalSpeedChannel)loadedSetup.GetChannels(PWChannelType.DigitalSpeed).Single();
+            Assert.NotSame(speed, loadedSpeed);
+            Assert.True(loadedSpeed.UseReferencePulse);
+            Assert.True(loadedSpeed.InvertReferencePulse);
+            Assert.Equal(30, loadedSpeed.ReferencePulseAngleOffset);
+            Assert.True(loadedSpeed.InvertSpeed);
+            Assert.True(((IPWDigitalTorqueChannel)loadedSetup.GetChannels(PWChannelType.DigitalTorque).Single()).InvertTorque);
         }
 
         // Job 5

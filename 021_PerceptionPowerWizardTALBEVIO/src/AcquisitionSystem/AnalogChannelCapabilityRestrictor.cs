@@ -25,16 +25,22 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         }
         internal void RegisterChannel(CtrlChannel channel)
         {
-            if (_registeredChannels.Contains(channel) == false)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Add(channel);
+                if (_registeredChannels.Contains(channel) == false)
+                {
+                    _registeredChannels.Add(channel);
+                }
             }
         }
         internal void UnregisterChannel(CtrlChannel channel)
         {
-            if (_registeredChannels.Contains(channel) == true)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Remove(channel);
+                if (_registeredChannels.Contains(channel) == true)
+                {
+                    _registeredChannels.Remove(channel);
+                }
             }
         }
 
@@ -109,16 +115,22 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
         }
         internal void RegisterChannel(CtrlEventBit bit)
         {
-            if (_registeredChannels.Contains(bit) == false)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Add(bit);
+                if (_registeredChannels.Contains(bit) == false)
+                {
+                    _registeredChannels.Add(bit);
+                }
             }
         }
         internal void UnregisterChannel(CtrlEventBit bit)
         {
-            if (_registeredChannels.Contains(bit) == true)
+            lock (m_objCapslock)
             {
-                _registeredChannels.Remove(bit);
+                if (_registeredChannels.Contains(bit) == true)
+                {
+                    _registeredChannels.Remove(bit);
+                }
             }
         }
 

@@ -123,6 +123,9 @@ namespace Perception.PowerWizard
                     var oldChannelProperties = tlpChannelProperties.GetControlFromPosition(1, rowIndex);
                     tlpChannelProperties.Controls.Remove(oldLabel);
                     tlpChannelProperties.Controls.Remove(oldChannelProperties);
+                    Font oldLabelFont = oldLabel?.Font;
+                    oldLabel?.Dispose();
+                    oldLabelFont?.Dispose();
                     oldChannelProperties?.Dispose();
                 }
 
@@ -276,12 +279,15 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
-        /// This re-routes only the channel hooks; SetupUI is not called here.
+        /// This re-routes the channel hooks and rebuilds the table with SetupUI.
         /// </summary>
         private void OnConfigSetupPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == (nameof(IPWMechanicalConfigSetup.ConfigSetupInfo)))
+            {
                 SetConfigSetupChannels(_configSetup);
+                SetupUI(_configSetup, _powerWizardHardwareManager);
+            }
         }
 
         /// <summary>

@@ -268,6 +268,10 @@ namespace Perception.PowerWizard
 
 					this.tlpTransducer_Torque.Controls.Remove(label);
 					this.tlpTransducer_Torque.Controls.Remove(search);
+					var labelFont = label?.Font;
+					label?.Dispose();
+					labelFont?.Dispose();
+					search?.Dispose();
 				}
 
 				// The shared provider is disposed here because a new one always replaces it at the
@@ -348,6 +352,10 @@ namespace Perception.PowerWizard
 
 					this.tlpTransducer_Speed.Controls.Remove(label);
 					this.tlpTransducer_Speed.Controls.Remove(search);
+					var labelFont = label?.Font;
+					label?.Dispose();
+					labelFont?.Dispose();
+					search?.Dispose();
 				}
 
 				this.scTransducersSpeeds.SearchControlInfoProvider?.Dispose();
@@ -813,13 +821,14 @@ namespace Perception.PowerWizard
 
 		/// <summary>
 		/// When the info changes, the four channel lists are re-read so the sensor handlers follow
-		/// the channels the new info yields.
+		/// the channels the new info yields, and the transducer rows are rebuilt for them.
 		/// </summary>
 		private void OnMechanicalConfigSetupPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (e.PropertyName == nameof(IPWConfigSetup.ConfigSetupInfo))
 			{
 				this.SetConfigSetupChannels(this._mechanicalConfigSetup);
+				this.SetupUI(this._mechanicalConfigSetup, this._powerWizardHardwareManager);
 			}
 		}
 
