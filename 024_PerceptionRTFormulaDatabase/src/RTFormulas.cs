@@ -528,10 +528,7 @@ namespace Perception.RTFormulaDatabase
                             _CANOutAdapter.CANOutSettingsChanged -= CANOutAdapter_CANOutSettingsChanged;
                         _CANOutAdapter = _mainframe.CANOutAdapter;
                         if (_CANOutAdapter != null)
-                        {
-                            _CANOutAdapter.CANOutSettingsChanged -= CANOutAdapter_CANOutSettingsChanged;
                             _CANOutAdapter.CANOutSettingsChanged += CANOutAdapter_CANOutSettingsChanged;
-                        }
                         CheckPublishToCANAllowed();
                     }
                     // Asks the mainframe to send the node statuses again, so the freshly loaded
