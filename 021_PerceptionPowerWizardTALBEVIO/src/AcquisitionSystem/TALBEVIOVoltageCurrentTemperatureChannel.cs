@@ -263,11 +263,8 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
 
         void IPWDataNotifier.StopProviding()
         {
-            // Returns early when temperature mode is off and nothing is subscribed; a subscription
-            // made earlier is released even if the mode changed before stopping.
-            if (!(this as IPWDataProvider).Enabled && _subscription == null)
-                return;
-
+            // A subscription made earlier is released even if temperature mode was switched off
+            // before stopping.
             if (_subscription == null)
                 return;
             // Detach, stop, dispose and clear in this order, so a later StartProviding can
