@@ -40,7 +40,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
                 ControlStyles.OptimizedDoubleBuffer,
                 true);
 
-            SetStyle(ControlStyles.ResizeRedraw, false);
+            // Resize repaints the whole control, since the lines are laid out from its size.
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
 
             DiagramHelper.InitControls(lbl_i_1, cmb_i_1_Channel);
