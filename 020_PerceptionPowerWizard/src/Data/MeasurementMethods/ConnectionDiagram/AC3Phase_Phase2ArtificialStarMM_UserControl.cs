@@ -49,8 +49,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
                 ControlStyles.AllPaintingInWmPaint |
                 ControlStyles.OptimizedDoubleBuffer, true
             );
-            // ResizeRedraw is off, so resizing does not by itself invalidate the whole control.
-            this.SetStyle(ControlStyles.ResizeRedraw, false);
+            // ResizeRedraw is on, so a resize repaints the lines and arrows at the new size.
+            this.SetStyle(ControlStyles.ResizeRedraw, true);
 
             DiagramHelper.InitLabels(this.lbl_i_1, this.cmb_i_1_Channel);
             DiagramHelper.InitLabels(this.lbl_i_2, this.cmb_i_2_Channel);
@@ -84,7 +84,6 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             base.OnSizeChanged(e);
 
             this.PositionLabels();
-            this.Invalidate();
         }
 
         protected override void OnPaint(PaintEventArgs e)
