@@ -702,6 +702,7 @@ namespace Perception.PowerWizard
 				case nameof(_measurementPoint.MeasurementMethod):
 					SetMeasurementMethod(_measurementPoint);
 					SetMeasurementMethodUI(_measurementMethod);
+					SetEnabledUI(_measurementPoint, _powerWizardHardwareManager);
 					break;
 
 				case nameof(_measurementPoint.Enabled):
