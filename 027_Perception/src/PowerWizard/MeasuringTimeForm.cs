@@ -103,7 +103,7 @@ namespace Perception.PowerWizard
 
 		private void UpdateMeasuringTimes()
 		{
-			if (_channel == null)
+			if (_channel == null || _channel.AvailableMeasuringTimes == null)
 			{
 				return;
 			}
