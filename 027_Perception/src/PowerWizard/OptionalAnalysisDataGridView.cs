@@ -510,7 +510,7 @@ namespace Perception.PowerWizard
     private bool MouseInHASetupRectangle(DataGridViewCellMouseEventArgs e, out IPWMeasurementMethod measurementMethod)
     {
       measurementMethod = null;
-      if (e.ColumnIndex != colHarmonicAnlysis.Index)
+      if (e.ColumnIndex != colHarmonicAnlysis.Index || e.RowIndex < 0)
         return false;
 
       DataGridViewRow dataGridViewRow = dataGridView.Rows[e.RowIndex];
