@@ -147,6 +147,9 @@ namespace Perception.PowerWizard
 				}
 			}
 			
+			if (searchedSensors == null)
+				searchedSensors = new List<SearchControlResultString>();
+
 			searchedSensors.Insert(0, new SearchControlResultString(Perception.PowerWizard.Properties.Resources.IDS_NO_SENSOR, string.Empty, true));
 
 			return new List<ISearchControlResultObject>(searchedSensors);
