@@ -1135,9 +1135,10 @@ namespace Perception.PowerWizard
             }
         }
         /// <summary>
-        /// Each tagged item is looked up by the base ID plus its tag offset. Edit shows the item
-        /// normally. Any other restriction hides it, except in definer mode, where it stays visible
-        /// with a grey background. Submenus are processed before their parent item.
+        /// Each tagged item is looked up by the base ID plus its tag offset. No restriction, or no
+        /// restrictions manager, shows the item normally. Any other restriction hides it, except in
+        /// definer mode, where it stays visible with a grey background. Submenus are processed
+        /// before their parent item.
         /// </summary>
         private void SetRecursiveMenuRestrictions(ToolStripItemCollection toolStripItemCollection, bool bDefinerMode, IRestrictionsManager localRestrictionsManager, bool bContainsRestrictions, int nBaseID)
         {
@@ -1152,7 +1153,7 @@ namespace Perception.PowerWizard
 
                 if (toolStripItem.Tag != null)
                 {
-                    var restriction = localRestrictionsManager.GetRestriction(nBaseID + (int)toolStripItem.Tag);
+                    var restriction = localRestrictionsManager?.GetRestriction(nBaseID + (int)toolStripItem.Tag) ?? RestrictionsType.RESTRICTION_NONE;
                     bool bEditAllowed = (restriction == RestrictionsType.RESTRICTION_NONE);
                     bool bViewAllowed = bEditAllowed || bDefinerMode;
                     toolStripItem.Available = bViewAllowed;
