@@ -287,7 +287,7 @@ namespace Perception.PowerWizard
                 if (splitted?.Length > 0)
                     name = splitted[splitted.Length - 1];
             }
-            else if (!string.IsNullOrEmpty(identifier) && name.StartsWith(identifier))
+            else if (!string.IsNullOrEmpty(identifier) && name != null && name.StartsWith(identifier))
             {
                 name = name.Remove(0, identifier.Length);
                 if (name.StartsWith("."))
