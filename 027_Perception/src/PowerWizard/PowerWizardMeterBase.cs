@@ -632,7 +632,7 @@ namespace Perception.PowerWizard
         {
             int draggedIndex = dataProviders.IndexOf(dragged?.DataSource?.DataProvider);
             int droppedIndex = dataProviders.IndexOf(dropped.DataSource?.DataProvider);
-            if ((draggedIndex >= 0) || (droppedIndex >= 0))
+            if ((draggedIndex >= 0) && (droppedIndex >= 0))
             {
                 Point ptClient = this.PointToClient(mousePointer);
                 if (this.ClientRectangle.Contains(ptClient))
@@ -684,7 +684,7 @@ namespace Perception.PowerWizard
         {
             int draggedIndex = dataProviders.IndexOf(dragged?.DataSource?.DataProvider);
             int droppedIndex = dataProviders.IndexOf(dropped.DataSource?.DataProvider);
-            if ((draggedIndex >= 0) || (droppedIndex >= 0))
+            if ((draggedIndex >= 0) && (droppedIndex >= 0))
             {
                 dataProviders.SuspendNotifications();
 
@@ -701,7 +701,7 @@ namespace Perception.PowerWizard
         {
             int draggedIndex = dataProviders.IndexOf(dragged?.DataSource?.DataProvider);
             int droppedIndex = dataProviders.IndexOf(dropped.DataSource?.DataProvider);
-            if ((draggedIndex >= 0) || (droppedIndex >= 0))
+            if ((draggedIndex >= 0) && (droppedIndex >= 0))
             {
                 dataProviders.SuspendNotifications();
 
