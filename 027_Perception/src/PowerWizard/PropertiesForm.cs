@@ -38,11 +38,16 @@ namespace Perception.PowerWizard {
 
 		private void cbShowSetupOnDoubleClick_CheckedChanged(object sender, EventArgs e) {
 			// The warning appears only when the option is turned on; the preference is written on
-			// every change.
+			// every change that is not cancelled.
 			if (cbShowSetupOnDoubleClick.Checked) {
 				string msg = Resources.IDS_DISABLE_AUTOSHOW_PROPERTIES_MESSAGE;
 				string caption = Resources.IDS_DISABLE_AUTOSHOW_PROPERTIES_CAPTION;
-				PerceptionMessageBox.Show(this, msg, caption, PerceptionMessageBoxButtons.OKCancel, PerceptionMessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				if (PerceptionMessageBox.Show(this, msg, caption, PerceptionMessageBoxButtons.OKCancel, PerceptionMessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) == DialogResult.Cancel) {
+					cbShowSetupOnDoubleClick.CheckedChanged -= cbShowSetupOnDoubleClick_CheckedChanged;
+					cbShowSetupOnDoubleClick.Checked = false;
+					cbShowSetupOnDoubleClick.CheckedChanged += cbShowSetupOnDoubleClick_CheckedChanged;
+					return;
+				}
 			}
 
 			Preferences.Instance.ShowSetupOnDoubleClick = cbShowSetupOnDoubleClick.Checked;
