@@ -514,7 +514,7 @@ namespace Perception.PowerWizard.RPC
             eDriveActions actionId = (eDriveActions)actionPair.ActionId;
 
             IDoubleStringPairs actionParams = actionPair.Parameters;
-            object action = new object();
+            object action = actionParams;
 
             // Anything PerformAction writes into action stays here, and PerformCommand then clears
             // value.
