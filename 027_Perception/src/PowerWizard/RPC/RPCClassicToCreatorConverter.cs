@@ -162,7 +162,7 @@ namespace Perception.PowerWizard.RPC
 
             _stringTypesToStringMap.Add(eDriveConfigStringKey.MOTOR_T_SENSOR, new List<string>() { "Motor.out!M_Motor.out.Sensor", "Motor.outA!M_Motor.outA.Sensor" });
             _stringTypesToStringMap.Add(eDriveConfigStringKey.MOTOR_T_SENSOR2, new List<string>() { "Generator.in!M_Generator.in.Sensor", "Motor.outB!M_Motor.outB.Sensor", "Transmission.out!M_Transmission.out" });
-            _stringTypesToStringMap.Add(eDriveConfigStringKey.MOTOR_N_SENSOR, new List<string>() { "Motor.out!y_Motor.out.Sensor", "Motor.outA!y_Motor.out.Sensor" }); 
+            _stringTypesToStringMap.Add(eDriveConfigStringKey.MOTOR_N_SENSOR, new List<string>() { "Motor.out!y_Motor.out.Sensor", "Motor.outA!y_Motor.outA.Sensor" }); 
             _stringTypesToStringMap.Add(eDriveConfigStringKey.MOTOR_N_SENSOR2, new List<string>() { "Generator.in!y_Generator.in.Sensor", "Motor.outB!y_Motor.outB.Sensor", "Transmission.out!y_Transmission.out" });
 
             // Same overwrite rule as the numeric reverse map: a duplicate alias silently resolves
