@@ -109,7 +109,12 @@ namespace Perception.PowerWizard
             {
                 foreach (var setpoint in setpoints)
                 {
-                    foreach (var singleSetpoint in setpoint?.Values)
+                    if (setpoint?.Values == null)
+                    {
+                        continue;
+                    }
+
+                    foreach (var singleSetpoint in setpoint.Values)
                     {
                         // Each call builds fresh wrapper objects from name and unit, so duplicates
                         // are caught only by the comparer and never by reference.
