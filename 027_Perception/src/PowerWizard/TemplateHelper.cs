@@ -1276,10 +1276,10 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Inputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig22);
                     ps++;
+                    // The DC powersink shares recorder 1 with the DC source, on its third channel pair,
+                    // as in the classic three-recorder motor-generator layout.
                     var channelConfig23 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
-                        new Tuple<int, int, PWChannelType, int, int, PWChannelType>(3, 0, PWChannelType.Current, 3, 0, PWChannelType.Voltage),
-                        new Tuple<int, int, PWChannelType, int, int, PWChannelType>(3, 1, PWChannelType.Current, 3, 1, PWChannelType.Voltage),
-                        new Tuple<int, int, PWChannelType, int, int, PWChannelType>(3, 2, PWChannelType.Current, 3, 2, PWChannelType.Voltage)
+                        new Tuple<int, int, PWChannelType, int, int, PWChannelType>(1, 2, PWChannelType.Current, 1, 2, PWChannelType.Voltage)
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Inputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig23);
                     break;
