@@ -96,6 +96,7 @@ namespace Perception.Sheets.eDrive
             m_Cycle_Linked_Source = (Cycle_Linked_Source_Type)Perception.Tools.GetValue<int>(info, blockName + "_Cycle_Linked_Source", (int)m_Cycle_Linked_Source);
             // The RefPulse_Inverted flags are not restored here and keep their current values.
             m_Cycle_Mode = (eDriveCycleModeType)Perception.Tools.GetValue<int>(info, blockName + "_Cycle_Mode", (int)m_Cycle_Mode);
+            m_Cycle_Timeout = Perception.Tools.GetValue<bool>(info, blockName + "_Cycle_Timeout", m_Cycle_Timeout);
         }
         #endregion
 
