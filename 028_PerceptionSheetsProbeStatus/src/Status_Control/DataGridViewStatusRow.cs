@@ -279,7 +279,7 @@ namespace Perception.Sheets.ProbeStatus.Status_Control
             string Name, uint PrimaryColor, uint SecondaryColor,
             string UserNote1, string UserNote2, string UserNote3, string UserNote4, bool SamplingEnabled)
         {
-            if (IsDisposed || Disposing || this.m_ChannelData == null) { return; }
+            if (IsDisposed || Disposing || this.m_ChannelData == null || this.DataGridView == null) { return; }
 
             if (DataGridView.InvokeRequired)
             {
