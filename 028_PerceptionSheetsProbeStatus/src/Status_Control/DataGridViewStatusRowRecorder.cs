@@ -25,11 +25,12 @@ namespace Perception.Sheets.ProbeStatus.Status_Control
             String mainFrameName = "Unknown";
             String recorderName = "Unknown";
 
-            // Only the recorder is null-checked; a recorder with a null MainFrame throws here.
+            // A recorder with a null MainFrame keeps the unknown mainframe name.
             if (recorder != null)
             {
                 recorderName = recorder.PhysicalName;
-                mainFrameName = recorder.MainFrame.PhysicalName;
+                if (recorder.MainFrame != null)
+                    mainFrameName = recorder.MainFrame.PhysicalName;
             }
 
             this.m_Type = RowType.Recorder;
