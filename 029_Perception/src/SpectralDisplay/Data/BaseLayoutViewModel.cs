@@ -57,9 +57,12 @@ namespace Perception.SpectralDisplay.Data
 
                 // _pages is only created by the Pages getter. If Pages was never read, _pages is
                 // still null at this point.
-                ObservableCollectionHook.UnhookCollectionChanged(_pages, OnPagesChanged);
-                _pages.Dispose();
-                _pages = null;
+                if (_pages != null)
+                {
+                    ObservableCollectionHook.UnhookCollectionChanged(_pages, OnPagesChanged);
+                    _pages.Dispose();
+                    _pages = null;
+                }
             }
 
             base.DisposeInternal(disposing);
