@@ -639,6 +639,7 @@ namespace Perception.SpectralDisplay.Data
                 }
                 else
                 {
+                    m_objActiveTrace = null;
                     if ( (m_lstSelectedTraces != null) && 
                          (m_lstSelectedTraces.Count > 0) )
                     {
@@ -913,9 +914,9 @@ namespace Perception.SpectralDisplay.Data
                     // iterate, ignoring close calls from the time view because the trace might be associated with
                     // more then one pane.  time view sends in change for each one setting it to null when deleted
                     // which will cause MANY close trace calls.
-                    foreach (TimeView.DTrace objTimeTrace in objTracesToClose)
+                    foreach (BaseTrace objTrace in objTracesToClose)
                     {
-                        foreach (BaseTrace objTrace in itfTraces)
+                        foreach (TimeView.DTrace objTimeTrace in itfTraces)
                         {
                             if (EngineCommon.EngineHelper.ComObjectsEqual(objTrace.LinkedTrace, objTimeTrace))
                             {
