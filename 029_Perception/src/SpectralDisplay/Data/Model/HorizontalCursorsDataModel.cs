@@ -75,9 +75,10 @@ namespace Perception.SpectralDisplay.Data.Model
             _linked = info.GetValue(c_Linked, _linked);
             _linkedCursor = info.GetValue(c_LinkedCursor, _linkedCursor);
             // The marker is stored as PNG bytes, not as a BitmapSource. A missing marker entry
-            // leaves _markerData null, which the MemoryStream constructor rejects.
+            // leaves _markerData null and the marker unset.
             _markerData = (byte[])info.GetValue(c_Marker, _markerData);
 
+            if (_markerData != null)
             using (MemoryStream stream = new MemoryStream(_markerData))
             {
                 System.Drawing.Bitmap bitMap = new System.Drawing.Bitmap(stream);
@@ -97,16 +98,20 @@ namespace Perception.SpectralDisplay.Data.Model
             info.AddValue(c_Linked, _linked);
             info.AddValue(c_LinkedCursor, _linkedCursor);
 
-            // The marker is encoded to PNG at save time. Marker must be set by then, because
-            // BitmapFrame.Create does not accept null.
+            // The marker is encoded to PNG at save time. A marker that is not set is stored as
+            // null.
             PngBitmapEncoder encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(Marker));
-            using (MemoryStream saveToStream = new MemoryStream())
+            _markerData = null;
+            if (Marker != null)
             {
-                encoder.Save(saveToStream);
-                // The encoded bytes are kept in _markerData as well as written, so the field holds
-                // the last saved image.
-                _markerData = saveToStream.ToArray();
+                encoder.Frames.Add(BitmapFrame.Create(Marker));
+                using (MemoryStream saveToStream = new MemoryStream())
+                {
+                    encoder.Save(saveToStream);
+                    // The encoded bytes are kept in _markerData as well as written, so the field holds
+                    // the last saved image.
+                    _markerData = saveToStream.ToArray();
+                }
             }
 
             info.AddValue(c_Marker, _markerData);
