@@ -288,6 +288,7 @@ namespace Perception.SpectralDisplay.Data.Model
             {
                 if (m_Averaging == value) return;
                 SetAveraging(value);
+                UpdateAveragingSetup();
                 NotifyPropertyChanged(c_Averaging);
             }
         }
@@ -435,7 +436,7 @@ namespace Perception.SpectralDisplay.Data.Model
             switch (e.PropertyName)
             {
                 // Both inputs feed every derived value, so all are recomputed together;
-                // NumberOfLines is set but raises no notification here.
+                // NumberOfLines is set and notified here too.
                 case "FrameSize":
                 case "SampleRate":                    
                     SetFrequencySpan();
@@ -446,6 +447,7 @@ namespace Perception.SpectralDisplay.Data.Model
                     SetFrameTime();
                     SetAveragingEndTime();
                     NotifyPropertyChanged(c_frequencySpan);
+                    NotifyPropertyChanged(c_numberOfLines);
                     NotifyPropertyChanged(c_resolution);
                     NotifyPropertyChanged(c_frameTime);
                     break;
