@@ -69,9 +69,10 @@ namespace Perception.SpectralDisplay.Data.Model
             _linked = info.GetValue(c_Linked, _linked);
             _linkedCursor = info.GetValue(c_LinkedCursor, _linkedCursor);
             _markerData = info.GetValue(c_Marker, _markerData);
-            // The marker is stored as PNG bytes and rebuilt here. A stored null marker would make
-            // this stream throw.
-            using (var stream = new MemoryStream(_markerData!))
+            // The marker is stored as PNG bytes and rebuilt here. A stored null marker leaves
+            // Marker unset.
+            if (_markerData is not null)
+            using (var stream = new MemoryStream(_markerData))
             {
                 var source = new System.Drawing.Bitmap(stream);
                 // This RGB colour in the stored image becomes transparent before conversion.
@@ -91,12 +92,16 @@ namespace Perception.SpectralDisplay.Data.Model
             info.AddValue(c_Linked, _linked);
             info.AddValue(c_LinkedCursor, _linkedCursor);
             // The marker is re-encoded on every save and the bytes are cached in _markerData.
-            var encoder = new System.Windows.Media.Imaging.PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(Marker));
-            using (var stream = new MemoryStream())
+            _markerData = null;
+            if (Marker is not null)
             {
-                encoder.Save(stream);
-                _markerData = stream.ToArray();
+                var encoder = new System.Windows.Media.Imaging.PngBitmapEncoder();
+                encoder.Frames.Add(BitmapFrame.Create(Marker));
+                using (var stream = new MemoryStream())
+                {
+                    encoder.Save(stream);
+                    _markerData = stream.ToArray();
+                }
             }
             info.AddValue(c_Marker, _markerData);
             info.AddValue(c_LayoutModel, _layoutDataModel);
