@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using Perception.Core.Property;
 using Perception.Components;
 using Perception.Interfaces;
@@ -25,8 +26,8 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs
             _linePlotViewModel = linePlotViewModel;
             _horizontalCursors = linePlotViewModel.HorizontalCursors;
             _verticalCursors = linePlotViewModel.VerticalCursors;
-            // Only cursors present at construction are hooked; the same collections are unhooked
-            // on dispose.
+            // Horizontal cursors present at construction are hooked; vertical cursors are also hooked
+            // as they are added. The same collections are unhooked on dispose.
             _linePlotViewModel.HookPropertyChanged(OnModelChanged);
 
             foreach (var cursor in _horizontalCursors)
@@ -38,6 +39,8 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs
             {
                 cursor.HookPropertyChanged(OnVerticalCursorChanged);
             }
+
+            ((INotifyCollectionChanged)_verticalCursors).CollectionChanged += OnVerticalCursorsCollectionChanged;
         }
 
         /// <summary>
@@ -60,6 +63,8 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs
                     cursor.UnhookPropertyChanged(OnVerticalCursorChanged);
                 }
 
+                ((INotifyCollectionChanged)_verticalCursors).CollectionChanged -= OnVerticalCursorsCollectionChanged;
+
                 UnhookActiveTrace();
                 _activeTrace = null;
             }
@@ -70,7 +75,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs
         
         public string[]? Info => info;
 
-        public string Caption => _activeTrace.Name;
+        public string Caption => _activeTrace?.Name ?? string.Empty;
 
         #region IsVisible
 
@@ -107,6 +112,27 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot.Dialogs
 
         private void OnVerticalCursorChanged(object? sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
+            SetInformation();
+        }
+
+        private void OnVerticalCursorsCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.OldItems != null)
+            {
+                foreach (ISpectralDisplayCursor cursor in e.OldItems)
+                {
+                    cursor.UnhookPropertyChanged(OnVerticalCursorChanged);
+                }
+            }
+
+            if (e.NewItems != null)
+            {
+                foreach (ISpectralDisplayCursor cursor in e.NewItems)
+                {
+                    cursor.HookPropertyChanged(OnVerticalCursorChanged);
+                }
+            }
+
             SetInformation();
         }
 
