@@ -142,6 +142,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                         
                         baseY = firstPoint - lastPoint;
                         baseX = point_f[firstPoint] - point_f[lastPoint];
+                        denominator = (Single)Math.Sqrt(baseX * baseX + baseY * baseY);
 
                         ratio = distance/ denominator;
                         if (ratio > maxDistance)
