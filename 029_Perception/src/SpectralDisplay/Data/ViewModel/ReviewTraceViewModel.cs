@@ -81,8 +81,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
 
         /// <summary>
-        /// Only ReviewDataStartTime is raised again; ReviewDataEndTime gets no change notification
-        /// from here.
+        /// ReviewDataStartTime and ReviewDataEndTime are raised again from here.
         /// </summary>
         protected override void OnTraceChanged( object sender, PropertyChangedEventArgs e )
         {
@@ -95,6 +94,10 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                 case nameof( ISpectralDisplayTrace.ReviewDataStartTime ):
                     NotifyPropertyChanged( nameof( ReviewDataStartTime ) );
+                    break;
+
+                case nameof( ISpectralDisplayTrace.ReviewDataEndTime ):
+                    NotifyPropertyChanged( nameof( ReviewDataEndTime ) );
                     break;
             }
 
