@@ -26,6 +26,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
         private List<int> m_AllowedNumberOfLines;
         private BitmapSource m_VistaInformation;
         private BitmapSource m_ImgLink;
+        private AverageMethod m_LastAveragingMethod = AverageMethod.Exponential;
         /// <summary>
         /// Initializes a new instance of the <see cref="SpectralSetupViewModel"/> class.
         /// </summary>
@@ -346,7 +347,13 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             {
                 // When enabled, the current method is restored, and None is stored only when
                 // disabled.
-                _spectralSetup.Averaging = value ? AveragingMethod : AverageMethod.None;
+                if (!value && _spectralSetup.Averaging != AverageMethod.None)
+                {
+                    m_LastAveragingMethod = AveragingMethod;
+                }
+                _spectralSetup.Averaging = value
+                    ? (_spectralSetup.Averaging == AverageMethod.None ? m_LastAveragingMethod : AveragingMethod)
+                    : AverageMethod.None;
                 _spectralSetup.AveragingEnabled = value;
             }
         }
@@ -488,6 +495,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
             // samples divided by rate, so 1024 samples at 10000 Hz give 0.1024 s.
             _spectralSetup.FrequencySpan = _layout.SampleRate / 2;
             _spectralSetup.FrameTime = FrameSize / _layout.SampleRate;
+            _spectralSetup.Resolution = Math.Round(_layout.SampleRate / FrameSize, 2, MidpointRounding.AwayFromZero);
             NotifyPropertyChanged(nameof(SampleRate));
             NotifyPropertyChanged(nameof(Resolution));
             NotifyPropertyChanged(nameof(SampleRateEnabled));
