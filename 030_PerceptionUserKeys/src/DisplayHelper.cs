@@ -783,7 +783,7 @@ namespace Perception.UserKeys
                     }
                 }
 
-                return dTime;
+                return (nTimeMarkerCounter >= Count) ? dTime : double.NaN;
             }
             catch (Exception e)
             {
