@@ -285,9 +285,9 @@ namespace Perception.UserKeys
                     return false;
                 }
 
-                // Clears the dictionary without calling Remove on each variable, so data sources
-                // registered by the old entries are left as they are.
-                Dictionary.Clear();
+                // Clears the list through Clear, so each old variable's Remove runs and its data
+                // source is unregistered first.
+                Clear();
 
 
                 foreach (XmlNode aVarNode in aListNode.ChildNodes)
