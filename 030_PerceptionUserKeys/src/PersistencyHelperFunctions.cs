@@ -271,7 +271,7 @@ namespace Perception.UserKeys
                 // The font of the first cell serves as a default, so cells whose saved font
                 // matches it are not reassigned.
                 if (aUserTable.TableColumnCount > 1 && aUserTable.TableRowCount > 1) {
-                    Font font = aUserTable?.UserTable?.Columns[0]?.Cells[0]?.Font;
+                    Font font = aUserTable?.UserTable?.Columns[1]?.Cells[1]?.Font;
                     if (font != null) {
                         TypeConverter conv = TypeDescriptor.GetConverter(typeof(Font));
                         strdefaultFont = conv.ConvertToString(font);
