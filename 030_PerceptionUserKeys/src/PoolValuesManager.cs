@@ -147,10 +147,11 @@ namespace Perception.UserKeys
             // counts.
             if ((cVarName.EndsWith("*")) || (cVarName.EndsWith("＊")))
             {
-                // The prefix is not prepended here, and the match is on a substring, so "start*"
-                // also removes "Pre.restart".
-                string cVarNameRoot = cVarName.Substring(0, (cVarName.Length - 1));
-                // A bare "*" leaves an empty root, which removes every variable from both lists.
+                // The prefix is prepended here, and the match is on a substring of the prefixed
+                // name.
+                string cVarNameRoot = DSName(cVarName.Substring(0, (cVarName.Length - 1)));
+                // A bare "*" leaves only the prefix as root, which removes every variable containing
+                // it from both lists.
                 m_strVariables.RemoveUserVariablesContaining(cVarNameRoot);
                 m_numVariables.RemoveUserVariablesContaining(cVarNameRoot);
             }
