@@ -148,7 +148,11 @@ namespace Perception.UserKeys.Scripts
         {
             lock(s_Lock)
             {
-                IScriptAction actionToMatch = m_ScriptActions.Last();
+                IScriptAction actionToMatch = m_ScriptActions.LastOrDefault();
+                if (null == actionToMatch)
+                {
+                    return false;
+                }
                 if (actionToMatch is IScript)
                 {
                     return (actionToMatch as IScript).IsLastAction(action);
@@ -599,7 +603,7 @@ namespace Perception.UserKeys.Scripts
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return m_Identifier.GetHashCode();
         }
     }
 }
