@@ -28,9 +28,9 @@ namespace Perception.UserKeys
         }
 
         public override void Save() {
-            if (Value != null) {
+            if (!string.IsNullOrEmpty(Text)) {
                 // Clipboard.SetText throws on an empty string and needs an STA thread.
-                Clipboard.SetText(Value.ToString());
+                Clipboard.SetText(Text);
             }
         }
 
