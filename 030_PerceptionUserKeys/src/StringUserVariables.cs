@@ -266,9 +266,9 @@ namespace Perception.UserKeys
                     return false;
                 }
 
-                // Clears the dictionary without calling Remove on each variable, so data sources
-                // registered by the old entries are left as they are.
-                Dictionary.Clear();
+                // Calls Remove on each old variable before clearing the dictionary, so data sources
+                // registered by the old entries are released.
+                Clear();
 
 
                 foreach (XmlNode aVarNode in aListNode.ChildNodes)
