@@ -193,9 +193,10 @@ namespace Perception.UserKeys
             if (!m_dicUserKeys.ContainsKey(skOriginal)) {
                 return;
             }
+            IUserKey skClone = m_dicUserKeys[skOriginal];
             m_dicUserKeys[skOriginal] = null; // original/cue kann null sein (neue fügen sich erst später ein)
 
-            this.UserKeyGroupCloned.RemoveUserKey(userKey);
+            this.UserKeyGroupCloned.RemoveUserKey(skClone != null ? skClone : userKey);
             // Dispose on UserKeyGroupCloned => UserKey
         }
 
