@@ -205,11 +205,18 @@ namespace Perception.UserKeys
                 LoadFromXml(rootNode);
             }
 
-            // Existing groups are removed and their keys detached before the list is replaced.
-            // When the stored field is absent, the emptied list is kept.
-            RemoveUserKeyGroups();
+            // Groups other than the built-in group are removed and their keys detached before the
+            // list is replaced. The built-in group is kept. When the stored field is absent, the
+            // remaining list is kept.
+            SetDefaultUserKeyGroups();
+            var builtInGroups = new List<IUserKeyGroup>(m_lstUserKeyGroups);
             // neu gruppiert eingelesen (ab 6.x)
             m_lstUserKeyGroups = Tools.GetValue(info, "UserKeyGroups", m_lstUserKeyGroups);
+            foreach (IUserKeyGroup group in builtInGroups) {
+                if (!m_lstUserKeyGroups.Contains(group)) {
+                    m_lstUserKeyGroups.Insert(0, group);
+                }
+            }
 
             var sm = Tools.GetValue<Scripts.ScriptManager>(info, Field_ScriptManager, null);
             var sm2 = this.ScriptManager as ScriptManager;
@@ -239,8 +246,8 @@ namespace Perception.UserKeys
         const string Field_ScriptManager = "ScriptManager";
 
         /// <summary>
-        /// The built-in group is left out. Its keys are still written through the legacy XML blob,
-        /// which the old loader reads.
+        /// The built-in group is left out. Its keys are kept in the program settings, and
+        /// DeSerialize keeps the group that is already loaded.
         /// </summary>
         public void Serialize(SerializationInfo info, StreamingContext context) {
             // so lassen - alle alt vorhandenen keys sind in der Standard-Gruppe enthalten.
