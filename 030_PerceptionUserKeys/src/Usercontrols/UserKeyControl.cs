@@ -253,6 +253,12 @@ namespace Perception.UserKeys.Usercontrols
 
     private void userKey_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
+      if (InvokeRequired)
+      {
+        BeginInvoke(new PropertyChangedEventHandler(userKey_PropertyChanged), new object[] { sender, e });
+        return;
+      }
+
       IUserKey userKey = sender as IUserKey;
       if (userKey == null)
         return;
@@ -266,7 +272,7 @@ namespace Perception.UserKeys.Usercontrols
       if (0 == string.Compare(e.PropertyName, "TooltipText"))
         userKey_TooltipTextChanged(userKey.TooltipText);
 
-      // Runs on the raising thread, even when the updates above were posted to the UI thread.
+      // Runs on the UI thread, after the updates above have been applied.
       SetTextAndImageAllign();
     }
 
