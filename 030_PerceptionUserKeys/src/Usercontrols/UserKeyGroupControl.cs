@@ -107,9 +107,9 @@ namespace Perception.UserKeys.Usercontrols
                     continue;
                 }
 
-                // The item instance itself is returned, not a copy, so its Click handler still
-                // runs the methods of this control.
-                toolStripItems.Add(item);
+                // A clone is returned so the item stays in this control's own context menu; the
+                // clone carries the item's Click handlers, so the methods of this control still run.
+                toolStripItems.Add(item.Clone());
             }
 
             return toolStripItems.ToArray();
