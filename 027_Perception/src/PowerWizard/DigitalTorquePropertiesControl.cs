@@ -128,7 +128,7 @@ namespace Perception.PowerWizard
 
                 // The first and last entries are used as the lower and upper bound, so the list is
                 // assumed to be sorted ascending.
-                var availableMeasuringTimes = new System.Collections.Generic.List<double>(Channel.AvailableMeasuringTimes);
+                var availableMeasuringTimes = new System.Collections.Generic.List<double>(Channel.AvailableMeasuringTimes ?? new double[0]);
                 var measuringTime = Channel.MeasuringTime;
 
                 txtMeasuringTime.Text = $"{FloatingPoint.ConvertDoubleToString(measuringTime, 4, "s")}s";
