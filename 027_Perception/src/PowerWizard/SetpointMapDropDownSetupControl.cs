@@ -141,7 +141,12 @@ namespace Perception.PowerWizard
                 {
                     foreach (IPWSetpoint setpoint in setpoints)
                     {
-                        foreach (IPWSetpointSingleValue setpointValue in setpoint?.Values)
+                        if (setpoint?.Values == null)
+                        {
+                            continue;
+                        }
+
+                        foreach (IPWSetpointSingleValue setpointValue in setpoint.Values)
                         {
                             // Setpoint values are added only under names not already taken, so a
                             // data provider keeps a name over a setpoint value with the same name.
