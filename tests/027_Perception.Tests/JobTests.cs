@@ -239,6 +239,18 @@ namespace Perception.PowerWizard.Tests
         }
 
         [Fact]
+        public void ClassicSetup_RestoresTheMechanicalCycleTimeout()
+        {
+            var info = new SerializationInfo(typeof(eDriveSetup), new FormatterConverter());
+            info.AddValue("Mode", (int)eDriveMode.DriveLine_2Recorders);
+            info.AddValue("MotorOutput_Cycle_Timeout", false);
+            var context = new StreamingContext(StreamingContextStates.All);
+            var classic = (eDriveSetup)((ISerializationSurrogate)new eDriveSetup()).SetObjectData(null, info, context, null);
+
+            Assert.False(classic.Mechanical_Setup.Cycle_Timeout);
+        }
+
+        [Fact]
         public void ChannelAssignment_ListsTheChannelsOfTheDiagram()
         {
             new Host();
