@@ -100,5 +100,16 @@ namespace Perception.PowerWizard.Tests
                 Assert.Contains("Rename", ((ISheetComponent)onSecond).GetDynamicMenu().Select(i => i.Text));
             }
         }
+
+        [Fact]
+        public void MeterMenu_WithoutARestrictionsManager_ShowsItsItems()
+        {
+            var host = new Host();
+            host.Program.Setup(p => p.RestrictionsManager).Returns((IRestrictionsManager)null);
+            using (var meter = new PowerWizardMeterControl("meter"))
+            {
+                Assert.Contains("Rename", ((ISheetComponent)meter).GetDynamicMenu().Select(i => i.Text));
+            }
+        }
     }
 }
