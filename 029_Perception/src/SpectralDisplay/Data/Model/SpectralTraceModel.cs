@@ -237,6 +237,7 @@ namespace Perception.SpectralDisplay.Data.Model
                 }
                 NotifyPropertyChanged(nameof(ReviewData));
                 NotifyPropertyChanged(nameof(ReviewDataStartTime));
+                NotifyPropertyChanged(nameof(ReviewDataEndTime));
                 return true;
             }
             finally
