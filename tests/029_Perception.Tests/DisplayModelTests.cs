@@ -116,5 +116,16 @@ namespace Perception.SpectralDisplay.Data.Tests
             names.Sort();
             Assert.Equal(new[] { "None", "Display 1", "Display 2" }, names.Select(n => n.ToString()));
         }
+
+        [Fact]
+        public void DouglasPeuckerReduction_KeepsASpikeInEverySlice_AndThinsAFlatLine()
+        {
+            // A flat signal with one spike three quarters in, which lies in a later worker's slice.
+            var points = new float[4000];
+            points[3001] = 1000f;
+            float[] reduced = Perception.SpectralDisplay.Data.ViewModel.LinePlot.FilterUtils.DouglasPeuckerReduction(points, 100);
+            Assert.Contains(1000f, reduced);
+            Assert.True(reduced.Length < points.Length / 10, "kept " + reduced.Length);
+        }
     }
 }
