@@ -80,5 +80,18 @@ namespace Perception.Sheets.ProbeStatus.Tests
                 Assert.Equal("---", row.Cells["dgvcChTemp"].Value);
             }
         }
+
+        [Fact]
+        public void ChannelRowOutsideAGrid_TakesSettingsEventsWithoutFailing()
+        {
+            // A row taken out of its grid (the grid is cleared before its rows are disposed) can still get an engine event.
+            CtrlChannel channel = CtrlAcquisitionSystemFactory.Create().Groups.GroupAll.Recorders.First().Channels.First();
+            using (var row = new DataGridViewStatusRowChannel(null, channel))
+            {
+                row.HookChannel();
+                Raise(channel, "SignalConditionerCommonSettingsChanged", CtrlChannelSettingItem.SamplingEnabled, default(CtrlChannelSignalConditionerMode),
+                    true, channel.Name, 0u, 0u, "", "", "", "", true);
+            }
+        }
     }
 }
