@@ -166,6 +166,18 @@ namespace Perception.UserKeys.Tests
             Assert.False(entries.EntryExists("Test.speed"));
         }
 
+        [Fact]
+        public void PoolValues_WildcardRemoveMatchesTheNamesWithThePrefix()
+        {
+            var pool = new PoolValuesManager { Prefix = "Wild." };
+            pool.SetValue("start1", 1);
+            pool.SetValue("restart", 2);
+            pool.Remove("start*");
+            Assert.False(pool.Contains("start1"));
+            Assert.True(pool.Contains("restart"));
+            pool.ClearAll();
+        }
+
         [Theory]
         [InlineData("Cond.n", (int)ComparisionOperator.IsGreaterThan, "4", true)]
         [InlineData("Cond.n", (int)ComparisionOperator.IsLessThanOrEqualTo, "4", false)]
