@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml;
 using DataSrcManager;
 using Perception.Common;
@@ -214,6 +215,24 @@ namespace Perception.UserKeys.Tests
             Assert.Equal(string.Format(Properties.Resources.IDS_ACTION_WHILE_NO_MAKRO2, "Nowhere"), Assert.Single(context.Messages));
             Manager.ScriptManager.RemoveScript(body);
             pool.ClearAll();
+        }
+
+        [Fact]
+        public void Manager_LoadingAWorkspaceKeepsTheBuiltInGroupOnce()
+        {
+            IUserKeyGroup builtIn = Manager.CreateNewUserKeyGroup("Perception keys", UserKeyManager.PerceptionKeysGroupID, Manager.ScriptManager);
+            IUserKeyGroup own = Manager.CreateNewUserKeyGroup("Own", "Own1", Manager.ScriptManager);
+            Manager.AddUserKeyGroup(builtIn);
+            Manager.AddUserKeyGroup(own);
+
+            var info = new SerializationInfo(typeof(UserKeyManagerSerializer), new FormatterConverter());
+            Manager.Serialize(info, new StreamingContext());
+            Manager.DeSerialize(info, new StreamingContext());
+
+            Assert.Same(builtIn, Assert.Single(Manager.UserKeyGroups, g => g.Identifier == UserKeyManager.PerceptionKeysGroupID));
+            Assert.Single(Manager.UserKeyGroups, g => g.Identifier == "Own1");
+            Manager.RemoveUserKeyGroup(own);
+            Manager.RemoveUserKeyGroup(builtIn);
         }
 
         [Fact]
