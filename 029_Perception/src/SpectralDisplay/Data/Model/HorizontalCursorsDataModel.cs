@@ -100,10 +100,10 @@ namespace Perception.SpectralDisplay.Data.Model
 
             // The marker is encoded to PNG at save time. A marker that is not set is stored as
             // null.
-            PngBitmapEncoder encoder = new PngBitmapEncoder();
             _markerData = null;
             if (Marker != null)
             {
+                PngBitmapEncoder encoder = new PngBitmapEncoder();
                 encoder.Frames.Add(BitmapFrame.Create(Marker));
                 using (MemoryStream saveToStream = new MemoryStream())
                 {
