@@ -215,39 +215,21 @@ namespace Perception.UserKeys.Usercontrols
     }
 
     /// <summary>
-    /// Property changes may come from other threads. These handlers marshal to the UI thread with
-    /// BeginInvoke before touching the control.
+    /// Property changes may come from other threads. userKey_PropertyChanged marshals to the UI
+    /// thread with BeginInvoke before these handlers touch the control.
     /// </summary>
     private void userKey_ImageChanged(System.Drawing.Image image)
     {
-      if (InvokeRequired)
-      {
-        BeginInvoke(new Action<System.Drawing.Image>(userKey_ImageChanged), new object[] { image });
-        return;
-      }
-
       Image = image;
     }
 
     private void userKey_TooltipTextChanged(string tooltipText)
     {
-      if (InvokeRequired)
-      {
-        BeginInvoke(new Action<string>(userKey_TooltipTextChanged), new object[] { tooltipText });
-        return;
-      }
-
       toolTip.SetToolTip(this, tooltipText);
     }
 
     private void userKey_TextChanged(string text)
     {
-      if (InvokeRequired)
-      {
-        BeginInvoke(new Action<string>(userKey_TextChanged), new object[] { text });
-        return;
-      }
-
       Text = text;
     }
 
