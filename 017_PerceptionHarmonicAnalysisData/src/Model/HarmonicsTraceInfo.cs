@@ -16,7 +16,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
 
 		/// <summary>
 		/// What this file adds to the stored trace: display modes, colour and visibility, read by the
-		/// serialization constructor and written by GetObjectData in HarmonicsTrace.3.cs beside the
+		/// serialization constructor and written by GetObjectData in HarmonicsTrace.cs beside the
 		/// data-source path. Name and units are not stored; they are filled in again from the data
 		/// source once a link is made.
 		/// </summary>
