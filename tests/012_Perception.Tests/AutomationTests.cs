@@ -8,7 +8,7 @@ using Perception.Scripting;
 using Perception.Serialization;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>
     /// Automation: the recording automated processing runs its action list (here "run external

@@ -8,7 +8,7 @@ using Perception.ManagedExport.ExportFramework.Interfaces;
 using RecordingInterface;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>Export (File > Export recording and the export script action): the ASCII format writes the sources between two times, after the Perception text header.</summary>
     public sealed class ExportTests : IDisposable

@@ -7,7 +7,7 @@ using Perception.Processing.Actions;
 using Perception.Serialization;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>Word reporting: the quick report writes its document into the report folder, which the workbench keeps.</summary>
     public sealed class WordReportTests : IDisposable

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using Perception.Scripting;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>
     /// Script actions that name their target: a target that is not there (yet) stays named, and the

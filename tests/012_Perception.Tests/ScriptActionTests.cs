@@ -7,7 +7,7 @@ using Perception.Processing;
 using Perception.Serialization;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>The program's script actions: found in its own assembly, each with its text, and each kept through save and load.</summary>
     public class ScriptActionTests

@@ -8,7 +8,7 @@ using Perception.AutoMerge;
 using Perception.NSS;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>Auto-merge: the mainframes' recordings of one run are merged into one file, and the merge reports when it has finished.</summary>
     public sealed class MergeTests : IDisposable

@@ -3,7 +3,7 @@ using Perception.RPC_Callback;
 using PerceptionCommon;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>Remote control: the callback manager hands get, set and command requests to the program's handler and to registered ones.</summary>
     public class RemoteControlTests

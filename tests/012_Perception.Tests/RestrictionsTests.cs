@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Perception.Restrictions;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>Definer restrictions: the restriction tree, the password and what the workbench keeps.</summary>
     public class RestrictionsTests

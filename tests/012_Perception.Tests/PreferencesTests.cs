@@ -6,7 +6,7 @@ using Perception.Properties;
 using Perception.Settings.Controls;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>File > Preferences: the program's pages, OK applies a page into the settings, Default resets it.</summary>
     public class PreferencesTests

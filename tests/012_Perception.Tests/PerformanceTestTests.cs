@@ -10,7 +10,7 @@ using Perception.SystemPerformanceTests.Logger;
 using Perception.SystemPerformanceTests.Resources;
 using Xunit;
 
-namespace Perception.Tests.Part10
+namespace Perception.Tests
 {
     /// <summary>Help > Performance tests (and the first start): the RAM, CPU, page file and OS tests run, show their results and write results.xml.</summary>
     public class PerformanceTestTests
