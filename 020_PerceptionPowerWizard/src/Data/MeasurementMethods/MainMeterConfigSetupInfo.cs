@@ -52,7 +52,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 					PWConfigSetupInfoId.SinglePhase => Properties.Resources.IDS_MAINMETER_SINGLE_PHASE,
 					PWConfigSetupInfoId.Efficiency => Properties.Resources.IDS_MAINMETER_EFF,
 					// Anything else is the phase setup and our enumerated id value is 1000+ number
-					_ => string.Format(Properties.Resources.IDS_MAINMETER_PHASE, (int)_id - 1000 + 1)
+					_ => string.Format(Properties.Resources.IDS_MAINMETER_PHASE, (int)_id - (int)PWConfigSetupInfoId.Phase1 + 1)
 				};
 
 		IPWMainMeterConfigSetupInfo IPWMainMeterConfigSetup.ConfigSetupInfo => this;
