@@ -611,7 +611,7 @@ namespace Perception.PowerWizard.TALBEVIO
                     var expr = formula.Expression;
                     if ((!string.IsNullOrEmpty(expr)) && (expr.Equals(expression)))
                     {
-                        return (int)formula.LineNumber;
+                        return formula.LineNumber;
                     }
                 }
             }
