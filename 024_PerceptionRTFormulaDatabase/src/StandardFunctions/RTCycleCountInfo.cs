@@ -99,8 +99,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions {
 
 		public string Example {
 			get { 
-				string	sample	= string.Format (Resources.IDSExampleCycleCount, Name, ParameterNames [0]?.ToLower());
-				return sample;
+				return string.Format (Resources.IDSExampleCycleCount, Name, ParameterNames [0]?.ToLower());
 			}
 		}
 

@@ -104,8 +104,7 @@ namespace Perception.RTFormulaDatabase.StandardFunctions {
 
 		public string Example {
 			get { 
-				string	sample	=	string.Format (Resources.IDSExampleSineWave, RTSineWaveInfo.Name, Resources.IDSParamNameFrequency_Long.ToLower(), Resources.IDSParamNamePhaseShift_Long.ToLower());
-				return sample;
+				return string.Format (Resources.IDSExampleSineWave, RTSineWaveInfo.Name, Resources.IDSParamNameFrequency_Long.ToLower(), Resources.IDSParamNamePhaseShift_Long.ToLower());
 			}
 		}
 
