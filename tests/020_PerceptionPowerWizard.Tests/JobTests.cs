@@ -18,7 +18,6 @@ namespace Perception.PowerWizard.Data.Tests
     /// </summary>
     public class JobTests
     {
-        // Job 1
         [Fact]
         public void SetupLoadsItsPlugIns()
         {
@@ -40,7 +39,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Equal(6, setup.PowerWizardHardwareManager.Channels.Count(c => c.Provider == demo && c is IPWVoltageChannel && c is IPWCurrentChannel));
         }
 
-        // Job 2
         [Fact]
         public void DiagramAssignsChannelsThroughConfigSetupAndPanel()
         {
@@ -90,7 +88,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.True(point.Valid, string.Join("; ", point.InvalidReasons));
         }
 
-        // Job 3
         [Theory]
         [MemberData(nameof(Methods))]
         public void EachMethodDeploysItsRegion(string methodTypeName, string[] expectedFormulas)
@@ -110,7 +107,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Equal(region.Count, point.MeasurementMethod.Formulas.Count);
         }
 
-        // Job 3
         [Fact]
         public void EfficiencyBlockAndCycleDetectorAndOptionalFormulas()
         {
@@ -143,7 +139,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Contains("Eff.P_loss_I>O = Subtract(Eff.P_in;Eff.P_out)", efficiency);
         }
 
-        // Job 3
         [Fact]
         public void AronHarmonicsLeaveOutThePhaseOfADeselectedChannel()
         {
@@ -167,7 +162,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.DoesNotContain(harmonics, f => f.Contains("(Grid.in.u_3;"));
         }
 
-        // Job 3
         [Fact]
         public void CycleDetectorHysteresisOfTheInactiveModeLeavesTheLiveChainAlone()
         {
@@ -191,7 +185,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Contains("Cycles1.Cycle_hyst = Alias(15)", SetupBuilder.Named(region));
         }
 
-        // Job 4
         [Fact]
         public void SetupSavesAndLoads()
         {
@@ -220,7 +213,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Equal(before, after);
         }
 
-        // Job 4
         [Fact]
         public void MechanicalSetupKeepsInvertAndReferencePulseOverSaveAndLoad()
         {
@@ -251,7 +243,6 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.True(((IPWDigitalTorqueChannel)loadedSetup.GetChannels(PWChannelType.DigitalTorque).Single()).InvertTorque);
         }
 
-        // Job 5
         [Fact]
         public void AveragerHandsOnIntervalBlocks()
         {
@@ -281,7 +272,6 @@ namespace Perception.PowerWizard.Data.Tests
             averager.Dispose();
         }
 
-        // Job 5
         [Fact]
         public void SetpointsAreCollectedPerSliceAndWritten()
         {

@@ -34,7 +34,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             E = engine;
         }
 
-        // Job 1
         [Fact]
         public void HardwareProvider_FoundByMef_ListsTheChannelsByKindAndFollowsTheMainframe()
         {
@@ -82,7 +81,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             Assert.Equal(u1.Identification.Identifier, provider.Channel("U1").Identification.Identifier);
         }
 
-        // Job 2
         [Fact]
         public void RealTimeDatabase_DeploysRenamesAndRemovesRegionsBetweenTheMarkers()
         {
@@ -125,7 +123,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             Helpers.EndDefer(db);
         }
 
-        // Job 3
         [Fact]
         public void PostProcessingDatabase_RebuildsItsMarkersAndDeploysBetweenThem()
         {
@@ -147,7 +144,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             Assert.Equal("Power.P", list[3].Name);
         }
 
-        // Job 4
         [Fact]
         public void FormulaFactories_BuildEveryFormulaTheyListAsExpressionText()
         {
@@ -176,7 +172,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             Assert.Equal("Formula.Sum_1 / b", pp.Op(PWFormulas.Divide, null, pp.Op(PWFormulas.Add, "Sum.1", a, b), b).PostProcessingExpression);
         }
 
-        // Job 5
         [Fact]
         public void FormulaResult_IsLiveDataWhileTheAcquisitionPreviews()
         {
@@ -220,7 +215,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             }
         }
 
-        // Job 6
         [Fact]
         public void DataSourceManagerAndCommentHandler_FollowThePoolAndTheInfoSheet()
         {
@@ -272,7 +266,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             }
         }
 
-        // Job 6
         [Fact]
         public void CommentHandler_KeepsTheCommentOfAnInfoSheetThatHoldsOne()
         {
@@ -308,7 +301,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             return caps.SettingUsage;
         }
 
-        // Job 7
         [Fact]
         public void Restrictors_LockTheSettingsTheWizardUses_UntilUnblocked()
         {
@@ -358,7 +350,6 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
             typeof(TALBEVIOPowerWizardHardwareProvider).Assembly.GetType("Perception.PowerWizard.TALBEVIO.Helpers.RestrictionHelper")
                 .GetProperty("UnblockAllSettings", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, value);
 
-        // Job 8
         [Fact]
         public void AcquisitionState_FollowsTheEngineAndSendsItsCommands()
         {

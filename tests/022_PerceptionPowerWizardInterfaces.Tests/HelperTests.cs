@@ -8,7 +8,7 @@ using Xunit;
 namespace Perception.PowerWizard.Interfaces.Tests
 {
     /// <summary>
-    /// Job 6: the helpers of the contracts.
+    /// The helpers of the contracts.
     /// </summary>
     public class HelperTests
     {
