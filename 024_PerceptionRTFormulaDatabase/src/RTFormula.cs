@@ -998,26 +998,26 @@ namespace Perception.RTFormulaDatabase
                 case RTFormulaCapabilities.RTFormulaCapabilities_Name:
                     args.SettingUsage = CtrlSettingUsage.CtrlSettingUsage_Idle_RealTime_Storage;
                     args.SettingsType = CtrlSettingType.CtrlSettingType_String;
-                    args.LowerBound = (int)1;
-                    args.UpperBound = (int)254;
+                    args.LowerBound = 1;
+                    args.UpperBound = 254;
                     break;
                 case RTFormulaCapabilities.RTFormulaCapabilities_Expression:
                     args.SettingUsage = CtrlSettingUsage.CtrlSettingUsage_Idle_RealTime_Storage;
                     args.SettingsType = CtrlSettingType.CtrlSettingType_String;
-                    args.LowerBound = (int)1;
-                    args.UpperBound = (int)254;
+                    args.LowerBound = 1;
+                    args.UpperBound = 254;
                     break;
                 case RTFormulaCapabilities.RTFormulaCapabilities_Units:
                     args.SettingUsage = CtrlSettingUsage.CtrlSettingUsage_Idle_RealTime_Storage;
                     args.SettingsType = CtrlSettingType.CtrlSettingType_String;
-                    args.LowerBound = (int)1;
-                    args.UpperBound = (int)254;
+                    args.LowerBound = 1;
+                    args.UpperBound = 254;
                     break;
                 case RTFormulaCapabilities.RTFormulaCapabilities_FormulaResultType:
                     args.SettingUsage = CtrlSettingUsage.CtrlSettingUsage_RealTime;
                     args.SettingsType = CtrlSettingType.CtrlSettingType_String;
-                    args.LowerBound = (int)1;
-                    args.UpperBound = (int)254;
+                    args.LowerBound = 1;
+                    args.UpperBound = 254;
                     break;
                 case RTFormulaCapabilities.RTFormulaCapabilities_PublishToEtherCAT:
                     if (Owner.EtherCATCardAvailable())
@@ -1124,22 +1124,22 @@ namespace Perception.RTFormulaDatabase
                 case RTFormulaCapabilities.RTFormulaCapabilities_NumberFormatting:
                     args.SettingUsage = CtrlSettingUsage.CtrlSettingUsage_Idle;
                     args.SettingsType = CtrlSettingType.CtrlSettingType_String;
-                    args.LowerBound = (int)1;
-                    args.UpperBound = (int)254;
+                    args.LowerBound = 1;
+                    args.UpperBound = 254;
                     break;
 
                 case RTFormulaCapabilities.RTFormulaCapabilities_FieldBusName:
                     args.SettingUsage = CtrlSettingUsage.CtrlSettingUsage_Idle;
                     args.SettingsType = CtrlSettingType.CtrlSettingType_String;
-                    args.LowerBound = (int)1;
-                    args.UpperBound = (int)64;
+                    args.LowerBound = 1;
+                    args.UpperBound = 64;
                     break;
 
                 case RTFormulaCapabilities.RTFormulaCapabilities_ResourceUsage:
                     args.SettingUsage = CtrlSettingUsage.CtrlSettingUsage_RealTime;
                     args.SettingsType = CtrlSettingType.CtrlSettingType_String;
-                    args.LowerBound = (int)1;
-                    args.UpperBound = (int)254;
+                    args.LowerBound = 1;
+                    args.UpperBound = 254;
                     break;
 
                 case RTFormulaCapabilities.RTFormulaCapabilities_SyncStorageLoad:
