@@ -283,7 +283,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
         {
             RTParseStackItem item;
 
-            item = LeftHandItem as RTParseStackItem;
+            item = LeftHandItem;
             if (item != null)
                 item.GetTreeItems(lstItems);
             
@@ -291,7 +291,7 @@ namespace Perception.RTFormulaDatabase.ParseStackItems
             // formula's written order.
             lstItems.Add(this);
 
-            item = RightHandItem as RTParseStackItem;
+            item = RightHandItem;
             if (item != null)
                 item.GetTreeItems(lstItems);
         }
