@@ -46,7 +46,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         {
             // Passing this info object lets the created method report where it came from; the cast
             // selects the interface because its members are implemented explicitly.
-            return new AC3Phase_Phase2GroundMM((IPWMeasurementMethodInfo)this, powerWizardChannelManager, parent);
+            return new AC3Phase_Phase2GroundMM(this, powerWizardChannelManager, parent);
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
             // The info object hands itself over so the new method can refer back to its describing
             // info; the explicit cast reaches the interface members, which are implemented
             // explicitly.
-            return new AC3Phase_Phase2NeutralMM((IPWMeasurementMethodInfo)this, powerWizardChannelManager, parent);
+            return new AC3Phase_Phase2NeutralMM(this, powerWizardChannelManager, parent);
         }
 
         /// <summary>

@@ -375,7 +375,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         IPWMeasurementMethod IPWMeasurementMethodInfo.CreateMeasurementMethod(IPWHardwareManager powerWizardChannelManager, IPWMeasurementPoint parent)
         {
             // Each call creates a new measurement method bound to this info instance.
-            return new MechanicalMM_SpeedDigitalTorqueAnalog((IPWMeasurementMethodInfo)this, powerWizardChannelManager, parent);
+            return new MechanicalMM_SpeedDigitalTorqueAnalog(this, powerWizardChannelManager, parent);
         }
         Type IPWMeasurementMethodInfo.MeasurementMethodType => typeof(MechanicalMM_SpeedDigitalTorqueAnalog);
 
