@@ -698,9 +698,9 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				possibleMainMeterConfigSetupInfo_2.AddDataProvider(activePower_right as IPWDataProvider);
 				possibleMainMeterConfigSetupInfo_2.AddDataProvider(cycle_index as IPWDataProvider);
 
-				possibleMainMeterConfigSetupinfos?.Add(possibleMainMeterConfigSetupInfo_0 as IPWMainMeterConfigSetupInfo);
-				possibleMainMeterConfigSetupinfos?.Add(possibleMainMeterConfigSetupInfo_1 as IPWMainMeterConfigSetupInfo);
-				possibleMainMeterConfigSetupinfos?.Add(possibleMainMeterConfigSetupInfo_2 as IPWMainMeterConfigSetupInfo);
+				possibleMainMeterConfigSetupinfos?.Add(possibleMainMeterConfigSetupInfo_0);
+				possibleMainMeterConfigSetupinfos?.Add(possibleMainMeterConfigSetupInfo_1);
+				possibleMainMeterConfigSetupinfos?.Add(possibleMainMeterConfigSetupInfo_2);
 
 				possibleMainMeterConfigSetupInfos = possibleMainMeterConfigSetupinfos;
 
