@@ -276,7 +276,7 @@ namespace Perception.PowerWizard.Data.ConfigSetups
         {
             string value = string.Empty;
 
-            IPWConfigSetup? configSetup = this as IPWConfigSetup;
+            IPWConfigSetup? configSetup = this;
 
             string? channelSelection = configSetup?.ConfigSetupInfo?.ToString();
 
