@@ -1922,7 +1922,7 @@ namespace Perception.PowerWizard.Data
 
             string tabs = "\t";
 
-            IPWEfficiencyBlock efficiencyBlock = this as IPWEfficiencyBlock;
+            IPWEfficiencyBlock efficiencyBlock = this;
             if (efficiencyBlock == null)
             {
                 return result;
