@@ -53,7 +53,7 @@ namespace Perception.PowerWizard.Data
 
         public void GetData(double startTime, double endTime, bool average, out double[] values, out double xStep, out double[] triggerTimes)
         {
-            GetData(startTime, endTime, out values, out double[] times, out triggerTimes);
+            GetData(startTime, endTime, out values, out _, out triggerTimes);
             xStep = double.NaN;
         }
 
