@@ -261,9 +261,8 @@ namespace Perception.PowerWizard.Data.ConfigSetups
             List<IPWFormulaInput> inputs = new List<IPWFormulaInput>();
             foreach (IPWChannel channel in GetChannels(channelType, false))
             {
-                IPWChannelFormulaInput configured = null;
                 string id = channel?.Identification?.Identifier;
-                if (id != null && _channelConfig != null && _channelConfig.TryGetValue(id, out configured))
+                if (id != null && _channelConfig != null && _channelConfig.TryGetValue(id, out IPWChannelFormulaInput configured))
                 {
                     inputs.Add(configured);
                 }
