@@ -20,12 +20,12 @@ namespace Perception.RTFormulaDatabase.Synchronizer
             var marks = data as ITimeMarks;
             if (marks == null)
                 return times.ToArray();
-            Array t, k;
-            marks.TimesAndTypes(out t, out k);
-            for (int i = 0; i < t.Length && i < k.Length; i++)
+            Array markTimes, markTypes;
+            marks.TimesAndTypes(out markTimes, out markTypes);
+            for (int i = 0; i < markTimes.Length && i < markTypes.Length; i++)
             {
-                double time = Convert.ToDouble(t.GetValue(i));
-                if ((((TimeMarkType)Convert.ToInt32(k.GetValue(i))) & TimeMarkType.kTimeMarkTrigger) != 0 && time >= xStart && time <= xEnd)
+                double time = Convert.ToDouble(markTimes.GetValue(i));
+                if ((((TimeMarkType)Convert.ToInt32(markTypes.GetValue(i))) & TimeMarkType.kTimeMarkTrigger) != 0 && time >= xStart && time <= xEnd)
                     times.Add(time);
             }
             times.Sort();
