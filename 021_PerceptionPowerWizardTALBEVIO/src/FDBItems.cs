@@ -182,8 +182,7 @@ namespace Perception.PowerWizard.TALBEVIO {
         /// </summary>
         string IGHSCycleProvider.CycleCount {
             get {
-                string expression = this.GetInputName(this.Inputs[1]);
-                return expression;
+                return this.GetInputName(this.Inputs[1]);
             }
         }
 
