@@ -295,9 +295,7 @@ namespace Perception.RTFormulaDatabase {
 		}
 
 		private string NameFromChannelID(int key) {
-			string name = key.ToString();
-
-			return name;
+			return key.ToString();
 		}
 
 		internal string ParsedExpression {
