@@ -236,8 +236,7 @@ namespace Perception.RTFormulaDatabase
 				// itself, or text without one, gives null.
 				if (equalsSplit.Length == 2)
 				{
-					var formula = new RTFormula(null, -1, "RTFormulas.", -1) {Name = equalsSplit[0], Expression = equalsSplit[1]};
-					return formula;
+					return new RTFormula(null, -1, "RTFormulas.", -1) {Name = equalsSplit[0], Expression = equalsSplit[1]};
 				}
 			}
 			catch
@@ -254,8 +253,7 @@ namespace Perception.RTFormulaDatabase
 				var formatter = new Perception.Serialization.XmlFormatter();
 				using (Stream stream = ToStream(text))
 				{
-					var formula = (RTFormula) formatter.Deserialize(stream);
-					return formula;
+					return (RTFormula) formatter.Deserialize(stream);
 				}
 			}
 			catch
