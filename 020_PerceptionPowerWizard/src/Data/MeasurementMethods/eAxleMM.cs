@@ -705,9 +705,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
 				possibleMainMeterConfigSetupInfos = possibleMainMeterConfigSetupinfos;
 
 				// A copy, because the helper and its list are disposed when the using block ends.
-				var ops = new List<IPWFormulaOperation>(formulaHelper.Operations);
-
-				return ops;
+				return new List<IPWFormulaOperation>(formulaHelper.Operations);
 			}
 		}
 
