@@ -55,7 +55,7 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.Equal(6, manager.GetAvailableChannels(other, PWChannelType.AnalogTorque, 1).Count);
 
             // A slot the requirements do not have takes no channel.
-            Assert.False(other.SetChannel((IPWDigitalSpeedChannel)manager.Channels.OfType<IPWDigitalSpeedChannel>().First(), 1));
+            Assert.False(other.SetChannel(manager.Channels.OfType<IPWDigitalSpeedChannel>().First(), 1));
             Assert.False(other.SetChannel((IPWVoltageChannel)voltages[0], 2));
 
             // Thirteen phases want more voltage channels than the hardware has.
