@@ -498,7 +498,7 @@ namespace Perception.PowerWizard.Data
             catch (Exception e) { DiagnosticsLogger.Assert(false, "Error getting default for SetpointManagerAveragerSettingsDefault setting: " + e.Message); }
             // Fallback used only when reading the stored fields throws: mode 1, interval 0.2, 1
             // sample.
-            return new AveragerSettings((PWAveragingMode)1, 0.2, 1);
+            return new AveragerSettings(PWAveragingMode.Interval, 0.2, 1);
         }
         /// <summary>
         /// The getter returns a new object on each call. The setter writes the three fields and
@@ -568,7 +568,7 @@ namespace Perception.PowerWizard.Data
                         SetpointManagerAveragerSettings_SamplesFactoryDefault);
                 }
                 catch (Exception e) { DiagnosticsLogger.Assert(false, "Error getting default for SetpointManagerAveragerSettingsDefault setting: " + e.Message); }
-                return new AveragerSettings((PWAveragingMode)1, 0.2, 1);
+                return new AveragerSettings(PWAveragingMode.Interval, 0.2, 1);
             }
         }
 
