@@ -70,7 +70,7 @@ namespace Perception.PowerWizard.Data {
 
          // Only stored here. The setup itself is resolved later in InitMainMeterConfigSetup, once
          // the measurement method's possible setups are known.
-         _loadedCurrentMainMeterConfigSetupInfoId = SerializationHelper.GetValue(info, prefix + serMainMeterConfigSetupInfoId, (PWConfigSetupInfoId)0);
+         _loadedCurrentMainMeterConfigSetupInfoId = SerializationHelper.GetValue(info, prefix + serMainMeterConfigSetupInfoId, PWConfigSetupInfoId.Empty);
       }
 
       public void Serialize(String prefix, SerializationInfo info, StreamingContext context) {
@@ -135,7 +135,7 @@ namespace Perception.PowerWizard.Data {
 
             // No pending loaded id: keep the current setup if it is still offered, otherwise take
             // the first one.
-            if (_loadedCurrentMainMeterConfigSetupInfoId == 0) {
+            if (_loadedCurrentMainMeterConfigSetupInfoId == PWConfigSetupInfoId.Empty) {
 
                // first load or wizard step was not changed...
                List<IPWMainMeterConfigSetupInfo> currentList = new List<IPWMainMeterConfigSetupInfo>(possibleConfigSetups);
@@ -156,7 +156,7 @@ namespace Perception.PowerWizard.Data {
 
                      // Cleared so that later calls fall back to the current-setup rule instead of
                      // re-applying the loaded id.
-                     _loadedCurrentMainMeterConfigSetupInfoId = 0;
+                     _loadedCurrentMainMeterConfigSetupInfoId = PWConfigSetupInfoId.Empty;
                      break;
                   }
                }
