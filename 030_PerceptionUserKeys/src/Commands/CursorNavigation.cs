@@ -42,7 +42,7 @@ namespace Perception.UserKeys.Commands
             Perception.XmlTools.XmlHelper.CreateAndFillElement(xmlDoc, xmlNode, "LevelCrossingLevel", LevelCrossingLevel);
             Perception.XmlTools.XmlHelper.CreateAndFillElement(xmlDoc, xmlNode, "StepSize", StepSize);
             Perception.XmlTools.XmlHelper.CreateAndFillElement(xmlDoc, xmlNode, "Xposition", Xposition);
-            Perception.XmlTools.XmlHelper.CreateAndFillElement(xmlDoc, xmlNode, "CenterDisplayOnCursor", (object)CenterDisplayOnCursor);
+            Perception.XmlTools.XmlHelper.CreateAndFillElement(xmlDoc, xmlNode, "CenterDisplayOnCursor", CenterDisplayOnCursor);
             return true;
         }
 
