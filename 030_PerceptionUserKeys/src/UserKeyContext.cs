@@ -85,7 +85,6 @@ namespace Perception.UserKeys
 			// the text is left out.
 			if (actionResult == ScriptActionResult.Stop)
 			{
-                // Issue #79
                 if (_script?.IsLastAction(action) == false)
                 {
                     input += Resources.IDS_USERKEY_ERROR_TEXT_STOP;
