@@ -75,7 +75,7 @@ namespace Perception.Controls.Engine.ViewModels
     }
 
     /// <summary>
-    /// This indicates if IAcquisitionSystem.AcquisitionState is in csIdle state
+    /// This indicates if IAcquisitionSystem.AcquisitionState is in Idle state
     /// </summary>
     public bool IsAcquisitionIdle
     {

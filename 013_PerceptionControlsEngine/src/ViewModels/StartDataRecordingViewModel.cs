@@ -213,7 +213,7 @@ namespace Perception.Controls.Engine.ViewModels
             if (value)
             {
                // Slow sweep mode also forces the post-trigger mode to SingleSweep unless it is
-               // Never, which stays as it is.
+               // Off, which stays as it is.
                DataStorageMode = CtrlDataStorageMode.MultipleSweeps;
                if (_setup != null)
                {

@@ -122,7 +122,7 @@ namespace Perception.Controls.Engine.ViewModels {
         }
 
         /// <summary>
-        /// Disk storage always reads as "stop at once", whatever PostTriggerMode holds.
+        /// Continuous storage always reads as "stop at once", whatever PostTriggerMode holds.
         /// </summary>
         public bool IsStopAcquisition {
             get { return _setup.PostTriggerMode == ILO.CtrlPostTriggerMode.Off || _setup.DataStorageMode == ILO.CtrlDataStorageMode.Continuous; }
@@ -150,7 +150,7 @@ namespace Perception.Controls.Engine.ViewModels {
 
         /// <summary>
         /// The three mode flags are false whenever IsStopAcquisition is true, even if
-        /// PostTriggerMode holds their value under Disk storage.
+        /// PostTriggerMode holds their value under Continuous storage.
         /// </summary>
         public bool IsPosttriggerImmediate {
             get {

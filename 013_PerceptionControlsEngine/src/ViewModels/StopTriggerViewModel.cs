@@ -129,7 +129,7 @@ namespace Perception.Controls.Engine.ViewModels {
 
         public Visibility VisibilityStopTrigger {
             get {
-                // Shown only in StopTrigger mode, and never with Disk storage, which matches
+                // Shown only in StopTrigger mode, and never with Continuous storage, which matches
                 // IsStopAcquisition forcing "stop at once" there.
                 if (_setup.PostTriggerMode == ILO.CtrlPostTriggerMode.StopTrigger && _setup.DataStorageMode != ILO.CtrlDataStorageMode.Continuous) {
                     return Visibility.Visible;

@@ -211,7 +211,7 @@ namespace Perception.Controls.Engine.ViewModels {
 
       public Visibility VisibilitySecondRate {
          get {
-            // The reduced rate is shown only in SwitchableOnTrigger storage mode.
+            // The reduced rate is shown only in Dual storage mode.
             if (_acquisitionSystem.AcquisitionSetup.DataStorageMode == ILO.CtrlDataStorageMode.Dual) {
                return Visibility.Visible;
             }
