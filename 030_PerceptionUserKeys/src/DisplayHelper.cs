@@ -612,8 +612,8 @@ namespace Perception.UserKeys
                 DataManager DataSourceManager = new DataManager();
 
                 Array poolEntryArray;
-                // Without explicit names, every pool entry matching "Active.*" of type psASI is
-                // added.
+                // Without explicit names, every pool entry matching "Active.*" of type
+                // POOL_TYPE_WAVEFORMS is added.
                 DataSourceManager.PoolEntries.GetNames("Active.*",
                     PoolEntryType.POOL_TYPE_WAVEFORMS, out poolEntryArray);
 
@@ -668,7 +668,7 @@ namespace Perception.UserKeys
         {
             if (itfDisplay == null) { return ActionResultType.Failed; }
             IDView idView = null;
-            // The command is routed through the view obtained as idmOther. Without a view, nothing
+            // The command is routed through the view obtained as defaultMode. Without a view, nothing
             // is invoked and Failed is returned.
             itfDisplay.GetView(DisplayModeType.defaultMode, out idView);
             if (idView == null) { return ActionResultType.Failed; }

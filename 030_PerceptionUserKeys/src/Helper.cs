@@ -228,7 +228,7 @@ namespace Perception.UserKeys
         /// <summary>
         /// Returns true and fills the raw value and pool entry type only when the name is non-empty
         /// and both the pool entry and its data source exist; otherwise it returns false with null
-        /// and petUnknown.
+        /// and Invalid.
         /// </summary>
         public static bool GetDataSourceValue(string DataSourceName, out object oValue, out PoolEntryType poolEntryType)
         {

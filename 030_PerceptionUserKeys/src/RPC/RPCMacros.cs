@@ -65,7 +65,7 @@ namespace Perception.UserKeys.RPC
             {
                 var script = action as IScript;
                 // The name match is exact and case-sensitive, and only the first matching script
-                // runs. If that script does not return Continue, the caller gets ItemNotFound, the
+                // runs. If that script does not return Success, the caller gets ItemNotFound, the
                 // same as for an unknown name.
                 if (script != null && script.Name == macro)
                 {

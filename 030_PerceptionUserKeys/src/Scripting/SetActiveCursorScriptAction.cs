@@ -51,7 +51,7 @@ namespace Perception.UserKeys.Scripting
             {
                 string cError =
                     string.Format(Resources.IDS_ACTION_SET_ACTIVE_CURSOR_ERROR_MESSAGE, ActiveCursor);
-                // Unlike GoToTrigger, a failure here is reported as Failed rather than Error.
+                // As in GoToTrigger, a failure here is reported as Error.
                 return HandleError(context, cError, ScriptActionResult.Error);
             }
         }

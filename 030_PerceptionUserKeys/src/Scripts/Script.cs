@@ -164,8 +164,8 @@ namespace Perception.UserKeys.Scripts
         #endregion
         #region IAction Members
         /// <summary>
-        /// Runs each action in order. Only a Fatal result stops the run; MoreInfo lets the next
-        /// action run. Any exception is reported as MoreInfo instead of propagating.
+        /// Runs each action in order. Only a Stop result stops the run; Error lets the next
+        /// action run. Any exception is reported as Error instead of propagating.
         /// </summary>
         ScriptActionResult IScriptAction.RunAction(IScriptContext context)
         {
@@ -212,7 +212,7 @@ namespace Perception.UserKeys.Scripts
         }
 
         /// <summary>
-        /// Any value other than Ok, MoreInfo or Fatal raises a warning assertion and is treated as
+        /// Any value other than Success, Error or Stop raises a warning assertion and is treated as
         /// not fatal, so the run continues.
         /// </summary>
         private bool ResultIsFatal(ScriptActionResult res)
