@@ -84,8 +84,8 @@ namespace Perception.HarmonicAnalysis.Data.Data
         }
 
         /// <summary>
-        /// Moves to Started first, then loads every trace in parallel and blocks until all are
-        /// done. Any trace with data gives Loaded, or PartiallyLoaded when another trace returned
+        /// Moves to InProcess first, then loads every trace in parallel and blocks until all are
+        /// done. Any trace with data gives Success, or PartiallyLoaded when another trace returned
         /// false; none at all, including an empty trace list, gives NoDataObtained.
         /// </summary>
         private void Start()
@@ -132,7 +132,7 @@ namespace Perception.HarmonicAnalysis.Data.Data
         }
 
         /// <summary>
-        /// Raises the state to at least Loaded before pushing the loaded frames into every trace;
+        /// Raises the state to at least Success before pushing the loaded frames into every trace;
         /// because State only rises, a higher state stays as it is.
         /// </summary>
         void IDataRequest.ApplyData()
@@ -329,7 +329,7 @@ namespace Perception.HarmonicAnalysis.Data.Data
                     }
                 }
 
-                // Once the request is beyond Started the frame is applied at once, as happens for
+                // Once the request is beyond InProcess the frame is applied at once, as happens for
                 // traces added later.
                 if(_request.State > DataRequestState.InProcess)
                 {

@@ -167,7 +167,7 @@ namespace Perception.HarmonicAnalysis.Data.Model.Data
                 case DataRequestState.InProcess:
                     return false;
 
-                // Analysing counts as finished here, so data is applied at that stage.
+                // PartiallyLoaded counts as finished here, so data is applied at that stage.
                 case DataRequestState.Success:
                 case DataRequestState.NoDataObtained:
                 case DataRequestState.PartiallyLoaded:
