@@ -1280,8 +1280,8 @@ namespace Perception.SpectralDisplay.Data.ViewModel
 
                 switch (lastRequest.State)
                 {
-                    // Only Done, Failed and Cancelled release the request slot. Created and
-                    // Requested keep it occupied.
+                    // Only Success, Error and Cancelled release the request slot. Created and
+                    // InProcess keep it occupied.
                     case DataRequestState.Created:
                     case DataRequestState.InProcess:
                         return false; // request is not finished yet

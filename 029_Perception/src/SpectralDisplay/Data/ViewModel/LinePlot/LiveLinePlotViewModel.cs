@@ -104,7 +104,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                 case "OngoingRecording":
                 case "LiveBehaviour":
                     
-                    // The start time is cleared only when the Ongoing flag is absent.
+                    // The start time is cleared only when the Live flag is absent.
                     if ((_model.DisplayLayout.LiveState & SpectralDisplayLiveState.Live) != SpectralDisplayLiveState.Live)
                     {
                         UpdateStartTime(Double.NaN);
@@ -191,7 +191,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
 
             foreach (var trace in _readonlyTraces.ToList())
             {
-                // A trace is subscribed only when both Ongoing and Subscribed are set; otherwise
+                // A trace is subscribed only when both Live and Recording are set; otherwise
                 // its live trace is disposed.
                 if ((_model.DisplayLayout.LiveState & (SpectralDisplayLiveState.Live | SpectralDisplayLiveState.Recording)) == (SpectralDisplayLiveState.Live | SpectralDisplayLiveState.Recording))
                 {
