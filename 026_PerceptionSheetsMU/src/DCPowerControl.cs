@@ -672,7 +672,7 @@ namespace Perception.Sheets.MU
                 _I_DC_Range = 0.0;
                 return;
             }
-            // Reset on every call so that a value left from an earlier GEN310 or GN610 pass never
+            // Reset on every call so that a value left from an earlier GN310 or GN610 pass never
             // carries over. A GN610 without a selected burden resistor uses 1.0 instead.
             _I_DC_Amplifier_Shunt = 0.33;
             GENRecorder rec = SelectedGENRecorder;
