@@ -274,8 +274,7 @@ namespace Perception.PhasorData.ViewModel
                     writer.Flush();
                     // Rewinds so the formatter reads from the first byte just written.
                     stream.Position = 0;
-                    var displayData = (PhasorDisplayData)new XmlFormatter().Deserialize(stream);
-                    return displayData;
+                    return (PhasorDisplayData)new XmlFormatter().Deserialize(stream);
                 }
             }
             catch (Exception ex)
