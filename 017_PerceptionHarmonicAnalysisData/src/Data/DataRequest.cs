@@ -253,8 +253,7 @@ namespace Perception.HarmonicAnalysis.Data.Data
 
             internal Task<bool> GetDataAsync()
             {
-                var task = Task<bool>.Factory.StartNew(() => GetData());
-                return task;
+                return Task<bool>.Factory.StartNew(() => GetData());
             }
 
             /// <summary>
@@ -409,8 +408,7 @@ namespace Perception.HarmonicAnalysis.Data.Data
                     var list = new List<BlobDataRequest>();
                     list.AddRange(this);
 
-                    var col = new ReadOnlyCollection<BlobDataRequest>(list);
-                    return col;
+                    return new ReadOnlyCollection<BlobDataRequest>(list);
                 }
             }
         }
