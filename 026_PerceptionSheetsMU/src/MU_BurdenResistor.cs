@@ -72,8 +72,7 @@ namespace Perception.Sheets.MU
 			var voltage = current * CurrentFactor;  // in Vrms
 			var burden = _resistor.Resistance * voltage;  // in VA
 
-			var result = GetRel_VoltageDropUncertainty(currentSensorStatisticalUncertainty) * burden;
-			return result;
+			return GetRel_VoltageDropUncertainty(currentSensorStatisticalUncertainty) * burden;
 		}
 
 

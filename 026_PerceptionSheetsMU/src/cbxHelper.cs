@@ -327,8 +327,7 @@ namespace Perception.Sheets.MU
                 return double.NaN;
             }
 
-            double retValue = MUHelper.ConvertToDouble(temp);
-            return retValue;
+            return MUHelper.ConvertToDouble(temp);
         }
 
         internal static double GetComboBoxDoubleValue(muSelectionInput muSelInp)
@@ -349,8 +348,7 @@ namespace Perception.Sheets.MU
                 return double.NaN;
             }
 
-            double retValue = MUHelper.ConvertToDouble(temp);
-            return retValue;
+            return MUHelper.ConvertToDouble(temp);
         }
 
         #endregion
