@@ -73,8 +73,7 @@ namespace Perception.SpectralDisplay.Data
                 frequency = Math.Log10(frequency);
             }
 
-            var position = ((frequency - _minFrequency) * _horizontalScreenResolution);
-            return position;
+            return (frequency - _minFrequency) * _horizontalScreenResolution;
         }
 
         internal double ConvertAmplitudeToPosition(double amplitude)
@@ -154,8 +153,7 @@ namespace Perception.SpectralDisplay.Data
         /// </summary>
         internal static double ConvertPositionToPercentage(double position, double maximum)
         {
-            var ret = position / maximum;
-            return ret;
+            return position / maximum;
         }
 
         internal static double ConvertPositionToFrequency(double position, double width, double minFrequency, double maxFrequency, SpectralDisplayXAxisStyle scaleMethod)

@@ -627,8 +627,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 minFreq = 1.0;
             }
 
-            bool valid = CheckValidFreq(value, minFreq, isLog, isFixedScale, ShowMessage, out validFreq);
-                return valid;
+            return CheckValidFreq(value, minFreq, isLog, isFixedScale, ShowMessage, out validFreq);
         }
 
         /// <summary>
@@ -693,8 +692,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 }
             }
 
-            bool valid = CheckValidValue(value, minValue, isLog, isFixedScale, ShowMessage, out validValue);
-            return valid;
+            return CheckValidValue(value, minValue, isLog, isFixedScale, ShowMessage, out validValue);
 
         }
 
@@ -722,8 +720,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 }
             }
 
-            bool valid = CheckValidValue(value, maxValue, isLog, isFixedScale, ShowMessage, out validValue);
-            return valid;
+            return CheckValidValue(value, maxValue, isLog, isFixedScale, ShowMessage, out validValue);
         }
 
         /// <summary>

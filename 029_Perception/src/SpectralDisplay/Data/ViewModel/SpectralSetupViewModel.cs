@@ -148,8 +148,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 }
                 // The span is shown with four significant digits and the unit appended, for
                 // example 5000 becomes a string ending in "Hz".
-                string value = FloatingPoint.ConvertDoubleToString(_spectralSetup.FrequencySpan, 4, Units) + Units;
-                return value;
+                return FloatingPoint.ConvertDoubleToString(_spectralSetup.FrequencySpan, 4, Units) + Units;
             }
             set 
             {

@@ -344,8 +344,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel.LinePlot
                 pt[n++].Y = calculations.ConvertAmplitudeToPosition(spectralData[iDataIndex]);
                 traceMinimumFrequency += dLineSpacing;
             }
-            var result = Reduce(pt);
-            return result;
+            return Reduce(pt);
         }
 
         #region Protected Methods
