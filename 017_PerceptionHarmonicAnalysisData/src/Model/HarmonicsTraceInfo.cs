@@ -22,9 +22,9 @@ namespace Perception.HarmonicAnalysis.Data.Model
 		/// </summary>
 		private void ReadDisplaySettings(SerializationInfo info)
 		{
-			_frequencyDisplayMode = (Core.Math.MeasurementSystem)info.GetValue(c_frequencyDisplayMode, _frequencyDisplayMode);
-			_yAxisDisplayMode = (DisplayMode)info.GetValue(c_yAxisDisplayMode, _yAxisDisplayMode);
-			_barDisplayMode = (DisplayMode)info.GetValue(c_barDisplayMode, _barDisplayMode);
+			_frequencyDisplayMode = info.GetValue(c_frequencyDisplayMode, _frequencyDisplayMode);
+			_yAxisDisplayMode = info.GetValue(c_yAxisDisplayMode, _yAxisDisplayMode);
+			_barDisplayMode = info.GetValue(c_barDisplayMode, _barDisplayMode);
 			_color = info.GetValue(c_Color, _color);
 			IsVisible = info.GetValue(c_IsVisible, IsVisible);
 		}
