@@ -129,7 +129,7 @@ namespace Perception.SpectralDisplay.Data.Model
         /// </summary>
         public RestrictionsType Restictions {
 
-            get { return (RestrictionsType)_restrictionsType; }
+            get { return _restrictionsType; }
             set
             {
                 // Setting an equal value does nothing and raises no change notification; the other

@@ -76,7 +76,7 @@ namespace Perception.SpectralDisplay.Data.Model
             _linkedCursor = info.GetValue(c_LinkedCursor, _linkedCursor);
             // The marker is stored as PNG bytes, not as a BitmapSource. A missing marker entry
             // leaves _markerData null and the marker unset.
-            _markerData = (byte[])info.GetValue(c_Marker, _markerData);
+            _markerData = info.GetValue(c_Marker, _markerData);
 
             if (_markerData != null)
             using (MemoryStream stream = new MemoryStream(_markerData))
