@@ -582,7 +582,7 @@ namespace Perception.UserKeys.Scripts
 			if (script == null)
 				return null;
 
-			IScript newScript = ScriptSetupContext.Clone(script) as IScript;
+			IScript newScript = ScriptSetupContext.Clone(script);
 			if (newScript != null)
 				newScript.Name = GetUniqueScriptName(script.Name);
 
