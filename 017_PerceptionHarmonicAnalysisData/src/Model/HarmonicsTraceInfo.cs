@@ -31,7 +31,7 @@ namespace Perception.HarmonicAnalysis.Data.Model
 
 		private void WriteDisplaySettings(SerializationInfo info)
 		{
-			// Enums are written as int and cast back on read, so their numeric values must stay
+			// Enums are written as int and converted back on read, so their numeric values must stay
 			// stable.
 			info.AddValue(c_frequencyDisplayMode, (int)_frequencyDisplayMode);
 			info.AddValue(c_yAxisDisplayMode, (int)_yAxisDisplayMode);
