@@ -84,8 +84,7 @@ namespace Perception.Core.FileSystem
 
         public FileNameBuilder Clone()
         {
-            FileNameBuilder clone = (FileNameBuilder)MemberwiseClone();
-            return clone;
+            return (FileNameBuilder)MemberwiseClone();
         }
 
         /// <summary>
