@@ -70,7 +70,7 @@ namespace Perception.Sheets
             get { return UserName; }
         }
 
-        public new virtual Icon Icon
+        public virtual Icon Icon
         {
             get { return null; }
         }
