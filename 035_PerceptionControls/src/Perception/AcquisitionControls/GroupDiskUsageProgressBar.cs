@@ -124,7 +124,7 @@ namespace Perception.AcquisitionControls
                         if (drive.IsReady && drive.TotalSize > 0)
                         {
                             m_HasDrive = true;
-                            Value = m_Minimum + (m_Maximum - m_Minimum) * (drive.TotalSize - drive.TotalFreeSpace) / (double)drive.TotalSize;
+                            Value = m_Minimum + (m_Maximum - m_Minimum) * (drive.TotalSize - drive.TotalFreeSpace) / drive.TotalSize;
                         }
                     }
                 }
