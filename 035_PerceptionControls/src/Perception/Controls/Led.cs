@@ -5,25 +5,6 @@ namespace Perception.Controls
     using System.Windows.Forms;
 
     /// <summary>
-    /// The colour a LED lights in.
-    /// </summary>
-    public enum LedColor
-    {
-        Green,
-        Red,
-        Orange
-    }
-
-    /// <summary>
-    /// Whether a LED is lit.
-    /// </summary>
-    public enum LedState
-    {
-        Off,
-        On
-    }
-
-    /// <summary>
     /// A round status light: lit in LedColor while LedState is On, a dark shade of it while Off.
     /// </summary>
     public class Led : Control
