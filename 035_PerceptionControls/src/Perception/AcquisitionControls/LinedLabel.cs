@@ -5,16 +5,6 @@ namespace Perception.AcquisitionControls
     using Perception.Controls.Extended_Controls;
 
     /// <summary>
-    /// Where a lined label puts its caption on the line.
-    /// </summary>
-    public enum CaptionPosition
-    {
-        Left,
-        Center,
-        Right
-    }
-
-    /// <summary>
     /// A separator line with a caption on it, at the left, in the middle or at the right.
     /// </summary>
     public class LinedLabel : Label
