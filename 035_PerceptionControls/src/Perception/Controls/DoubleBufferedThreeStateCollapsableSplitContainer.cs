@@ -5,11 +5,6 @@ namespace Perception.Controls
     using System.Windows.Forms;
 
     /// <summary>
-    /// Hands back the positions (client coordinates of Panel1) the splitter may snap to.
-    /// </summary>
-    public delegate void SplitterPositionsCallback(out IReadOnlyCollection<int> splitterPositions);
-
-    /// <summary>
     /// A horizontal split whose splitter has three states: at the distance the user chose, moved
     /// up to the top (Panel1 folded) and moved down to the bottom (Panel2 folded). A double click
     /// on the splitter steps through them. A dragged splitter snaps to the nearest position the
