@@ -8,6 +8,7 @@ namespace Perception.Win32
     using System.Text;
     using System.Threading;
     using Perception.Core.FileSystem;
+    using Perception.Core.TechnicalUnits;
 
     /// <summary>
     /// The product's logging and assert library. Every entry goes, one line each, into the log
@@ -232,7 +233,7 @@ namespace Perception.Win32
             lock (s_lock)
             {
                 int flags;
-                return s_engineeringFlags.TryGetValue(units ?? string.Empty, out flags) ? flags : 3;
+                return s_engineeringFlags.TryGetValue(units ?? string.Empty, out flags) ? flags : (int)AllowEngineeringUnits.BOTH;
             }
         }
 

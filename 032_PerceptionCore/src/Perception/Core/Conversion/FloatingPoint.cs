@@ -2,6 +2,7 @@ namespace Perception.Core.Conversion
 {
     using System;
     using System.Globalization;
+    using Perception.Core.TechnicalUnits;
     using Perception.Win32;
 
     /// <summary>
@@ -119,7 +120,7 @@ namespace Perception.Core.Conversion
             {
                 int allowed = percLib32.EngineeringFormatFlags(units);
                 int exponent = (int)System.Math.Floor(System.Math.Log10(System.Math.Abs(value)) / 3);
-                if ((exponent < 0 && (allowed & 1) == 0) || (exponent > 0 && (allowed & 2) == 0))
+                if ((exponent < 0 && (allowed & (int)AllowEngineeringUnits.MilliAllowed) == 0) || (exponent > 0 && (allowed & (int)AllowEngineeringUnits.KiloAndMegaAllowed) == 0))
                 {
                     exponent = 0;
                 }
@@ -129,7 +130,7 @@ namespace Perception.Core.Conversion
 
                 // Rounding may reach the next prefix: 999.96 with 4 digits is 1.000 k.
                 int decimalsBefore = Decimals(scaled, digits, fixedDecimals);
-                if (System.Math.Abs(System.Math.Round(scaled, decimalsBefore, MidpointRounding.AwayFromZero)) >= 1000 && prefix < s_prefixes.Length - 1 && (exponent >= 0 ? (allowed & 2) != 0 : true))
+                if (System.Math.Abs(System.Math.Round(scaled, decimalsBefore, MidpointRounding.AwayFromZero)) >= 1000 && prefix < s_prefixes.Length - 1 && (exponent >= 0 ? (allowed & (int)AllowEngineeringUnits.KiloAndMegaAllowed) != 0 : true))
                 {
                     prefix++;
                     scaled /= 1000;
