@@ -1,9 +1,9 @@
 using System;
-using Perception.Controls;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using Perception.Controls;
 
 namespace Perception.PowerWizard
 {
