@@ -200,8 +200,7 @@ namespace Perception.PowerWizard.Controls
             {
                 // A null or non-wrapper selection leaves all three buttons disabled.
                 var selectedChannel = cmbTransducer?.SelectedItem as ZeroChannelWrapper;
-                var isAcquisitionStopped = (acquisitionState == PWAcquisitionState.Idle ||
-                                            acquisitionState == PWAcquisitionState.Idle);
+                var isAcquisitionStopped = (acquisitionState == PWAcquisitionState.Idle);
 
                 // The combo box is enabled only when there are at least two transducers, because
                 // with one there is nothing to choose.
