@@ -248,8 +248,6 @@ namespace Perception.PowerWizard.Controls
                     AddChannels(zeroChannels, channel?.Setup, PWChannelType.AnalogTorque);
                     AddChannels(zeroChannels, channel?.Setup, PWChannelType.DigitalTorque);
                     AddChannels(zeroChannels, channel?.Setup, PWChannelType.Voltage);
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.Voltage);
-                    AddChannels(zeroChannels, channel?.Setup, PWChannelType.AnalogTorque);
                     AddChannels(zeroChannels, channel?.Setup, PWChannelType.AnalogSpeed);
                 }
             }
