@@ -91,8 +91,7 @@ namespace Perception.PowerWizard
 
         internal override IChannelPropertiesControl CreateChannelPropertiesControl(IPWChannel channel)
         {
-            var retVal = new ElectricalVoltageInvertSignalControl(channel);
-            return retVal;
+            return new ElectricalVoltageInvertSignalControl(channel);
         }
         private void HookConfigSetupChannels(IReadOnlyList<IPWChannel> currentChannels)
         {
