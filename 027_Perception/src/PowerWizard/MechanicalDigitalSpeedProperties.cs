@@ -178,8 +178,7 @@ namespace Perception.PowerWizard
         /// </returns>
         internal override IChannelPropertiesControl CreateChannelPropertiesControl(IPWChannel channel)
         {
-            var control = new DigitalSpeedPropertiesControl(channel);
-            return control as IChannelPropertiesControl;
+            return new DigitalSpeedPropertiesControl(channel);
         }
 
         /// <summary>
