@@ -24,7 +24,7 @@ using Perception.XmlTools.Enumerations;
 
 namespace Perception.Sheets.eDrive
 {
-   [UserModePreferenceAttribute((UserMode)(UserMode.OpenEnviroment))]
+   [UserModePreferenceAttribute(UserMode.OpenEnviroment)]
     [SheetInfoRetrieverAttribute(typeof(eDriveSetupSheetInfoRetriever))]
     [SheetInformationProviderAttribute(typeof(eDriveSetupSheetInfoProvider))]
     public class eDriveSetupSheet : SheetBase, IApplicationSheet, ISheet, ISerializable, IRestrictions, IeDriveSetup, IStartClient, IeDriveSetupSheet, INotifyPropertyChanged, IDeserializationCallback
