@@ -40,7 +40,7 @@ namespace Perception.Controls.Extended_Controls
 			}
 
 			// ItemHeight == Size of one item in the list
-			int itemsInDropDown = (int)( comboBox.Items.Count * comboBox.ItemHeight );
+			int itemsInDropDown = comboBox.Items.Count * comboBox.ItemHeight;
 
 			// comboBox.DropDownHeight == Height of the window
 			if ( itemsInDropDown < comboBox.DropDownHeight )
