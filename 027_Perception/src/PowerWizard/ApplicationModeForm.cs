@@ -302,7 +302,7 @@ namespace Perception.PowerWizard
         public PWTemplateType GetTemplateType()
         {
             // If the Basic tab is selected but none of its three buttons is checked, control falls
-            // through the other tab checks to the final SimpleDriveLine return.
+            // through the other tab checks to the final ThreePhase_DriveLine return.
             if(tabControl1.SelectedTab == tab_Basic)
             {
                 if(radSingleBoard_Mains.Checked)
@@ -419,7 +419,7 @@ namespace Perception.PowerWizard
                 }
             }
             // Reached when no button on the selected tab is checked. The result is
-            // SimpleDriveLine, the same value the default case in SetTemplateType preselects.
+            // ThreePhase_DriveLine, the same value the default case in SetTemplateType preselects.
             return PWTemplateType.ThreePhase_DriveLine;
         }
 
