@@ -1289,7 +1289,7 @@ namespace Perception.PowerWizard
                 _applyTemplateChannels = false;
                 if (IsValidSetup(_powerWizardSetup?.Diagram))
                 {
-                    // The switch to Idle_Live is queued after the generation call, so it happens
+                    // The switch to Preview is queued after the generation call, so it happens
                     // once that call has returned. It happens only if nothing moved the state away
                     // from Idle in the meantime.
                     UIInvokers.InvokeOnUI(this, delegate
@@ -1443,7 +1443,7 @@ namespace Perception.PowerWizard
 
         /// <summary>
         /// Asks for confirmation, then rebuilds the template diagram. With channels present, this
-        /// also reassigns them and may switch to Idle_Live.
+        /// also reassigns them and may switch to Preview.
         /// </summary>
         private void RevertToDefaultSetup()
         {
