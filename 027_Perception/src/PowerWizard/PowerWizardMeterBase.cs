@@ -436,7 +436,7 @@ namespace Perception.PowerWizard
         {
             base.OnMouseMove(e);
 
-            // Only meters created with DragOrganise can start a drag, just as only they accept
+            // Only meters created with DragDropAllowed can start a drag, just as only they accept
             // drops.
             if (this.AllowDrop)
             {
