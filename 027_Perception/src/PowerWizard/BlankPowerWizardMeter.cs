@@ -99,7 +99,7 @@ namespace Perception.PowerWizard
 		/// </summary>
 		private void Resized()
 		{
-			// The aspect ratio depends only on whether the Compact style flag is clear.
+			// The aspect ratio depends only on whether the Small style flag is clear.
 			double aspectRatio = DigitalMeter.GetAspectRatio(((MeterStyle & PWMeterStyles.Small) != PWMeterStyles.Small));
 			// FlexibleHeight derives the height from the width; otherwise the width is derived
 			// from the height. Example: width 210, horizontal padding 10, ratio 0.5 gives a height
