@@ -133,7 +133,7 @@ namespace Perception.PowerWizard
             // Always do this on the UI thread
             this.InvokeOnUI(() =>
             {
-                // Editable only while acquisition is in PW_ACQUISITION_SETTING. A null manager or
+                // Editable only while acquisition is Idle. A null manager or
                 // any other state disables the inner panel.
                 bool enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
                 _mechanicalDigitalSpeedProperties.Enabled = enabled;
