@@ -534,7 +534,7 @@ namespace Perception.PowerWizard
 			this.InvokeOnUI(() =>
 			{
 				// A null manager or point leaves everything disabled, because null never equals
-				// NotAcquiring. Editing is allowed only while the point is enabled and not
+				// Idle. Editing is allowed only while the point is enabled and not
 				// acquiring.
 				bool enabled = (measurementPoint?.Enabled ?? false) &&
 					(powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle);
