@@ -73,7 +73,7 @@ namespace Perception.PowerWizard
     /// <summary>
     /// Order matters: the setup is stored first, then the hardware manager is taken from it, then
     /// the UI is read from that manager. A null setup gives a null manager, which reads as
-    /// pwasDisabled.
+    /// Idle.
     /// </summary>
     internal void SetupControl(IPWSetup powerWizardSetup)
     {
@@ -228,7 +228,7 @@ namespace Perception.PowerWizard
       {
         return powerWizardHardwareManager.AcquisitionState;
       }
-      // A missing hardware manager reads as pwasDisabled.
+      // A missing hardware manager reads as Idle.
       return PWAcquisitionState.Idle;
     }
 
