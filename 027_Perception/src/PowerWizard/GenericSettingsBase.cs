@@ -319,9 +319,9 @@ namespace Perception.PowerWizard
 				if (averagerSettings != null)
 					nudAveragingCycleEvents.Value = averagerSettings.Samples;
 
-				// The duration label is enabled unless settings are missing or the mode is Off.
+				// The duration label is enabled unless settings are missing or the mode is None.
 				// The interval combo is shown only for Interval and RTFDBInterval. The sample
-				// count is shown only for RTFDBCycleEvents.
+				// count is shown only for RTFDBSamples.
 				lblAveragingDuration.Enabled = !(averagerSettings == null || averagerSettings.Mode == PWAveragingMode.None);
 				cmbAveragingInterval.Visible = cmbAveragingInterval.Enabled = (averagerSettings != null && (averagerSettings.Mode == PWAveragingMode.Interval || averagerSettings.Mode == PWAveragingMode.RTFDBInterval));
 
