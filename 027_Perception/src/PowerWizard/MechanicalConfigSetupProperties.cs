@@ -211,7 +211,7 @@ namespace Perception.PowerWizard
 				this.TransducersTorqueAdvanced = this.UseUniqueTransducers;
 				this.TransducersSpeedAdvanced = this.UseUniqueTransducers;
 
-				// This keeps the tables locked unless the acquisition state is Created.
+				// This keeps the tables locked unless the acquisition state is Idle.
 				this.SetEnabledUI(mechanicalSetup, powerWizardHardwareManager);
 			});
 		}
@@ -475,8 +475,8 @@ namespace Perception.PowerWizard
 		}
 
 		/// <summary>
-		/// The tables are editable only with a setup present and the acquisition state Created. A
-		/// null manager compares unequal to Created, so the tables stay locked.
+		/// The tables are editable only with a setup present and the acquisition state Idle. A
+		/// null manager compares unequal to Idle, so the tables stay locked.
 		/// </summary>
 		private void SetEnabledUI(IPWMechanicalConfigSetup mechanicalConfigSetup, IPWHardwareManager powerWizardHardwareManager)
 		{
