@@ -170,7 +170,7 @@ namespace Perception.PowerWizard
 
         /// <summary>
         /// A state not listed here leaves the previous colours. The designer starts with black and
-        /// gold, the same as NoConfiguration.
+        /// gold, the same as Idle.
         /// </summary>
         private void SetAcquisitionStateUI(PWAcquisitionState state, bool groupAvailable)
         {
