@@ -104,7 +104,7 @@ namespace Perception.PowerWizard {
 			cbFormulaHarmonicAnalysis.Checked = optionalFormulas?.Contains(PWOptionalFormulas.HarmonicAnlysis) ?? false;
 
 			// Phasors can only be changed while Phi and Cos Phi is ticked. Disabling the box does
-			// not untick it, so PHASORS can stay in the set.
+			// not untick it, so AnglesToFirstVoltage can stay in the set.
 			cbFormulaPhasors.Enabled = cbFormulaPhiAndCosPhi.Checked;
 		}
 
