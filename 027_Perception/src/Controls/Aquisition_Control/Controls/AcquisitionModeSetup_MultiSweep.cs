@@ -12,7 +12,7 @@ namespace Perception.Controls.Aquisition_Control.Controls
 #pragma warning disable CA2214 // Funktionen nicht von Konstruktoren aufrufen
 
 	/// <summary>
-	/// Fast-sweeps mode, stored in the setup as InfiniteEventTriggers.
+	/// Fast-sweeps mode, stored in the setup as MultipleSweeps.
 	/// </summary>
 	internal class AcquisitionModeSetup_MultiSweep : AcquisitionModeSetup
 	{
