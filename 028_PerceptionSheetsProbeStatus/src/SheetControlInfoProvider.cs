@@ -28,7 +28,7 @@ namespace Perception.Sheets.ProbeStatus
 
         public ManuallyCreateType ManuallyCreatable
         {
-            // YesSystemLoading is the value reported to the host for manual creation.
+            // NormalCreation is the value reported to the host for manual creation.
             get { return ManuallyCreateType.NormalCreation; }
         }
     }
