@@ -270,7 +270,7 @@ namespace Perception.PowerWizard
                         continue;
                     }
 
-                    // Only Energy, PQE and WQE signals are offered as map axes. Other signal types
+                    // Only RTFDB, CAN and Temperature signals are offered as map axes. Other signal types
                     // and null entries are skipped.
                     if (dataProvider.SignalType == PWSignalType.RTFDB ||
                         dataProvider.SignalType == PWSignalType.CAN ||
