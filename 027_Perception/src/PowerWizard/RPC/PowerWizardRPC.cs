@@ -311,7 +311,7 @@ namespace Perception.PowerWizard.RPC
         /// corresponding configuration value that'll be stored into the result string.
         /// </summary>
         /// <param name="value">Reference to the result string.</param>
-        /// <returns>RPC_OK if function succeeds.</returns>
+        /// <returns>Ok if function succeeds.</returns>
         private RPC_CallbackResult GetConfigurationStrings(ref object value)
         {
             StringPairs stringPairs = new StringPairs();
@@ -332,7 +332,7 @@ namespace Perception.PowerWizard.RPC
         /// Sets the IeDriveSetup-object's configuration of the corresponding creator configuration string keys.
         /// </summary>
         /// <param name="value">Get string value to be set at IeDriveSetup-object's configuration.</param>
-        /// <returns>RPC_OK if function succeeds or the setup is not ready, otherwise the result of setting the creator strings.</returns>
+        /// <returns>Ok if function succeeds or the setup is not ready, otherwise the result of setting the creator strings.</returns>
         private RPC_CallbackResult SetConfigurationStrings(object value)
         {
             // Reached only after SetConfiguration has confirmed the type.
@@ -362,8 +362,8 @@ namespace Perception.PowerWizard.RPC
         /// Get the value for specified configuration items.
         /// </summary>
         /// <param name="value">TValue items contains configuration id and will contain the value on success.</param>
-        /// <returns>RPC_OK if function succeeds. RPC_BAD_PARAM if value is no IStringValuePairs.
-        /// RPC_ERROR if the numbers of keys and values differ.</returns>
+        /// <returns>Ok if function succeeds. RPC_BAD_PARAM if value is no IStringValuePairs.
+        /// Failed if the numbers of keys and values differ.</returns>
         private RPC_CallbackResult GetCreatorValues(ref object value)
         {
             IStringValuePairs stringValues = value as IStringValuePairs;
@@ -401,8 +401,8 @@ namespace Perception.PowerWizard.RPC
         /// Get configuration strings from IeDriveSetup-object.
         /// </summary>
         /// <param name="value">Out parameter. Configuration strings</param>
-        /// <returns>RPC_OK if function succeeds. RPC_BAD_PARAM if object can not be converted.
-        /// RPC_ERROR if the numbers of keys and values differ.</returns>
+        /// <returns>Ok if function succeeds. RPC_BAD_PARAM if object can not be converted.
+        /// Failed if the numbers of keys and values differ.</returns>
         private RPC_CallbackResult GetCreatorConfigurationStrings(ref object value)
         {
             IStringPairs pairs = value as IStringPairs;
@@ -463,7 +463,7 @@ namespace Perception.PowerWizard.RPC
         /// Get comment
         /// </summary>
         /// <param name="value">Comment string</param>
-        /// <returns>RPC_OK if comment is successfuly acquired.</returns>
+        /// <returns>Ok if comment is successfuly acquired.</returns>
         private RPC_CallbackResult GetComment(ref object value)
         {
             string comment;
@@ -481,7 +481,7 @@ namespace Perception.PowerWizard.RPC
         /// Set comment
         /// </summary>
         /// <param name="value">Comment as string</param>
-        /// <returns>RPC_OK if comment is successfuly set.</returns>
+        /// <returns>Ok if comment is successfuly set.</returns>
         private RPC_CallbackResult SetComment(object value)
         {
             string comment = value as string;
@@ -496,7 +496,7 @@ namespace Perception.PowerWizard.RPC
         }
 
         /// <summary>
-        /// Performs the action if action fails returns RPC_BAD_PARAM else returns RPC_OK
+        /// Performs the action if action fails returns RPC_BAD_PARAM else returns Ok
         /// </summary>
         /// <param name="value">Action and its parameters</param>
         /// <returns></returns>
