@@ -1197,7 +1197,7 @@ namespace Perception.PowerWizard
 
         /// <summary>
         /// Only items with a Tag are touched. The Tag holds an offset, and the restriction looked
-        /// up is nBaseID + Tag. An item is available when the manager, if any, reports it as UserVisible or
+        /// up is nBaseID + Tag. An item is available when the manager, if any, reports no restriction for it or
         /// when definer mode is on. In definer mode, restricted items still show but get a light
         /// gray background.
         /// </summary>
