@@ -25,7 +25,7 @@ namespace Perception.PowerWizard
         internal static void CreateDiagram(PWTemplateType templateType, IPWSetup powerWizardSetup)
         {
             // col is passed by ref through the setup methods in this fixed order, so each method
-            // starts in the column after the previous one. For DriveLine_2Recorders, the source
+            // starts in the column after the previous one. For ThreePhase_DriveLine, the source
             // lands in column 0, the inverter in 1 and the motor in 2.
             int col = 0;
 
@@ -121,7 +121,7 @@ namespace Perception.PowerWizard
 
 
             // Efficiency blocks go into the row just below the tallest column, one per column from
-            // 0 upward. With two-row templates such as DualeAxle_DualInverter, maxRows is 2, so
+            // 0 upward. With two-row templates such as eAxle_Inverter_Powered_Dual, maxRows is 2, so
             // they start at (0, 2).
             col = 0;
             int maxRows = 0;
@@ -372,7 +372,7 @@ namespace Perception.PowerWizard
                     column++;
                     break;
                 // These inverters get no measurement method. AssignChannels skips them for
-                // SourceMeter_DC_Inverter_Mains.
+                // eGrid_DC_Inverter_Mains.
                 case PWTemplateType.eGrid_DC_Inverter_Mains:
                 case PWTemplateType.eGrid_ThreePhase_Mains_Inverter_Load:
                     IPWBlock inverter3 = powerWizardSetup.Diagram.CreateBlock();
@@ -670,7 +670,7 @@ namespace Perception.PowerWizard
                 return;
 
             IPWMeasurementPoint powerCycleProvider = null;
-            // DualeAxle_DualInverter forms two independent pairs: point 2 follows point 0, and
+            // eAxle_Inverter_Powered_Dual forms two independent pairs: point 2 follows point 0, and
             // point 3 follows point 1. This relies on each inverter's points preceding the eAxle
             // points in the same order.
             if (templateType == PWTemplateType.eAxle_Inverter_Powered_Dual)
@@ -1119,7 +1119,7 @@ namespace Perception.PowerWizard
                     var channelConfig0 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
                         new Tuple<int, int, PWChannelType, int, int, PWChannelType>(0, 0, PWChannelType.Current, 0, 0, PWChannelType.Voltage)
                     };
-                    // SingleInverter_Mains creates only a power-source block in the setup methods
+                    // Basic_Mains creates only a power-source block in the setup methods
                     // shown, so index 0 is that block.
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig0);
                     break;
@@ -1174,7 +1174,7 @@ namespace Perception.PowerWizard
                     };
                     AssignPreferredChannelSetup(powerWizardSetup?.Diagram.Blocks[ps].Outputs[0].MeasurementPoint.MeasurementMethod, powerWizardSetup, channelConfig7);
                     ps++;
-                    // In DriveLine_3Recorders, torque is analog on recorder 2 while speed is
+                    // In ThreePhase_DriveLine_AnalogTorque, torque is analog on recorder 2 while speed is
                     // digital on recorder 0. This matches the SpeedDigitalTorqueAnalog method
                     // given to the mechanical block.
                     var channelConfig8 = new Tuple<int, int, PWChannelType, int, int, PWChannelType>[] {
