@@ -211,7 +211,7 @@ namespace Perception.PowerWizard
         }
 
         /// <summary>
-        /// Only the given flag changes. With SCOPE and FFT set, hiding FFT clears FFT and leaves
+        /// Only the given flag changes. With SCOPE and SPECTRAL set, hiding SPECTRAL clears SPECTRAL and leaves
         /// SCOPE. A null object is ignored.
         /// </summary>
         private void SetLiveLayoutSetup(IPWLiveLayoutSetup powerWizardLiveLayoutSetup, PWLiveLayoutSetupType liveLayoutSetupType, bool visible)
