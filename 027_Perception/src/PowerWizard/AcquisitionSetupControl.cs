@@ -233,7 +233,7 @@ namespace Perception.PowerWizard
         if (_powerWizardHardwareManager == null)
           return;
         bool moreAvailable = (acquisitionState == PWAcquisitionState.Idle);
-        // Any state other than Stopped locks both rate boxes and the mode control, so settings
+        // Any state other than Idle locks both rate boxes and the mode control, so settings
         // cannot change during acquisition.
         lblFastSampleRateDesc.Enabled = cmbFastSampleRate.Enabled = lblSlowSampleRateDesc.Enabled = cmbSlowSampleRate.Enabled = acquisitionModeSetupControl.Enabled = moreAvailable;
         if (moreAvailable == false)

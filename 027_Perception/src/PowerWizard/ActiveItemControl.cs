@@ -285,8 +285,8 @@ namespace Perception.PowerWizard
         {
             this.InvokeOnUI(() =>
             {
-                // Freeze is available in every state except Stopped. Shunt is only available in
-                // Running or Stopped, matching the states in which Shunt shows its dialog.
+                // Freeze is available in every state except Idle. Shunt is only available in
+                // Preview or Idle, matching the states in which Shunt shows its dialog.
                 var enabled = acquisitionState != PWAcquisitionState.Idle;
                 btnFreezeUnfreeze.Enabled = enabled;
                 btnTorqueShunt.Enabled = acquisitionState == PWAcquisitionState.Preview || acquisitionState == PWAcquisitionState.Idle;

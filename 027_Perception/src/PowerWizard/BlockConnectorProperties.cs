@@ -479,7 +479,7 @@ namespace Perception.PowerWizard
         {
             this.InvokeOnUI(() =>
             {
-                // Editing requires both a connector and a manager whose acquisition state is Off.
+                // Editing requires both a connector and a manager whose acquisition state is Idle.
                 // A null manager makes the lifted comparison false. The collapse button is not
                 // touched here, so the panel can still be folded during acquisition.
                 bool enabled = (blockConnector != null) &&

@@ -354,7 +354,7 @@ namespace Perception.PowerWizard
             this.InvokeOnUI(() =>
             {
                 // AcquisitionState is read through a null check, so a missing hardware manager
-                // compares unequal to Stopped and every editing control is disabled.
+                // compares unequal to Idle and every editing control is disabled.
                 bool val = (powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle);
 
                 btnDelete.Enabled = val;

@@ -177,8 +177,8 @@ namespace Perception.PowerWizard
         internal abstract IChannelPropertiesControl CreateChannelPropertiesControl(IPWChannel channel);
 
         /// <summary>
-        /// A null manager compares unequal to Stopped, so the table is disabled until a manager
-        /// reports Stopped.
+        /// A null manager compares unequal to Idle, so the table is disabled until a manager
+        /// reports Idle.
         /// </summary>
         private void SetEnabledUI(IPWHardwareManager powerWizardHardwareManager)
         {

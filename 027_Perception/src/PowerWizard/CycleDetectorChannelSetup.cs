@@ -285,7 +285,7 @@ namespace Perception.PowerWizard
             {
                 base.SetEnabledUI(cycleDetector, powerWizardHardwareManager);
 
-                // The source can only be changed while acquisition is Stopped. A null hardware
+                // The source can only be changed while acquisition is Idle. A null hardware
                 // manager or detector also locks it.
                 cmbCycleSource.Enabled = cycleDetector != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
             });

@@ -261,7 +261,7 @@ public class CycleDetectorSetupProperties : UserControl
 		this.InvokeOnUI(() =>
 		{
 			// Without a hardware manager the comparison is false, so the combo stays locked. Any
-			// state other than Stopped locks it too.
+			// state other than Idle locks it too.
 			bool enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
 			lblType.Enabled  = enabled;
 			cmbType.Enabled = enabled;

@@ -271,7 +271,7 @@ namespace Perception.PowerWizard
             {
                 base.SetEnabledUI(cycleEvent, powerWizardHardwareManager);
 
-                // The choice can be changed only while acquisition is Offline; a null manager or a
+                // The choice can be changed only while acquisition is Idle; a null manager or a
                 // null event locks it.
                 bool enableControls = cycleEvent != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
 

@@ -309,7 +309,7 @@ namespace Perception.PowerWizard
             this.InvokeOnUI(() =>
             {
                 // A null manager makes the comparison false, so the settings panel stays locked
-                // until a hardware manager reports Stopped. Any other acquisition state also locks
+                // until a hardware manager reports Idle. Any other acquisition state also locks
                 // it.
                 var enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
                 pnlFilterSettings.Enabled = enabled;

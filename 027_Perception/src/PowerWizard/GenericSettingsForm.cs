@@ -74,7 +74,7 @@ namespace Perception.PowerWizard
 
         private void SetupUI(IPWSetup powerWizardSetup)
         {
-            // A null setup or hardware manager compares unequal to Stopped, so it disables editing
+            // A null setup or hardware manager compares unequal to Idle, so it disables editing
             // just like a running acquisition.
             genericSettingsCurrent.Enabled =
                 powerWizardSetup?.PowerWizardHardwareManager?.AcquisitionState ==

@@ -268,7 +268,7 @@ namespace Perception.PowerWizard
         {
             this.InvokeOnUI(() =>
             {
-                // The choice is editable only while acquisition is still in Init. A missing link
+                // The choice is editable only while acquisition is Idle. A missing link
                 // or missing hardware manager keeps the controls disabled.
                 var enabled = cycleProviderLink != null && powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
                 lblLinkDesc.Enabled = enabled;
@@ -460,7 +460,7 @@ namespace Perception.PowerWizard
 
         private void OnPowerWizardHardwareManagerPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Acquisition leaving Init locks the choice; returning to Init unlocks it.
+            // Acquisition leaving Idle locks the choice; returning to Idle unlocks it.
             if (e.PropertyName == "AcquisitionState")
             {
                 SetEnabledUI(_cycleProviderLink, _powerWizardHardwareManager);

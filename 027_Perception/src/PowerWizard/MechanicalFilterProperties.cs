@@ -20,7 +20,7 @@ namespace Perception.PowerWizard
     /// Settings panel for the torque and speed inputs: analog filter frequency and on/off, either
     /// shared or per input, plus the minimum pulse width of digital inputs. It mirrors an
     /// IPWMechanicalConfigSetup both ways and is only editable while the hardware manager reports
-    /// Stopped.
+    /// Idle.
     /// </summary>
     public class MechanicalFilterProperties : UserControl
     {
@@ -460,7 +460,7 @@ namespace Perception.PowerWizard
         {
             this.InvokeOnUI(() =>
             {
-                // A null manager, or any state other than Stopped, locks the whole setup area.
+                // A null manager, or any state other than Idle, locks the whole setup area.
                 Boolean enabled = powerWizardHardwareManager?.AcquisitionState == PWAcquisitionState.Idle;
 
                 pnlSetup.Enabled = enabled;

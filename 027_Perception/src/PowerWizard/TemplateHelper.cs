@@ -1098,7 +1098,7 @@ namespace Perception.PowerWizard
         /// <summary>
         /// Maps recorder channels to the measurement points of the diagram built by CreateDiagram.
         /// It does nothing unless acquisition is stopped. A missing hardware manager also causes an
-        /// early return, because a null state never equals Stopped.
+        /// early return, because a null state never equals Idle.
         /// </summary>
         internal static void AssignChannels(PWTemplateType templateType, IPWSetup powerWizardSetup)
         {
