@@ -357,14 +357,14 @@ namespace Perception.PowerWizard
 
                 string groupName = dataProvider.GroupName;
                 // Groups keep first-seen order, which sets the pane order in per-group mode. A
-                // group is recorded even if its signal type is None; such a group adds no panes
+                // group is recorded even if its signal type is Unknown; such a group adds no panes
                 // because its offset never advances.
                 if (!groups.Contains(groupName))
                 {
                     groups.Add(groupName);
                 }
 
-                // Types that have no case here are dropped the same way as None.
+                // Types that have no case here are dropped the same way as Unknown.
                 switch (dataProvider.SignalType)
                 {
                     case PWSignalType.Unknown:
