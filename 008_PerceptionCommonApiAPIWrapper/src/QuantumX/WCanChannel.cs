@@ -53,9 +53,6 @@ namespace Perception.CommonApi.APIWrapper.QuantumX
             }
         }
 
-        /// <summary>
-        /// For CAN channels, Enabled follows IsActivated.
-        /// </summary>
         public bool IsActivated
         {
             get
@@ -79,6 +76,9 @@ namespace Perception.CommonApi.APIWrapper.QuantumX
             }
         }
 
+        /// <summary>
+        /// For CAN channels, Enabled follows IsActivated.
+        /// </summary>
         public override bool Enabled
         {
             get
