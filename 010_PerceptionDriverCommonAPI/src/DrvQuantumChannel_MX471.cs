@@ -209,8 +209,7 @@ namespace Perception.Driver.CommonAPI
         {
             // The name is "CAN ", the connector name, "-", and the index padded to three digits,
             // e.g. index 7 gives "...-007".
-            string name = "CAN " + CommonHelper.GetNameFromNumber(GetConnectorNumber()) + "-" + GetIndex().ToString("D3");
-            return name;
+            return "CAN " + CommonHelper.GetNameFromNumber(GetConnectorNumber()) + "-" + GetIndex().ToString("D3");
         }
         #endregion
 
@@ -270,9 +269,7 @@ namespace Perception.Driver.CommonAPI
             if (canSensor == null)
                 return null;
 
-            var resultSensor = canSensor;
-
-            return resultSensor;
+            return canSensor;
         }
 
         private PlazaLinearizationType ConvertToPlazaLinType(ICanSensor sensor)
