@@ -28,8 +28,7 @@ namespace Perception.MATLAB
                 return(IntPtr)0;
             }
             // A zero handle, returned on load failure, makes IsMATLABSupported false.
-            IntPtr lib = LoadLibrary("mclmcrrt9_1.dll");
-            return lib;
+            return LoadLibrary("mclmcrrt9_1.dll");
         }
         public static bool IsMATLABSupported
         {
