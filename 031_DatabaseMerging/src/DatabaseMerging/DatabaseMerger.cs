@@ -286,8 +286,7 @@ namespace DatabaseMerging
         private SqlCeConnection getSQLConnection(string database)
         {
             string conn = "Data Source=" + database;
-            SqlCeConnection sqlce_conn = new SqlCeConnection(conn);
-            return sqlce_conn;
+            return new SqlCeConnection(conn);
         }
         /// <summary>
         /// returns the group name unchanged
