@@ -763,9 +763,8 @@ namespace DbConverter
             // only to whole seconds.
             if (val is System.DateTime)
             {
-                IFormatProvider dummy = new CultureInfo(CultureInfo.CurrentCulture.Name, true);
-                DateTime sqldate = DateTime.Parse(val.ToString(), dummy);
-                return sqldate;
+                IFormatProvider provider = new CultureInfo(CultureInfo.CurrentCulture.Name, true);
+                return DateTime.Parse(val.ToString(), provider);
             }
             return val;
         }
