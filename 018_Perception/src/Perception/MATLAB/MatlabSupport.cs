@@ -25,7 +25,7 @@ namespace Perception.MATLAB
             if (Environment.CommandLine.ToUpper().Contains("/NOMATLAB"))
             {
                 // Don't call LoadLibrary if we are in trace mode because it will put up a popup if any of the runtime wasn't found
-                return(IntPtr)0;
+                return IntPtr.Zero;
             }
             // A zero handle, returned on load failure, makes IsMATLABSupported false.
             return LoadLibrary("mclmcrrt9_1.dll");
