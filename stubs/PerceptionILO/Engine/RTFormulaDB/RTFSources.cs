@@ -15,7 +15,6 @@ namespace Perception.ILO.Engine
 
         public event EntriesAddedDelegate EntriesAdded;
 
-        readonly CtrlMainFrame m_MainFrame;
         readonly List<RTFSourceEntry> m_Entries = new List<RTFSourceEntry>();
         readonly List<string> m_Deferred = new List<string>();
         int m_DeferCount;
@@ -23,7 +22,6 @@ namespace Perception.ILO.Engine
 
         internal RTFSources(CtrlMainFrame mainFrame)
         {
-            m_MainFrame = mainFrame;
             var recorders = mainFrame.Recorders.ToList();
             for (int r = 0; r < recorders.Count; r++)
             {
