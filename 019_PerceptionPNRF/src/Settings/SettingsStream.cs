@@ -26,7 +26,7 @@ namespace Perception.PNRF.Settings
 				string dummy = null; nssFlags flags = default(nssFlags); long modDate = 0;
 				_stream.GetInfo(ref dummy, ref flags, ref size, ref modDate);
 				byte[] result = new byte[size];
-				_stream.Seek(0, nssSeekFlags.nssSEEK_SET, out long position);
+				_stream.Seek(0, nssSeekFlags.nssSEEK_SET, out _);
 				_stream.Read(result, (int)size, out chunkSize);
 				return result;
 			}

@@ -69,7 +69,7 @@ namespace Perception.NSS.Helper
                 m_Storage.CreateStream(name, flags, out stream);
                 return stream;
             }
-            stream.Seek(GetStreamSize(stream), nssSeekFlags.nssSEEK_SET, out long position);
+            stream.Seek(GetStreamSize(stream), nssSeekFlags.nssSEEK_SET, out _);
             return stream;
         }
 
@@ -178,7 +178,7 @@ namespace Perception.NSS.Helper
             source.GetProperties(out int count, properties);
             target.SetProperties(count, properties);
 
-            source.Seek(0, nssSeekFlags.nssSEEK_SET, out long position);
+            source.Seek(0, nssSeekFlags.nssSEEK_SET, out _);
             byte[] buffer = new byte[BufferSize];
             long total = 0;
             int read, written = 0;
