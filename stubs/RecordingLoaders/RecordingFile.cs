@@ -133,8 +133,7 @@ namespace RecordingLoaders
             INSSStream stream;
             Open(root, storage + ContinuousData).OpenStream(index, ReadFlags, out stream);
             var bytes = new byte[count * sizeof(double)];
-            long position;
-            stream.Seek(first * sizeof(double), nssSeekFlags.nssSEEK_SET, out position);
+            stream.Seek(first * sizeof(double), nssSeekFlags.nssSEEK_SET, out _);
             int read;
             stream.Read(bytes, bytes.Length, out read);
             var samples = new double[read / sizeof(double)];
@@ -173,12 +172,11 @@ namespace RecordingLoaders
                 return null;
             string streamName = null;
             nssFlags flags = 0;
-            long size = 0, compressed = 0, position;
+            long size = 0, compressed = 0;
             stream.GetInfo(ref streamName, ref flags, ref size, ref compressed);
             var bytes = new byte[size];
-            stream.Seek(0, nssSeekFlags.nssSEEK_SET, out position);
-            int read;
-            stream.Read(bytes, bytes.Length, out read);
+            stream.Seek(0, nssSeekFlags.nssSEEK_SET, out _);
+            stream.Read(bytes, bytes.Length, out _);
             return bytes;
         }
 
