@@ -485,8 +485,8 @@ namespace Perception.Driver.CommonAPI
 
                 Thread.Sleep(SLEEP_TIME_BETWEEN_SCANS_MSEC);
 
-                var m_Devices = WCommonApiFactory.Instance.CommonApiEnvironment.Scan();
-                foreach (var d in m_Devices)
+                var devices = WCommonApiFactory.Instance.CommonApiEnvironment.Scan();
+                foreach (var d in devices)
                 {
                     Perception.CommonApi.APIWrapper.Interfaces.IQXDevice qxDevice = d as Perception.CommonApi.APIWrapper.Interfaces.IQXDevice;
 
