@@ -94,7 +94,7 @@ namespace Perception.PNRF.Tests
                 string n = null; nssFlags f = 0; long size = 0, c = 0;
                 stream.GetInfo(ref n, ref f, ref size, ref c);
                 byte[] data = new byte[size];
-                stream.Read(data, data.Length, out int read);
+                stream.Read(data, data.Length, out _);
                 return data;
             }
         }
