@@ -285,8 +285,8 @@ namespace Perception.Filtering.Tests
             original.FilterData(originalSamples);
             Assert.Equal(samples, originalSamples);
 
-            filter.CalcFreqAndPhaseResponse(out double[] f1, out double[] m1, out double[] p1);
-            original.CalcFreqAndPhaseResponse(out double[] f2, out double[] m2, out double[] p2);
+            filter.CalcFreqAndPhaseResponse(out _, out double[] m1, out double[] p1);
+            original.CalcFreqAndPhaseResponse(out _, out double[] m2, out double[] p2);
             Assert.Equal(m1, m2);
             Assert.Equal(p1, p2);
 
