@@ -113,8 +113,7 @@ namespace Perception.Driver.CommonAPI.Tests
             Guid events = typeof(_IDrvConfigurationMonitorEvents).GUID;
             IConnectionPoint point;
             ((IConnectionPointContainer)monitor).FindConnectionPoint(ref events, out point);
-            int cookie;
-            point.Advise(this, out cookie);
+            point.Advise(this, out _);
         }
 
         public void NewMainframe(string ArgumentsXML, string Name)
