@@ -29,7 +29,7 @@ namespace Perception.NSS
         }
 
         /// <summary>OpenMcdf's storage objects go stale when their siblings change: each call looks it up afresh.</summary>
-        internal Storage m_Storage => m_Parent == null ? (Storage)m_Root : m_Parent.m_Storage.OpenStorage(m_Name);
+        internal Storage CfbStorage => m_Parent == null ? (Storage)m_Root : m_Parent.CfbStorage.OpenStorage(m_Name);
 
         ~NssStorage()
         {
@@ -50,7 +50,7 @@ namespace Perception.NSS
             lock (Lock)
             {
                 Storage s;
-                Storage = m_Storage.TryOpenStorage(Name, out s) ? new NssStorage(s, this, Name) : null;
+                Storage = CfbStorage.TryOpenStorage(Name, out s) ? new NssStorage(s, this, Name) : null;
             }
         }
 
@@ -59,8 +59,8 @@ namespace Perception.NSS
             lock (Lock)
             {
                 Storage s;
-                if (!m_Storage.TryOpenStorage(Name, out s))
-                    s = m_Storage.CreateStorage(Name);
+                if (!CfbStorage.TryOpenStorage(Name, out s))
+                    s = CfbStorage.CreateStorage(Name);
                 Storage = new NssStorage(s, this, Name);
             }
         }
@@ -70,7 +70,7 @@ namespace Perception.NSS
             lock (Lock)
             {
                 CfbStream s;
-                Stream = m_Storage.TryOpenStream(Name, out s) ? new NssStream(this, Name) : null;
+                Stream = CfbStorage.TryOpenStream(Name, out s) ? new NssStream(this, Name) : null;
             }
         }
 
@@ -78,9 +78,9 @@ namespace Perception.NSS
         {
             lock (Lock)
             {
-                if (m_Storage.ContainsEntry(Name))
+                if (CfbStorage.ContainsEntry(Name))
                     DestroyElement(Name);
-                m_Storage.CreateStream(Name).Dispose();
+                CfbStorage.CreateStream(Name).Dispose();
                 Stream = new NssStream(this, Name);
             }
         }
@@ -89,7 +89,7 @@ namespace Perception.NSS
         {
             lock (Lock)
             {
-                m_Storage.Delete(Name);
+                CfbStorage.Delete(Name);
                 Dictionary<string, byte[]> props = ReadProperties();
                 if (props.Remove(Name))
                     WriteProperties(props);
@@ -98,7 +98,7 @@ namespace Perception.NSS
 
         private List<EntryInfo> Elements()
         {
-            return m_Storage.EnumerateEntries().Where(e => !e.Name.StartsWith("\u0001")).ToList();
+            return CfbStorage.EnumerateEntries().Where(e => !e.Name.StartsWith("\u0001")).ToList();
         }
 
         public void GetElementCount(ref int Count)
@@ -153,7 +153,7 @@ namespace Perception.NSS
         {
             Dictionary<string, byte[]> props = new Dictionary<string, byte[]>();
             CfbStream s;
-            if (!m_Storage.TryOpenStream(PropertiesStream, out s))
+            if (!CfbStorage.TryOpenStream(PropertiesStream, out s))
                 return props;
             using (BinaryReader r = new BinaryReader(s, Encoding.Unicode))
                 while (s.Position < s.Length)
@@ -163,9 +163,9 @@ namespace Perception.NSS
 
         private void WriteProperties(Dictionary<string, byte[]> props)
         {
-            if (m_Storage.ContainsEntry(PropertiesStream))
-                m_Storage.Delete(PropertiesStream);
-            using (BinaryWriter w = new BinaryWriter(m_Storage.CreateStream(PropertiesStream), Encoding.Unicode))
+            if (CfbStorage.ContainsEntry(PropertiesStream))
+                CfbStorage.Delete(PropertiesStream);
+            using (BinaryWriter w = new BinaryWriter(CfbStorage.CreateStream(PropertiesStream), Encoding.Unicode))
                 foreach (KeyValuePair<string, byte[]> p in props)
                 {
                     w.Write(p.Key);

@@ -25,7 +25,7 @@ namespace Perception.NSS
         {
             lock (m_Parent.Lock)
             {
-                using (CfbStream s = m_Parent.m_Storage.OpenStream(m_Name))
+                using (CfbStream s = m_Parent.CfbStorage.OpenStream(m_Name))
                 {
                     s.Position = m_Position;
                     T result = action(s);
