@@ -50,8 +50,7 @@ namespace Perception.Scripting
 
         private Dictionary<UserMode, NamedObject<UserMode>> GetUserModes()
         {
-            Dictionary<UserMode, NamedObject<UserMode>> userModes = new Dictionary<UserMode, NamedObject<UserMode>>(5);
-            return userModes;
+            return new Dictionary<UserMode, NamedObject<UserMode>>(5);
         }
    
         private string GetFriendlyUserName(UserMode userMode)
