@@ -112,7 +112,7 @@ namespace Perception.Scripting
                     {
                         // The return value is ignored. When the timeout runs out, the action
                         // continues as if the program had finished.
-                        myProcess.WaitForExit((int)m_nTimeout);
+                        myProcess.WaitForExit(m_nTimeout);
                     }
                     else
                     {
