@@ -519,8 +519,8 @@ namespace Perception.Scripting
                 InitFolderNameBuilder();
             }
 
-            CopyFileNameBuilder builder = (CopyFileNameBuilder)m_copyFileNameBuilder.Clone();
-            FolderNameBuilder folderBuilder = (FolderNameBuilder)m_folderNameBuilder.Clone();
+            CopyFileNameBuilder builder = m_copyFileNameBuilder.Clone();
+            FolderNameBuilder folderBuilder = m_folderNameBuilder.Clone();
             builder.PreviewRecording = itfActiveRecording;
             folderBuilder.PreviewRecording = itfActiveRecording;
 
