@@ -1501,7 +1501,7 @@ namespace Perception
         {
             try
             {
-                return (Stream)PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestrictionsStream();
+                return PerceptionObjectManager.Instance.RestrictionsObjectManager.GetRestrictionsStream();
             }
             catch (Exception ex)
             {
