@@ -93,7 +93,7 @@ namespace Perception.Scripting
 
 		internal object SelectedObject
 		{
-			get { return this.cmbSheetName.SelectedItem as object; }
+			get { return this.cmbSheetName.SelectedItem; }
 			set
 			{
 				this.cmbSheetName.SelectedItem = value;
