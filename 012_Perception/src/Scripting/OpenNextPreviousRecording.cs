@@ -75,9 +75,9 @@ namespace Perception.Scripting
     }
     internal void OpenNextPrevSerializer(SerializationInfo info,StreamingContext context)
     {
-      // A missing key reads as 1, and the int is cast without a range check. Values other than
+      // A missing key reads as ByName, and the int is cast without a range check. Values other than
       // BySize and ByDateCreated sort by name in GetFileNames.
-      int fileSorting = Tools.GetValue(info, FILESORTING, 1);
+      int fileSorting = Tools.GetValue(info, FILESORTING, (int)FileSorting.ByName);
       m_FileSorting = (FileSorting) fileSorting;
     }
 
