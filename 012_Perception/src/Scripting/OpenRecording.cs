@@ -75,10 +75,10 @@ namespace Perception.Scripting
     {
       m_Recording_Name = Tools.GetValue(info, RECORDING_NAME, String.Empty);
       m_Reference_Name = Tools.GetValue(info, REFERENCE_NAME, ACTIVE);
-      // A missing key reads as 0, and any stored int is cast without a range check. Values other
+      // A missing key reads as AsActive, and any stored int is cast without a range check. Values other
       // than AsReference and UsingFilename take the default branch in ReferenceName, HelpText and
       // the dialog.
-      m_LoadType       = (LoadRecordingType) Tools.GetValue(info, LOADTYPE, 0);
+      m_LoadType       = (LoadRecordingType) Tools.GetValue(info, LOADTYPE, (int)LoadRecordingType.AsActive);
     }
 
     #endregion
