@@ -30,9 +30,9 @@ namespace Perception.Sheets.ProbeStatus.Tests
 
         static DataGridView Grid(SheetControl sheet) => (DataGridView)sheet.Controls["ExtendedStatusCtrl"].Controls[0];
 
-        static ToolStripMenuItem Item(ToolStripItem[] menu, ProbeStatusSheetRestrictionID restrictionId) =>
+        static ToolStripMenuItem Item(ToolStripItem[] menu, int restrictionId) =>
             menu.OfType<ToolStripMenuItem>().SelectMany(i => new[] { i }.Concat(i.DropDownItems.OfType<ToolStripMenuItem>()))
-                .Single(i => i.Tag != null && (int)i.Tag == (int)restrictionId);
+                .Single(i => i.Tag != null && (int)i.Tag == restrictionId);
 
         [Fact]
         public void Open_LinksTheGridToGroupAll_AndTechnicianModeSkipsTheLink()
@@ -75,32 +75,32 @@ namespace Perception.Sheets.ProbeStatus.Tests
             {
                 ToolStripItem[] menu = sheet.GetDynamicMenu();
                 Assert.Equal(3, menu.Length);
-                Assert.Equal(ProbeStatusSheetRestrictionID.ShowAdvancedStatus, (ProbeStatusSheetRestrictionID)sheet.GetDynamicToolBar()[0].Tag);
+                Assert.Equal(5, (int)sheet.GetDynamicToolBar()[0].Tag);
                 DataGridView grid = Grid(sheet);
                 DataGridViewColumn advanced = grid.Columns["dgvcRecSfpTxPower"];
                 Assert.False(advanced.Visible);
 
-                Item(menu, ProbeStatusSheetRestrictionID.ShowAdvancedStatus).PerformClick();
-                Assert.True(advanced.Visible && Item(menu, ProbeStatusSheetRestrictionID.ShowAdvancedStatus).Checked);
+                Item(menu, 5).PerformClick();
+                Assert.True(advanced.Visible && Item(menu, 5).Checked);
 
-                Item(menu, ProbeStatusSheetRestrictionID.Kelvin).PerformClick();
-                Assert.True(Item(menu, ProbeStatusSheetRestrictionID.Kelvin).Checked);
-                Assert.False(Item(menu, ProbeStatusSheetRestrictionID.Celsius).Checked || Item(menu, ProbeStatusSheetRestrictionID.Fahrenheit).Checked);
+                Item(menu, 4).PerformClick();
+                Assert.True(Item(menu, 4).Checked);
+                Assert.False(Item(menu, 2).Checked || Item(menu, 3).Checked);
                 Assert.Equal("298.2 K", ChannelRow(grid, channel.Name).Cells["dgvcChTemp"].Value);
-                Item(menu, ProbeStatusSheetRestrictionID.Fahrenheit).PerformClick();
+                Item(menu, 3).PerformClick();
                 Assert.Equal("77.0 \u00B0F", ChannelRow(grid, channel.Name).Cells["dgvcChTemp"].Value);
 
-                Item(menu, ProbeStatusSheetRestrictionID.mW).PerformClick();
-                Assert.True(Item(menu, ProbeStatusSheetRestrictionID.mW).Checked && !Item(menu, ProbeStatusSheetRestrictionID.dBm).Checked);
+                Item(menu, 8).PerformClick();
+                Assert.True(Item(menu, 8).Checked && !Item(menu, 7).Checked);
                 sheet.GetObjectData(info, new StreamingContext(StreamingContextStates.File));
-                Item(menu, ProbeStatusSheetRestrictionID.Celsius).PerformClick();
-                Item(menu, ProbeStatusSheetRestrictionID.dBm).PerformClick();
+                Item(menu, 2).PerformClick();
+                Item(menu, 7).PerformClick();
             }
             using (SheetControl loaded = new SheetControl(info, new StreamingContext(StreamingContextStates.File)))
             {
                 ToolStripItem[] menu = loaded.GetDynamicMenu();
-                Assert.True(Item(menu, ProbeStatusSheetRestrictionID.ShowAdvancedStatus).Checked && Item(menu, ProbeStatusSheetRestrictionID.Fahrenheit).Checked && Item(menu, ProbeStatusSheetRestrictionID.mW).Checked);
-                Assert.False(Item(menu, ProbeStatusSheetRestrictionID.Celsius).Checked || Item(menu, ProbeStatusSheetRestrictionID.Kelvin).Checked || Item(menu, ProbeStatusSheetRestrictionID.dBm).Checked);
+                Assert.True(Item(menu, 5).Checked && Item(menu, 3).Checked && Item(menu, 8).Checked);
+                Assert.False(Item(menu, 2).Checked || Item(menu, 4).Checked || Item(menu, 7).Checked);
                 Assert.True(Grid(loaded).Columns["dgvcSatSfpRxPower"].Visible);
             }
         }
