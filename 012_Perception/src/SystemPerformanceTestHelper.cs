@@ -23,9 +23,7 @@ namespace Perception
 
 		private bool ResultsExist()
 		{
-			 bool x = new FileInfo(this.m_strLogFile).Exists;
-
-			 return x;
+			 return new FileInfo(this.m_strLogFile).Exists;
 		}
 
 		internal void PerformTests(IWin32Window Owner)
