@@ -217,9 +217,7 @@ namespace Perception.SpectralDisplay.Data
             }
 
             var position = (current - min) * (width / (max - min));
-            var ret = position;
-
-            return ret;
+            return position;
         }
 
         internal static double ConvertAmplitudeToPosition(double amplitude, double minAmplitude, double maxAmplitude, double height, SpectralDisplayYAxisStyle scaleMethod)
@@ -238,9 +236,7 @@ namespace Perception.SpectralDisplay.Data
             }
 
             var position = (current - min) * (height / (max - min));
-            var ret = height - position;
-
-            return ret;
+            return height - position;
         }
 
     }
