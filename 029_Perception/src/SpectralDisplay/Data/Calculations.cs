@@ -216,8 +216,7 @@ namespace Perception.SpectralDisplay.Data
                 current = Math.Log10(current);
             }
 
-            var position = (current - min) * (width / (max - min));
-            return position;
+            return (current - min) * (width / (max - min));
         }
 
         internal static double ConvertAmplitudeToPosition(double amplitude, double minAmplitude, double maxAmplitude, double height, SpectralDisplayYAxisStyle scaleMethod)
