@@ -146,7 +146,7 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
             Perception.FormulaDatabase.Formulas formulas = FormulaDB.Instance.Formulas;
             // A generation before: user formulas above and below the region; the top one is named like a
             // generated formula, and its next name is taken below.
-            Fill(formulas, "StartTime|2", "Double|Formula.StartTime * 2", "|", "|#region Switchgear Formulas", "I1|old",
+            Fill(formulas, "StartTime|2", "Double|Formula.StartTime * Formula.StartTime_1", "|", "|#region Switchgear Formulas", "I1|old",
                  "|#endregion Switchgear Formulas", "|", "StartTime_1|5");
             string error = null;
             bool ok = false;
@@ -157,7 +157,7 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
             Assert.Contains("Formula[1]: StartTime", shown[0]);
             List<string> rows = Rows(formulas);
             Assert.Equal("StartTime_2|2", rows[0]);
-            Assert.Equal("Double|Formula.StartTime_2 * 2", rows[1]);
+            Assert.Equal("Double|Formula.StartTime_2 * Formula.StartTime_1", rows[1]);
             Assert.Equal("|*** Automatic formulas are created below this line, you can add your own formulas above this line or at the bottom ***", rows[2]);
             Assert.Equal("StartTime_1|5", rows[rows.Count - 1]);
             Assert.Equal(1, rows.Count(r => r == "|#region Switchgear Formulas"));

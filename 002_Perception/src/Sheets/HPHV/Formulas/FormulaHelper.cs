@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace Perception.Sheets.HPHV.Formulas
@@ -251,20 +252,21 @@ namespace Perception.Sheets.HPHV.Formulas
         }
 
         /// <summary>
-        /// This is a plain substring replace, so any name containing existingName is also changed.
-        /// For example, replacing "I1" with "I_2" turns "I10" into "I_20".
+        /// Only whole names are replaced, so a name that merely contains existingName is kept.
+        /// For example, replacing "I1" with "I_2" leaves "I10" as it is.
         /// </summary>
         static void ReplaceNameInList(string existingName, string newName, List<HPHVFormula> lstUserFormulasAtTop, List<HPHVFormula> lstUserFormulasAtBottom)
         {
+            string wholeName = @"(?<!\w)" + Regex.Escape(existingName) + @"(?!\w)";
             for (int i = 0; i < lstUserFormulasAtTop.Count; i++)
             {
                 if (lstUserFormulasAtTop[i].Expression.Contains(existingName))
-                    lstUserFormulasAtTop[i].Expression = lstUserFormulasAtTop[i].Expression.Replace(existingName, newName);
+                    lstUserFormulasAtTop[i].Expression = Regex.Replace(lstUserFormulasAtTop[i].Expression, wholeName, newName);
             }
             for (int i = 0; i < lstUserFormulasAtBottom.Count; i++)
             {
                 if (lstUserFormulasAtBottom[i].Expression.Contains(existingName))
-                    lstUserFormulasAtBottom[i].Expression = lstUserFormulasAtBottom[i].Expression.Replace(existingName, newName);
+                    lstUserFormulasAtBottom[i].Expression = Regex.Replace(lstUserFormulasAtBottom[i].Expression, wholeName, newName);
             }
         }
 
