@@ -489,9 +489,7 @@ namespace Perception.Driver.CommonAPI
             LowerValueConflict = 0;
             ActualUpperValueConflict = 0;
             ActualLowerValueConflict = 0;
-            // SpanInVolt is set again here, replacing the value 2 assigned above.
-            // SpanInVoltConflict is never assigned.
-            SpanInVolt = 0;
+            SpanInVoltConflict = 0;
             OffsetConflict = 0;
             GainConflict = 0;
             VariableGainConflict = 0;

@@ -583,7 +583,6 @@ namespace Perception.Driver.CommonAPI {
 			ref bool signalInvert, ref int signalInvertConflict) {
 			// Initialize these, as they don't exist in this WriteScInputRangeSettings
 			Gain = 1;
-			// Span is set to 2 here and then to 0 further down, so 0 is what the caller gets.
 			Offset = 0;
 			SpanInVolt = 2;
 			VariableGain = false;
@@ -603,7 +602,7 @@ namespace Perception.Driver.CommonAPI {
 			ActualUpperValueConflict = 0;
 			ActualLowerValueConflict = 0;
 
-			SpanInVolt = 0;
+			SpanInVoltConflict = 0;
 			OffsetConflict = 0;
 			GainConflict = 0;
 			VariableGainConflict = 0;
