@@ -693,7 +693,7 @@ namespace Perception
 				//if the region doesn't exists, we create the storage
 				if (Store == null)
 				{
-					m_StoreSystem.CreateStorage(RegionName, nssFlags.nssOPEN_EXISTING | nssFlags.nssACCESS_READ_ONLY, out Store);
+					m_StoreSystem.CreateStorage(RegionName, nssFlags.nssCREATE_NEW | nssFlags.WRITE_ONLY, out Store);
 				}
 
 				//if the CreateStorage call failed, we return false
