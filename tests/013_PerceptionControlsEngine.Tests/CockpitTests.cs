@@ -212,6 +212,7 @@ namespace Perception.Controls.Engine.Tests
             vm.IsPosttriggerEachTrigger = true;
             Assert.Equal(CtrlPostTriggerMode.EachTrigger, m_Setup.PostTriggerMode);
             Assert.False(vm.IsEnabledEachTrigger);
+            Assert.True(vm.IsEnabledStopAcquisition);
 
             vm.IsStopAcquisition = true;
             Assert.Equal(CtrlPostTriggerMode.Off, m_Setup.PostTriggerMode);
@@ -223,6 +224,7 @@ namespace Perception.Controls.Engine.Tests
             m_Setup.DataStorageMode = CtrlDataStorageMode.Dual;
             Assert.Equal(CtrlPostTriggerMode.EachTrigger, m_Setup.PostTriggerMode);
             Assert.True(vm.IsEnabledStopTrigger);
+            Assert.False(vm.IsEnabledStopAcquisition);
 
             vm.PostTrigger = "2.5";
             vm.PostTrigger = "later";
@@ -231,6 +233,7 @@ namespace Perception.Controls.Engine.Tests
             m_Setup.DataStorageMode = CtrlDataStorageMode.Continuous;
             Assert.True(vm.IsStopAcquisition);
             Assert.False(vm.IsEnabledEndOfPosttrigger);
+            Assert.False(vm.IsEnabledStopAcquisition);
         }
 
         [Fact]

@@ -217,7 +217,7 @@ namespace Perception.Controls.Engine.ViewModels {
         }
 
         public bool IsEnabledStopAcquisition {
-            get { return _setup.DataStorageMode == ILO.CtrlDataStorageMode.Continuous && IsAcquisitionIdle; }
+            get { return (_setup.DataStorageMode == ILO.CtrlDataStorageMode.FastSweep || _setup.DataStorageMode == ILO.CtrlDataStorageMode.SwitchableASAP) && IsAcquisitionIdle; }
         }
 
         /// <summary>
