@@ -177,7 +177,7 @@ namespace Perception.Filtering
             // 0 for any pole tap.
             for (int i = m_NumberOfPoles - 1; i < y_length; i++)
             {
-                for (int j = m_NumberOfPoles - 1; j > 0; j--)
+                for (int j = m_NumberOfZeros - 1; j > 0; j--)
                 {
                     aIOArrayZeros[j] = aIOArrayZeros[j - 1];
                 }

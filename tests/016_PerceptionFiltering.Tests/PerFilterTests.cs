@@ -209,6 +209,12 @@ namespace Perception.Filtering.Tests
                 double[] samples = Enumerable.Repeat(1.0, 20).ToArray();
                 filter.FilterData(samples);
                 Assert.All(samples, s => Assert.Equal(1, s, 12));
+
+                var original = new OriginalPerFilter();
+                Assert.True(original.ReadCoefficients(file));
+                samples = Enumerable.Repeat(1.0, 20).ToArray();
+                original.FilterData(samples);
+                Assert.All(samples, s => Assert.Equal(1, s, 12));
             }
             finally
             {
