@@ -440,10 +440,7 @@ namespace Perception.HarmonicAnalysis.Data.ViewModel
             get { return _displaySetup.InformationWindowCollapsed; }
             set 
             {
-                // Only true is written through, so this property can collapse the information
-                // window but never expand it.
-                if (value)
-                    _displaySetup.InformationWindowCollapsed = value;
+                _displaySetup.InformationWindowCollapsed = value;
             }
         }
 
