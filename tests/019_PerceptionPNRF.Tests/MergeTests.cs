@@ -80,6 +80,22 @@ namespace Perception.PNRF.Tests
         }
 
         [Fact]
+        public void AMergeSavedTwiceCarriesTheWorkbenchOverEachTime()
+        {
+            var merge = new PNRFMerge();
+            merge.Add(Write("savedTwice.pnrf", Xml(), 10.0));
+            merge.Add(Write("savedTwice.vwb", null, 0, ("System/Experiment", Bytes(2), 0)));
+
+            foreach (string output in new[] { "firstSave.pnrf", "secondSave.pnrf" })
+            {
+                IMergeProgress progress = merge.SaveInto(Output(output), System.Threading.CancellationToken.None);
+                System.Threading.SpinWait.SpinUntil(() => progress.State.HasFlag(ProgressState.Finished), 30000);
+                Assert.Equal(ProgressState.Processing | ProgressState.Finished, progress.State);
+                Assert.Equal(Bytes(2), Read(output, "System/Experiment"));
+            }
+        }
+
+        [Fact]
         public void CancelledMergeDeletesTheOutput()
         {
             IMergeProgress progress = RunMerge("cancelled.pnrf", true, Write("toCancel.pnrf", Xml(), 10.0));

@@ -39,6 +39,7 @@ namespace Perception.PNRF.Merge
         internal Dictionary<RecordingInfo, SortedSet<RecordingInfo>> BuildRecordingInfos()
         {
             var result = new Dictionary<RecordingInfo, SortedSet<RecordingInfo>>(new RecordingInfo.Comparer());
+            _workbenches.Clear();
             foreach (var filename in _files)
             {
                 var info = new RecordingInfo(filename);
