@@ -88,6 +88,19 @@ namespace Perception.PowerWizard.Data.Tests
             Assert.True(point.Valid, string.Join("; ", point.InvalidReasons));
         }
 
+        [Fact]
+        public void NPhaseDiagramShowsTheAssignedChannelsOnceBuilt()
+        {
+            IPWSetup setup = new PowerWizardSetup();
+            IPWMeasurementMethod method = SetupBuilder.AddPoint(setup, SetupBuilder.AddBlock(setup), "in", "ACnPhaseMM").MeasurementMethod;
+            using (Control panel = (Control)method.ConnectionDiagram)
+            {
+                DataGridView grid = (DataGridView)panel.Controls.Find("gridPhases", true).Single();
+                Assert.Equal(method.ConfigSetup.GetChannels(PWChannelType.Current, true)[0].Name, grid.Rows[0].Cells[1].Value?.ToString());
+                Assert.Equal(method.ConfigSetup.GetChannels(PWChannelType.Voltage, true)[3].Name, grid.Rows[3].Cells[2].Value?.ToString());
+            }
+        }
+
         [Theory]
         [MemberData(nameof(Methods))]
         public void EachMethodDeploysItsRegion(string methodTypeName, string[] expectedFormulas)

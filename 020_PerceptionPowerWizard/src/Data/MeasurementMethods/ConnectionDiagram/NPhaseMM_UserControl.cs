@@ -42,8 +42,8 @@ namespace Perception.PowerWizard.Data.MeasurementMethods.ConnectionDiagram
             SetStyle(ControlStyles.ResizeRedraw, false);
 
             SetMeasurementMethod(measurementMethod);
-            SetConfigSetup(_measurementMethod?.ConfigSetup);
             PositionLabels();
+            SetConfigSetup(_measurementMethod?.ConfigSetup);
             HookUI();
             toolTip1.SetToolTip(gridPhases, Resources.IDS_CLICK_HERE_FOR_CUSTOM_SETUP);
             Disposed += OnDisposed;
