@@ -371,8 +371,11 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
                 provider.AcquisitionState = PWAcquisitionState.Preview;
                 Assert.False(group.StorageActive);
                 Assert.Equal(PWAcquisitionState.Preview, provider.AcquisitionState);
+                provider.AcquisitionState = PWAcquisitionState.Record;
+                Assert.True(group.StorageActive);
+                Assert.Equal(PWAcquisitionState.Record, provider.AcquisitionState);
                 // Stopping a recording ends its storage before the acquisition: Record, Preview, Idle.
-                Assert.Equal(new[] { PWAcquisitionState.Record, PWAcquisitionState.Preview, PWAcquisitionState.Idle, PWAcquisitionState.Preview }, states.ToArray());
+                Assert.Equal(new[] { PWAcquisitionState.Record, PWAcquisitionState.Preview, PWAcquisitionState.Idle, PWAcquisitionState.Preview, PWAcquisitionState.Record }, states.ToArray());
             }
             finally
             {

@@ -236,8 +236,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                         break;
 
                     case PWAcquisitionState.Record:
-                        // Asking for Record sends Pause to the hardware, not Run.
-                        PauseRecording();
+                        StartRecording();
                         break;
 
                     case PWAcquisitionState.Preview:
@@ -245,7 +244,7 @@ namespace Perception.PowerWizard.TALBEVIO.AcquisitionSystem
                         break;
 
                     case PWAcquisitionState.Starting:
-                        // Asking for Starting is what sends Run to the hardware.
+                        // Asking for Starting sends Run to the hardware as well.
                         StartRecording();
                         break;
 
