@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml;
 using DataSrcManager;
@@ -150,6 +151,32 @@ namespace Perception.UserKeys.Tests
             var context = new RecordingContext();
             Assert.NotEqual(ScriptActionResult.Success, Run(Configured<GoToTriggerScriptAction>("UseDialog", false, "TriggerNumber", "9"), context));
             Assert.Single(context.Messages);
+        }
+
+        [Fact]
+        public void GoToTrigger_ConfigurationShowsAndKeepsTheCenteringChoice()
+        {
+            var action = Configured<GoToTriggerScriptAction>("UseDialog", false, "TriggerNumber", "2", "CenterDisplayAtCursor", true);
+            bool? shown = null;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    System.Windows.Forms.Form dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Modal);
+                    if (dialog == null || shown.HasValue)
+                        return;
+                    var center = (System.Windows.Forms.CheckBox)dialog.Controls.Find("chkCenterDisplayOnCursor", true).Single();
+                    shown = center.Checked;
+                    center.Checked = false;
+                    dialog.DialogResult = System.Windows.Forms.DialogResult.OK;
+                };
+                timer.Start();
+                Assert.Equal(System.Windows.Forms.DialogResult.OK, action.Configure(null));
+            }
+            Assert.True(shown);
+            var info = new SerializationInfo(typeof(GoToTriggerScriptAction), new FormatterConverter());
+            action.GetObjectData(info, new StreamingContext());
+            Assert.False(info.GetBoolean("CenterDisplayAtCursor"));
         }
 
         [Fact]

@@ -148,10 +148,12 @@ namespace Perception.UserKeys.Scripting
             {
                 configDlg.TriggerNumber = m_strTrigger;
                 configDlg.UseDialog = m_bUseDialog;
+                configDlg.CenterDisplayAtCursor = m_bCenterDisplayAtCursor;
                 dlgResult = configDlg.ShowDialog(owner);
                 if (dlgResult == DialogResult.OK)
                 {
                     m_bUseDialog = configDlg.UseDialog;
+                    m_bCenterDisplayAtCursor = configDlg.CenterDisplayAtCursor;
                     // The dialog's trigger number is kept only when the run-time dialog is off.
                     // With it on, the previous number stays and becomes the dialog's start value.
                     if (!m_bUseDialog)
