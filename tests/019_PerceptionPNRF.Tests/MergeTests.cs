@@ -88,8 +88,7 @@ namespace Perception.PNRF.Tests
 
             foreach (string output in new[] { "firstSave.pnrf", "secondSave.pnrf" })
             {
-                IMergeProgress progress = merge.SaveInto(Output(output), System.Threading.CancellationToken.None);
-                System.Threading.SpinWait.SpinUntil(() => progress.State.HasFlag(ProgressState.Finished), 30000);
+                IMergeProgress progress = RunMerge(merge, output, false);
                 Assert.Equal(ProgressState.Processing | ProgressState.Finished, progress.State);
                 Assert.Equal(Bytes(2), Read(output, "System/Experiment"));
             }

@@ -70,6 +70,12 @@ namespace Perception.PNRF.Tests
             var merge = new PNRFMerge();
             foreach (string file in files)
                 merge.Add(file);
+            return RunMerge(merge, output, cancel);
+        }
+
+        /// <summary>Saves the merge into output and waits for it to finish.</summary>
+        internal static IMergeProgress RunMerge(PNRFMerge merge, string output, bool cancel)
+        {
             var token = new CancellationTokenSource();
             if (cancel)
                 token.Cancel();
