@@ -107,12 +107,16 @@ namespace Perception.PNRF.Tests
         public void UnreadableInputEndsWithError()
         {
             string broken = Output("broken.pnrf");
+            string good = Write("good.pnrf", Xml(), 10.0);
             File.WriteAllText(broken, "no compound file");
 
-            IMergeProgress progress = RunMerge("failed.pnrf", false, Write("good.pnrf", Xml(), 10.0), broken);
+            IMergeProgress progress = RunMerge("failed.pnrf", false, good, broken);
 
             Assert.Equal(ProgressState.Processing | ProgressState.Error | ProgressState.Finished, progress.State);
             Assert.False(string.IsNullOrEmpty(progress.Error));
+            // The inputs are closed again and the unfinished output is gone.
+            new FileStream(good, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            Assert.False(File.Exists(Output("failed.pnrf")));
         }
 
         [Fact]

@@ -152,11 +152,21 @@ namespace Perception.PNRF.Merge
                     var increment = progress.TotalSize - progress.Processed;
                     ((INSSProgress)progress).IncrementProcessed(increment);
                 }
-
-                // The destination has to be closed before the inputs are disposed. A cancelled
-                // output is deleted only after that.
-                destinationHelper.Dispose();
                 root = null;
+            }
+            catch (Exception e)
+            {
+                // Only the stack trace of the inner exception is recorded. If there is no inner
+                // exception, the message is just "Error ".
+                progress.Error = "Error " + e.InnerException?.StackTrace;
+                progress.State |= ProgressState.Error;
+                DiagnosticsLogger.ReportException(e);
+            }
+            finally
+            {
+                // The destination has to be closed before the inputs are disposed, on success and
+                // on error alike. A cancelled or failed output is deleted only after that.
+                destinationHelper?.Dispose();
                 if (recordingInfos != null)
                 {
                     foreach (var item in recordingInfos)
@@ -173,16 +183,8 @@ namespace Perception.PNRF.Merge
                 {
                     wb.Dispose();
                 }
-                if (progress.IsCancelled && destinationFile != null)
+                if ((progress.IsCancelled || (destinationHelper != null && progress.State.HasFlag(ProgressState.Error))) && destinationFile != null)
                     destinationFile.DeleteStorage(filename);
-            }
-            catch (Exception e)
-            {
-                // Only the stack trace of the inner exception is recorded. If there is no inner
-                // exception, the message is just "Error ".
-                progress.Error = "Error " + e.InnerException?.StackTrace;
-                progress.State |= ProgressState.Error;
-                DiagnosticsLogger.ReportException(e);
             }
 
             // Finished is added with OR to whatever state is already set. This runs on both the
