@@ -96,6 +96,12 @@ namespace Perception.Recording.Loader.UFF58.Tests
                 Assert.Equal(s_Samples, Samples(recording.Channels[i]));
             ((DataChannel)recording.Channels[3]).Waveform(null, 6, 5, out object tail);
             Assert.Equal(new[] { 0.5, 7 }, (double[])tail);
+
+            // A dataset shorter than the last one gives its own samples.
+            double[] shorter = { 4, 5, 6 };
+            path = Uff.Write("shorter.uff", Uff.Header("    58", "Test", "NONE", "NONE", true, shorter, 0.5, 0.25, "Short", "V"), Uff.AsciiData(true, shorter),
+                Header("    58", true, "Long"), Uff.AsciiData(true, s_Samples));
+            Assert.Equal(shorter, Samples(new UFF58RecordingLoader().LoadRecording(path).Channels[1]));
         }
 
         [Fact]

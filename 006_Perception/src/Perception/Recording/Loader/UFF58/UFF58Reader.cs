@@ -249,14 +249,14 @@ namespace Perception.Recording.Loader.UFF58
                return;
             }
          }
-         // FirstSample is 1-based, so the count is clipped at SampleCount - FirstSample + 1; e.g.
-         // 100 samples from 98 give at most 3.
-         if (ResultCount > (m_XHeader.SampleCount - FirstSample + 1))
+         // FirstSample is 1-based, so the count is clipped at the channel's own sample count less
+         // FirstSample + 1; e.g. 100 samples from 98 give at most 3.
+         double[] aBuf = m_YHeaders[nChannelID].aDataBuffer;
+         if (ResultCount > (aBuf.Length - FirstSample + 1))
          {
-            ResultCount = m_XHeader.SampleCount - FirstSample + 1;
+            ResultCount = aBuf.Length - FirstSample + 1;
          }
          double[] ab = new double[ResultCount];
-         double[] aBuf = m_YHeaders[nChannelID].aDataBuffer;
 
          for (int i = 0; i < ResultCount; i++)
          {
