@@ -162,6 +162,12 @@ namespace Perception.Sheets.HPHV.Formulas.Tests
             Assert.Equal("StartTime_1|5", rows[rows.Count - 1]);
             Assert.Equal(1, rows.Count(r => r == "|#region Switchgear Formulas"));
             Assert.Equal("I1|SimGEN3i.Card_2.I1", rows.Single(r => r.StartsWith("I1|")));
+
+            // A sheet of only two user formulas keeps them above the block.
+            Fill(formulas, "Mine|1", "Other|2");
+            Assert.Empty(Host.Answer(() => ok = FormulaHelper.CreateFormulas_HPHV(setup, FormulaDB.Instance, out error), DialogResult.OK));
+            Assert.True(ok, error);
+            Assert.Equal(new[] { "Mine|1", "Other|2" }, Rows(formulas).Take(2));
         }
 
         [Fact]

@@ -400,14 +400,14 @@ namespace Perception.Sheets.HPHV.Formulas
 
         /// <summary>
         /// Collects the rows before the start marker. The row directly before the marker is
-        /// dropped, because it is treated as part of the generated block. With fewer than three
-        /// rows, nothing is collected.
+        /// dropped, because it is treated as part of the generated block. An empty sheet gives
+        /// nothing.
         /// </summary>
         private static void GetUserFormulasAtTheTop(FormulaDatabase.Formulas formulas, List<HPHVFormula> lstUserFormulas)
         {
             if (formulas == null)
                 return;
-            if (formulas.Count < 3)
+            if (formulas.Count < 1)
                 return;
             for (int i = 1; i <= formulas.Count; i++)
             {
