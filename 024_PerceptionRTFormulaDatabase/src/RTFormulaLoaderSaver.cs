@@ -853,7 +853,7 @@ namespace Perception.RTFormulaDatabase
 
                 if (_IndexArray[IDX_STORAGE_ENABLED] >= 0 && size > _IndexArray[IDX_STORAGE_ENABLED])
                 {
-                    formula.StorageEnabled = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_STORAGE_ENABLED]]);
+                    formula.StorageEnabled = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_STORAGE_ENABLED]].ToLowerInvariant());
                 }
 
                 if (_IndexArray[IDX_PRIMARYCOLOR] >= 0 && size > _IndexArray[IDX_PRIMARYCOLOR])
@@ -880,7 +880,7 @@ namespace Perception.RTFormulaDatabase
                     
                 if (_IndexArray[IDX_PUBLISH_TO_ETHERCAT] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_ETHERCAT])
                 {
-                    formula.PublishToEtherCAT = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_ETHERCAT]]);
+                    formula.PublishToEtherCAT = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_ETHERCAT]].ToLowerInvariant());
                 }
                 else
                 {
@@ -894,7 +894,7 @@ namespace Perception.RTFormulaDatabase
                 
                 if (_IndexArray[IDX_PUBLISH_TO_CAN] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_CAN])
                 {
-                    formula.PublishToCAN = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_CAN]]);
+                    formula.PublishToCAN = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_CAN]].ToLowerInvariant());
                 }
                 else
                 {
@@ -913,7 +913,7 @@ namespace Perception.RTFormulaDatabase
                     
                 if (_IndexArray[IDX_PUBLISH_TO_GENDAQAPI] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_GENDAQAPI])
                 {
-                    formula.PublishToGENDAQAPI = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_GENDAQAPI]]);
+                    formula.PublishToGENDAQAPI = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_GENDAQAPI]].ToLowerInvariant());
                 }
                 else
                 {
@@ -927,7 +927,7 @@ namespace Perception.RTFormulaDatabase
                     
                 if (_IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH] >= 0 && size > _IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH])
                 {
-                    formula.PublishToXCPonEthernet = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH]]);
+                    formula.PublishToXCPonEthernet = XmlConvert.ToBoolean(formulaSplitted[_IndexArray[IDX_PUBLISH_TO_XCP_ON_ETH]].ToLowerInvariant());
                 }
                 else
                 {

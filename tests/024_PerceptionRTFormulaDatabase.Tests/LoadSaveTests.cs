@@ -120,6 +120,11 @@ namespace Perception.RTFormulaDatabase.Tests
                 Assert.Equal("0.00", q1.NumberFormatting);
                 Assert.False(q1.PublishToEtherCAT);
                 Assert.Null(table["Old"]);
+
+                // A boolean cell in upper case, as a spreadsheet writes it, is read as well.
+                Assert.True(Load("Line#\tName\tExpression\tStorage\tNumber formatting\r\nMainframe ID:SimGEN3i\r\n1\tQ2\t5\tTRUE\t0.0\r\n"));
+                Assert.True(table["Q2"].StorageEnabled);
+                Assert.Equal("0.0", table["Q2"].NumberFormatting);
             }
             finally
             {
