@@ -69,7 +69,8 @@ namespace Perception.RTFormulaDatabase
             {
                 for (int j = firstCol; j < firstCol + colCount; j++)
                 {
-                    tmpVal = sheet.readStr(i, j);
+                    // A cell that holds no text reads as null and is taken as an empty field.
+                    tmpVal = sheet.readStr(i, j) ?? string.Empty;
                     // Reverses the prefix added in WriteValues, so the text that comes back
                     // matches what was exported.
                     if (tmpVal.StartsWith(ExcelHelper.EQUAL_SIGNREPLACEMENT))
