@@ -1227,6 +1227,8 @@ namespace Perception.Sheets.MU
         private void muSel_VoltageMethode_SelectedItemChanged(object sender, EventArgs e)
         {
             Reset_AC_MU();
+            if (muSel_VoltageMethode.SelectedItem == null)
+                return;
             muSel_VoltageProbe.Visible = (muSel_VoltageMethode.SelectedItem.ToString().Contains("Probe"));
 
             bool result = false;

@@ -400,6 +400,8 @@ namespace Perception.Sheets.MU
         private void muSel_DCVoltageMethode_SelectedItemChanged(object sender, EventArgs e)
         {
             Reset_DC_MU();
+            if (muSel_DCVoltageMethode.SelectedItem == null)
+                return;
             muSel_VoltageProbe.Visible = (muSel_DCVoltageMethode.SelectedItem.ToString().Contains("Probe"));
 
             bool useProbe = false;

@@ -72,6 +72,9 @@ namespace Perception.Sheets.MU.Tests
                 Assert.True(pages.DC.DoCalculations());
                 Assert.Equal((100.0, 5.0, 200.0, 500.0), (c.U_Range, c.I_Range, c.P, c.P_Range));
 
+                // A voltage method that the list doesn't hold leaves the method unselected.
+                pages.DC.LoadTestData(Lines("Card;GN310B", "Voltage Method;Clamp", "U_in;50", "I_in;4"));
+
                 pages.Parent.DataSourceMan.ClearAllPoolVariables();
                 Assert.Null(new DataManagerClass().PoolEntries["MU.DC.P"].DataSource);
             }
