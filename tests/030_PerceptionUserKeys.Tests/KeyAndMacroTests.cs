@@ -218,6 +218,20 @@ namespace Perception.UserKeys.Tests
         }
 
         [Fact]
+        public void Conditional_PassesOnTheResultOfTheBranchItRuns()
+        {
+            var pool = new PoolValuesManager { Prefix = "If." };
+            pool.SetValue("go", 1);
+            var conditional = CursorKeyTests.Configured<ConditionalScriptAction>("DataSourceName", "If.go", "Comparator", (int)ComparisionOperator.Equals,
+                "CompareValue", "1", "TrueScriptAction", new Script("If_Body"));
+            var context = new RecordingContext();
+            // The branch is refused by the licence check, which stops the script.
+            Assert.Equal(ScriptActionResult.Stop, conditional.RunAction(context));
+            Assert.Single(context.Messages);
+            pool.ClearAll();
+        }
+
+        [Fact]
         public void Manager_LoadingAWorkspaceKeepsTheBuiltInGroupOnce()
         {
             IUserKeyGroup builtIn = Manager.CreateNewUserKeyGroup("Perception keys", UserKeyManager.PerceptionKeysGroupID, Manager.ScriptManager);

@@ -280,12 +280,12 @@ namespace Perception.UserKeys.Scripting
     public ScriptActionResult RunAction(IScriptContext context)
     {
       string strMsg = string.Empty;
-      if (!this.ExecuteAction(context, out strMsg))
+      if (!this.ExecuteAction(context, out strMsg, out ScriptActionResult branchResult))
       {
         return this.HandleError(context, strMsg, ScriptActionResult.Error);
       }
 
-      return ScriptActionResult.Success;
+      return branchResult;
     }
 
     #endregion
@@ -295,22 +295,23 @@ namespace Perception.UserKeys.Scripting
     /// Runs the true or the false action, depending on the condition.
     /// </summary>
     /// <returns> True when the action was executed. </returns>
-    private bool ExecuteAction(IScriptContext context, out string strMessage)
+    private bool ExecuteAction(IScriptContext context, out string strMessage, out ScriptActionResult branchResult)
     {
-      // A missing branch action means nothing runs. The result of the branch action is not
-      // inspected.
+      // A missing branch action means nothing runs. The result of the branch action that runs
+      // is handed back, so a branch that stops the script stops it.
       bool retVal = this.EvaluationIsTrue();
+      branchResult = ScriptActionResult.Success;
 
       if (retVal)
       {
         if (this.m_TrueScriptAction != null)
         {
-          this.m_TrueScriptAction.RunAction(context);
+          branchResult = this.m_TrueScriptAction.RunAction(context);
         }
       }
       else if (this.m_FalseScriptAction != null)
       {
-        this.m_FalseScriptAction.RunAction(context);
+        branchResult = this.m_FalseScriptAction.RunAction(context);
       }
 
       strMessage = string.Empty;
