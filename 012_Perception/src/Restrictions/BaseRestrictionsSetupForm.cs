@@ -245,7 +245,8 @@ namespace Perception.Restrictions
                     item.Value.Restriction = 0;
                 }
             }
-            UpdateTreeView();
+            // The tree is built again from the items, so its checks show the reset as well.
+            FillMenuItems();
             m_bResetAll = true; 
         }
 
