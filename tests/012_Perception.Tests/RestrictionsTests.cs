@@ -21,6 +21,11 @@ namespace Perception.Tests
                 CreateItem(menu, "Open", 0, 7001);
                 CreateItem(menu, "Save", 0, 7002);
             }
+
+            protected override void ResetAllItemsAbstract()
+            {
+                m_RestrictionsObjectManager.RemoveRestrictions(7000, 7002);
+            }
         }
 
         private static T Find<T>(Control parent, string name) where T : Control
@@ -48,6 +53,15 @@ namespace Perception.Tests
                     Find<Button>(form, "btnOK").PerformClick();
                     Assert.Equal(RestrictionsType.RESTRICTION_NONE, manager.GetRestriction(7000));
                     Assert.Equal(RestrictionsType.RESTRICTION_NONE, manager.GetRestriction(7001));
+                    Assert.Equal(RestrictionsType.RESTRICTION_RESTRICTED, manager.GetRestriction(7002));
+
+                    // Reset All clears the checks in the tree; closed without applying, the reset
+                    // is dropped and a later Apply keeps the restrictions.
+                    Find<Button>(form, "btnResetAll").PerformClick();
+                    Assert.False(Find<TreeView>(form, "treeViewMenuItems").Nodes[0].Nodes[1].Checked);
+                    form.Hide();
+                    form.Show();
+                    Find<Button>(form, "btnApply").PerformClick();
                     Assert.Equal(RestrictionsType.RESTRICTION_RESTRICTED, manager.GetRestriction(7002));
                 }
             }

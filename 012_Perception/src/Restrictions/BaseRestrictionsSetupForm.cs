@@ -91,6 +91,8 @@ namespace Perception.Restrictions
         }
         void Initialize()
         {
+            // A Reset All that was never applied is dropped with the other unapplied values.
+            m_bResetAll = false;
             // 0 stands for "no selection". If no item has id 0, the fallback below selects the
             // first row.
             int menuitemSelected = 0;
