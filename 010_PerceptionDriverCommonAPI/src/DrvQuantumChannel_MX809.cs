@@ -540,9 +540,10 @@ namespace Perception.Driver.CommonAPI {
 					PlazaScInputRangeItem upper = PlazaScInputRangeItem.PlazaScInputRangeUpperValue |
 									PlazaScInputRangeItem.PlazaScInputRangeLowerValue;
 					// Only the upper and lower values are meant by the mask; the other arguments
-					// are NaN.
-					SetScInputRangeSettings( PlazaScMode.Normal, (int)upper,
-						m_dmaxDegreesC, m_dminDegreesC, Double.NaN, Double.NaN,
+					// are NaN. The limits are written in the current scale, as ClipRanges reads them.
+					SetScInputRangeSettings( PlazaScMode.ThermoCouple, (int)upper,
+						ConvertUnits( m_dmaxDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value ),
+						ConvertUnits( m_dminDegreesC, PlazaThermoCoupleScale.Celsius, m_ThermoCoupleScale.Value ), Double.NaN, Double.NaN,
 						Double.NaN, Double.NaN, Double.NaN, false );
 				}
 			}  // else we're not changing this
