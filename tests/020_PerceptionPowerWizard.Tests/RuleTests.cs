@@ -112,6 +112,13 @@ namespace Perception.PowerWizard.Data.Tests
         }
 
         [Fact]
+        public void GreekLettersAreSpelledAndWrittenForLatexAsTheyAre()
+        {
+            Assert.Equal("eta_upsilon", MeasurementMethods.GreekCharactersAndNames.ReplaceGreekCharacters("\u03b7_\u03c5"));
+            Assert.Equal(@"\eta\_\upsilon", MeasurementMethods.GreekCharactersAndNames.ReplaceGreekCharactersWithLatexCode("\u03b7_\u03c5"));
+        }
+
+        [Fact]
         public void SetpointTimeFollowsTheChosenFormat()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;

@@ -21,11 +21,7 @@ namespace Perception.PowerWizard.Data.MeasurementMethods
         private const string SIGMA_GREEK = "\u2211";
         private const string SIGMA_FULL = "SIGMA";
 
-        /// <summary>
-        /// The value is gamma although the name says upsilon; every lookup below uses this value,
-        /// so changing it alters what gets replaced.
-        /// </summary>
-        private const string UPSILON_GREEK = "\u03b3";
+        private const string UPSILON_GREEK = "\u03c5";
         private const string UPSILON_FULL = "upsilon";
 
         private const string ETA_GREEK = "\u03b7";
