@@ -1843,7 +1843,7 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 // Hz give 0.08 s.
                 if ((_displayLayout.LiveState & SpectralDisplayLiveState.Refreshing) != SpectralDisplayLiveState.Refreshing &&
                     (_displayLayout.LiveState & SpectralDisplayLiveState.Recording) == SpectralDisplayLiveState.Recording &&
-                    _displayLayout.StartTime == Double.NaN)
+                    Double.IsNaN(_displayLayout.StartTime))
                 {
                     var timeOfFrame = _displayLayout.FrameSize * (1 / _displayLayout.SampleRate);
 
