@@ -68,7 +68,7 @@ namespace DatabaseMerging.Tests
                 "CREATE TABLE Groups (GroupIndex INT IDENTITY(1,1) PRIMARY KEY, ParentIndex INT, Name NVARCHAR(50), Visible BIT, Code NVARCHAR(20))",
                 "CREATE TABLE SenPara (TID NVARCHAR(32), GroupIndex INT, Description NVARCHAR(50), Gain FLOAT, Amount NUMERIC(18,4), Calibrated DATETIME, Photo IMAGE)",
                 new[,] { { "A", null }, { "B", null }, { "C", null }, { "X", "A" }, { "Y", "X" } },
-                new[,] { { "S-A", "A", "sensor A" }, { "S-X", "X", "sensor X" }, { "S-Y", "Y", "sensor Y" } });
+                new[,] { { "S-A", "A", "sensor A" }, { "S-X", "X", "sensor X" }, { "S-Y", "Y", "sensor Y" }, { "M1", "A", "main sensor 1 in A" } });
             SensorDatabase.Execute(merge, "UPDATE Groups SET Visible = 1, Code = 'cx' WHERE Name = 'X'");
             SensorDatabase.Execute(merge, "UPDATE SenPara SET Gain = 2.5, Amount = 1.25, Calibrated = '2021-03-04 05:06:07', Photo = X'0102' WHERE TID = 'S-X'");
 
@@ -82,10 +82,11 @@ namespace DatabaseMerging.Tests
             {
                 { "Main root", "" }, { "Main child", "Main root" }, { "A", "" }, { "B", "" }, { "C", "" }, { "X", "A" }, { "Y", "X" },
             }, Tree(merged));
-            DataTable sensors = SensorDatabase.Read(merged, "SELECT s.TID, g.Name, s.Gain, s.Amount, s.Calibrated, s.Photo FROM SenPara s JOIN Groups g ON g.GroupIndex = s.GroupIndex ORDER BY s.TID");
-            Assert.Equal(new[] { "M1 Main root", "M2 Main child", "S-A A", "S-X X", "S-Y Y" },
+            // A main sensor whose TID the merge database holds too stays in its own group.
+            DataTable sensors = SensorDatabase.Read(merged, "SELECT s.TID, g.Name, s.Gain, s.Amount, s.Calibrated, s.Photo FROM SenPara s JOIN Groups g ON g.GroupIndex = s.GroupIndex ORDER BY s.TID, g.Name");
+            Assert.Equal(new[] { "M1 A", "M1 Main root", "M2 Main child", "S-A A", "S-X X", "S-Y Y" },
                 sensors.Rows.Cast<DataRow>().Select(r => r[0] + " " + r[1]));
-            DataRow sx = sensors.Rows[3];
+            DataRow sx = sensors.Rows[4];
             Assert.Equal(2.5, sx["Gain"]);
             Assert.Equal(1.25m, sx["Amount"]);
             Assert.Equal(new DateTime(2021, 3, 4, 5, 6, 7), sx["Calibrated"]);

@@ -115,16 +115,17 @@ namespace DatabaseMerging
                     }
                 }
 
-                // The sensor is matched against the group's original GroupIndex, because the
-                // source sensor rows are never rewritten in memory.
+                // The sensor is matched by its original GroupIndex, as the children above are by
+                // their original ParentIndex, because its new number is written into it here.
                 foreach (DataRow sr in SourceDataSet.Tables["SenPara"].Rows)
                 {
-                    if (sr["GroupIndex"].Equals(gr["GroupIndex"]))
+                    if (sr["GroupIndex", DataRowVersion.Original].Equals(gr["GroupIndex"]))
                     {
+                        // The sensor is inserted with its new group number, and the update by TID
+                        // reaches only rows of that group, so a main sensor with the same TID stays
+                        // in its own group.
+                        sr["GroupIndex"] = groupindex;
                         this.InsertRow(sr, this.m_DatabaseMain);
-                        // The sensor is first inserted with its old group number and then moved by
-                        // TID, so a TID that occurs more than once in SenPara moves every matching
-                        // row.
                         this.UpdateGroupIndex(sr, groupindex, this.m_DatabaseMain);
                     }
                 }
@@ -625,8 +626,8 @@ namespace DatabaseMerging
         }
 
         /// <summary>
-        /// Writes the new group number into the sensor rows with the sensor's TID. The number is
-        /// put into the SQL text, but TID is passed as a parameter.
+        /// Writes the new group number into the sensor rows with the sensor's TID and group. The
+        /// number is put into the SQL text, but TID and group are passed as parameters.
         /// </summary>
         private void UpdateGroupIndex(DataRow sensorrow, int GroupIndex, string database)
         {
@@ -639,9 +640,10 @@ namespace DatabaseMerging
             try
             {
                 sqlCommand = connection.CreateCommand();
-                sql = "UPDATE SenPara SET groupindex = " + GroupIndex.ToString() + " WHERE TID = @TID";
+                sql = "UPDATE SenPara SET groupindex = " + GroupIndex.ToString() + " WHERE TID = @TID AND GroupIndex = @GroupIndex";
                 sqlCommand.CommandText = sql;
                 sqlCommand.Parameters.AddWithValue("@TID", sensorrow["TID"]?.ToString() ?? string.Empty);
+                sqlCommand.Parameters.AddWithValue("@GroupIndex", sensorrow["GroupIndex"]);
                 sqlCommand.ExecuteNonQuery();
             }
             catch (Exception ex)
