@@ -100,6 +100,22 @@ namespace DatabaseMerging.Tests
         }
 
         [Fact]
+        public void Merge_OfDatabaseThatCannotBeLoaded_EndsWithTheError()
+        {
+            string main = CreateMain();
+            string merge = Path.Combine(m_Folder, "noparents.sdf");
+            // Groups without ParentIndex: the merge database's groups can't be read in parent order.
+            SensorDatabase.Create(merge, "CREATE TABLE Groups (GroupIndex INT IDENTITY(1,1) PRIMARY KEY, Name NVARCHAR(50))", SensorDatabase.SENPARA,
+                new string[0, 2], new string[0, 3]);
+
+            Merge(main, merge);
+
+            Assert.NotEmpty(m_Errors);
+            Assert.Null(m_Finished);
+            Assert.Equal(Tree(main), Tree(Path.Combine(m_Folder, "main_merged.sdf")));
+        }
+
+        [Fact]
         public void Merge_OfDatabaseInTempFolder_KeepsTheInputFile()
         {
             string main = CreateMain();

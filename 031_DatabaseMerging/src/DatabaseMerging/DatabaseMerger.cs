@@ -79,6 +79,11 @@ namespace DatabaseMerging
             }
             DataSet SourceDataSet = null;
             SourceDataSet = this.LoadDatabase(this.m_MergeDatabase);
+            // A merge database that could not be loaded ends the merge after its MergeError.
+            if (SourceDataSet.Tables["SenPara"] == null)
+            {
+                return;
+            }
             // Algorithme:
             // voor elke groep in bron database
             //    groep aanmaken in doeldatabase en 'nieuwe' groupindex bijhouden
