@@ -207,9 +207,10 @@ namespace Perception.PowerWizard.TALBEVIO
         {
             if (disposing)
             {
-                // The handler is unhooked only on explicit disposal; the finalizer path only drops
-                // the reference.
+                // The handler is unhooked and an open subscription stopped only on explicit
+                // disposal; the finalizer path only drops the reference.
                 PropertyChanged.UnhookPropertyChanged(_formula, formula_PropertyChanged);
+                (this as IPWDataNotifier).StopProviding();
 
                 this._dataAdded = null;
             }

@@ -207,6 +207,10 @@ namespace Perception.PowerWizard.TALBEVIO.Tests
                 Assert.NotEmpty(values);
                 Assert.True(xStep > 0);
                 Assert.Contains(values, v => Math.Abs(v) > 100);
+
+                // Disposing the item ends its subscription as well.
+                ((IDisposable)p).Dispose();
+                Assert.DoesNotContain(new DataManagerClass().PoolEntries.Cast<PoolEntry>(), e => e.Name.StartsWith("Subscription.") && e.Name.EndsWith("Live_P") && e.DataSource != null);
             }
             finally
             {
