@@ -364,7 +364,7 @@ namespace Perception.Filtering
 
             // Read the filter from the file
             
-            StreamReader my_sr = File.OpenText(cFileName);
+            using StreamReader my_sr = File.OpenText(cFileName);
 
             // first line is the sample name
             string cString = my_sr.ReadLine();

@@ -230,6 +230,9 @@ namespace Perception.Filtering.Tests
             {
                 File.WriteAllLines(file, new[] { "Broken", "1", "2", "1", "two", "1" });
                 Assert.False(new PerFilter().ReadCoefficients(file));
+                Assert.False(new OriginalPerFilter().ReadCoefficients(file));
+                // The file is closed again, also when the read ends early.
+                File.Open(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             }
             finally
             {
