@@ -50,7 +50,10 @@ namespace Perception.Recording.Loader.UFF58.Tests
                 Header("    58", true, "Force", "Shaker", "Run 4", "2024-01-15 10:30:05.25"), Uff.AsciiData(true, s_Samples),
                 Header("    58", false, "Accel", "Shaker", "NONE  "), Uff.AsciiData(false, s_Samples));
 
-            IRecording recording = new UFF58RecordingLoader().LoadRecording(path);
+            IRecording recording;
+            // Another program that reads the file doesn't keep it from loading.
+            using (new System.IO.FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
+                recording = new UFF58RecordingLoader().LoadRecording(path);
 
             Assert.Equal("Bench run", recording.Title);
             Assert.Equal("Shaker", recording.Comment);

@@ -30,7 +30,7 @@ namespace Perception.Recording.Loader.UFF58
       /// Opens the file and parses every dataset at once; the stream stays open for the reader's
       /// lifetime.
       /// </summary>
-      internal UFF58Reader(string path) : base(System.IO.File.Open(path, System.IO.FileMode.Open))
+      internal UFF58Reader(string path) : base(System.IO.File.Open(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read))
       {
          m_Filename = path;
          ReadData();
