@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Xml;
 using Perception.Components;
 using Perception.Interfaces;
+using Perception.PowerWizard.Interfaces;
 using Perception.PowerWizard.RPC;
 using Perception.Sheets.eDrive;
 using PerceptionCommon;
@@ -86,6 +89,33 @@ namespace Perception.PowerWizard.Tests
             }
 
             public int GetRestrictionsID(object item) => _id;
+        }
+
+        [Fact]
+        public void EngineSettings_GiveEachPowerGroupChannelItsInputAndTheSpanInAnyCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var settings = new XmlDocument();
+                settings.LoadXml("<Recorders><Recorder><RecorderSettings><RecorderInfoSettings><PhysicalName>R01</PhysicalName></RecorderInfoSettings>"
+                    + "<RecorderCommonSettings><Name>Rec A</Name></RecorderCommonSettings></RecorderSettings><MainframeData><Name>Bench 2</Name></MainframeData>"
+                    + "<Channels><Channel><ChannelInfoSettings><PhysicalName>A3</PhysicalName></ChannelInfoSettings><Common><Name>U1</Name></Common>"
+                    + "<ModeSpecific><Range><Span>12.5</Span></Range></ModeSpecific></Channel></Channels><TimerCounterChannels /></Recorder></Recorders>");
+                var inputs = new Dictionary<string, IPWChannelFormulaInput>();
+
+                typeof(PowerWizardUserControl).GetMethod("GetChannelsFromNode", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { "ePowerGroup", settings.DocumentElement, inputs });
+
+                IPWChannelFormulaInput input = inputs["Bench_2~R01~A3"];
+                Assert.Equal("Active.ePowerGroup.Rec_A.U1", input.RealTimeExpression);
+                Assert.Equal(12.5, input.Span);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -699,9 +699,9 @@ namespace Perception.PowerWizard
                     var key = mainframeName + "~" + recorderPhysicalName + "~" + channelPhysicalName;
                     var formuluaInput = new Perception.PowerWizard.Data.Formula.FormulaStringInput("Active." + groupName + "." + recorderUserName + "." + channelUserName);
                     var span = channelNode.SelectSingleNode("ModeSpecific/Range/Span").InnerText;
-                    // Double.Parse uses the current thread culture. A span it cannot parse throws
-                    // and ends the scan, as described above.
-                    formuluaInput.Span = Double.Parse(span);
+                    // The settings write the span with a dot, so it is read in the invariant
+                    // culture. A span it cannot parse throws and ends the scan, as described above.
+                    formuluaInput.Span = Double.Parse(span, System.Globalization.CultureInfo.InvariantCulture);
                     // Assigning through the indexer means a repeated key keeps the channel read
                     // last.
                     physicalToUserName[key] = formuluaInput;
