@@ -1496,8 +1496,9 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                 {
                     case nameof(IDataRequest.State):
                         ISpectralDataRequest lastRequest;
-                        // The request is read under the lock but handled outside it.
-                        // DisposeLastRequest clears the field afterwards.
+                        // The request is read under the lock but handled outside it. It is
+                        // disposed and cleared only while it is still the last request, so a newer
+                        // one that a replay step put in place meanwhile is kept.
                         lock (_replayLock)
                         {
                             lastRequest = _lastRequest;
@@ -1505,7 +1506,13 @@ namespace Perception.SpectralDisplay.Data.ViewModel
                         if (IsFinished(lastRequest))
                         {
                             lastRequest.ApplyData();
-                            DisposeLastRequest();
+                            lock (_replayLock)
+                            {
+                                if (_lastRequest == lastRequest)
+                                {
+                                    DisposeLastRequest();
+                                }
+                            }
 
                             // Replay listeners are told only while the replay cursor is current.
                             // The plot is told about new spectral data after every finished
