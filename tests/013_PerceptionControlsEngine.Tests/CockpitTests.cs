@@ -88,7 +88,7 @@ namespace Perception.Controls.Engine.Tests
         [InlineData(CtrlSettingUsage.aquReadOnly, false, false)]
         [InlineData(CtrlSettingUsage.CtrlSettingUsage_NotVisible, false, false)]
         [InlineData(CtrlSettingUsage.CtrlSettingUsage_Idle, true, false)]
-        [InlineData(CtrlSettingUsage.CtrlSettingUsage_RealTime, false, false)]
+        [InlineData(CtrlSettingUsage.CtrlSettingUsage_RealTime, true, true)]
         public void SettingUsageDecidesWhetherASettingIsEditable(CtrlSettingUsage usage, bool whenIdle, bool whenAcquiring)
         {
             using (var probe = new Probe(m_System.AcquisitionSystem))

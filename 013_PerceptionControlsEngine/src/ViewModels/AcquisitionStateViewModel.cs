@@ -109,10 +109,12 @@ namespace Perception.Controls.Engine.ViewModels
           return false;
         case CtrlSettingUsage.CtrlSettingUsage_NotVisible:
           return false;
-        // A setting that is writable during acquisition is editable only while acquisition is
-        // idle.
+        // A setting that is writable only while idle is editable only while acquisition is idle;
+        // one that is writable during acquisition (real time) is editable in every state.
         case CtrlSettingUsage.CtrlSettingUsage_Idle:
           return IsAcquisitionIdle;
+        case CtrlSettingUsage.CtrlSettingUsage_RealTime:
+          return true;
       }
       // Any usage not listed above is treated as not editable.
       return false;
