@@ -42,7 +42,21 @@ namespace Perception.PNRF.Merge
             _workbenches.Clear();
             foreach (var filename in _files)
             {
-                var info = new RecordingInfo(filename);
+                RecordingInfo info;
+                try
+                {
+                    info = new RecordingInfo(filename);
+                }
+                catch
+                {
+                    // An input that can't be opened ends the build; the inputs opened before it
+                    // are closed first, since the caller never gets them to dispose.
+                    foreach (var opened in result.Values.SelectMany(set => set).Concat(_workbenches))
+                    {
+                        opened.Dispose();
+                    }
+                    throw;
+                }
                 if (!info.IsValid)
                 {
                     // Inputs with a .VWB extension are appended to the workbench list. Other files
