@@ -126,12 +126,10 @@ namespace DatabaseMerging
                 {
                     if (sr["GroupIndex", DataRowVersion.Original].Equals(gr["GroupIndex"]))
                     {
-                        // The sensor is inserted with its new group number, and the update by TID
-                        // reaches only rows of that group, so a main sensor with the same TID stays
-                        // in its own group.
+                        // The sensor is inserted with its new group number, so no row is moved by
+                        // TID and a main sensor with the same TID stays in its own group.
                         sr["GroupIndex"] = groupindex;
                         this.InsertRow(sr, this.m_DatabaseMain);
-                        this.UpdateGroupIndex(sr, groupindex, this.m_DatabaseMain);
                     }
                 }
             }
@@ -628,41 +626,6 @@ namespace DatabaseMerging
             }
 
             return identity;
-        }
-
-        /// <summary>
-        /// Writes the new group number into the sensor rows with the sensor's TID and group. The
-        /// number is put into the SQL text, but TID and group are passed as parameters.
-        /// </summary>
-        private void UpdateGroupIndex(DataRow sensorrow, int GroupIndex, string database)
-        {
-            SqlCeConnection connection = this.getSQLConnection(database);
-            connection.Open();
-
-            string sql = string.Empty;
-            SqlCeCommand sqlCommand = null;
-
-            try
-            {
-                sqlCommand = connection.CreateCommand();
-                sql = "UPDATE SenPara SET groupindex = " + GroupIndex.ToString() + " WHERE TID = @TID AND GroupIndex = @GroupIndex";
-                sqlCommand.CommandText = sql;
-                sqlCommand.Parameters.AddWithValue("@TID", sensorrow["TID"]?.ToString() ?? string.Empty);
-                sqlCommand.Parameters.AddWithValue("@GroupIndex", sensorrow["GroupIndex"]);
-                sqlCommand.ExecuteNonQuery();
-            }
-            catch (Exception ex)
-            {
-                if (this.MergeError != null)
-                {
-                    this.MergeError(this, ex.Message);
-                }
-            }
-            finally
-            {
-                connection.Close();
-                sqlCommand.Dispose();
-            }
         }
     }
 }
