@@ -49,9 +49,10 @@ namespace Perception.PNRF.Merge
                 }
                 catch
                 {
-                    // An input that can't be opened ends the build; the inputs opened before it
-                    // are closed first, since the caller never gets them to dispose.
-                    foreach (var opened in result.Values.SelectMany(set => set).Concat(_workbenches))
+                    // An input that can't be opened ends the build; the recordings opened before
+                    // it are closed first, since the caller never gets them to dispose. The
+                    // workbenches stay in their field, which the merge releases.
+                    foreach (var opened in result.Values.SelectMany(set => set))
                     {
                         opened.Dispose();
                     }
